@@ -1,0 +1,9 @@
+namespace Evrania.Services.Outlook.UI.Modules.Mailbox
+{
+    /// <summary>
+    /// Declares no members, so it holds no state or behaviour.
+    /// </summary>
+    public class MailboxModule
+    {
+    }
+}

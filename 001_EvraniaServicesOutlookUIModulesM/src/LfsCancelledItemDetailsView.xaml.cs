@@ -1,0 +1,14 @@
+using System.Windows.Controls;
+
+namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
+{
+    public partial class LfsCancelledItemDetailsView : UserControl
+    {
+        public LfsCancelledItemDetailsView()
+        {
+            // Builds the XAML-declared attachment list, so it must run before
+            // LstMessageAttachments is used.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using Evrania.Services.Outlook.UI.Controls;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
+{
+    /// <summary>
+    /// Interaction logic for MessageContainerListView.xaml.
+    /// </summary>
+    public partial class MessageContainerListView
+    {
+        /// <summary>
+        /// Bubbling lets a parent region or view model handle paging for every list template
+        /// without referencing the inner list or grid control.
+        /// </summary>
+        public static readonly RoutedEvent RequestNextPageEvent = EventManager.RegisterRoutedEvent("RequestNextPage", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(MessageContainerListView));
+
+        public event RoutedEventHandler RequestNextPage
+        {
+            add { AddHandler(RequestNextPageEvent, value); }
+            remove { RemoveHandler(RequestNextPageEvent, value); }
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MessageContainerListView"/> class.
+        /// </summary>
+        public MessageContainerListView()
+        {
+            InitializeComponent();
+        }
+
+        public void MessageList_ScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            // Fires only at the exact bottom; a zero offset skips lists that fit without
+            // scrolling, and zero extent skips empty lists.
+            if ((e.VerticalOffset > 0) && (e.ExtentHeight > 0) && ((e.VerticalOffset + e.ViewportHeight) == e.ExtentHeight))
+            {
+                // The scrolled control is passed as source so handlers can tell which template
+                // asked.
+                RaiseEvent(new RoutedEventArgs(RequestNextPageEvent, sender));
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
+{
+    public partial class MessageDetailsItemDeliveryView : UserControl
+    {
+        /// <summary>
+        /// No DataContext is set here, so bindings use the inherited one.
+        /// </summary>
+        public MessageDetailsItemDeliveryView()
+        {
+            InitializeComponent();
+        }
+    }
+}

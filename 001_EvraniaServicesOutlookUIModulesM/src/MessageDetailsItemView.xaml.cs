@@ -1,0 +1,21 @@
+using Evrania.Services.Outlook.UI.Controls;
+using System.Windows.Controls;
+
+namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
+{
+    /// <summary>
+    /// Interaction logic for MessageDetailsItemView.xaml.
+    /// </summary>
+    public partial class MessageDetailsItemView
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MessageDetailsItemView"/> class.
+        /// </summary>
+        public MessageDetailsItemView()
+        {
+            // Loads the body view under an overlay that only the Loading visual state makes
+            // visible.
+            InitializeComponent();
+        }
+    }
+}

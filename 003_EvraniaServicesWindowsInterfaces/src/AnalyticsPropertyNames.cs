@@ -1,0 +1,13 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    /// <summary>
+    /// Names of properties attached to each analytics event.
+    /// </summary>
+    public enum AnalyticsPropertyNames
+    {
+        OutlookVersion,
+        WindowsVersion,
+        Title,
+        Language
+    }
+}

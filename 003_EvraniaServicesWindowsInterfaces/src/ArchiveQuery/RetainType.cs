@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
+{
+    /// <summary>
+    /// Wire values are the lowercase XmlEnum names; changing them breaks stored XML.
+    /// </summary>
+    [DataContract]
+    public enum RetainType
+    {
+        [EnumMember, XmlEnum(Name = "recent")]
+        Recent,
+        [EnumMember, XmlEnum(Name = "saved")]
+        Saved,
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
+{
+    /// <summary>
+    /// Serialized as "asc" or "desc" through the XmlEnum names.
+    /// </summary>
+    [DataContract]
+    public enum SortDirection
+    {
+        [EnumMember, XmlEnum(Name = "asc")]
+        Asc,
+        [EnumMember, XmlEnum(Name = "desc")]
+        Desc,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evrania.Services.Windows.Interfaces.Data.Authentication
+{
+    public enum ConnectionStateEventType
+    {
+        /// <summary>
+        /// Only the first value is explicit; the others follow as 1, 2 and 3.
+        /// </summary>
+        AuthenticationStateChanged = 0, // Authentication State has been changed, check AuthenticationState to see new value.
+        CloudConnectionChanged, // cloud is online or offline, check isOffline to see new value.
+        ClientDisconnected, // client cannot be reached, check isOffline to see new value (it's almost always true).
+        ClientConnectionRestored // client connection has been restored.
+    }
+}

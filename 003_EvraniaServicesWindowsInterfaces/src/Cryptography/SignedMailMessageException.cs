@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.Serialization;
+using Evrania.Services.Windows.Interfaces.Data.Exceptions;
+
+namespace Evrania.Services.Windows.Interfaces.Data.Cryptography
+{
+    /// <summary>
+    /// Exception that involves a signed mail message.
+    /// </summary>
+    [DataContract]
+    public class SignedMailMessageException : Exception
+    {
+        /// <summary>
+        /// Gets the error id.
+        /// </summary>
+        [DataMember]
+        public EncryptionErrorId ErrorId { get; private set; }
+
+        public SignedMailMessageException(Exception innerException, string message, EncryptionErrorId errorId)
+            : base(message, innerException)
+        {
+            // This uses the same EncryptionErrorId as EncryptedMailMessageException, and the id is
+            // fixed at construction.
+            ErrorId = errorId;
+        }
+    }
+}

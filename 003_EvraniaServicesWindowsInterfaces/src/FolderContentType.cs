@@ -1,0 +1,12 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum FolderContentType
+    {
+        Message,
+        Calendar,
+        Contact,
+        Task,
+        Journal,
+        Note
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum OptionScope
+    {
+        Session,
+        Padea
+    }
+}

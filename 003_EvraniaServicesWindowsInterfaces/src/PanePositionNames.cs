@@ -1,0 +1,9 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum PanePositionNames
+    {
+        Right,
+        Bottom,
+        Off
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum ProxyType
+    {
+        NoProxy,
+        System,
+        Custom
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum ReportSpamType
+    {
+        Spam,
+        Phishing,
+        Generic
+    }
+}

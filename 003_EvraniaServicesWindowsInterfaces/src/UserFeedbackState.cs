@@ -1,0 +1,9 @@
+namespace Evrania.Services.Windows.Interfaces.Data
+{
+    public enum UserFeedbackState
+    {
+        FeedbackNotReceived,
+        FeedbackReceived,
+        FeedbackReceivedAndUserAcknowledged
+    }
+}

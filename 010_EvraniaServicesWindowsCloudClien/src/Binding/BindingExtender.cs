@@ -1,0 +1,38 @@
+namespace Evrania.Services.Windows.CloudClient.Api.Binding
+{
+	using System.Text;
+
+	public class BindingExtender
+	{
+       /// <summary>
+       /// There is no leading slash, because the path is joined by plain string concatenation;
+       /// GridUrl must end with "/".
+       /// </summary>
+       private const string LogoutUrlV2 = "api/login/logout";
+
+	    private const string ResetTotpUrlV2 = "api/login/reset-otp";
+	    
+        public string GetLogoutUrlV2(ApiBinding binding)
+        {
+           var url = $"{binding.GridUrl + LogoutUrlV2}";
+            return url;
+        }
+		
+		/// <summary>
+		/// When the email argument is blank, the binding's own Email is reset. The payload has the
+		/// form {"data":[{"emailAddress":"..."}]}.
+		/// </summary>
+		public string GetResetTotpUrlV2(ApiBinding binding, string emailAddressToReset, out string payload)
+		{
+			var payloadStringBuilder = new StringBuilder();
+			payloadStringBuilder.Append("{\"data\":[{\"emailAddress\":\"");
+			// The address is inserted without JSON escaping, so quotes or backslashes in it would
+			// break the payload.
+			payloadStringBuilder.Append(string.IsNullOrWhiteSpace(emailAddressToReset) ? binding.Email : emailAddressToReset);
+			payloadStringBuilder.Append("\"}]}");
+
+			payload = payloadStringBuilder.ToString();
+			return binding.GridUrl + ResetTotpUrlV2;
+		}
+	}
+}

@@ -1,0 +1,51 @@
+namespace Evrania.Services.Outlook.UI.Infrastructure
+{
+    #region Enumerations
+
+    #region MenuNames
+
+    /// <summary>
+    /// Members have no explicit values, so they get 0, 1, 2, and so on in order. Inserting or
+    /// moving a member changes the number of every member after it.
+    /// </summary>
+    [System.Flags]
+    public enum MenuNames
+    {
+        OnlineInbox,
+        SentItem,
+        ArchiveFolder,
+        ArchiveFolderFilter,
+        ArchiveFolderFavourite,
+        ArchiveFolderAll,
+        SmartTags,
+        Searches,
+        OnHold,
+        OnHoldPersonal,
+        OnHoldModerated,
+        ManagedSenders,
+        ManagedSendersBlocked,
+        ManagedSendersPermitted,
+        ManagedSendersAutoPermitted,
+        ManagedSendersTrusted,
+        BouncedRejected,
+        Bounced,
+        Rejected,
+        Lfs,
+        LfsSentItemsView,
+        LfsQueueItemsView,
+        LfsCancelledItemsView,
+        Authentication,
+        ChangeCloudPassword,
+        Proxy,
+        LookAndFeel,
+        PreFeedbackSeparator,
+        Feedback,
+        About,
+        UnSet,
+        Messages
+    }
+
+    #endregion
+
+    #endregion
+}

@@ -1,0 +1,48 @@
+using System.Windows.Input;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+
+namespace Evrania.Services.Outlook.UI.Infrastructure.Models
+{
+    #region Public Enums
+
+    /// <summary>
+    /// SecureMessaging is the only member and the value 0, so an unset PoliciesType reads as
+    /// SecureMessaging.
+    /// </summary>
+    public enum PoliciesTypeNames
+    {
+        SecureMessaging
+    }
+
+    #endregion
+
+    #region Public Interfaces
+
+    public interface IPoliciesViewViewModel
+    {
+        ICommand CancelCommand { get; }
+
+        bool IsBusy { get; set; }
+
+        bool IsRefreshing { get; set; }
+
+        ICommand OkCommand { get; }
+
+        ObservableCollection<PolicyModel> Policies { get; set; }
+
+        PoliciesTypeNames PoliciesType { get; set; }
+
+        /// <summary>
+        /// An ICollectionView beside Policies; sorting or filtering through it leaves the
+        /// collection's own order unchanged.
+        /// </summary>
+        ICollectionView PoliciesView { get; }
+
+        long PolicyCount { get; }
+
+        PolicyModel SelectedPolicy { get; set; }
+    }
+
+    #endregion
+}

@@ -1,0 +1,17 @@
+namespace Evrania.Services.Outlook.UI.Infrastructure.Models
+{
+    /// <summary>
+    /// The first member, Unknow, is the default value. Its name is used exactly as spelled.
+    /// </summary>
+    public enum ProxyContainerStateNames
+    {
+        Unknow,
+        NoData,
+        Loading,
+        Loaded,
+        Editing,
+        Saving,
+        Saved,
+        Invalid
+    }
+}

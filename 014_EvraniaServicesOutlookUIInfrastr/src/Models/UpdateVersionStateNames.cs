@@ -1,0 +1,12 @@
+namespace Evrania.Services.Outlook.UI.Infrastructure.Models
+{
+    /// <summary>
+    /// The first member, Unknown, is the default value, so an unset field reads as Unknown.
+    /// </summary>
+    public enum UpdateVersionStateNames
+    {
+        Unknown,
+        UpToDate,
+        NewVersionAvailable
+    }
+}

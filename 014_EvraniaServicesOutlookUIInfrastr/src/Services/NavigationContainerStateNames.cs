@@ -1,0 +1,11 @@
+namespace Evrania.Services.Outlook.UI.Infrastructure.Services
+{
+    /// <summary>
+    /// The two layouts of the navigation container, switched by ChangeContainerState.
+    /// </summary>
+    public enum NavigationContainerStateNames
+    {
+        Expanded,
+        Compacted
+    }
+}

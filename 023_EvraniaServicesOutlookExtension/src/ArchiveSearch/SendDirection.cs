@@ -1,0 +1,23 @@
+namespace Evrania.Services.Outlook.Extension.ArchiveSearch
+{
+    /// <summary>
+    /// Contains message direction types.
+    /// </summary>
+    public enum SendDirection
+    {
+        /// <summary>
+        /// Instructs to search from direction.
+        /// </summary>
+        From,
+
+        /// <summary>
+        /// Instructs to search to direction.
+        /// </summary>
+        To,
+
+        /// <summary>
+        /// Instructs to search with direction.
+        /// </summary>
+        With,
+    }
+}

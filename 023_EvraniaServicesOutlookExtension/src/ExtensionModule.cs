@@ -1,0 +1,9 @@
+namespace Evrania.Services.Outlook.Extension
+{
+    /// <summary>
+    /// ExtensionModule class
+    /// </summary>
+    public class ExtensionModule
+    {
+    }
+}

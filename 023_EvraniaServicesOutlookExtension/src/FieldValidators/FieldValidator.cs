@@ -1,0 +1,9 @@
+namespace Evrania.Services.Outlook.Extension.FieldValidators
+{
+    public class FieldValidator : FieldValidatorBase
+    {
+        public FieldValidator() : base()
+        {
+        }
+    }
+}

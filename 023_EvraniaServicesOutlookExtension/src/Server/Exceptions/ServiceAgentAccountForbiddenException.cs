@@ -1,0 +1,58 @@
+using System;
+using Evrania.Services.Outlook.Assets;
+
+namespace Evrania.Services.Outlook.Extension.Server.Exceptions
+{
+    /// <summary>
+    /// Sign-in error when the account lacks permission to use the add-in. The alert repeats the
+    /// display text, while the status line uses a short label.
+    /// </summary>
+    public class ServiceAgentAccountForbiddenException : ServiceAgentAuthenticationException, INotifiedException
+    {
+        /// <summary>
+        /// Initializes a new instance of the ServiceAgentAccountForbiddenException class.
+        /// </summary>
+        public ServiceAgentAccountForbiddenException()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentAccountForbiddenException"/> class with a specified error
+        /// message.
+        /// </summary>
+        /// <param name="message">The message that describes the error.</param>
+        public ServiceAgentAccountForbiddenException(String message)
+            : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentAccountForbiddenException"/> class with a specified error
+        /// message and a reference to the inner exception that is the cause of this exception.
+        /// </summary>
+        /// <param name="message">The error message that explains the reason for the exception.</param>
+        /// <param name="inner">The exception that is the cause of the current exception. If the innerException parameter is not null, the current
+        /// exception is raised in a catch block that handles the inner exception.</param>
+        public ServiceAgentAccountForbiddenException(String message, Exception inner)
+            : base(message, inner)
+        {
+        }
+
+        /// <summary>
+        /// Gets the displayable error message.
+        /// </summary>
+
+        public override string
+            DisplayMessage => Resources.YourAccountDoesNotHavePermissionToUseEvraniaServicesForOutlook;
+
+        /// <summary>
+        /// Alert text, the same as DisplayMessage.
+        /// </summary>
+        public string AlertMessage => Resources.YourAccountDoesNotHavePermissionToUseEvraniaServicesForOutlook;
+
+        /// <summary>
+        /// The status line uses a short label.
+        /// </summary>
+        public string StatusMessage => Resources.NoMSOPermission;
+    }
+}

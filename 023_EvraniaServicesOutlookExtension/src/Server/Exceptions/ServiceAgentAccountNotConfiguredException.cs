@@ -1,0 +1,57 @@
+using System;
+using Evrania.Services.Outlook.Assets;
+
+namespace Evrania.Services.Outlook.Extension.Server.Exceptions
+{
+    /// <summary>
+    /// Account-not-configured sign-in error. The alert repeats the long display text, while the
+    /// status line uses the short not-configured label.
+    /// </summary>
+    public class ServiceAgentAccountNotConfiguredException : ServiceAgentAuthenticationException, INotifiedException
+    {
+        /// <summary>
+        /// Initializes a new instance of the ServiceAgentAccountNotConfiguredException class.
+        /// </summary>
+        public ServiceAgentAccountNotConfiguredException()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentAccountNotConfiguredException"/> class with a specified error
+        /// message.
+        /// </summary>
+        /// <param name="message">The message that describes the error.</param>
+        public ServiceAgentAccountNotConfiguredException(String message)
+            : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentAccountNotConfiguredException"/> class with a specified error
+        /// message and a reference to the inner exception that is the cause of this exception.
+        /// </summary>
+        /// <param name="message">The error message that explains the reason for the exception.</param>
+        /// <param name="inner">The exception that is the cause of the current exception. If the innerException parameter is not null, the current
+        /// exception is raised in a catch block that handles the inner exception.</param>
+        public ServiceAgentAccountNotConfiguredException(String message, Exception inner)
+            : base(message, inner)
+        {
+        }
+
+        /// <summary>
+        /// Gets the displayable error message.
+        /// </summary>
+        public override string DisplayMessage =>
+            Resources.YourCredentialsCouldNotBeValidatedBecauseYourAccountHasNotBeen_T;
+
+        /// <summary>
+        /// Alert text, the same as DisplayMessage.
+        /// </summary>
+        public string AlertMessage => Resources.YourCredentialsCouldNotBeValidatedBecauseYourAccountHasNotBeen_T;
+
+        /// <summary>
+        /// The status line uses a short label.
+        /// </summary>
+        public string StatusMessage => Resources.AccountNotConfigured;
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using Evrania.Services.Outlook.Assets;
+
+namespace Evrania.Services.Outlook.Extension.Server.Exceptions
+{
+    /// <summary>
+    /// The cloud connection could not be established. This is a plain ServiceAgentException, not a
+    /// sign-in error, and it does not implement INotifiedException.
+    /// </summary>
+    public class ServiceAgentCloudConnectionFailedException : ServiceAgentException
+    {
+        /// <summary>
+        /// Initializes a new instance of the ServiceAgentCloudConnectionFailedException class.
+        /// </summary>
+        public ServiceAgentCloudConnectionFailedException()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentCloudConnectionFailedException"/> class with a specified error
+        /// message.
+        /// </summary>
+        /// <param name="message">The message that describes the error.</param>
+        public ServiceAgentCloudConnectionFailedException(String message)
+            : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ServiceAgentCloudConnectionFailedException"/> class with a specified error
+        /// message and a reference to the inner exception that is the cause of this exception.
+        /// </summary>
+        /// <param name="message">The error message that explains the reason for the exception.</param>
+        /// <param name="inner">The exception that is the cause of the current exception. If the innerException parameter is not null, the current
+        /// exception is raised in a catch block that handles the inner exception.</param>
+        public ServiceAgentCloudConnectionFailedException(String message, Exception inner)
+            : base(message, inner)
+        {
+        }
+
+        /// <summary>
+        /// The display text is fixed, whatever message was passed to the constructor.
+        /// </summary>
+        public override string DisplayMessage => Resources.CouldNotConnectToTheCloud;
+    }
+}

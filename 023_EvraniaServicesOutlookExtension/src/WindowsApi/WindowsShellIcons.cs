@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Security;
+
+namespace Evrania.Services.Outlook.Extension.WindowsApi
+{
+	[SuppressUnmanagedCodeSecurity]
+	public sealed class WindowsShellIcons : IDisposable
+	{
+		public enum IconSize
+		{
+			Small,
+			Large
+		}
+
+		public struct SHFILEINFO
+		{
+			public IntPtr hIcon;
+
+			public IntPtr iIcon;
+
+			public uint dwAttributes;
+
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+			public string szDisplayName;
+
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+			public string szTypeName;
+		}
+
+		private const uint SHGFI_ICON = 256u;
+
+		private const uint SHGFI_LARGEICON = 0u;
+
+		private const uint SHGFI_SMALLICON = 1u;
+
+		private const uint SHGFI_USEFILEATTRIBUTES = 16u;
+
+		private readonly Dictionary<string, Icon> smallIconList;
+
+		private readonly Dictionary<string, Icon> largeIconList;
+
+		[DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
+		private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+		public WindowsShellIcons()
+		{
+			smallIconList = new Dictionary<string, Icon>();
+			largeIconList = new Dictionary<string, Icon>();
+		}
+
+		public Icon GetIcon(string extension, IconSize iconSize)
+		{
+			// "txt" becomes ".txt", while any string already holding a dot is left as is. Cache
+			// keys are these exact strings, so ".TXT" and ".txt" are stored separately.
+			if (!extension.Contains("."))
+			{
+				extension = "." + extension;
+			}
+			if (iconSize == IconSize.Small)
+			{
+				if (smallIconList.ContainsKey(extension))
+				{
+					return smallIconList[extension];
+				}
+				SHFILEINFO sHFILEINFO = default(SHFILEINFO);
+				// 273 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_SMALLICON (256 + 16 + 1).
+				// With USEFILEATTRIBUTES the shell answers from the extension alone, so no file
+				// with that name has to exist.
+				IntPtr intPtr = SHGetFileInfo(extension, 0u, ref sHFILEINFO, (uint)Marshal.SizeOf(sHFILEINFO), 273u);
+				if (intPtr == IntPtr.Zero)
+				{
+					// A failed lookup is not cached, so the next call for this extension asks the
+					// shell again.
+					return null;
+				}
+				Icon result = Icon.FromHandle(sHFILEINFO.hIcon);
+				smallIconList.Add(extension, result);
+				return result;
+			}
+			if (largeIconList.ContainsKey(extension))
+			{
+				return largeIconList[extension];
+			}
+			SHFILEINFO sHFILEINFO2 = default(SHFILEINFO);
+			// 272 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES with SHGFI_LARGEICON (256 + 16 + 0).
+			IntPtr intPtr2 = SHGetFileInfo(extension, 0u, ref sHFILEINFO2, (uint)Marshal.SizeOf(sHFILEINFO2), 272u);
+			if (intPtr2 == IntPtr.Zero)
+			{
+				return null;
+			}
+			Icon icon = Icon.FromHandle(sHFILEINFO2.hIcon);
+			largeIconList.Add(extension, icon);
+			return icon;
+		}
+
+		/// <summary>
+		/// Disposes every cached icon, so icons handed out by GetIcon stop being usable afterwards.
+		/// </summary>
+		public void Dispose()
+		{
+			if (smallIconList != null)
+			{
+				foreach (KeyValuePair<string, Icon> smallIcon in smallIconList)
+				{
+					smallIcon.Value.Dispose();
+				}
+			}
+			if (largeIconList == null)
+			{
+				return;
+			}
+			foreach (KeyValuePair<string, Icon> largeIcon in largeIconList)
+			{
+				largeIcon.Value.Dispose();
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Globalization;
+
+namespace Evrania.Services.Windows.Model
+{
+    /// <summary>
+    /// Holds a fixed en-US culture, so formatting does not depend on the machine's locale.
+    /// </summary>
+    internal static class G
+    {
+        public static readonly CultureInfo Cc = new CultureInfo("en-US");
+    }
+}
