@@ -53,5 +53,15 @@ namespace Evrania.Logging
         /// Log to console with colours for message types
         /// </summary>
         ManagedColoredConsole,
+
+        /// <summary>
+        /// Rolling file log (the service's name for File)
+        /// </summary>
+        FileRoller = File,
+
+        /// <summary>
+        /// The add-in's log: traced to the debug output (the add-in's name for Trace)
+        /// </summary>
+        NLog = Trace,
     }
 }

@@ -27,5 +27,10 @@ namespace Evrania.Logging.Model
         /// Uses a legacy Evrania log format, with extra custom attributes
         /// </summary>
         LegacyExtra,
+
+        /// <summary>
+        /// Legacy format with the user name as its extra attribute (see LogExtensions.AddExtraParameter)
+        /// </summary>
+        WithUserName = LegacyExtra,
     }
 }

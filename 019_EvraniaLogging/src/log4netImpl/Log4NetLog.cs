@@ -79,6 +79,59 @@ namespace Evrania.Logging.log4netImpl
             }
         }
 
+        public void Debug(string format, params object[] args)
+        {
+            if (_log.IsDebugEnabled)
+                SmartLog(_log.Debug, m => _log.Debug(m), format, args);
+        }
+
+        public void Error(string format, params object[] args)
+        {
+            if (_log.IsErrorEnabled)
+                SmartLog(_log.Error, m => _log.Error(m), format, args);
+        }
+
+        public void Fatal(string format, params object[] args)
+        {
+            if (_log.IsFatalEnabled)
+                SmartLog(_log.Fatal, m => _log.Fatal(m), format, args);
+        }
+
+        public void Info(string format, params object[] args)
+        {
+            if (_log.IsInfoEnabled)
+                SmartLog(_log.Info, m => _log.Info(m), format, args);
+        }
+
+        public void Warn(string format, params object[] args)
+        {
+            if (_log.IsWarnEnabled)
+                SmartLog(_log.Warn, m => _log.Warn(m), format, args);
+        }
+
+        public void Log(LogLevel level, string format, params object[] args)
+        {
+            switch (level)
+            {
+                case LogLevel.All:
+                case LogLevel.Debug:
+                    Debug(format, args);
+                    break;
+                case LogLevel.Error:
+                    Error(format, args);
+                    break;
+                case LogLevel.Fatal:
+                    Fatal(format, args);
+                    break;
+                case LogLevel.Info:
+                    Info(format, args);
+                    break;
+                case LogLevel.Warn:
+                    Warn(format, args);
+                    break;
+            }
+        }
+
         public bool IsDebugEnabled
         {
             
