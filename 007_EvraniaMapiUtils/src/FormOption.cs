@@ -12,6 +12,12 @@ namespace Evrania.Mapi.Utils
 
         ePersonal = 2,
 
-        eFolder = 3
+        eFolder = 3,
+
+        /// <summary>
+        /// The option the form server installer (023) passes; no value of its own is known, so it
+        /// leaves the choice of form registry to the library, as eDefault does.
+        /// </summary>
+        FORM_SERVER_OPTION_LENIENT = eDefault
     }
 }

@@ -19,7 +19,11 @@ namespace Evrania.Mapi.Stubbing.Model {
         /// would shift them.
         /// </summary>
         PlainText,
-        Html
+        Html,
+        /// <summary>
+        /// The name the stub session (027) uses for PlainText.
+        /// </summary>
+        Text = PlainText
     }
 
     /// <summary>
