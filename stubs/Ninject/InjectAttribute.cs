@@ -1,0 +1,11 @@
+// Stand-in for Ninject 3's [Inject] attribute (Ninject): marks the constructor to use, and the properties
+// and methods the kernel fills or calls after construction (027 Mssql/MysqlVersionedPersistence.Init).
+namespace Ninject
+{
+    using System;
+
+    [AttributeUsage(AttributeTargets.Constructor | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public class InjectAttribute : Attribute
+    {
+    }
+}
