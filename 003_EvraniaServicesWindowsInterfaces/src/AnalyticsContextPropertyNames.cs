@@ -8,6 +8,9 @@ namespace Evrania.Services.Windows.Interfaces.Data
         Ip,
         UserAgent,
         Title,
-        Url
+        Url,
+        // Names the callers in the other parts use.
+        EventTitle,
+        Outlook
     }
 }

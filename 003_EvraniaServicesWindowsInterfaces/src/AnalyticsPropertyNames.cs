@@ -8,6 +8,8 @@ namespace Evrania.Services.Windows.Interfaces.Data
         OutlookVersion,
         WindowsVersion,
         Title,
-        Language
+        Language,
+        // Names the callers in the other parts use.
+        EventTitle
     }
 }

@@ -5,6 +5,9 @@ namespace Evrania.Services.Windows.Interfaces.Data
         Adcon,
         Default,
         Dark,
-        Light
+        Light,
+        // Names the callers in the other parts use.
+        None,
+        Office2013LightGray
     }
 }

@@ -4,6 +4,9 @@ namespace Evrania.Services.Windows.Interfaces.Data
     {
         User,
         Soft,
-        Admin
+        Admin,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Mailbox,
+        Administrator = Admin
     }
 }

@@ -5,6 +5,17 @@ namespace Evrania.Services.Windows.Interfaces.Data
         Idle,
         Running,
         Postduplication,
-        PostduplicationAfterRestart
+        PostduplicationAfterRestart,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Starting,
+        Mailbox,
+        WaitingForService,
+        HasService,
+        None = Idle,
+        Inactive = Idle,
+        Continuity = Running,
+        Active = Running,
+        PostDuplication = Postduplication,
+        PostduplicationInSession = Postduplication
     }
 }

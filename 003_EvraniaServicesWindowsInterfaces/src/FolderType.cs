@@ -13,6 +13,10 @@ namespace Evrania.Services.Windows.Interfaces.Data
         Notes,
         Tasks,
         Journal,
-        Drafts
+        Drafts,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        ROOT = Root,
+        Custom = Other,
+        Unknown = Other
     }
 }

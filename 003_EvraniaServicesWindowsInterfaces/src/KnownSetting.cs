@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Evrania.Logging;
-using Evrania.Services.Windows.Interfaces.Url;
 
 namespace Evrania.Services.Windows.Interfaces.Data
 {

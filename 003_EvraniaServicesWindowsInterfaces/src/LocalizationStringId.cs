@@ -34,6 +34,10 @@ namespace Evrania.Services.Windows.Interfaces.Data
         /// |Default    |Not all credentials were supplied and Evrania could not determine how to authenticate you based on those provided.|
         /// |english    |Not all credentials were supplied and Evrania could not determine how to authenticate you based on those provided.|
         /// </summary>
-        AuthState_SomeCredentialsWereNotSupplied
+        AuthState_SomeCredentialsWereNotSupplied,
+
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        AuthenticationWarning_LoginMethodChanged,
+        None = Default
     }
 }

@@ -4,6 +4,8 @@ namespace Evrania.Services.Windows.Interfaces.Data
     {
         Unknown,
         Archived,
-        Active
+        Active,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        None = Unknown
     }
 }

@@ -5,6 +5,8 @@ namespace Evrania.Services.Windows.Interfaces.Data
         NoRoute,
         Internal,
         Inbound,
-        Outbound
+        Outbound,
+        // Names the callers in the other parts use.
+        All
     }
 }

@@ -43,6 +43,18 @@ namespace Evrania.Services.Windows.Interfaces.Data
         /// <summary>
         /// Notification with app's version
         /// </summary>
-        AppVersionInfoNotification
+        AppVersionInfoNotification,
+
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        OnHoldItemsChanged,
+        LargeFileSend = LfsNotification,
+        LfsEvent = LfsNotification,
+        LfsMessage = LfsNotification,
+        NewUpdateAvailable = NewUpdateAvailableNotification,
+        NewUpdateDownloadProgress = InstallerDownloadProgressNotification,
+        AppVersionsInfo = AppVersionInfoNotification,
+        Message = AppVersionInfoNotification,
+        NewOnHoldItems = PersonalOnHoldItemsNotification,
+        HasOnHoldItems = PersonalOnHoldItemsNotification
     }
 }

@@ -3,6 +3,8 @@ namespace Evrania.Services.Windows.Interfaces.Data
     public enum OptionScope
     {
         Session,
-        Padea
+        Padea,
+        // Names the callers in the other parts use.
+        User
     }
 }

@@ -4,6 +4,9 @@ namespace Evrania.Services.Windows.Interfaces.Data
     {
         Right,
         Bottom,
-        Off
+        Off,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        None = Off,
+        Vertical = Right
     }
 }

@@ -4,6 +4,11 @@ namespace Evrania.Services.Windows.Interfaces.Data
     {
         NoProxy,
         System,
-        Custom
+        Custom,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        None = NoProxy,
+        Direct = NoProxy,
+        Default = System,
+        Manual = Custom
     }
 }

@@ -4,7 +4,14 @@ namespace Evrania.Services.Windows.Interfaces.Data
     {
         Ok,
         AddTrustedSenderBlocked,
-        AddTrustedInvalidParameter
+        AddTrustedInvalidParameter,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Error,
+        AlreadyAddedBySomeoneElse,
+        OtherSingleItemFailure,
+        Success = Ok,
+        SenderBlocked = AddTrustedSenderBlocked,
+        SenderInvalid = AddTrustedInvalidParameter
     }
 
 }

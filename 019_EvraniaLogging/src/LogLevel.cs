@@ -12,5 +12,11 @@ namespace Evrania.Logging
         Fatal,
         Info,
         Warn,
+
+        // The customisation tool's names for the same levels
+        NONE = None,
+        ERROR = Error,
+        INFO = Info,
+        DEBUG = Debug,
     }
 }

@@ -186,6 +186,28 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveFolders
         /// Sort by number of attachments desc.
         /// </summary>
         [EnumMember(Value = "ATTACHMENTS_DESC")]
-        ATTACHMENTS_DESC
+        ATTACHMENTS_DESC,
+
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        [EnumMember(Value = "SEND_DATE_ASC")]
+        SendDateAscending,
+
+        [EnumMember(Value = "SEND_DATE_DESC")]
+        SendDateDescending,
+
+        [EnumMember(Value = "RECEIVED_DATE")]
+        ReceivedDate,
+
+        [EnumMember(Value = "SENT_DATE")]
+        SentDate,
+
+        ReceivedDateAscending = DATE_ASC,
+        ReceivedDateDescending = DATE_DESC,
+        SubjectAscending = SUBJECT_ASC,
+        SubjectDescending = SUBJECT_DESC,
+        FromEmailAscending = FROM_ADDRESS_ASC,
+        FromEmailDescending = FROM_ADDRESS_DESC,
+        SizeAscending = SIZE_ASC,
+        SizeDescending = SIZE_DESC
     }
 }

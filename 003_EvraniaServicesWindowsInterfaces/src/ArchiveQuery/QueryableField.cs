@@ -49,5 +49,13 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         Routing,
         [EnumMember, XmlEnum(Name = "isccm")]
         IsCcm,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        [EnumMember, XmlEnum(Name = "content")]
+        Content,
+        MsgId = EvraniaMessageId,
+        AttachmentNames = AttachmentName,
+        AttachmentExtensions = AttachmentExtension,
+        Attachments = HasAttachments,
+        Body = MessageBody
     }
 }

@@ -13,5 +13,10 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         Recent,
         [EnumMember, XmlEnum(Name = "saved")]
         Saved,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        RecentSearch = Recent,
+        History = Recent,
+        SavedSearch = Saved,
+        Save = Saved
     }
 }

@@ -23,5 +23,8 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         FromSubject,
         [EnumMember, XmlEnum(Name = "unknown")]
         Unknown,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        BasicSearch = Basic,
+        StandardSearch = Standard
     }
 }

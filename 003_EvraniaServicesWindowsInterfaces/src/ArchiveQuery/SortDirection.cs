@@ -13,5 +13,8 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         Asc,
         [EnumMember, XmlEnum(Name = "desc")]
         Desc,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Ascending = Asc,
+        Descending = Desc
     }
 }

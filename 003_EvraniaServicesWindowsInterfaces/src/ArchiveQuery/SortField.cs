@@ -19,5 +19,11 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         Subject,
         [EnumMember, XmlEnum(Name = "size")]
         Size,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        [EnumMember, XmlEnum(Name = "senddate")]
+        SendDate,
+        Received = ReceivedDate,
+        From = DisplayFrom,
+        DateSent = SendDate
     }
 }

@@ -12,6 +12,9 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         [EnumMember, XmlEnum(Name = "is")]
         Is,
         [EnumMember, XmlEnum(Name = "is-not")]
-        IsNot
+        IsNot,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Posit = Is,
+        Remove = IsNot
     }
 }

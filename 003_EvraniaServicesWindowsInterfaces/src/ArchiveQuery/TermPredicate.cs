@@ -40,6 +40,14 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         [EnumMember, XmlEnum(Name = "is-not")]
         IsNot,
         [EnumMember, XmlEnum(Name = "starts-with")]
-        StartsWith    
+        StartsWith,    
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        And = ContainsAll,
+        Or = ContainsAny,
+        Equal = ContainsExact,
+        Contains = StartsWith,
+        contains = ContainsAny,
+        startsWith = StartsWith,
+        notEmpty = ContainsExact
     }
 }

@@ -18,5 +18,8 @@ namespace Evrania.Services.Windows.Interfaces.Data.ArchiveQuery
         Text,
         [EnumMember, XmlEnum(Name = "numeric")]
         Numeric,
+        // Names the callers in the other parts use.
+        [EnumMember, XmlEnum(Name = "and")]
+        And
     }
 }

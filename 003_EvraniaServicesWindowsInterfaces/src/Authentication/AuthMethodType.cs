@@ -14,6 +14,32 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         /// </summary>
         BasicAd = 1, // Credential will be passed to configured AD for authentication.
         Integrated = 2, // Authentication will go through cloud authenticator that will enforce policies.
-        SingleSignOn = 3
+        SingleSignOn = 3,
+
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Azure,
+        OAuth2,
+        Password,
+        ManualLogin,
+        ManuallyEnteredUsernamePassword,
+        CredentialOutlook,
+        CredentialSecureMessagingPortal,
+        Federation,
+        Unknown = None,
+        Cloud = BasicCloud,
+        PasswordCloud = BasicCloud,
+        Normal = BasicCloud,
+        Evrania = BasicCloud,
+        ActiveDirectory = BasicAd,
+        Domain = BasicAd,
+        ClientCertificate = BasicAd,
+        IntegratedWindows = Integrated,
+        IntegratedWindowsAuthentication = Integrated,
+        IntegratedAuthentication = Integrated,
+        Sso = SingleSignOn,
+        Saml = SingleSignOn,
+        SsoIdpIntegration = SingleSignOn,
+        MsdSso = SingleSignOn,
+        IntegratedSso = SingleSignOn
     }
 }

@@ -8,6 +8,24 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         AuthenticationStateChanged = 0, // Authentication State has been changed, check AuthenticationState to see new value.
         CloudConnectionChanged, // cloud is online or offline, check isOffline to see new value.
         ClientDisconnected, // client cannot be reached, check isOffline to see new value (it's almost always true).
-        ClientConnectionRestored // client connection has been restored.
+        ClientConnectionRestored, // client connection has been restored.
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        ConnectionEstablished,
+        ConnectionAttemptCompleted,
+        RecoveringFromError,
+        RecoveryComplete,
+        Unavailable,
+        AuthStateChanged = AuthenticationStateChanged,
+        AuthenticationChange = AuthenticationStateChanged,
+        CloudAvailabilityChange = CloudConnectionChanged,
+        ConnectivityChanged = CloudConnectionChanged,
+        McOnlineStatusChanged = CloudConnectionChanged,
+        MailOnlineChanged = CloudConnectionChanged,
+        ConnectionAvailability = CloudConnectionChanged,
+        ServiceStatus = CloudConnectionChanged,
+        Disconnected = ClientDisconnected,
+        ServiceOffline = ClientDisconnected,
+        ConnectionRestored = ClientConnectionRestored,
+        ServiceOnline = ClientConnectionRestored
     }
 }

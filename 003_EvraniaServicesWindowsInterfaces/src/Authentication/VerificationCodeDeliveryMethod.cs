@@ -13,6 +13,8 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         [EnumMember] Email,
         [EnumMember] Sms,
         [EnumMember] Prompt,
-        [EnumMember] Auto
+        [EnumMember] Auto,
+        // Names the callers in the other parts use.
+        [EnumMember] Unavailable
     }
 }

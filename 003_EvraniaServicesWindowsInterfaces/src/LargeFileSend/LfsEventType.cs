@@ -17,6 +17,33 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend
         /// so they should not be expected to be raised.
         /// </summary>
         MessageDeleted /* not supported (msging doesn't always have a source), obsoleted in rework from original impl. */,
-        MessageQueued /* not supported (msging doesn't always have a source), obsoleted in rework from original impl. */
+        MessageQueued, /* not supported (msging doesn't always have a source), obsoleted in rework from original impl. */
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Pending,
+        Saved,
+        Conflict,
+        Downloading,
+        Stopped,
+        FailedToReadFile,
+        FileTooLargeException,
+        FileTooSmallException,
+        FailedToCancel,
+        Starting = SendStarted,
+        Sending = SendStarted,
+        Completed = SendCompleted,
+        Sent = SendCompleted,
+        UploadComplete = SendCompleted,
+        Failed = SendFailed,
+        Error = SendFailed,
+        UploadFailed = SendFailed,
+        Cancelled = SendCancelled,
+        Canceled = SendCancelled,
+        Progress = SendProgressUpdated,
+        UploadProgress = SendProgressUpdated,
+        Uploading = SendProgressUpdated,
+        Deleted = MessageDeleted,
+        ItemDeleted = MessageDeleted,
+        LargeFileSendDeleted = MessageDeleted,
+        Queued = MessageQueued
     }
 }

@@ -18,7 +18,16 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend
         /// </summary>
         Sent = 6,
         Failed = -1,
-        Cancelled = -2
+        Cancelled = -2,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Ready = 7,
+        Canceled = Cancelled,
+        Completed = Sent,
+        Pending = Created,
+        Processing = Uploading,
+        ClientUploading = Uploading,
+        ServerTransferring = Sending,
+        ServerFinishing = Committing
     }
 }
 /* 

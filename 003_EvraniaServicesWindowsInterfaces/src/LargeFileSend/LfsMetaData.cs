@@ -11,7 +11,18 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend {
     public enum FileShareMode {
       LfsOnly = 1,
       LfrOnly = 2,
-      LfsAndLfr = 3
+      LfsAndLfr = 3,
+      // Names the callers in the other parts use; "A = B" names the existing value B.
+      LinkedAttachments = 4,
+      TransferExpire = 8,
+      Send = LfsOnly,
+      Request = LfrOnly,
+      SendAndRequest = LfsAndLfr,
+      Both = LfsAndLfr,
+      DownloadOnly = LfsOnly,
+      ReceiveOnly = LfrOnly,
+      ReceiveAndDownload = LfsAndLfr,
+      NewLink = LfrOnly
     };
 
     [DataMember]

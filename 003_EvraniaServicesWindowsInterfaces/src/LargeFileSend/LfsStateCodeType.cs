@@ -24,6 +24,10 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend
         /// <summary>
         /// Something bad happened and we don't know what it is as our uploader would need to support understanding an arbitrary exception.
         /// </summary>
-        Exception
+        Exception,
+        // Names the callers in the other parts use.
+        ChunkCommunicationError,
+        ChunkGeneralError,
+        SoapClientError
     }
 }

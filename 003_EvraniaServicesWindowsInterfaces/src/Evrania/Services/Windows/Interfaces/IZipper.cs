@@ -31,7 +31,13 @@ namespace Evrania.Services.Windows.Interfaces
         /// <summary>
         /// Prediction by Partial Match
         /// </summary>
-        PPM = 5
+        PPM = 5,
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        bzip2 = 6,
+        Deflate = Deflated,
+        lzma = LZMA,
+        PPMd = PPM,
+        None = Stored
     }
 
     /// <summary>
@@ -54,7 +60,10 @@ namespace Evrania.Services.Windows.Interfaces
         /// <summary>
         /// compression level highest
         /// </summary>
-        Highest = 3 
+        Highest = 3, 
+        // Names the callers in the other parts use; "A = B" names the existing value B.
+        Best = Highest,
+        Fast = Lowest
     }
 
     /// <summary>

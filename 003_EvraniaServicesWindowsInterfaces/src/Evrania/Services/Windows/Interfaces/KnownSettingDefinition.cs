@@ -1,6 +1,6 @@
 using System;
 
-namespace Evrania.Services.Windows.Interfaces
+namespace Evrania.Services.Windows.Interfaces.Data
 {
     /// <summary>
     /// Known Setting definition is a meta object representing a valid setting in the system.

@@ -48,6 +48,30 @@ namespace Evrania.Services.Windows.Interfaces.Faults
             ThreadAbortedByLfsPause,    // This thread was aborted by user pressing "Pause/"Stop" button in LFS UI.
             BadPassword,
             InvalidSearchXml,
+            // Names the callers in the other parts use; "A = B" names the existing value B.
+            Forbidden,
+            ClientConnectionTimeout,
+            CommunicationError,
+            GeneralError,
+            Generic,
+            IllegalStateError,
+            MessagePastDate,
+            NotEnoughPermissions,
+            NotFoundInStorage,
+            PasswordPolicyError,
+            ServiceMessageExceptionFault,
+            INVALID_UPLOADID,
+            NO_PENDING_UPLOAD,
+            MuseSearchCriticalFault,
+            CriticalFault = CriticalFailure,
+            Expired = DataExpired,
+            NotFound = DataNotFound,
+            NotFoundError = DataNotFound,
+            MissingPassword = BadPassword,
+            InvalidSearchCriteria = InvalidSearchXml,
+            UserCancelled = ThreadAbortedByLfsCancel,
+            AuthenticationError = NotAuthorized,
+            NoNetwork = ServiceOffline
         }
     }
 }

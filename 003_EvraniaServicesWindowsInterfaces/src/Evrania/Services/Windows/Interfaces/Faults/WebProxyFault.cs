@@ -25,6 +25,14 @@ namespace Evrania.Services.Windows.Interfaces.Faults
             AuthenticationFailure,  // WebException? (Unauthorized (401))
 
             TrustFailure,           // WebExeption: ssl
+
+            // Names the callers in the other parts use; "A = B" names the existing value B.
+            CannotConnect = ConnectionFailure,
+            ConnectionTimedOut = ConnectionTimeout,
+            NameResolutionFailed = NameResolutionFailure,
+            AuthenticationFailed = AuthenticationFailure,
+            None = Unknown,
+            GenericError = Unknown
         }
 
         [DataMember]
