@@ -43,7 +43,7 @@ namespace System.Collections.Specialized
         /// <param name="coll">NameValueCollection instance.</param>
         /// <param name="caseSensitive">True for case sensitive; otherwise, false for porcess keys in a non case sensitive way.</param>
         /// <returns>A new Dictionary object.</returns>
-        public static Dictionary<string, string> ToDictionary(this NameValueCollection coll, bool caseSensitive)
+        public static Dictionary<string, string> ToDictionary(this NameValueCollection coll, bool caseSensitive = false)
         {
             // Null input gives null.
             if (coll == null)

@@ -71,7 +71,7 @@ namespace Evrania.Services.Windows.Common
             }
         }
 
-        internal static string Protect(string text)
+        internal static string Protect(this string text)
         {
             if (string.IsNullOrEmpty(text))
             {
@@ -120,7 +120,7 @@ namespace Evrania.Services.Windows.Common
             }
         }
 
-        internal static string Unprotect(string text)
+        internal static string Unprotect(this string text)
         {
             if (string.IsNullOrEmpty(text))
             {

@@ -9,10 +9,10 @@ namespace Evrania.Services.Windows.Interfaces
     public static class EndpointNameGenerator
     {
         private const string BaseUri = @"net.pipe://localhost/Pipe/MSD/";
-        public static string GenerateEndpointAddress<TEndpointIntefaceType>(bool isUserProcess)
+        public static string GenerateEndpointAddress<TEndpointIntefaceType>(bool secureMode)
         {
             string typeName = typeof(TEndpointIntefaceType).Name;
-            string result = isUserProcess
+            string result = secureMode
                 ? string.Format("{0}{1}-RDP{2}", BaseUri, typeName, Process.GetCurrentProcess().SessionId)
                 : string.Format("{0}{1}", BaseUri, typeName);
             return result;

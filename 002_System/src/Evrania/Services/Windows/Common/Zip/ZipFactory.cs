@@ -10,7 +10,7 @@ using Xceed.Zip;
 namespace Evrania.Services.Windows.Common.Zip
 {
     /// <summary>
-    /// Chooses between two zip back ends behind IZipper; callers pick a ZipType and get a zipper
+    /// Chooses between the zip back ends behind IZipper; callers pick a ZipType and get a zipper
     /// for a file path or a stream.
     /// </summary>
     public class ZipFactory
@@ -18,7 +18,12 @@ namespace Evrania.Services.Windows.Common.Zip
         public enum ZipType
         {
             ZipPack,
-            Xceed
+            Xceed,
+            SharpZip,
+            // The callers' names for the packaging back end
+            Default = ZipPack,
+            MemoryStream = ZipPack,
+            Native = ZipPack
         }
 
         /// <summary>
@@ -33,6 +38,8 @@ namespace Evrania.Services.Windows.Common.Zip
                     return ZipPack.OpenArchive(zipFilename, overwrite);
                 case ZipType.Xceed:
                     return XceedPack.OpenArchive(zipFilename, overwrite);
+                case ZipType.SharpZip:
+                    return SharpZipPack.OpenArchive(zipFilename, overwrite);
                 default:
                     throw new System.ArgumentException("Unknown ZipType: " + zipType);
             }
@@ -49,20 +56,23 @@ namespace Evrania.Services.Windows.Common.Zip
                     return ZipPack.OpenArchive(zipStream);
                 case ZipType.Xceed:
                     return XceedPack.OpenArchive(zipStream);
+                case ZipType.SharpZip:
+                    return SharpZipPack.OpenArchive(zipStream);
                 default:
                     throw new System.ArgumentException("Unknown ZipType: " + zipType);
             }
         }
 
         /// <summary>
-        /// ZipPack uses the built-in packaging API, so it needs no license and is always reported
-        /// as licensed.
+        /// ZipPack uses the built-in packaging API and SharpZip an open library, so they need no
+        /// license and are always reported as licensed.
         /// </summary>
         public static bool IsLicensed(ZipType zipType)
         {
             switch (zipType)
             {
                 case ZipType.ZipPack:
+                case ZipType.SharpZip:
                     return true;
                 case ZipType.Xceed:
                     return XceedPack.IsLicensed;
@@ -370,10 +380,10 @@ namespace Evrania.Services.Windows.Common.Zip
             private readonly string _zipFilename;
             private readonly System.IO.Stream _zipStream;
             /// <summary>
-            /// Relative prefix turned into a part URI by PackUriHelper; its length is also used to
-            /// strip names in GetEntryIds.
+            /// Prefix that makes a file name a part URI (PackUriHelper leaves it as it is on every
+            /// runtime); its length is also used to strip names in GetEntryIds.
             /// </summary>
-            private const string FilePartPrefix = ".\\";
+            private const string FilePartPrefix = "/";
             private System.IO.Packaging.CompressionOption _compressionLevel;
 
             private ZipPack()
@@ -558,7 +568,7 @@ namespace Evrania.Services.Windows.Common.Zip
             /// </summary>
             private static System.Uri GetZipPartId(string filename) // returns the zip mini filename
             {
-                string relativeUrl = FilePartPrefix + System.IO.Path.GetFileName(filename); // ".\\filename"
+                string relativeUrl = FilePartPrefix + System.IO.Path.GetFileName(filename); // "/filename"
                 return System.IO.Packaging.PackUriHelper.CreatePartUri(new System.Uri(relativeUrl, System.UriKind.Relative));
             }
 
@@ -591,9 +601,8 @@ namespace Evrania.Services.Windows.Common.Zip
                 using (System.IO.Packaging.Package package = OpenPackage())
                 {
                     IEnumerable<System.IO.Packaging.PackagePart> files = package.GetParts();                   
-                    // Removes one character less than the prefix length, only the leading "/" of a
-                    // part URI, so "/b.txt" becomes "b.txt".
-                    return files.Select(part => part.Uri.OriginalString.Remove(0, FilePartPrefix.Length - 1)).ToList();
+                    // Removes the prefix, the leading "/" of a part URI, so "/b.txt" becomes "b.txt".
+                    return files.Select(part => part.Uri.OriginalString.Remove(0, FilePartPrefix.Length)).ToList();
                 }
             }
 
@@ -627,6 +636,241 @@ namespace Evrania.Services.Windows.Common.Zip
             public System.IO.Stream ZipStream
             {
                 get { return _zipStream; }
+            }
+        }
+
+        /// <summary>
+        /// Zipper over SharpZipLib; it reads any zip file, also those without the packaging content
+        /// types ZipPack needs. Each call opens and closes the archive, as ZipPack does.
+        /// </summary>
+        private class SharpZipPack : IZipper
+        {
+            static readonly Evrania.Logging.ILog _log = LogFactory.GetLogger<SharpZipPack>();
+
+            private readonly string _zipFilename;
+            private readonly System.IO.Stream _zipStream;
+
+            private SharpZipPack()
+            {
+                CompressionMethod = ZipperCompressionMethod.Deflate;
+                CompressionLevel = ZipperCompressionLevel.Normal;
+            }
+
+            private SharpZipPack(string zipFilename, bool overwrite)
+                : this()
+            {
+                if (string.IsNullOrEmpty(zipFilename))
+                    throw new System.ArgumentException("zipFilename cannot be null or empty");
+
+                _zipFilename = zipFilename;
+                if (overwrite && System.IO.File.Exists(_zipFilename))
+                    System.IO.File.Delete(_zipFilename);
+            }
+
+            private SharpZipPack(System.IO.Stream zipStream)
+                : this()
+            {
+                _zipStream = zipStream ?? new System.IO.MemoryStream();
+            }
+
+            public static IZipper OpenArchive(string zipFilename, bool overwrite = true)
+            {
+                return new SharpZipPack(zipFilename, overwrite);
+            }
+
+            public static IZipper OpenArchive(System.IO.Stream zipStream = null)
+            {
+                return new SharpZipPack(zipStream);
+            }
+
+            public string Password { get; set; }
+
+            public ZipperCompressionMethod CompressionMethod { get; set; }
+
+            public ZipperCompressionLevel CompressionLevel { get; set; }
+
+            /// <summary>
+            /// Opens the archive; with create set, a missing or empty one is made new, otherwise
+            /// null is returned for it.
+            /// </summary>
+            private ICSharpCode.SharpZipLib.Zip.ZipFile OpenZip(bool create)
+            {
+                ICSharpCode.SharpZipLib.Zip.ZipFile zip;
+                if (_zipFilename != null)
+                {
+                    if (System.IO.File.Exists(_zipFilename))
+                        zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(_zipFilename);
+                    else if (create)
+                        zip = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(_zipFilename);
+                    else
+                        return null;
+                }
+                else if (_zipStream.Length > 0)
+                {
+                    _zipStream.Position = 0;
+                    zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(_zipStream, true);
+                }
+                else if (create)
+                {
+                    zip = ICSharpCode.SharpZipLib.Zip.ZipFile.Create(_zipStream);
+                    zip.IsStreamOwner = false;
+                }
+                else
+                    return null;
+
+                if (!string.IsNullOrEmpty(Password))
+                    zip.Password = Password;
+                return zip;
+            }
+
+            public bool AddEntry(string contentFile)
+            {
+                if (string.IsNullOrEmpty(contentFile) || !System.IO.File.Exists(contentFile))
+                    return false;
+
+                try
+                {
+                    using (System.IO.FileStream fileStream = new System.IO.FileStream(contentFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+                        return AddEntry(System.IO.Path.GetFileName(contentFile), fileStream);
+                }
+                catch (System.Exception e)
+                {
+                    if (_log.IsErrorEnabled)
+                        _log.Error("SHARPZIP: Unable to add file {0} to the zip archive", contentFile, e);
+                }
+
+                return false;
+            }
+
+            public bool AddEntry(string entryId, string content)
+            {
+                if (string.IsNullOrEmpty(entryId))
+                    return false;
+
+                using (System.IO.MemoryStream memStream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(content)))
+                    return AddEntry(entryId, memStream);
+            }
+
+            /// <summary>
+            /// A stream archive is updated in place; a file archive is rewritten through a temporary
+            /// file. An entry of the same name is replaced.
+            /// </summary>
+            public bool AddEntry(string entryId, System.IO.Stream content)
+            {
+                if (string.IsNullOrEmpty(entryId))
+                    return false;
+
+                try
+                {
+                    using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = OpenZip(true))
+                    {
+                        if (_zipFilename == null)
+                            zip.BeginUpdate(new ICSharpCode.SharpZipLib.Zip.MemoryArchiveStorage(ICSharpCode.SharpZipLib.Zip.FileUpdateMode.Direct));
+                        else
+                            zip.BeginUpdate();
+
+                        zip.Add(new EntrySource(content), System.IO.Path.GetFileName(entryId), GetMethod());
+                        zip.CommitUpdate();
+                    }
+
+                    return true;
+                }
+                catch (System.Exception e)
+                {
+                    if (_log.IsErrorEnabled)
+                        _log.Error("SHARPZIP: Unable to add Stream content to the zip archive.  Entry id = {0}", entryId, e);
+                }
+
+                return false;
+            }
+
+            /// <summary>
+            /// Only stored and deflated entries are written; the other methods deflate.
+            /// </summary>
+            private ICSharpCode.SharpZipLib.Zip.CompressionMethod GetMethod()
+            {
+                return CompressionMethod == ZipperCompressionMethod.None || CompressionLevel == ZipperCompressionLevel.None
+                    ? ICSharpCode.SharpZipLib.Zip.CompressionMethod.Stored
+                    : ICSharpCode.SharpZipLib.Zip.CompressionMethod.Deflated;
+            }
+
+            /// <summary>
+            /// The entry is copied into memory, so the stream outlives the closed archive. A missing
+            /// entry, a wrong password or a broken archive give null.
+            /// </summary>
+            public System.IO.Stream GetEntry(string entryId)
+            {
+                if (string.IsNullOrEmpty(entryId))
+                    return null;
+
+                try
+                {
+                    using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = OpenZip(false))
+                    {
+                        ICSharpCode.SharpZipLib.Zip.ZipEntry entry = zip?.GetEntry(System.IO.Path.GetFileName(entryId));
+                        if (entry == null)
+                            return null;
+
+                        using (System.IO.Stream fileInZip = zip.GetInputStream(entry))
+                        {
+                            System.IO.MemoryStream memStream = new System.IO.MemoryStream();
+                            fileInZip.CopyTo(memStream);
+                            memStream.Position = 0;
+                            return memStream;
+                        }
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    if (_log.IsErrorEnabled)
+                        _log.Error("SHARPZIP: Unable to read entry {0} from the zip archive", entryId, e);
+                }
+
+                return null;
+            }
+
+            public IEnumerable<string> GetEntryIds()
+            {
+                using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = OpenZip(false))
+                {
+                    if (zip == null)
+                        return new List<string>();
+
+                    return zip.Cast<ICSharpCode.SharpZipLib.Zip.ZipEntry>().Where(entry => entry.IsFile).Select(entry => entry.Name).ToList();
+                }
+            }
+
+            public long EntryCount
+            {
+                get { return GetEntryIds().Count(); }
+            }
+
+            public string ZipFile
+            {
+                get { return _zipFilename; }
+            }
+
+            public System.IO.Stream ZipStream
+            {
+                get { return _zipStream; }
+            }
+
+            /// <summary>
+            /// Hands the content stream to SharpZipLib when the update is committed.
+            /// </summary>
+            private class EntrySource : ICSharpCode.SharpZipLib.Zip.IStaticDataSource
+            {
+                private readonly System.IO.Stream _content;
+
+                public EntrySource(System.IO.Stream content)
+                {
+                    _content = content;
+                }
+
+                public System.IO.Stream GetSource()
+                {
+                    return _content;
+                }
             }
         }
     }
