@@ -6,7 +6,7 @@ using AddinExpress.MSO;
 using AddinExpress.OL;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AddinExpress.MSO;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Word;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.AddIn.Common;

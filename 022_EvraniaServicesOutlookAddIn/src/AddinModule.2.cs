@@ -46,7 +46,7 @@ using Evrania.Services.Outlook.Framework.EventArguments;
 using Evrania.Services.Outlook.AddIn.RibbonButtonBehaviours;
 using System.Security.Cryptography;
 using IAsyncResult = System.IAsyncResult;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 #pragma warning disable 218
 
 

@@ -25,7 +25,7 @@ using Evrania.Mapi.Forms;
 using Evrania.Mapi.Utils;
 using System.ServiceModel;
 using Evrania.Services.Outlook.UI.Core;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Outlook.Extension.Gateway;
 using Evrania.Services.Outlook.Extension.Mapi;

@@ -5,7 +5,7 @@ using AddinExpress.MSO;
 using AddinExpress.OL;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Mapi.Forms;
 using Evrania.Mapi.Utils;

@@ -19,7 +19,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.ArchiveFolder
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Evrania.Services.Windows.Interfaces.Data;
     using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;
 

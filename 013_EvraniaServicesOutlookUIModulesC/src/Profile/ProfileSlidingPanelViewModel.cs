@@ -11,7 +11,7 @@ using Evrania.Services.Windows.Interfaces.Data;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension;
 

@@ -13,7 +13,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.Regions;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
     using Evrania.Services.Outlook.Extension;
     using Evrania.Logging;
     using Evrania.Services.Outlook.Extension.Help;

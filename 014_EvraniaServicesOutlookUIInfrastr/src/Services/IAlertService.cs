@@ -1,5 +1,5 @@
 using Microsoft.Practices.Prism.PubSubEvents;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;

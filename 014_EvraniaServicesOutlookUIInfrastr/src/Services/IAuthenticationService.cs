@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Assets.Helpers;
 using Evrania.Services.Outlook.Extension.Server;

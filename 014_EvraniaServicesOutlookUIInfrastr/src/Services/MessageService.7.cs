@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging.Managed;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Archive;

@@ -8,7 +8,7 @@ using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
 using Microsoft.Practices.Prism;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System.Windows;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services

@@ -2,7 +2,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.ArchiveSearch;

@@ -1,6 +1,6 @@
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Banners;
 using Evrania.Services.Outlook.UI.Infrastructure;

@@ -10,7 +10,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Interop;
 using Microsoft.Windows.Shell;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Evrania.Services.Outlook.UI.Core
 {

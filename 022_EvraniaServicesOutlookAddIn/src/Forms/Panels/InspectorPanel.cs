@@ -18,7 +18,7 @@ using Evrania.Services.Outlook.Ttp.Model;
 using Evrania.Services.Windows.Interfaces.Data;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Evrania.Services.Outlook.AddIn.Forms.Panels
 {

@@ -1,5 +1,5 @@
 using AddinExpress.OL;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;

@@ -12,7 +12,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using System.Windows.Threading;
 
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.ServiceLocation;
+    using CommonServiceLocator;
 
     using Evrania.Logging;
     using Evrania.Services.Outlook.Assets;
