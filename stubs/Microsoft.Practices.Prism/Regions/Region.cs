@@ -8,6 +8,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -270,9 +271,20 @@ namespace Microsoft.Practices.Prism.Regions
                 get { return _region; }
             }
 
+            /// <summary>
+            /// A navigation that fails (no view exported under the name, a view that throws) stops where it failed;
+            /// the failure goes to the trace and not to the caller, who has no result to look at.
+            /// </summary>
             public void RequestNavigate(Uri target, NavigationParameters navigationParameters)
             {
-                _region.Navigate(target, navigationParameters);
+                try
+                {
+                    _region.Navigate(target, navigationParameters);
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceError("Navigation of region {0} to {1} failed: {2}", _region.Name, target, ex);
+                }
             }
         }
 
