@@ -14,5 +14,9 @@ namespace Evrania.Services.Windows.Model
         /// </summary>
         MToken,
         XToken,       
+
+        // Names the callers use: the message-id token is an MToken, a stub's token an XToken.
+        MessageId = MToken,
+        StubMessage = XToken
     }
 }

@@ -9,6 +9,11 @@ namespace Evrania.Services.Windows.Model {
 
     internal class MswContext : TlsContext<MswContext> {
         /// <summary>
+        /// Log tag of the data (persistence) layer.
+        /// </summary>
+        public const string DataTag = "DATA";
+
+        /// <summary>
         /// Disposing restores the previous context through the base class and the UI culture saved
         /// at construction, so a context should be disposed on the thread that created it.
         /// </summary>

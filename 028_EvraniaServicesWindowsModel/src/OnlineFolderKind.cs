@@ -12,6 +12,8 @@ namespace Evrania.Services.Windows.Model
         /// <summary>
         /// Implicitly 1.
         /// </summary>
-        SentItems
+        SentItems,
+
+        Sent = SentItems
     }
 }

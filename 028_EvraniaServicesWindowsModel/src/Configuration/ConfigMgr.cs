@@ -4,7 +4,6 @@ using System.Configuration;
 using System.Linq;
 using System.Reflection;
 using Evrania.Logging;
-using Evrania.Services.Mso.Model;
 using Evrania.Services.Windows.Common;
 using Evrania.Services.Windows.Interfaces.Data;
 
@@ -28,14 +27,14 @@ namespace Evrania.Services.Windows.Model.Configuration
         /// Every dependency is optional; a null tool feed or policy reader falls back to its shared
         /// Instance, and a null environment service leaves the UE source with an empty map.
         /// </summary>
-        public ConfigMgr(IPersistence persistence = null, UserEnvironment msoService = null, MstToolFeed mstTool = null, GroupPolicyReader gpoReader = null)
+        public ConfigMgr(IPersistence persistence = null, UserEnvironment userEnv = null, MstToolFeed mstToolFeed = null, GroupPolicyReader gpReader = null)
         {
             _persistence = persistence;
-            _mstToolFeed = mstTool ?? MstToolFeed.Instance;
+            _mstToolFeed = mstToolFeed ?? MstToolFeed.Instance;
 
-            var rawEnvOptions = msoService?.RawOptions ?? new StringMap();
+            var rawEnvOptions = userEnv?.RawOptions ?? new StringMap();
 
-            _gpoReader = gpoReader ?? GroupPolicyReader.Instance;
+            _gpoReader = gpReader ?? GroupPolicyReader.Instance;
 
             // Order sets precedence: machine policy wins over app.config, then persistence, then
             // the tool feed, then environment options. Moving an entry changes which value wins.
