@@ -261,9 +261,12 @@ namespace Evrania.Services.Windows.Model
 
             File.Delete(path);
             File.Move(partPath, path);
-            DownloadProgress = 100;
             DownloadCompleted = true;
-            DownloadProgressChanged?.Invoke(DownloadProgress);
+            if (DownloadProgress != 100)
+            {
+                DownloadProgress = 100;
+                DownloadProgressChanged?.Invoke(DownloadProgress);
+            }
         }
 
         private static bool Fits(ProductKeyDetails update, ProductKeyDetails installed)
