@@ -177,7 +177,9 @@ namespace AddinExpress.MSO
         /// <summary>The name of the folder holding the inspector's item; empty when it has none.</summary>
         private static string FolderNameOf(Inspector inspector)
         {
-            return ((inspector.CurrentItem as _MailItem)?.Parent as MAPIFolder)?.Name ?? string.Empty;
+            object item = inspector.CurrentItem;
+            object folder = (item as _MailItem)?.Parent;
+            return (folder as MAPIFolder)?.Name ?? string.Empty;
         }
 
         private void Deliver(System.Action handler)

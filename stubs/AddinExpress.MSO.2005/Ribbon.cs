@@ -100,7 +100,7 @@ namespace AddinExpress.MSO
     public delegate void ADXRibbonPropertyChanging_EventHandler(object sender, ADXRibbonPropertyChangingEventArgs e);
 
     /// <summary>The controls of a tab, group or menu, in order; adding a control makes this its Collection.</summary>
-    public class ADXRibbonControls : IEnumerable, IDisposable
+    public class ADXRibbonControlCollection : IEnumerable, IDisposable
     {
         private readonly List<ADXRibbonCustomControl> _controls = new List<ADXRibbonCustomControl>();
 
@@ -145,7 +145,7 @@ namespace AddinExpress.MSO
     /// <summary>The base of every ribbon component: the state the add-in sets and the host reads.</summary>
     public class ADXRibbonCustomControl : Component
     {
-        private readonly ADXRibbonControls _controls = new ADXRibbonControls();
+        private readonly ADXRibbonControlCollection _controls = new ADXRibbonControlCollection();
 
         public ADXRibbonCustomControl()
         {
@@ -190,10 +190,10 @@ namespace AddinExpress.MSO
         public Color ImageTransparentColor { get; set; }
 
         /// <summary>The child controls (of a tab, group, menu or context menu).</summary>
-        public ADXRibbonControls Controls => _controls;
+        public ADXRibbonControlCollection Controls => _controls;
 
         /// <summary>The collection this control was added to; null for a control added nowhere.</summary>
-        public ADXRibbonControls Collection { get; internal set; }
+        public ADXRibbonControlCollection Collection { get; internal set; }
 
         /// <summary>
         /// Tells the host to ask for the control's properties again. The stand-in host reads them from the
