@@ -17,6 +17,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         private readonly OutlookInspectors _inspectors;
         private readonly Dictionary<object, OutlookInspector> _hidden = new Dictionary<object, OutlookInspector>();
         private object _activeWindow;
+        private OutlookExplorer _activeExplorer;
 
         public OutlookApplication(string version = "16.0.0.0")
         {
@@ -49,7 +50,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         /// <summary>The explorer activated last (the first one opened until another is activated); null when none is open.</summary>
         public Explorer ActiveExplorer()
         {
-            return _activeWindow as Explorer ?? _explorers.Last;
+            return _activeExplorer ?? _explorers.Last;
         }
 
         /// <summary>The inspector activated last, while it is open; null otherwise.</summary>
@@ -132,6 +133,10 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         internal void Activated(object window)
         {
             _activeWindow = window;
+            if (window is OutlookExplorer explorer)
+            {
+                _activeExplorer = explorer;
+            }
         }
 
         internal void Closed(OutlookInspector inspector)
