@@ -90,7 +90,7 @@ namespace System
             }
         }
 
-        private static bool TryParseIso8601(string date, out DateTime value)
+        public static bool TryParseIso8601(this string date, out DateTime value)
         {
             value = DateTime.MinValue;
 
@@ -182,6 +182,59 @@ namespace System
             s = HttpUtility.HtmlDecode(s);
 
             return s;
+        }
+
+        /// <summary>
+        /// True when the text, trimmed, starts and ends with a double quote.
+        /// </summary>
+        public static bool EnclosedInQuotes(string s)
+        {
+            var trimmed = s == null ? null : s.Trim();
+            return trimmed != null && trimmed.Length >= 2 && trimmed[0] == '"' && trimmed[trimmed.Length - 1] == '"';
+        }
+
+        public static string RemoveDoubleQuotes(this string s)
+        {
+            return s == null ? null : s.Replace("\"", string.Empty);
+        }
+
+        /// <summary>
+        /// The first value that is not blank, or null.
+        /// </summary>
+        public static string FirstNotNullOrWhitespace(this IEnumerable<string> values)
+        {
+            if (values != null)
+            {
+                foreach (var value in values)
+                {
+                    if (!string.IsNullOrWhiteSpace(value))
+                    {
+                        return value;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Bytes from hexadecimal text ("3C61" gives 0x3C 0x61); null when the text is not an even number of hex digits.
+        /// </summary>
+        public static byte[] HexToByteArray(this string hex)
+        {
+            if (hex == null || hex.Length % 2 != 0)
+            {
+                return null;
+            }
+
+            var bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                if (!byte.TryParse(hex.Substring(i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out bytes[i]))
+                {
+                    return null;
+                }
+            }
+            return bytes;
         }
     }
 }
