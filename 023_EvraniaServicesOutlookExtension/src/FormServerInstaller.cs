@@ -66,7 +66,7 @@ namespace Evrania.Services.Outlook.Extension
             IsoCache isoCache = new IsoCache(profileName);
             // The key is per profile. A null profile gives a key that ends in a bare ".".
             string configKey = ConfigKey + "." + profileName;
-            string storedInstallerDate = isoCache.ReadValue(configKey, def: null);
+            string storedInstallerDate = isoCache.ReadValue(configKey, fallback: null);
 
             try
             {

@@ -9,14 +9,14 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
     /// <summary>
     /// Class to take an archive query filter and perform helper functions on it
     /// </summary>
-    public class SearchDeconstructor
+    public static class SearchDeconstructor
     {
         /// <summary>
         /// Returns whether the provided query is a Basic Search Query
         /// </summary>
         /// <param name="query">The archive query to inspect</param>
         /// <returns>true if its a basic query; otherwise, false</returns>
-        public static bool IsBasicSearch(ArchiveQuery query)
+        public static bool IsBasicSearch(this ArchiveQuery query)
         {
             if (query == null)
             {
@@ -50,7 +50,7 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         /// </summary>
         /// <param name="query">The archive query to inspect</param>
         /// <returns>true if its a standard query; otherwise, false</returns>
-        public static bool IsStandardSearch(ArchiveQuery query)
+        public static bool IsStandardSearch(this ArchiveQuery query)
         {
             if (query == null)
             {
@@ -151,7 +151,7 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         /// <param name="container">The conditional container to search</param>
         /// <param name="tag">The tag to search on</param>
         /// <returns>A CicAssMetaTag if found; otherwise, null</returns>
-        public static CicAssMetaTag GetMetaTag(QueryConditionalContainer container, string tag)
+        public static CicAssMetaTag GetMetaTag(this QueryConditionalContainer container, string tag)
         {
             if (container == null)
             {
@@ -185,7 +185,7 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         /// <param name="element">The element to search for</param>
         /// <param name="shouldGetAllConditionals">Whether to join the values of all matching conditionals</param>
         /// <returns>the value if found; otherwise, null</returns>
-        public static string GetValue(QueryConditionalContainer container, string element, bool shouldGetAllConditionals = false)
+        public static string GetValue(this QueryConditionalContainer container, string element, bool shouldGetAllConditionals = false)
         {
             if (container != null)
             {
@@ -266,7 +266,7 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         /// <param name="container">The conditional container to read</param>
         /// <param name="element">The element to search for</param>
         /// <returns>the value if found; otherwise, null</returns>
-        public static IEnumerable<string> GetValues(QueryConditionalContainer container, string element)
+        public static IEnumerable<string> GetValues(this QueryConditionalContainer container, string element)
         {
             if (container != null)
             {

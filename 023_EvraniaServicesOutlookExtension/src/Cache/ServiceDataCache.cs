@@ -15,7 +15,7 @@ namespace Evrania.Services.Outlook.Extension.Cache
     /// Purpose of this class is to cache data for use locally when data isn't available or hasn't been
     /// queried for from the service.
     /// </summary>
-    internal class ServiceDataCache
+    public class ServiceDataCache
     {
         /// <summary>
         /// Pattern colution to make the object a singleton

@@ -1,5 +1,6 @@
 namespace Evrania.Services.Outlook.Extension.Common
 {
+    using System;
     using Evrania.Services.Windows.Interfaces.Data;
 
     /// <summary>

@@ -14,5 +14,10 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         /// Instructs to add entry to block list as email address domain.
         /// </summary>
         Domain,
+
+        /// <summary>
+        /// The name some callers use for blocking the full sender address.
+        /// </summary>
+        Block = Address,
     }
 }

@@ -1329,7 +1329,7 @@ namespace Evrania.Services.Outlook.Extension.Server
                 // A null reply becomes an empty result with a total of zero so callers and the log
                 // line below can read Items.
                 if (items == null)
-                    items = new HoldQueueItemResult(new HoldQueueItem[0], 0);
+                    items = new HoldQueueItemResult(new HoldQueueItem[0], 0, null);
 
                 if (_log.IsDebugEnabled) _log.Debug("Retrieved {0} of {1} personal onhold messages in {2}'s mailbox", items.Items.Length, items.TotalCount, (address ?? "(default)"));
 
@@ -1351,7 +1351,7 @@ namespace Evrania.Services.Outlook.Extension.Server
                 var items = _osc.Service.GetModeratedOnHoldItems(address, pageSize, nextPageToken);
 
                 if (items == null)
-                    items = new HoldQueueItemResult(new HoldQueueItem[0], 0);
+                    items = new HoldQueueItemResult(new HoldQueueItem[0], 0, null);
 
                 if (_log.IsDebugEnabled) _log.Debug("Retrieved {0} of {1} moderated onhold messages in {2}'s mailbox", items.Items.Length, items.TotalCount, (address ?? "(default)"));
 

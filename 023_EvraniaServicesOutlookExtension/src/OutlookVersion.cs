@@ -1,0 +1,14 @@
+namespace Evrania.Services.Outlook.Extension
+{
+    /// <summary>
+    /// The mail client's major version, as the file version of its executable gives it.
+    /// </summary>
+    public enum OutlookVersion
+    {
+        Unknown = 0,
+        Unspecified = Unknown,
+        Outlook2010 = 14,
+        Outlook2013 = 15,
+        Outlook2016 = 16,
+    }
+}
