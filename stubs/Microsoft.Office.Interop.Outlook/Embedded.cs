@@ -129,6 +129,9 @@ namespace Microsoft.Office.Interop.Outlook
         OlItemType DefaultItemType { get; }
 
         OlShowItemCount ShowItemCount { get; set; }
+
+        /// <summary>The folder's hidden storage item with that message class (or entry id, or subject); a new one when there is none.</summary>
+        StorageItem GetStorage(string StorageIdentifier, OlStorageIdentifierType StorageIdentifierType);
     }
 
     /// <summary>Receive is 0 and send is 1.</summary>

@@ -138,6 +138,43 @@ namespace Microsoft.Office.Interop.Outlook
         MAPIFolder GetFolderFromID(string EntryIDFolder, [Optional] object EntryIDStore);
 
         dynamic GetItemFromID(string EntryIDItem, [Optional] object EntryIDStore);
+
+        /// <summary>The mail accounts of the profile; the first is the default one.</summary>
+        Accounts Accounts { get; }
+
+        /// <summary>The global address list of the Exchange organisation.</summary>
+        AddressList GetGlobalAddressList();
+
+        /// <summary>Opens a file (.msg, .ics, .vcf) as an item without storing it.</summary>
+        dynamic OpenSharedItem(string Path);
+    }
+
+    /// <summary>The mail accounts of a profile; Item is 1-based.</summary>
+    public interface Accounts : IEnumerable
+    {
+        int Count { get; }
+
+        Account this[object Index] { get; }
+    }
+
+    /// <summary>A mail account: its address, its kind and the store mail is delivered to.</summary>
+    public interface Account
+    {
+        string DisplayName { get; }
+
+        string SmtpAddress { get; }
+
+        OlAccountType AccountType { get; }
+
+        Store DeliveryStore { get; }
+    }
+
+    /// <summary>A hidden item of a folder (settings, caches), read and written through its properties.</summary>
+    public interface StorageItem
+    {
+        PropertyAccessor PropertyAccessor { get; }
+
+        void Save();
     }
 
     /// <summary>The folders under a folder or a session; Item is 1-based or a name.</summary>
@@ -160,6 +197,12 @@ namespace Microsoft.Office.Interop.Outlook
     {
         /// <summary>The data file of the store; empty for a server mailbox.</summary>
         string FilePath { get; }
+
+        string StoreID { get; }
+
+        bool IsInstantSearchEnabled { get; }
+
+        MAPIFolder GetRootFolder();
 
         Rules GetRules();
     }
@@ -476,6 +519,23 @@ namespace Microsoft.Office.Interop.Outlook
         bool Enabled { get; set; }
 
         MAPIFolder Folder { get; set; }
+    }
+
+    public enum OlAccountType
+    {
+        olExchange,
+        olImap,
+        olPop3,
+        olHttp,
+        olEas,
+        olOtherAccount,
+    }
+
+    public enum OlStorageIdentifierType
+    {
+        olIdentifyByEntryID,
+        olIdentifyByMessageClass,
+        olIdentifyBySubject,
     }
 
     public enum OlAddressEntryUserType

@@ -18,6 +18,8 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         private readonly List<OutlookStore> _stores = new List<OutlookStore>();
         private readonly OutlookFolders _rootFolders;
         private readonly Dictionary<OlDefaultFolders, OutlookFolder> _defaultFolders = new Dictionary<OlDefaultFolders, OutlookFolder>();
+        private readonly OutlookAccounts _accounts = new OutlookAccounts();
+        private readonly OutlookAddressList _globalAddressList = new OutlookAddressList();
 
         internal OutlookNameSpace(OutlookApplication application)
         {
@@ -51,6 +53,31 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         /// <summary>olNoExchange for a session without an Exchange server (host side: settable).</summary>
         public OlExchangeConnectionMode ExchangeConnectionMode { get; set; }
+
+        /// <summary>The mail accounts (host side: AddAccount); the first added is the default one.</summary>
+        public Accounts Accounts => _accounts;
+
+        /// <summary>Host's part: adds a mail account delivering to the store (the default store when none is given).</summary>
+        public OutlookAccount AddAccount(string displayName, string smtpAddress, OlAccountType accountType, OutlookStore deliveryStore = null)
+        {
+            var account = new OutlookAccount(displayName, smtpAddress, accountType, deliveryStore ?? _stores[0]);
+            _accounts.Add(account);
+            return account;
+        }
+
+        /// <summary>The global address list (host side: its entries can be added).</summary>
+        public OutlookAddressList GlobalAddressList => _globalAddressList;
+
+        public AddressList GetGlobalAddressList()
+        {
+            return _globalAddressList;
+        }
+
+        /// <summary>The stand-in opens no files as items.</summary>
+        public dynamic OpenSharedItem(string Path)
+        {
+            throw new COMException("The stand-in cannot open " + Path + " as an item.");
+        }
 
         /// <summary>Host's part: opens another store (e.g. a data file at filePath) with an empty root folder.</summary>
         public OutlookStore AddStore(string name, string filePath)
@@ -119,9 +146,17 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         public string FilePath { get; }
 
-        internal string StoreID { get; }
+        public string StoreID { get; }
+
+        /// <summary>Host side: settable; on by default.</summary>
+        public bool IsInstantSearchEnabled { get; set; } = true;
 
         public OutlookFolder RootFolder { get; }
+
+        public MAPIFolder GetRootFolder()
+        {
+            return RootFolder;
+        }
 
         public Rules GetRules()
         {
@@ -135,6 +170,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         private readonly OutlookStore _store;
         private readonly OutlookFolder _parent;
         private readonly OutlookFolders _folders;
+        private readonly Dictionary<string, OutlookStorageItem> _storage = new Dictionary<string, OutlookStorageItem>(StringComparer.OrdinalIgnoreCase);
 
         internal OutlookFolder(OutlookNameSpace session, OutlookStore store, OutlookFolder parent, string name)
         {
@@ -175,6 +211,17 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
         public Items Items => new OutlookItems(this, () => Contents);
 
+        /// <summary>The hidden storage item by that identifier (of whatever kind); made when there is none yet.</summary>
+        public StorageItem GetStorage(string StorageIdentifier, OlStorageIdentifierType StorageIdentifierType)
+        {
+            if (!_storage.TryGetValue(StorageIdentifier, out var item))
+            {
+                item = new OutlookStorageItem();
+                _storage[StorageIdentifier] = item;
+            }
+            return item;
+        }
+
         internal OutlookFolder AddFolder(string name)
         {
             var folder = new OutlookFolder(_session, _store, this, name);
@@ -192,6 +239,78 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                     yield return folder;
                 }
             }
+        }
+    }
+
+    /// <summary>A hidden item of a folder: only its properties.</summary>
+    public class OutlookStorageItem : StorageItem
+    {
+        public PropertyAccessor PropertyAccessor { get; } = new OutlookPropertyAccessor();
+
+        public void Save()
+        {
+        }
+    }
+
+    public class OutlookAccounts : Accounts
+    {
+        private readonly List<OutlookAccount> _accounts = new List<OutlookAccount>();
+
+        public int Count => _accounts.Count;
+
+        public Account this[object Index] => _accounts[Convert.ToInt32(Index) - 1];
+
+        internal void Add(OutlookAccount account)
+        {
+            _accounts.Add(account);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _accounts.GetEnumerator();
+        }
+    }
+
+    public class OutlookAccount : Account
+    {
+        internal OutlookAccount(string displayName, string smtpAddress, OlAccountType accountType, Store deliveryStore)
+        {
+            DisplayName = displayName;
+            SmtpAddress = smtpAddress;
+            AccountType = accountType;
+            DeliveryStore = deliveryStore;
+        }
+
+        public string DisplayName { get; }
+
+        public string SmtpAddress { get; }
+
+        public OlAccountType AccountType { get; }
+
+        public Store DeliveryStore { get; }
+    }
+
+    /// <summary>An address list; Item is 1-based or a name (host side: Add).</summary>
+    public class OutlookAddressList : AddressList, AddressEntries
+    {
+        private readonly List<AddressEntry> _entries = new List<AddressEntry>();
+
+        public AddressEntries AddressEntries => this;
+
+        public int Count => _entries.Count;
+
+        public AddressEntry this[object Index] => Index is string name
+            ? _entries.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase))
+            : _entries[Convert.ToInt32(Index) - 1];
+
+        public void Add(AddressEntry entry)
+        {
+            _entries.Add(entry);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _entries.GetEnumerator();
         }
     }
 
