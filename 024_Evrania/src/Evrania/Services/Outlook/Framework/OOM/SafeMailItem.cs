@@ -564,9 +564,9 @@ namespace Evrania.Services.Outlook.Framework.OOM
 
                     var builder = new StringBuilder();
                     builder.Append("<");
-                    // EntryId is null for stubbed or invalid items. The hash extension then
-                    // receives null.
-                    builder.Append(EntryId.Sha256());
+                    // EntryId is null for stubbed or invalid items. The hash of null is null,
+                    // which appends nothing.
+                    builder.Append(HashUtils.CalculateStringSha256(EntryId));
                     builder.Append("@");
                     builder.Append(exchangeMailboxServerName);
                     builder.Append(">");
@@ -1914,7 +1914,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
         {
             get
             {
-                var headers = FromString(UserProperties[SpoolerHeadersTag]);
+                ICollection<KeyValuePair<string, string>> headers = FromString(UserProperties[SpoolerHeadersTag]);
                 AddSensitivityHeader(ref headers);
                 return headers;
             }
