@@ -1,0 +1,82 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Evrania.Services.Outlook.Extension.Encryption;
+using Evrania.Services.Outlook.Extension.Gateway;
+using Evrania.Services.Outlook.Framework.OOM;
+using Microsoft.Office.Interop.Outlook;
+using Microsoft.Office.Interop.Outlook.InMemory;
+using Xunit;
+
+namespace Evrania.Services.Outlook.Framework.Tests
+{
+    public class SafeMailItemTests
+    {
+        private const string HeaderSchema = "http://schemas.microsoft.com/mapi/string/{00020386-0000-0000-C000-000000000046}/";
+
+        private static OutlookProfile NewProfile(OutlookApplication application)
+        {
+            ((OutlookNameSpace)application.Session).AddAccount("Pat Doe", "pat@example.com", OlAccountType.olExchange);
+            return new OutlookProfile(application, "Outlook", CultureInfo.InvariantCulture);
+        }
+
+        [Fact]
+        public void GatewayPolicyHeadersAreWrittenOnTheMailItem()
+        {
+            var application = new OutlookApplication();
+            var profile = NewProfile(application);
+            var mail = profile.CreateNewMailItem("lee@example.com", null, "Quarterly figures", "<p>Attached.</p>", true);
+            using (var gateway = new RSACryptoServiceProvider(1024))
+            using (var item = new SafeMailItem(profile, mail))
+            {
+                RsaEncryptionManager.PublicKeyXml = gateway.ToXmlString(false);
+                var policies = new GatewayPolicies("ACC-42", "7", null, "11", null, new RsaEncryptionManager()) { MailBoxAddress = "pat@example.com" };
+
+                item.SetGatewayPolicyDirectives(policies);
+
+                var accessor = mail.PropertyAccessor;
+                var prolog = Encoding.ASCII.GetString(gateway.Decrypt(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + "X-MC-Policy-Prolog")), false));
+                var parts = prolog.Split(' ').Select(p => Convert.FromBase64String(p.Substring(p.IndexOf('=') + 1))).ToArray();
+                Func<string, string> decrypt = name =>
+                {
+                    using (var aes = new AesCryptoServiceProvider { Key = parts[0], IV = parts[1] })
+                    using (var reader = new StreamReader(new CryptoStream(new MemoryStream(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + name))), aes.CreateDecryptor(), CryptoStreamMode.Read)))
+                    {
+                        return reader.ReadToEnd();
+                    }
+                };
+                Assert.Equal("account=ACC-42;mailbox=pat@example.com", decrypt("X-MC-Policy-Header"));
+                Assert.Equal("add:" + (int)PolicyIdentifier.SecureSend + ":7", decrypt("X-MC-Policy-Directive-1"));
+                Assert.Equal("add:" + (int)PolicyIdentifier.Document + ":11", decrypt("X-MC-Policy-Directive-2"));
+                Assert.Equal(
+                    new[] { "X-MC-Policy-Prolog", "X-MC-Policy-Header", "X-MC-Policy-KeyId", "X-MC-Policy-Directive-1", "X-MC-Policy-Directive-2" },
+                    item.AllSpoolerHeaders.Select(h => h.Key));
+            }
+        }
+
+        [Fact]
+        public void StubbingMarkAndExportDateAreKeptSideBySide()
+        {
+            var application = new OutlookApplication();
+            var profile = NewProfile(application);
+            using (var item = new SafeMailItem(profile, profile.CreateNewMailItem("lee@example.com", null, "Old report", "body", false)))
+            {
+                var before = DateTime.UtcNow.AddSeconds(-1);
+                item.MarkForStubbing();
+                item.SetFbrGracePeriodExportDate();
+
+                Assert.False(item.IsStubbed(out var marked));
+                Assert.True(marked);
+                Assert.InRange(item.GetFbrGracePeriodExportDate().Value, before, DateTime.UtcNow);
+
+                item.UnmarkForStubbing();
+                item.IsStubbed(out marked);
+                Assert.False(marked);
+                Assert.NotNull(item.GetFbrGracePeriodExportDate());
+            }
+        }
+    }
+}
