@@ -1,5 +1,3 @@
-using Evrania.Services.Outlook.Extension;
-
 namespace Evrania.Services.Outlook.Framework
 {
     /// <summary>
@@ -7,14 +5,6 @@ namespace Evrania.Services.Outlook.Framework
     /// </summary>
     public interface IExchangeRepository
     {
-        string ExchangeMailboxServerName { get; }
-
-        bool IsExchangeOnline { get; }
-
         bool IsExchangeNetworkOffline { get; }
-
-        bool IsCachedExchangeMode { get; }
-
-        OutlookVersion OutlookVersion { get; }
     }
 }
