@@ -23,7 +23,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
                 RequestDateSkewed = 12,
                 InvalidPasswordField = 117,
                 CannotReuseOldPassword = 149,
-                PasswordNotComplexEnough = 155
+                PasswordNotComplexEnough = 155,
+                // Names the callers use; "A = B" names the existing value B.
+                MissingCredential = MissingCredentials
             }
         }
 
@@ -33,7 +35,10 @@ namespace Evrania.Services.Windows.CloudClient.Api
             {
                 OperationNotPermitted = 2,
                 PasswordExpired = 9,
-                TooManyBindings = 12
+                TooManyBindings = 12,
+                AccessKeyExpired = 1,
+                AccessKeyMissing = 3,
+                AccessKeyNotFoundOrInvalid = 4
             }
         }
 
@@ -41,7 +46,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
         {
             public enum Subcode
             {
-                DomainNotManagedOnGrid = 3
+                DomainNotManagedOnGrid = 3,
+                // The account's domain is not on the grid asked.
+                AccountNotFound = DomainNotManagedOnGrid
             }
         }
 
@@ -60,7 +67,14 @@ namespace Evrania.Services.Windows.CloudClient.Api
                 AccoundDisabled = 11,
                 RemoteWipeRequested = 12,
                 TwoStepVerificationCodeSent = 13,
-                AdministratorChangedLoginMethod = 17
+                AdministratorChangedLoginMethod = 17,
+                // Access key errors: 0001 is ApiHeaders.ExpiredBindingCode.
+                AccessKeyExpired = 1,
+                AccessKeyNotFoundOrInvalid = 2,
+                PasswordExpired = 14,
+                // Names the callers use; "A = B" names the existing value B.
+                AccountDisabled = AccoundDisabled,
+                LoginMethodChanged = AdministratorChangedLoginMethod
             }
         }
     }

@@ -13,7 +13,6 @@ using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
 using Evrania.Services.Windows.Interfaces.Faults;
 using Evrania.Services.Windows.Model;
-using Evrania.Services.Windows.Model.Account;
 using Evrania.Services.Windows.Model.Utils;
 using MailMessage = Evrania.Services.Windows.Interfaces.Data.MailMessage;
 using System.ServiceModel;
@@ -473,7 +472,7 @@ namespace Evrania.Services.Windows.CloudClient.Api {
 		#endregion
 
 		#region Misc
-		public virtual ArchiveQuery.QueryResult Search(string xmlQuery, NextPageMetadata nextPageMetadata) {
+		public virtual Interfaces.Data.ArchiveQuery.QueryResult Search(string xmlQuery, NextPageMetadata nextPageMetadata) {
 			CheckState();
 			if (xmlQuery == null) {
 				throw new ArgumentNullException(nameof(xmlQuery));
@@ -519,7 +518,7 @@ namespace Evrania.Services.Windows.CloudClient.Api {
 					nextPageMetadataProcessed = mapper.Instance;
 				}
 
-				return new ArchiveQuery.QueryResult {
+				return new Interfaces.Data.ArchiveQuery.QueryResult {
 					NextPageMetadata = nextPageMetadataProcessed,
 					TotalCount = totalCount,
 					QueryDuration = elapsedApiMilliseconds,

@@ -230,7 +230,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
       ApiV2ResponseRaw<ApiV2FeedbackResponseRaw> item = null;
       try
       {
-        using (WebClientV2 webClient = WebClientFactory.GetWebClientV2(this.GetApiBinding(Token), "/api/user/feedback"))
+        using (WebClientV2 webClient = WebClientFactory.GetWebClientV2(GetApiBinding(Token), "/api/user/feedback"))
         {
           var payload = new ApiV2FeedbackPayloadRaw(feedback);
 

@@ -13,10 +13,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
     using System.Threading.Tasks;
     using Binding;
     using Data;
-    using Data.DataModels;
     using Data.Mapping;
     using Interfaces.Data;
-    using Interfaces.Data.Enumerations;
     using Model;
     using Model.Exceptions;
     using Model.Resources;
@@ -37,6 +35,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
         private bool _simulateSkeyExpiry;
 
         private const string AppId = "MSO";
+
+        private const string RegisterDeviceTag = "REGDEV";
 
         private IMsoServiceRaw _cloudProxy;
 

@@ -306,7 +306,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
 			if (_capabilitiesRaw.SecurityTtpIpEnableWarnOnReplyForward != null)
 				warnOnReplyForward = _capabilitiesRaw.SecurityTtpIpEnableWarnOnReplyForward.Enabled;
 
-			if (_log.IsDebugEnabled) _log.Debug($"CAPS: {CapabilityConstants.ENABLE_TTP_IP_USER_REPLY_FORWARD}={userReplyForward} " + $"{CapabilityConstants.ENABLE_TTP_IP_WARN_ON_REPLY_FORWARD}={warnOnReplyForward}");
+			if (_log.IsDebugEnabled) _log.Debug($"CAPS: {CapabilityConstants.ENABLE_SECURITY_TTP_IP_SUSPICIOUS_MESSAGE_USER_REPLY}={userReplyForward} " + $"{CapabilityConstants.ENABLE_SECURITY_TTP_IP_SUSPICIOUS_MESSAGE_WARN_ON_REPLY}={warnOnReplyForward}");
 
 			var ttpMap = new StringMap
 			{

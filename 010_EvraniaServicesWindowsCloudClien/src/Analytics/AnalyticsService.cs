@@ -4,7 +4,6 @@ using Evrania.Logging;
 using Evrania.Services.Windows.CloudClient.Api.Data;
 using Evrania.Services.Windows.Common;
 using Evrania.Services.Windows.CloudClient.Api.Binding;
-using Evrania.Services.Windows.CloudClient.Api.Extensions;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Model;
 using System.Threading;

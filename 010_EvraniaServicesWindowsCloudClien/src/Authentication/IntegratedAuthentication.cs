@@ -277,7 +277,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Authentication
                         {
                             // A 403 may be translated to a specific failure status; if not, the
                             // loop carries on with the challenge.
-                            TryTranslateForbiddenToFailure(_authenticationParameters.AuthMethodType, statusCode, statusDescription);
+                            TryTranslateForbiddenToFailure(_authenticationParameters.AuthMethodType, statusCode, statusDescription, ex, null);
                         }
 
                         if (isTunneled)

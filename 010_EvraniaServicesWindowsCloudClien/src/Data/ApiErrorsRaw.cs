@@ -21,7 +21,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data
     public sealed class ApiMetaRaw
     {
         [DataMember(Name = "status")]
-        public HttpStatusCode Status { get; set; }
+        public HttpStatusCode? Status { get; set; }
     }
 
     [DataContract]

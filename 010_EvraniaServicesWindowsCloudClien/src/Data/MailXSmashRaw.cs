@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using Evrania.Services.Windows.Interfaces.Data;
 

@@ -37,6 +37,11 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data
         public string DisplayTo { get; set; }
 
         /// <summary>
+        /// The recipients, as the reply gives them in "displayto".
+        /// </summary>
+        public string RcptTo => DisplayTo;
+
+        /// <summary>
         /// Count of attachments, not a flag as in PitsItemRaw.
         /// </summary>
         [DataMember(Name="attachmentcount")]

@@ -1,6 +1,5 @@
 using Evrania.Services.Windows.CloudClient.Api.Data;
 using Evrania.Services.Windows.Model;
-using Evrania.Services.Windows.Model.Logging;
 using Evrania.Services.Windows.Model.Update;
 using System;
 using System.Configuration;
