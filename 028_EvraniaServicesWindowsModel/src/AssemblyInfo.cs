@@ -6,3 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Evrania.Services.Windows.Core")]
 [assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]
 [assembly: InternalsVisibleTo("Evrania.Services.Windows.Model.Tests")]
+[assembly: InternalsVisibleTo("Evrania.Services.Windows.CloudClient.Api.Tests")]
