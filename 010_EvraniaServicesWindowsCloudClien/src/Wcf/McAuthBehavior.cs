@@ -188,7 +188,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Wcf
                 {
                     var parameter = this._inputs[i];
                     var value = parameters[i];
-                    var variable = names.FirstOrDefault(n => string.Equals(n, parameter.Name, StringComparison.OrdinalIgnoreCase));
+                    var variable = names.FirstOrDefault(n => string.Equals(n, WireName(parameter), StringComparison.OrdinalIgnoreCase));
                     if (variable != null)
                     {
                         if (value != null)
@@ -224,6 +224,13 @@ namespace Evrania.Services.Windows.CloudClient.Api.Wcf
 
                 var baseAddress = new Uri(this._address.AbsoluteUri.TrimEnd('/') + "/");
                 var uri = this._template.BindByName(baseAddress, variables, true);
+                // Mono leaves out the '?' when the first query value is null.
+                var text = uri.OriginalString;
+                if (text.IndexOf('?') < 0 && text.IndexOf('&') >= 0)
+                {
+                    uri = new Uri(text.Substring(0, text.IndexOf('&')) + "?" + text.Substring(text.IndexOf('&') + 1));
+                }
+
                 var http = new HttpRequestMessageProperty { Method = this._method };
                 var outgoing = OperationContext.Current?.OutgoingMessageProperties;
                 if (outgoing != null && outgoing.TryGetValue(HttpRequestMessageProperty.Name, out var set))
