@@ -15,7 +15,6 @@ using Evrania.Logging;
 using Evrania.Services.Outlook.AddIn.Common;
 using Evrania.Services.Outlook.AddIn.Forms.Panels;
 using Evrania.Services.Outlook.AddIn.Framework;
-using Evrania.Services.Outlook.AddIn.Framework.Extensions;
 using Evrania.Services.Outlook.AddIn.LargeFileSend;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
@@ -30,28 +29,22 @@ using Evrania.Services.Outlook.Extension.Server.Interfaces;
 using Evrania.Services.Outlook.Extension.WindowsApi;
 using Evrania.Services.Outlook.Extension.WinFormsLegacy;
 using Evrania.Services.Outlook.Framework;
-using Evrania.Services.Outlook.Framework.Events.LargeFileSend;
 using Evrania.Services.Outlook.Framework.Mapi.FormServer;
 using Evrania.Services.Outlook.SmartCompose;
 using Evrania.Services.Outlook.Ttp;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
-using Evrania.Services.Outlook.UI.Modules.Policy.Views.Authentication;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
 using Evrania.Services.Windows.Interfaces.Data.Exceptions;
 using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
-using Evrania.Services.Windows.Interfaces.Local;
 using MailAddress = Evrania.Services.Windows.Interfaces.Data.MailAddress;
 using MimeType = Evrania.Services.Windows.Interfaces.Data.MimeType;
 using Evrania.Mapi.Utils;
 using Evrania.Services.Outlook.UI.Core;
 using Application = System.Windows.Application;
-using Evrania.Services.Outlook.Extension.Server.Exceptions.Handlers;
-using Evrania.Logging.NLogAdapter;
-using Evrania.Services.Outlook.Extension.WindowsApi.Legacy;
 
 namespace Evrania.Services.Outlook.AddIn
 {

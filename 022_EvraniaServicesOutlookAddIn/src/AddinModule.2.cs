@@ -7,7 +7,6 @@ using System.Timers;
 using System.Windows.Forms;
 using System.Windows.Threading;
 
-using AddinExpress.Extensions;
 using AddinExpress.MSO;
 using AddinExpress.OL;
 
@@ -16,34 +15,21 @@ using Microsoft.Office.Interop.Outlook;
 
 using Evrania.Logging;
 using Evrania.Mapi.Forms;
-using Evrania.Services.Outlook.AddIn.DragDrop;
 using Evrania.Services.Outlook.AddIn.Common;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Capabilities;
-using Evrania.Services.Outlook.Extension.Input;
-using Evrania.Services.Outlook.Extension.NativeMethods;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.Extension.Server.AddIn;
-using Evrania.Services.Outlook.Extension.Server.Data;
-using Evrania.Services.Outlook.Extension.Server.Data.Reporting;
 using Evrania.Services.Outlook.Framework;
-using Evrania.Services.Outlook.Framework.Context;
-using Evrania.Services.Outlook.Framework.Context.Services;
 using Evrania.Services.Outlook.Framework.Mapi;
-using Evrania.Services.Outlook.Framework.Twain;
 using Evrania.Services.Outlook.SmartCompose;
 using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.UI.Modules.Policy;
-using Evrania.Services.Outlook.UI.Modules.Policy.Interfaces;
-using Evrania.Services.Windows.Helpers;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;
 using Evrania.Services.Outlook.Ttp;
 
 using Process = System.Diagnostics.Process;
 using Timer = System.Timers.Timer;
-using Evrania.Services.Outlook.Framework.EventArguments;
-using Evrania.Services.Outlook.AddIn.RibbonButtonBehaviours;
 using System.Security.Cryptography;
 using IAsyncResult = System.IAsyncResult;
 using CommonServiceLocator;

@@ -816,6 +816,8 @@ namespace Evrania.Services.Outlook.AddIn
             this.ui_main_ribbon_archive_folders_favourite_menu.Controls.Add(this.ui_main_ribbon_archive_folders_favourite_menu_03);
             this.ui_main_ribbon_archive_folders_favourite_menu.Controls.Add(this.ui_main_ribbon_archive_folders_favourite_menu_04);
             this.ui_main_ribbon_archive_folders_favourite_menu.Controls.Add(this.ui_main_ribbon_archive_folders_favourite_menu_05);
+            this.ui_main_ribbon_archive_folders_favourite_menu.Controls.Add(this.ui_main_ribbon_archive_folders_favourite_menu_separator);
+            this.ui_main_ribbon_archive_folders_favourite_menu.Controls.Add(this.ui_main_ribbon_archive_folders_favourite_menu_more);
             this.ui_main_ribbon_archive_folders_favourite_menu.Dynamic = true;
             this.ui_main_ribbon_archive_folders_favourite_menu.Id = "adxRibbonMenu_e47ec6f9cddb492aa557fa1a2b8c71f9";
             this.ui_main_ribbon_archive_folders_favourite_menu.ImageTransparentColor = System.Drawing.Color.Transparent;

@@ -18,7 +18,6 @@ using Evrania.Services.Outlook.UI.Controls;
 using Activities = Evrania.Services.Windows.Interfaces.ClientApplication.Activities;
 using Attributes = Evrania.Services.Windows.Interfaces.ClientApplication.Attributes;
 using Enums = Evrania.Services.Windows.Interfaces.Enumerations;
-using Evrania.Services.Outlook.UI.Modules.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Evrania.Mapi.Forms;
@@ -28,14 +27,11 @@ using Evrania.Services.Outlook.UI.Core;
 using CommonServiceLocator;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Outlook.Extension.Gateway;
-using Evrania.Services.Outlook.Extension.Mapi;
-using Evrania.Services.Outlook.UI.Modules.Services;
 using System.Windows.Interop;
 using Evrania.Services.Outlook.UI.Modules.Policy;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.ClientApplication.Activities;
 
 using System.Xaml;
 using Evrania.Services.Outlook.Extension.Views;
@@ -44,9 +40,7 @@ using Evrania.Services.Outlook.Extension;
 using WindowsLIbs = Evrania.Services.Windows.Interfaces;
 using System.Linq;
 using Evrania.Services.Outlook.Ttp;
-using Microsoft.Practices.Prism.Composition;
 using Microsoft.Office.Interop.Outlook;
-using Microsoft.Vbe.Interop;
 using Evrania.Services.Outlook.Framework.OOM;
 
 namespace Evrania.Services.Outlook.AddIn

@@ -15,8 +15,6 @@ namespace Evrania.Services.Outlook.AddIn
   using Evrania.Services.Outlook.Framework.Mapi;
   using Evrania.Services.Outlook.Framework.OOM;
   using Evrania.Logging;
-  using Evrania.Services.Outlook.Activation;
-  using Evrania.Services.Outlook.AddIn.Caches;
   using Evrania.Services.Outlook.AddIn.LargeFileSend;
   using Evrania.Services.Outlook.Extension.Server;
   using Evrania.Services.Outlook.Ttp.Extensions;

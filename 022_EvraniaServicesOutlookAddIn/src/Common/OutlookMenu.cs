@@ -6,9 +6,6 @@ using Evrania.Mapi.Utils;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Framework;
-using Evrania.Services.Outlook.Framework.OOM.Mail;
-using Evrania.Services.Outlook.UI.Core.ObjectLinking;
-using Evrania.Services.Outlook.UI.Core.ObjectLinking.Modal;
 using Evrania.Services.Windows.Interfaces.Data;
 
 namespace Evrania.Services.Outlook.AddIn.Common

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using Evrania.Logging;
-using Evrania.Mapi.Forms.Exceptions;
 using Evrania.Mapi.Utils;
 using Evrania.Services.Outlook.Framework.OOM;
 using System.Threading;

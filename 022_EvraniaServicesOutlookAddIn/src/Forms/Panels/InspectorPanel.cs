@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using System.Windows.Forms.Integration;
-using AddinExpress.Extensions;
 using AddinExpress.OL;
 using Microsoft.Office.Interop.Outlook;
 using Evrania.Logging;

@@ -6,7 +6,6 @@ using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.WindowsApi;
 using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
-using Evrania.Services.Outlook.UI.Modules.Policy.SmartSearch.ViewModel;
 using Evrania.Services.Outlook.UI.Modules.Policy.Views;
 using System;
 using System.ComponentModel;
