@@ -10,5 +10,9 @@ namespace Evrania.Services.Outlook.Extension
         Outlook2010 = 14,
         Outlook2013 = 15,
         Outlook2016 = 16,
+        // Names the add-in's search panel uses; W161 is the major version after 16.
+        W15 = Outlook2013,
+        W16 = Outlook2016,
+        W161 = 17,
     }
 }
