@@ -327,7 +327,15 @@ namespace Microsoft.Office.Interop.Outlook
         MailItem Forward();
     }
 
-    public interface MailItem : _MailItem
+    public delegate void ItemEvents_10_WriteEventHandler(ref bool Cancel);
+
+    /// <summary>An item's events (host side): Write is raised when the item is saved; a handler may cancel the save.</summary>
+    public interface ItemEvents_10_Event
+    {
+        event ItemEvents_10_WriteEventHandler Write;
+    }
+
+    public interface MailItem : _MailItem, ItemEvents_10_Event
     {
     }
 

@@ -146,8 +146,17 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             Save();
         }
 
+        /// <summary>Raised when the item is saved, before it is stored; a handler may cancel the save.</summary>
+        public event ItemEvents_10_WriteEventHandler Write;
+
         public void Save()
         {
+            var cancel = false;
+            Write?.Invoke(ref cancel);
+            if (cancel)
+            {
+                return;
+            }
             if (_folder == null)
             {
                 MoveTo(_saveTo ?? ((OutlookNameSpace)_application.Session).DefaultFolder(OlDefaultFolders.olFolderDrafts));
