@@ -41,7 +41,6 @@ using Evrania.Services.Windows.Interfaces.Data.Authentication;
 using Evrania.Services.Windows.Interfaces.Data.Exceptions;
 using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
 using MailAddress = Evrania.Services.Windows.Interfaces.Data.MailAddress;
-using MimeType = Evrania.Services.Windows.Interfaces.Data.MimeType;
 using Evrania.Mapi.Utils;
 using Evrania.Services.Outlook.UI.Core;
 using Application = System.Windows.Application;

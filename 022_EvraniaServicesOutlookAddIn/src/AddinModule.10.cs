@@ -24,10 +24,11 @@ using Evrania.Services.Outlook.UI.Modules.Policy;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Ttp;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Evrania.Services.Outlook.AddIn
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
     {
         /// <summary>

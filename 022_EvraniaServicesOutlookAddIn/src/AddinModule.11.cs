@@ -9,6 +9,7 @@ using Evrania.Logging;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Gateway;
 using Evrania.Services.Outlook.Extension.Server;
+using Evrania.Services.Outlook.AddIn.Framework;
 using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.OOM;
 using Evrania.Services.Outlook.UI.Core;
@@ -128,6 +129,7 @@ namespace Evrania.Services.Outlook.AddIn
         {
             Cancelled = 0,
             Normal = 1,
+            Standard = Normal,
             Large = 2
         }
 

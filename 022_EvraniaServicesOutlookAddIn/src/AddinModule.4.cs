@@ -237,7 +237,7 @@ namespace Evrania.Services.Outlook.AddIn
 
 		private void DisplayOnHoldItems( OnHoldType view, AnalyticEvents analyticEvents )
 		{
-			if( ValidateServiceStatus( validateAccountCode: true ) )
+			if( ValidateServiceStatus( true ) )
 			{
 				TrackEvent( analyticEvents );
 
@@ -264,7 +264,7 @@ namespace Evrania.Services.Outlook.AddIn
 
 		private void DisplayOnlineMailbox( OnlineSource view )
 		{
-			if( ValidateServiceStatus( validateAccountCode: true ) )
+			if( ValidateServiceStatus( true ) )
 			{
 				var inboxEnabled = CurrentCapabilities.IsEnabled( Capability.Continuity_Mailbox_ReceivedItems );
 				var sentitemsEnabled = CurrentCapabilities.IsEnabled( Capability.Continuity_Mailbox_SentItems );

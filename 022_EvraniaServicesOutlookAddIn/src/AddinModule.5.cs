@@ -12,12 +12,7 @@ using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.Mapi;
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.Extension.Capabilities;
-using Properties = Evrania.Services.Outlook.Framework.Properties;
-using Constants = Evrania.Services.Outlook.AddIn.Constants;
 using Evrania.Services.Outlook.UI.Controls;
-using Activities = Evrania.Services.Windows.Interfaces.ClientApplication.Activities;
-using Attributes = Evrania.Services.Windows.Interfaces.ClientApplication.Attributes;
-using Enums = Evrania.Services.Windows.Interfaces.Enumerations;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Evrania.Mapi.Forms;
@@ -45,7 +40,7 @@ using Evrania.Services.Outlook.Framework.OOM;
 
 namespace Evrania.Services.Outlook.AddIn
 {
-    public partial class AddinModule : ADXAddinModule, Framework.IAddInAppUiEvents
+    public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
     {
         #region Event Handler
         /// <summary>

@@ -25,7 +25,6 @@ using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Outlook.UI.Modules.Policy.Views;
 using Evrania.Services.Windows.Interfaces.Data;
-using ObjectSafetyLevel = Evrania.Services.Outlook.Extension.Server.ObjectSafetyLevel;
 using Point = System.Windows.Point;
 using Resources = Evrania.Services.Outlook.Assets.Resources;
 

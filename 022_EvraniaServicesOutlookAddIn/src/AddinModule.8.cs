@@ -130,33 +130,12 @@ namespace Evrania.Services.Outlook.AddIn
         }
 
         /// <summary>
-        /// async void, because ribbon click handlers cannot return a Task. An exception after the
-        /// await is not seen by the caller.
+        /// The recall button of the main and the read ribbon: RecallMessage recalls the mail selected in
+        /// the explorer or open in the inspector the command came from.
         /// </summary>
-        private async void RecallMessage_Click(object sender, IRibbonControl control, bool pressed)
+        private void RecallMessage_Click(object sender, IRibbonControl control, bool pressed)
         {
-            var currentInspector = AddInApplication.Instance.Utils.GetCurrentActiveInspector();
-            var currentInspectorItem = currentInspector.CurrentItem;
-            var item = currentInspectorItem as MailItem;
-
-            // The recall result is shown on the inspector even when the open item is not a mail
-            // item.
-            if (item == null)
-            {
-                MarkInspectorRecallMessageResult(currentInspector, AddinConstants.TtpMessageNotFoundResult);
-                return;
-            }
-            var safeItem = new Ttp.SafeTtpMailItem(AddInApplication.Instance.Profile, item);
-            var result = await safeItem.TtpRecallMessageAsync();
-
-            MarkInspectorRecallMessageResult(currentInspector, result.DetailedMessage);
-
-            // The wrapper and the inspector are released only after the result has been written to
-            // the inspector.
-            safeItem.SafeRelease();
-            safeItem = null;
-
-            currentInspector.SafeRelease();
+            RecallMessage(control);
         }
         
         private void ShowAbout(NavigationEventSource navigationEventSource)

@@ -212,17 +212,9 @@ namespace Evrania.Services.Outlook.AddIn
         {
           return;
         }
-        // Outlook Selection indexes start at 1. A selected item that is not a MailItem is passed
-        // on as null.
-        for (int i = 1; i <= selection.Count; i++)
-        {
-          using (SafeMailItem item = new SafeMailItem(_app.Profile, selection[i] as MailItem, false))
-          {
-            // Items are reported one after another. An exception stops the remaining items and is
-            // logged below.
-            await ReportMessageAsSpam(item, reportSpamType, eventSource, analyticEvent).ConfigureAwait(false);
-          }
-        }
+        // The selected mail items are reported together by ReportSpam, which takes them from the
+        // window the command came from, asks for confirmation and moves them to junk.
+        ReportSpam(analyticEvent, eventSource, reportSpamType);
       }
       catch (System.Exception ex)
       {
@@ -250,14 +242,11 @@ namespace Evrania.Services.Outlook.AddIn
       {
         explorer = _app.Utils.GetCurrentExplorer();
         selection = explorer.Selection;
-        for (int i = 1; i <= selection.Count; i++)
+        // The senders of the selected mail items are blocked together by BlockSendersOfSelection,
+        // which takes them from the window the command came from and moves the items to junk.
+        if (selection.Count > 0)
         {
-          using (SafeMailItem item = new SafeMailItem(_app.Profile, selection[i] as MailItem, false))
-          {
-            // Senders are blocked one item at a time, in selection order. The first failure ends
-            // the loop.
-            await BlockSender(this, item, blockPart, eventSource, analyticEvent);
-          }
+          BlockSendersOfSelection(analyticEvent, eventSource, blockPart);
         }
       }
       catch (System.Exception ex)

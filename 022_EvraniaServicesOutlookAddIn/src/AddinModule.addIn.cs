@@ -9,20 +9,17 @@ using System.Windows.Interop;
 using AddinExpress.MSO;
 using Core = AddinExpress.MSO;
 using AddinExpress.OL;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using Office = Microsoft.Office.Core;
-using Integration = Evrania.Services.Outlook.AddIn.Integrations;
 using Microsoft.Practices.Prism.Regions;
 using Evrania.Services.Outlook.AddIn.Common;
 using Evrania.Services.Outlook.AddIn.LargeFileSend;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Capabilities;
+using Evrania.Services.Outlook.AddIn.Framework;
 using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using NotificationError = Evrania.Services.Outlook.UI.Infrastructure.Services.NotificationError;
-using RibbonItem = Evrania.Services.Outlook.Extension.RibbonItem;
 using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.AddIn.Exceptions;
 using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
@@ -35,6 +32,8 @@ using Evrania.Services.Outlook.UI.Infrastructure.Services;
 
 namespace Evrania.Services.Outlook.AddIn
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
     {
         #region Private Methods - Range Methods
@@ -131,7 +130,7 @@ namespace Evrania.Services.Outlook.AddIn
 
                 // The service must be reachable before the user is shown option dialogs. If this
                 // fails, the send is cancelled.
-                if (!ValidateServiceStatus(showContinueWithoutPolicy: true))
+                if (!ValidateServiceStatus(true))
                     return LargeFileSendResponse.CancelSend;
 
                 var isRtfEmail = _app.Utils.IsRtfEmail(mailItem);

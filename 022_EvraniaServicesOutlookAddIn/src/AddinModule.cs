@@ -43,7 +43,7 @@ namespace Evrania.Services.Outlook.AddIn
 
         private bool? _isInRegistration;
 
-        private static readonly ILog log;
+        private static readonly ILog log = Log.Default.GetLogger<AddinModule>();
 
         private readonly Dispatcher _uiDispatcher;
         private ADXRibbonCommand ui_main_ribbon_toggle_online_command;
@@ -193,7 +193,7 @@ namespace Evrania.Services.Outlook.AddIn
         private ADXRibbonGroup ui_mailitem_ribbon_read_security_group;
         private ADXRibbonButton ui_mailitem_ribbon_read_security_ttp_recall_message;
         private IContainer components;
-        private readonly MultiKeyDictionary<string, string, string> c_compose_ribbon_options;
+        private readonly MultiKeyDictionary<string, string, string> c_compose_ribbon_options = new MultiKeyDictionary<string, string, string>();
         private const string GpdEncryptionPolicy = "mcGpdEncryptionPolicy";
         private const string GpdStationaryPolicy = "mcGpdStationaryPolicy";
         private const string GpdDocumentPolicy = "mcGpdDocumentPolicy";
@@ -212,9 +212,10 @@ namespace Evrania.Services.Outlook.AddIn
         private const int DynamicMenuPolicyPositionCCM = 2;
         private AddinModule.MailItemManager _mailItemManager;
         private AddInApplication _app;
-        private static readonly List<string> InMemoryLog;
+        private static readonly List<string> InMemoryLog = new List<string>();
         private bool _postComponentInitialized;
-        private readonly Dictionary<string, ArchiveFoldersFavourite> c_favourites;
+        private readonly Dictionary<string, ArchiveFoldersFavourite> c_favourites = new Dictionary<string, ArchiveFoldersFavourite>();
+        private readonly Dictionary<string, SmartComposerDialog> _smartComposeDialogs = new Dictionary<string, SmartComposerDialog>();
         private bool c_mailitem_ribbon_send_secure_menu_filled;
         private bool shouldForceShowSecureSendFormRegion;
         private bool c_mailitem_ribbon_compose_attachments_menu_filled;

@@ -9,13 +9,14 @@ using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.Events;
 using Evrania.Services.Outlook.Framework.OOM;
 using Evrania.Services.Outlook.Extension;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 
 namespace Evrania.Services.Outlook.AddIn.Continuity
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     internal partial class MailboxMonitor : IDisposable
     {
         public event EventHandler<MessageReceivedEventArgs> NewMessageReceived;

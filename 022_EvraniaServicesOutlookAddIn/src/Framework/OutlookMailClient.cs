@@ -608,7 +608,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                         return Task.FromResult(new NotifyingManagedSenderSubmitResult(null, null));
                     }
 
-                    return submitter.SubmitAndNotifyAsync(emailAddress, BlockPart.Block, BlockType.Address, validMessageSources, CancellationToken.None, false);
+                    return submitter.SubmitAndNotifyAsync(emailAddress, BlockPart.Address, BlockType.Block, validMessageSources, CancellationToken.None, false);
                 }
 
                 BootstrapperFactory.Instance.WindowService.ShowError(
