@@ -851,7 +851,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Policy.Views
         private ResultMessage[] SearchSecureMessage(MailXSmash mailXSmash)
         {
             var query = new SecureMessageSearchQuery(mailXSmash, ServiceAgent.Instance.PrimaryExchangeAddress);
-            var queryResults = _serviceAgent.Instance.SearchSecureMessages(query.XmlQuery, query.Name);
+            var queryResults = _serviceAgent.Instance.SearchSecureMessages(query.XmlQuery, query.Name, null);
 
             return queryResults?.Results;
         }

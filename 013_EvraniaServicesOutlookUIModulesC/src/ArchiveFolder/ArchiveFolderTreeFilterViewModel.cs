@@ -349,7 +349,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.ArchiveFolder
         {
             if (Log.IsDebugEnabled)
             {
-                Log.Debug($"{nameof(ArchiveFolderTreeViewModel)}: Cleaning up in-memory data storage");
+                Log.Debug($"{nameof(ArchiveFolderTreeFilterViewModel)}: Cleaning up in-memory data storage");
             }
 
             this.FavouritesFolders?.Clear();

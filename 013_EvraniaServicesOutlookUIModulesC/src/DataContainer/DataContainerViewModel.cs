@@ -46,7 +46,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.DataContainer
 		public DataContainerViewModel(IRegionManager regionManager, IEventAggregator eventAggregator, IServiceAgent service,
 			IProfileService profileService, IDataContainerService dataContainerService, INavigationService navigationService,
 			ISearchService searchService, IConnectivityService connectivityService, ISettingsService settingsService)
-			: base(regionManager, eventAggregator, service, profileService, connectivityService: connectivityService, settingsService: settingsService)
+			: base(regionManager, eventAggregator, service, profileService, windowService: null, connectivityService: connectivityService, settingsService: settingsService)
 		{
 			DataContainerService = dataContainerService;
 			NavigationService = navigationService;

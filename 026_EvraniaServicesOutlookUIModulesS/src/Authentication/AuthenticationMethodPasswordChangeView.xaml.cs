@@ -9,7 +9,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
     /// <summary>
     /// Interaction logic for AuthenticationMethodPasswordChangeView.xaml
     /// </summary>
-    [ViewExport(RegionName = ViewNames.AuthenticationMethodPasswordChangeView)]
+    [ViewExport(ViewNames.AuthenticationMethodPasswordChangeView)]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class AuthenticationMethodPasswordChangeView
     {

@@ -9,7 +9,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
     /// <summary>
     /// Interaction logic for AuthenticationMethodPasswordResetView.xaml
     /// </summary>
-    [ViewExport(RegionName = ViewNames.AuthenticationMethodPasswordResetView)]
+    [ViewExport(ViewNames.AuthenticationMethodPasswordResetView)]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class AuthenticationMethodPasswordResetView
     {

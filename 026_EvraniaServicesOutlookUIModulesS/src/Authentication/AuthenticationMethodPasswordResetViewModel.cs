@@ -132,8 +132,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
                         Reset();
 
                         RegionManager.RequestNavigate(
-                            Evrania.Services.Outlook.UI.Infrastructure.Constants.RegionNames.ContentRegion,
-                            new Uri(Evrania.Services.Outlook.UI.Infrastructure.ViewNames.AuthenticationMethodListView.ToString(), UriKind.Relative));
+                            Evrania.Services.Outlook.UI.Infrastructure.RegionNames.ContentRegion,
+                            new Uri(Evrania.Services.Outlook.ViewNames.AuthenticationMethodListView.ToString(), UriKind.Relative));
                     },
                     () =>
                     {
@@ -366,7 +366,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
                             // The result is matched by exception type. For the remote-wipe case
                             // the method returns without navigating. A missing-credentials result
                             // adds a login-required alert and then navigates as usual.
-                            var authenticate = await _authenticationService.CheckServiceConnectivityAsync(InvokeWipe: true);
+                            var authenticate = await _authenticationService.CheckServiceConnectivityAsync(checkAuthentication: true);
                             switch (authenticate)
                             {
                                 case ServiceAgentRemoteWipeMethodException ex:
@@ -382,8 +382,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
                             }
 
                             RegionManager.RequestNavigate(
-                                Evrania.Services.Outlook.UI.Infrastructure.Constants.RegionNames.ContentRegion,
-                                new Uri(Evrania.Services.Outlook.UI.Infrastructure.ViewNames.AuthenticationMethodListView.ToString(), UriKind.Relative));
+                                Evrania.Services.Outlook.UI.Infrastructure.RegionNames.ContentRegion,
+                                new Uri(Evrania.Services.Outlook.ViewNames.AuthenticationMethodListView.ToString(), UriKind.Relative));
                         }
                     },
                     () =>

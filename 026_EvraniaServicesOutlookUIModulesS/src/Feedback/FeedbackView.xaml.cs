@@ -10,7 +10,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Feedback
     /// <summary>
     /// Interaction logic for FeedbackView.xaml
     /// </summary>  
-    [ViewExport(RegionName = ViewNames.FeedbackView)]
+    [ViewExport(ViewNames.FeedbackView)]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     public partial class FeedbackView
     {

@@ -5,7 +5,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Properties;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 
 namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Feedback

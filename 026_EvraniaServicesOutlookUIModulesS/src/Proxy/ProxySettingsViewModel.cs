@@ -12,10 +12,8 @@ using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Logging;
-using Evrania.Services.Outlook.Assets.Resources.UX.Views;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Server.Exceptions;
-using Evrania.Services.Outlook.UI.Infrastructure.Constants;
 
 namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
 {   [Export(typeof(ProxySettingsViewModel))]

@@ -22,6 +22,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
     using Evrania.Services.Outlook.UI.Infrastructure.Models;
     using Evrania.Services.Outlook.UI.Modules.Core.Alert;
+    using Hardcodet.Wpf.TaskbarNotification;
 
     using IUserEnvironment = Evrania.Services.Windows.Interfaces.Data.UserEnvironment;
 
