@@ -42,7 +42,23 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
         Feedback,
         About,
         UnSet,
-        Messages
+        Messages,
+        ClientView,
+        ErrorViewNotLoggedIn,
+        OnlineSentItems = SentItem,
+        OnHoldItems = OnHold,
+        OnHoldItemsPersonal = OnHoldPersonal,
+        OnHoldItemsModerator = OnHoldModerated,
+        ManageSenders = ManagedSenders,
+        SearchResults = Searches,
+        PickSearchFolders = ArchiveFolder,
+        ArchiveBrowseFavourite = ArchiveFolderFavourite,
+        SecureFileSendStatus = LfsSentItemsView,
+        AccountOptions = Authentication,
+        Settings = Authentication,
+        Settings_Authentication = Authentication,
+        SettingsMailAccountView = Authentication,
+        AuthExitMenu = Authentication
     }
 
     #endregion

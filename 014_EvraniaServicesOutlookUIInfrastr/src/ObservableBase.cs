@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using Microsoft.Practices.Prism.Mvvm;
 
@@ -50,6 +52,63 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Sets the field and, when it changed, notifies the property and then each dependent property.
+        /// </summary>
+        protected bool SetProperty<T>(ref T protField, T value, string propertyName, params string[] dependentPropertyNames)
+        {
+            if (!SetProperty(ref protField, value, propertyName))
+            {
+                return false;
+            }
+
+            foreach (var dependentPropertyName in dependentPropertyNames)
+            {
+                OnPropertyChanged(dependentPropertyName);
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the field of the calling property and, when it changed, notifies it and then the named dependent
+        /// properties.
+        /// </summary>
+        protected bool SetProperty<T>(ref T protField, T value, string[] triggerNotifyForDependentProperties, [CallerMemberName] string propertyName = null)
+        {
+            return SetProperty(ref protField, value, propertyName, triggerNotifyForDependentProperties ?? new string[0]);
+        }
+
+        /// <summary>
+        /// Sets the field of the calling property and, when it changed, notifies it and then the dependent property
+        /// the expression names (() => OtherProperty).
+        /// </summary>
+        protected bool SetProperty<T>(ref T protField, T value, Expression<Func<object>> dependentProperty, [CallerMemberName] string propertyName = null)
+        {
+            return SetProperty(ref protField, value, propertyName, GetPropertyName(dependentProperty));
+        }
+
+        /// <summary>
+        /// As above, with two dependent properties.
+        /// </summary>
+        protected bool SetProperty<T>(ref T protField, T value, Expression<Func<object>> dependentProperty, Expression<Func<object>> otherDependentProperty, [CallerMemberName] string propertyName = null)
+        {
+            return SetProperty(ref protField, value, propertyName, GetPropertyName(dependentProperty), GetPropertyName(otherDependentProperty));
+        }
+
+        private static string GetPropertyName(Expression<Func<object>> propertyExpression)
+        {
+            // A value-typed property arrives boxed: () => Convert(X).
+            var body = propertyExpression.Body as UnaryExpression;
+            var member = (body != null ? body.Operand : propertyExpression.Body) as MemberExpression;
+            if (member == null)
+            {
+                throw new ArgumentException("The expression must name a property.", nameof(propertyExpression));
+            }
+
+            return member.Member.Name;
         }
 
         public void AcceptChanges()

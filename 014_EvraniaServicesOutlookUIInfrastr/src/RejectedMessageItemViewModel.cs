@@ -1,5 +1,7 @@
 using System;
 
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
+
 namespace Evrania.Services.Outlook.UI.Infrastructure
 {
     /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Windows.Input;
 using Evrania.Services.Outlook.Extension.ArchiveSearch.Muse;
 
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
+
 namespace Evrania.Services.Outlook.UI.Infrastructure
 {
     /// <summary>

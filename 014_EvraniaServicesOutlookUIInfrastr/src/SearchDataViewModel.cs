@@ -1,5 +1,8 @@
 using System.Windows.Input;
 using Evrania.Services.Windows.Interfaces.Data;
+using ArchiveQuery = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
+
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure
 {

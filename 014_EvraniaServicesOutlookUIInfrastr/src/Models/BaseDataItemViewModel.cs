@@ -2,8 +2,6 @@
 
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using Evrania.Logging.Contracts;
-using Evrania.Services.Outlook.Extension.Properties;
 #endregion
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models

@@ -72,6 +72,18 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 
         Domains,
 
-        EmailAddresses
+        EmailAddresses,
+
+        None = All,
+
+        WouldHaveBeenMicro,
+
+        RecipientEnterprise,
+
+        EditableRecipientEnterprise,
+
+        EditableMicro,
+
+        TrustedSender
     }
 }

@@ -4,19 +4,6 @@ using System.ComponentModel;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {
-    #region Public Enums
-
-    /// <summary>
-    /// SecureMessaging is the only member and the value 0, so an unset PoliciesType reads as
-    /// SecureMessaging.
-    /// </summary>
-    public enum PoliciesTypeNames
-    {
-        SecureMessaging
-    }
-
-    #endregion
-
     #region Public Interfaces
 
     public interface IPoliciesViewViewModel

@@ -13,17 +13,4 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         #endregion
     }
 
-    
-
-    /// <summary>
-    /// Add = 0 is the default of an unset field.
-    /// </summary>
-    public enum SearchCategoryNames
-    {
-        Add,
-
-        Execute,
-
-        Update
-    }
 }

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Evrania.Services.Windows.Interfaces.Data;
+using ArchiveQuery = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models

@@ -4,8 +4,6 @@ using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.Data.ActionButtonDefinitions;
-using Evrania.Services.Windows.Interfaces.Data.ContextMenuDefinitions;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

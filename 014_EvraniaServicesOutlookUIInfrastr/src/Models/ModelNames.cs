@@ -22,7 +22,15 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     public enum AlertPersistencyMode
     {
         Timed,
-        Permanent
+        Permanent,
+        Persistent = Permanent,
+        UntilDismissed = Permanent,
+        Session = Permanent,
+        TimeoutId = Timed,
+        Interval = Timed,
+        InfoId = Timed,
+        ClosedOnNextAlert = Timed,
+        None = Timed
     }
 
     #endregion
@@ -42,7 +50,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     public enum ArchiveFolderAspectNames
     {
         Live,
-        Full
+        Full,
+        Collapsed = Live,
+        Folders = Full
     }
 
     #endregion
@@ -102,7 +112,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         Proxy,
         Feedback,
         Preferences,
-        About
+        About,
+        SmartSearchControl,
+        Online = OnlineInbox,
+        SearchResult = Search,
+        ManagedSenders = ManagedSendersBlocked
     }
 
     #endregion
@@ -130,7 +144,24 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         CouldNotConnectToTheCloud,
         MessagesAvailable,
         CommunicationError,
-        MessageExpired
+        MessageExpired,
+        LoadedHasMore = LoadedAndMoreMessagesAvailable,
+        LoadedMultipleMessageDetails = MultipleMessageSelected,
+        LoadingSearchResults = Searching,
+        NoMatchingItemsFound = NoItemsReturned,
+        NoSearchCriteria = NoSearchSelected,
+        Busy = Loading,
+        DataBinding = Loading,
+        WaitFeedback = Loading,
+        Empty = NoItemsReturned,
+        DataMissing = NoItemsReturned,
+        NetworkError = CommunicationError,
+        Exception = CommunicationError,
+        OfflineMessage = CouldNotConnectToTheCloud,
+        PartialSearchResults = LoadedAndMoreMessagesAvailable,
+        ShowAll = Loaded,
+        FilteredPageSelected = Loaded,
+        DataAvailableClickableControls = MessagesAvailable
     }
 
     #endregion
@@ -146,7 +177,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         Loading,
         Delivered,
         Undelivered,
-        Error
+        Error,
+        FirstReceived = Delivered
     }
 
     #endregion
@@ -186,7 +218,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         Paused,
         Completed,
         Faulted,
-        Cancelled
+        Cancelled,
+        Pending = Queued,
+        Failed = Faulted
     }
 
     #endregion

@@ -7,6 +7,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     {
         DocumentPolicy,
         StationaryPolicy,
-        SecurityPolicy
+        SecurityPolicy,
+        DocumentPolicies = DocumentPolicy,
+        StationaryPolicies = StationaryPolicy
     }
 }

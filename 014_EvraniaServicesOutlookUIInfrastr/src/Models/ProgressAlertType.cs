@@ -10,5 +10,6 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         SaveEmails,
         Download,
         Print,
+        Background = Export,
     }
 }

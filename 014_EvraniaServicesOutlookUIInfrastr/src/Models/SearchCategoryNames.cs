@@ -1,5 +1,3 @@
-using Evrania.Services.Outlook.Extension.Server.Tags;
-using Evrania.Services.Outlook.UI.Infrastructure.Enhancements;
 using Evrania.Services.Windows.Interfaces.Data;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models

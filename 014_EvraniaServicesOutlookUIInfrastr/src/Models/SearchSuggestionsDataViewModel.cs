@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Input;
 
-using Evrania.Services.Outlook.Extension.Addresses;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

@@ -16,7 +16,6 @@ using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
-using Evrania.Services.Windows.Interfaces.Data.Enums;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

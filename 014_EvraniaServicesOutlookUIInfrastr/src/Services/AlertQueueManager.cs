@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Controls.Primitives;
 using Evrania.Services.Outlook.UI.Controls;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
+using Hardcodet.Wpf.TaskbarNotification;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 {

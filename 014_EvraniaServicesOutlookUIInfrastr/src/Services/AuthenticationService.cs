@@ -22,11 +22,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
     using Evrania.Services.Outlook.Extension;
     using Evrania.Services.Outlook.Extension.Server.Exceptions;
-    using Evrania.Services.Outlook.UI.Controls.Navigation;
 
     using Evrania.Services.Windows.Interfaces.Data.Authentication;
     using Evrania.Services.Windows.Interfaces.Faults;
-    using Evrania.Services.Windows.Interfaces.Service;
 
     using Models;
     using Extensions;

@@ -1,7 +1,6 @@
 using Microsoft.Practices.Prism.PubSubEvents;
 using CommonServiceLocator;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using System;

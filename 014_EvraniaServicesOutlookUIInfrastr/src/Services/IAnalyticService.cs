@@ -1,7 +1,5 @@
 using Evrania.Services.Outlook.Extension.AsyncOperations;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Session;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;

@@ -1,9 +1,6 @@
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.UI.Controls;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Cloning;
-using Evrania.Services.Outlook.UI.Infrastructure.Enhancements;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;

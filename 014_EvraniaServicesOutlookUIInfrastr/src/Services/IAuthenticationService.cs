@@ -1,14 +1,8 @@
 using CommonServiceLocator;
 using Evrania.Logging;
-using Evrania.Services.Outlook.Assets.Helpers;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Configuration;
-using Evrania.Services.Outlook.UI.Infrastructure.Constants;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Settings;
-using Evrania.Services.Outlook.UI.Infrastructure.Session;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
 using System;

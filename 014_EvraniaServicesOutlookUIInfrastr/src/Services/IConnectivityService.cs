@@ -1,15 +1,13 @@
 using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Constants;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Session;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;
+using ContinuityStateChangedEventArgs = Evrania.Services.Outlook.UI.Infrastructure.Events.ContinuityStateChangedEventArgs;
 using System;
 using System.Timers;
 

@@ -1,11 +1,8 @@
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Utility;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.Data.ActionButtonDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,14 +1,8 @@
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Enhancements;
-using Evrania.Services.Outlook.UI.Infrastructure.Session;
 using System;
 using System.ComponentModel;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Outlook.UI.Infrastructure.Settings;
-using Evrania.Services.Outlook.UI.Infrastructure.Services.SysTray;
-using Evrania.Services.Outlook.UI.Infrastructure.Utility;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 {

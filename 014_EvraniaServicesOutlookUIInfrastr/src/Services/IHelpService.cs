@@ -1,9 +1,6 @@
 using CommonServiceLocator;
 using Evrania.Logging;
-using Evrania.Services.Outlook.Assets.Properties;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Constants;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
 using System;
@@ -13,10 +10,6 @@ using System.Windows.Forms;
 using Evrania.Services.Outlook.Extension.Help;
 using System.Net.NetworkInformation;
 using System.Windows;
-using Evrania.Services.Outlook.UI.Infrastructure.Helpers;
-using Evrania.Services.Outlook.UI.Infrastructure.Settings;
-using Evrania.Services.Outlook.UI.Infrastructure.Enhancements;
-using Evrania.Services.Outlook.UI.Infrastructure.Services.SysTray;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 {

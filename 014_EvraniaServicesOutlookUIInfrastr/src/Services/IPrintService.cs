@@ -1,6 +1,4 @@
-using Evrania.Services.Outlook.Extension.Interfaces;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Windows.Interfaces.Printing;
 using System;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using Evrania.Services.Outlook.Extension.Interfaces;
 using Evrania.Services.Outlook.Extension.Server.Interfaces;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;

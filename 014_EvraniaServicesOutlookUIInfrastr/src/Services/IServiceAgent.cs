@@ -7,7 +7,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     /// </summary>
     public interface IServiceAgent
     {
-        ServiceAgent Instance { get; }
+        Evrania.Services.Outlook.Extension.Server.ServiceAgent Instance { get; }
         bool IsInstanceInitialised { get; }
     }
 }

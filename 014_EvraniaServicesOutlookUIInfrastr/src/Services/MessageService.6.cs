@@ -8,16 +8,10 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Gateway;
-using Evrania.Services.Outlook.Extension.Threading;
-using Evrania.Services.Outlook.UI.Infrastructure.Context;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Settings;
-using Evrania.Services.Outlook.UI.Infrastructure.Utilities;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Outlook.Assets;
-using Evrania.Services.Outlook.UI.Controls.Events;
-using Evrania.Services.Outlook.UI.Controls.Extensions;
 using System.Windows.Forms.Integration;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
 

@@ -14,18 +14,15 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Events;
     using Extension.Gateway;
     using Extension.Server;
-    using Extension.Server.Contracts.Zemail;
     using Extension.Server.Exceptions;
     using Logging;
     using Models;
-    using Prism.Commands;
-    using Prism.Events;
-    using Prism.Mvvm;
-    using Prism.Regions;
-    using Resx;
+    using Microsoft.Practices.Prism.Commands;
+    using Microsoft.Practices.Prism.PubSubEvents;
+    using Microsoft.Practices.Prism.Mvvm;
+    using Microsoft.Practices.Prism.Regions;
     using Windows.Interfaces.Data;
     using Windows.Interfaces.Data.LargeFileSend;
-    using Windows.Interfaces.Server;
 
     #endregion
 

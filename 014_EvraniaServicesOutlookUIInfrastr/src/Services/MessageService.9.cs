@@ -13,18 +13,13 @@ using Microsoft.Practices.Prism.Mvvm;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Capabilities;
-using Evrania.Services.Outlook.Extension.Capabilities.Attachments;
-using Evrania.Services.Outlook.Extension.Capabilities.Message;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Server.Interfaces;
 using Evrania.Services.Outlook.UI.Controls;
-using Evrania.Services.Outlook.UI.Infrastructure.Views;
-using Attachment = Evrania.Services.Outlook.Extension.Capabilities.Attachments.Attachment;
 using BodyType = Evrania.Services.Windows.Interfaces.Data.BodyType;
-using KeyValuePair = Evrania.Services.Outlook.Extension.KeyValuePair;
 using TtpSettings = Evrania.Services.Outlook.Extension.Capabilities.TtpSettings;
 using WindowsSvcClient = Evrania.Services.Windows.Client;
 

@@ -12,23 +12,11 @@ using CommonServiceLocator;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Cache;
 using Evrania.Services.Outlook.Extension.Common;
-using Evrania.Services.Outlook.UI.Controls.Adorner;
-using Evrania.Services.Outlook.UI.Controls.Converters;
-using Evrania.Services.Outlook.UI.Controls.Interop;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
-using Evrania.Services.Outlook.UI.Infrastructure.Helper;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Resources;
-using Evrania.Services.Outlook.UI.Infrastructure.TaskPanes;
-using Evrania.Services.Outlook.UI.Infrastructure.Views;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.Data.Archive;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;
-using Evrania.Services.Windows.Interfaces.Data.Online;
-using Evrania.Services.Windows.Interfaces.Data.OnlineFolders;
-using Evrania.Services.Windows.Interfaces.Helpers;
-using EvraniaManager;
 using DelegateCommand = Microsoft.Practices.Prism.Commands.DelegateCommand;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services

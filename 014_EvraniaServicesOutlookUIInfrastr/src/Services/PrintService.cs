@@ -12,6 +12,7 @@ using Evrania.Services.Outlook.Extension.Common;
 using Evrania.Services.Outlook.UI.Controls;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
+using Microsoft.Practices.Prism.Mvvm;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 {

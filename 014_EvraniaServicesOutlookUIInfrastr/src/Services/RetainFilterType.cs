@@ -1,4 +1,3 @@
-using Evrania.Services.Outlook.UI.Infrastructure.Presenters;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 {

@@ -9,6 +9,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         SearchAndSort,
         Filter,
         FilterWithOptions,
-        Saving
+        Saving,
+        FilterAndSort = FilterWithOptions
     }
 }

@@ -11,11 +11,11 @@ using Evrania.Services.Outlook.Extension.Capabilities;
 using Evrania.Services.Outlook.Extension.Common;
 using Evrania.Services.Outlook.Extension.FieldValidators;
 using Evrania.Services.Outlook.Extension.Help;
-using Evrania.Services.Outlook.Extension.Log;
 using Evrania.Services.Outlook.UI.Controls;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
+using ArchiveQuery = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -803,7 +803,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 if (folders != null)
                 {
                     // Convert queries from the cloud
-                    var queries = SmartFolderSearches.GetQueries(folders).ToList();
+                    var queries = SearchQueryModel.GetQueries(folders).ToList();
 
                     if (queries != null)
                     {

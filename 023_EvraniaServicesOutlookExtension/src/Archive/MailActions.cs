@@ -14,6 +14,10 @@ namespace Evrania.Services.Outlook.Extension.Archive
         /// Instructs to copy selected email addresses to clipboard.
         /// </summary>
         Copy = 1,
+
+        NewEmail = Compose,
+
+        CopyAddress = Copy,
     }
 
     /// <summary>

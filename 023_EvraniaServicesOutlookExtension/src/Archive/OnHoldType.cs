@@ -16,5 +16,11 @@ namespace Evrania.Services.Outlook.Extension.Archive
         /// Instructs to assume moderated on-hold messages.
         /// </summary>
         Moderated,
+
+        PersonalOnHold = Personal,
+
+        ModeratedOnHold = Moderated,
+
+        Moderation = Moderated
     }
 }

@@ -19,5 +19,11 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         /// Instructs to search with direction.
         /// </summary>
         With,
+
+        Any = With,
+
+        Outbound = From,
+
+        ToMe = From,
     }
 }

@@ -74,5 +74,17 @@ namespace Evrania.Services.Outlook.Extension.Authentication
         /// Identifies a generic error state where the authentication cannot complete.
         /// </summary>
         Failed,
+
+        NotStarted = Unknown,
+
+        FetchingRedirectInformation = FetchingIdpData,
+
+        SsoAuthenticationSucceed = AuthenticationCompleted,
+
+        PostValidationInformationFailed = Failed,
+
+        InvalidCertificate = CertificateError,
+
+        WrongUrl = PageError
     }
 }

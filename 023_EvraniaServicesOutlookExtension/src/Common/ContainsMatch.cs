@@ -14,5 +14,7 @@ namespace Evrania.Services.Outlook.Extension.Common
         /// Instructs to match any items.
         /// </summary>
         Any,
+
+        AnyCaseInsensitive
     }
 }

@@ -49,5 +49,15 @@ namespace Evrania.Services.Outlook.Extension.Common
         /// Identifies the abounced/rejected paging type.
         /// </summary>
         BouncedRejected,
+
+        None = Default,
+
+        ArchiveFolder = ArchiveFolders,
+
+        Search = SearchResults,
+
+        Metadata = SearchResults,
+
+        MessageInformation = BouncedRejected
     }
 }

@@ -19,5 +19,9 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         /// The name some callers use for blocking the full sender address.
         /// </summary>
         Block = Address,
+
+        Email = Address,
+
+        Sender = Address,
     }
 }

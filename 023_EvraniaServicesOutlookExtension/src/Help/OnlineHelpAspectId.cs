@@ -149,5 +149,72 @@ namespace Evrania.Services.Outlook.Extension.Help
         /// Identifies delegates help aspect.
         /// </summary>
         Delegate = 2365,
+
+        // The names the views and the add-in use for the topics above.
+        AboutMenu = About,
+
+        ArchiveEmailStream = ArchiveFolders,
+
+        AuthenticationMethodPassword = ChangeCloudPassword,
+
+        AuthenticationOrProxyConfiguration = Authentication,
+
+        AuthenticationSettings = Authentication,
+
+        DelegateMailboxProfileSidebar = Delegate,
+
+        DocumentPolices = DocumentServices,
+
+        FeedbackMenu = Feedback,
+
+        ProvidingFeedback = Feedback,
+
+        GeneralOverview = Welcome,
+
+        GeneralOverviewArchiveSearch = ArchiveSearch,
+
+        GetHelpTopics = Welcome,
+
+        HELP_ARCHIVE_SEARCH = ArchiveSearch,
+
+        LargeFileSendSecurely = LargeFileSend,
+
+        LookAndFeelMenu = LookAndFeel,
+
+        ManageHeldEmailHoldingQueue = OnHoldMessages,
+
+        ManageHeldEmailMSendExplanatoryMessages = OnHoldMessages,
+
+        OnHoldItems = OnHoldMessages,
+
+        OnlineEmailStream = OnlineInbox,
+
+        OnlineInboxesAndBrowsedArchiveFolders = MailBoxView,
+
+        OutlookPlugin = Welcome,
+
+        Platform = Welcome,
+
+        PopoutMessageDetails = MailBoxView,
+
+        ProxyConfigurationMenu = ProxySettings,
+
+        ProxyPageAdd = ProxySettings,
+
+        SearchArchiveFolderOrSmartTag = ArchiveSearch,
+
+        SearchResults = ArchiveSearch,
+
+        SmartSearchNavigation = ArchiveSearch,
+
+        SecureMessageRecipientsExtendExpiryDate = SecureMessages,
+
+        SecureMessageSettingsDialog = SecureMessages,
+
+        SmartTagOutlookEmail = SmartTag,
+
+        SmartTagsSearchResults = SmartTag,
+
+        TransferViewBounces = BounceRejection,
     }
 }

@@ -1,10 +1,7 @@
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
-using Evrania.Services.Windows.Client.Models.Authentication;
-using Evrania.Services.Windows.Common.Enum;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
-using OutlookApp;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -19,5 +19,11 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         /// Instructs to normalize dates by midnight.
         /// </summary>
         Down,
+
+        StartOfDay = Down,
+
+        BeginningOfDay = Down,
+
+        EndOfDay = Up,
     }
 }

@@ -78,5 +78,11 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         [EnumMember]
         [XmlEnum(Name = "none")]
         None,
+
+        SearchAll = Any,
+
+        SpecifiedFile = Optional,
+
+        DocumentsButSpecifiedFile = Documents,
     }
 }

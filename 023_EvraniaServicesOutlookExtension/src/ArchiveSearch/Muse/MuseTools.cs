@@ -29,7 +29,7 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
             }
         }
 
-        public static string ConvertFromDateTime(DateTime dateTime, DateNormalizationType normalizationType)
+        public static string ConvertFromDateTime(this DateTime dateTime, DateNormalizationType normalizationType)
         {
             switch (normalizationType)
             {

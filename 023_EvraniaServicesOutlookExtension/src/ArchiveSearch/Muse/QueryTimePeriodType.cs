@@ -64,5 +64,13 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         [EnumMember]
         [XmlEnum(Name = "between")]
         Between = 7,
+
+        Any = AllTime,
+
+        CustomRange = Between,
+
+        LastOneYear = LastYear,
+
+        LastTooDays = AllTime,
     }
 }

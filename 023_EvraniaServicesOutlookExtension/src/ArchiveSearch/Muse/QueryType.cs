@@ -29,5 +29,15 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         [EnumMember]
         [XmlEnum(Name = "advanced")]
         Advanced = 2,
+
+        /// <summary>
+        /// The UI's name for a query composed field by field (a basic query).
+        /// </summary>
+        Standard = Basic,
+
+        /// <summary>
+        /// The UI's name for a query of the archive search composer (an advanced query).
+        /// </summary>
+        Archive = Advanced,
     }
 }

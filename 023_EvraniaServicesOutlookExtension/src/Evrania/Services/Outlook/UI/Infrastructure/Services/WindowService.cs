@@ -43,7 +43,14 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         No,
         Close,
         ReplyCancel,
-        ForwardCancel
+        ForwardCancel,
+        OK = Ok,
+        OKOnly = Ok,
+        OKCancel = OkCancel,
+        CancelOkay = OkCancel,
+        CloseOnly = Close,
+        ConfirmDismissReply = ReplyCancel,
+        ConfirmDismissForward = ForwardCancel
     }
 
     public interface IWindowService
