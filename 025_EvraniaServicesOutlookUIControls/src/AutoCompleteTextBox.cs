@@ -1227,13 +1227,4 @@ namespace Evrania.Services.Outlook.UI.Controls
 
 		#endregion
 	}
-
-	public class AutoCompleteTextBoxAutomationPeer : FrameworkElementAutomationPeer
-	{
-		#region Constructor
-
-		public AutoCompleteTextBoxAutomationPeer(AutoCompleteTextBox autoCompleteTextBox) : base(autoCompleteTextBox)
-		{ }
-		#endregion
-	}
 }

@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
+using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
 
 namespace Evrania.Services.Outlook.UI.Controls
 {

@@ -9,6 +9,7 @@ namespace Evrania.Services.Outlook.UI.Controls
     using System.Windows.Media;
     using System.Windows.Media.Animation;
     using System.Windows.Shapes;
+    using Hardcodet.Wpf.TaskbarNotification;
 
     /// <summary>
     /// Progress balloon hosted in a Popup under a taskbar icon. The template supplies the named

@@ -6,6 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
+using Hardcodet.Wpf.TaskbarNotification;
 
 namespace Evrania.Services.Outlook.UI.Controls
 {

@@ -22,7 +22,6 @@ namespace Evrania.Services.Outlook.UI.Controls
     using Logging;
     using Evrania.Services.Outlook.Assets;
     using Evrania.Services.Outlook.Extension.WindowsApi;
-    using Evrania.Services.Outlook.UI.Controls.Extensions;
     using Evrania.Services.Outlook.UI.Controls.WindowsApi;
     using mshtml;
     using WindowsForm = System.Windows.Forms;
