@@ -96,6 +96,26 @@ namespace Evrania.Services.Windows.Interfaces.Data {
     [DataMember(Name = "trusted")]
     public bool IsTrusted { get; set; }
 
+    // The lists an entry can come from, as the UI names them: the sender lists by their type strings, and the
+    // trusted senders.
+    public const string BLOCKED_SOURCE = "blocked";
+    public const string PERMITTED_SOURCE = "permitted";
+    public const string AUTO_PERMITTED_SOURCE = "auto";
+    public const string TRUSTED_SOURCE = "trusted";
+    public const string WOULD_HAVE_BEEN_BLOCKED_SOURCE = "wouldHaveBeenBlocked";
+
+    /// <summary>
+    /// Not a data member: the list the entry comes from, TRUSTED_SOURCE for a trusted sender, else its type string.
+    /// </summary>
+    public string Source {
+      get { return IsTrusted ? TRUSTED_SOURCE : ToString(BlockType); }
+    }
+
+    /// <summary>
+    /// Not a data member: who added a permitted entry. The service reports none, so it reads None.
+    /// </summary>
+    public ManagedSubSource SubSource { get; set; }
+
     /// <summary>
     /// Equality ignores To, ItemId, Id and IsTrusted, so two entries for different recipients can
     /// compare equal.
@@ -202,5 +222,13 @@ namespace Evrania.Services.Windows.Interfaces.Data {
           return "unknown";
       }
     }
+  }
+
+  /// <summary>
+  /// Who added a permitted sender entry.
+  /// </summary>
+  public enum ManagedSubSource {
+    None,
+    RecipientEnterprise
   }
 }

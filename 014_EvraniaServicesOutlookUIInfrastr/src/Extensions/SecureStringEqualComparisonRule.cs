@@ -15,7 +15,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Extensions
         /// during the check.
         /// </summary>
         [SecurityCritical]
-        public SecureStringEqualComparisonRule(string key, string description, bool isEnabled)
+        public SecureStringEqualComparisonRule(string key, string description, bool isEnabled = true)
             : base(key, description, isEnabled)
         {
             // True means the passwords match exactly; either side empty gives null, and a null

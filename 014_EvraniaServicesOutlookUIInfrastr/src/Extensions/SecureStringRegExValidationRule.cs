@@ -18,7 +18,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Extensions
 
         public string RegExString { get; }
 
-        public SecureStringRegExValidationRule(string key, string description, string regExString, bool isEnabled)
+        public SecureStringRegExValidationRule(string key, string description, string regExString, bool isEnabled = true)
             : base(key, description, isEnabled)
         {
             if (regExString == null)

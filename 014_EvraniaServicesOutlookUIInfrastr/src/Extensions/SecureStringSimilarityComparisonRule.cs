@@ -14,7 +14,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Extensions
         /// Both distance helpers convert the passwords to plain managed strings.
         /// </summary>
         [SecurityCritical]
-        public SecureStringSimilarityComparisonRule(string key, string description, bool isEnabled)
+        public SecureStringSimilarityComparisonRule(string key, string description, bool isEnabled = true)
             : base(key, description, isEnabled)
         {
             // True means the two passwords differ enough; the name says equal but the result is a

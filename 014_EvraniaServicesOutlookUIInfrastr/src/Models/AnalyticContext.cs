@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.Extension.WindowsApi;
+using Evrania.Services.Windows.Common;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

@@ -121,6 +121,14 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
             }
         }
 
+        /// <summary>
+        /// Whether the method's password can be reset from here; only the credential method can.
+        /// </summary>
+        public bool CanResetPassword
+        {
+            get { return false; }
+        }
+
         public ICommand Edit
         {
             get { return _edit; }

@@ -70,6 +70,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         /// </summary>
         private bool _isPopOutVisible;
 
+        private MessageDetailsItemCommandNames _commandNames;
+
         public ManagedSenderDataItemViewModel()
         {
         }
@@ -315,6 +317,32 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         /// Gets or sets the AddSenderCommand,
         /// </summary>
         public ICommand AddSenderCommand { get; set; }
+
+        /// <summary>
+        /// Gets or sets the EditSender command.
+        /// </summary>
+        public ICommand EditSenderCommand { get; set; }
+
+        /// <summary>
+        /// The commands the sender's list offers; setting them enables the matching buttons (trust only for an
+        /// address, not a domain).
+        /// </summary>
+        public MessageDetailsItemCommandNames CommandNames
+        {
+            get
+            {
+                return this._commandNames;
+            }
+
+            set
+            {
+                this.SetProperty(ref this._commandNames, value, nameof(this.CommandNames));
+                this.IsAddSenderEnabled = value.HasFlag(MessageDetailsItemCommandNames.AddSender);
+                this.IsDeleteSenderEnabled = value.HasFlag(MessageDetailsItemCommandNames.RemoveSender);
+                this.IsPermitSenderEnabled = value.HasFlag(MessageDetailsItemCommandNames.PermitSender);
+                this.IsTrustSenderEnabled = value.HasFlag(MessageDetailsItemCommandNames.TrustSender) && !this.IsDomainAddress;
+            }
+        }
 
         /// <summary>
         /// Gets or sets the IsAddSenderEnabled property.s

@@ -13,6 +13,7 @@ using Evrania.Services.Windows.Interfaces.Data;
 
 using SortDirection = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery.SortDirection;
 using SortField = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery.SortField;
+using ArchiveQuery = Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

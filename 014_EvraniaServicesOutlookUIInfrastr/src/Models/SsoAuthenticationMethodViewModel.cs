@@ -16,6 +16,7 @@ using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
+using FederationStates = Evrania.Services.Outlook.Extension.Authentication.FederationStates;
 
 namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 {

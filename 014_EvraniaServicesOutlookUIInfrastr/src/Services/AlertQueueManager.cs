@@ -85,7 +85,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 ApplicationName = alert.ApplicationName,
                 Title = alert.Title,
                 Message = alert.Message,
-                Type = alert.Type,
+                Type = (StandardAlertControlType)alert.Type,
                 Response = alert.Response
             };
 
@@ -102,7 +102,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 ApplicationName = progress.ApplicationName,
                 Title = progress.Title,
                 Subject = progress.Subject,
-                Type = progress.Type,
+                Type = (ProgressAlertControlType)progress.Type,
                 DataContext = progress
             };
 

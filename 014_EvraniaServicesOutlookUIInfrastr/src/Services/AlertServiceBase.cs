@@ -25,7 +25,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
         public abstract StandardAlert CreateInformationAlert(string title, string message, AlertPersistencyMode persistency, Action response = null, bool showToast = true);
 
-        public abstract StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency, Action response = null);
+        public abstract StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency = AlertPersistencyMode.Timed, Action response = null);
 
         public abstract ProgressAlert CreateProgressAlert(string title, string subject, string message, double value, ProgressAlertType type);
 

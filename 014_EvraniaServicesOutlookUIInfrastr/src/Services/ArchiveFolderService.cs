@@ -496,7 +496,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 						if (rootNode?.SubFolders != null && rootNode.SubFolders.Count > 0)
 						{
 							// Add nodes based on hard coded order not the order to came from api
-							var orderedList = rootNode.SubFolders.ReorderKnownFolders().ToList();
+							var orderedList = ArchiveFoldersDataAdapter.ReorderKnownFolders(rootNode.SubFolders).ToList();
 
 							// Capabilities are fetched once per rebuild and shared by every node,
 							// instead of once for each folder.

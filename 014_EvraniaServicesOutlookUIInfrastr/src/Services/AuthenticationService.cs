@@ -274,7 +274,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                             return this.Service.Instance.TestLogin(
                                 vm.AuthType,
                                 vm.SecurePassword.ToUnsecureString(),
-                                vm.VerificationCode);
+                                vm.VerificationCode,
+                                null);
                         }
                         catch (Exception exception)
                         {

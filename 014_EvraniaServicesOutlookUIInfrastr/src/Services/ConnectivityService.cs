@@ -38,7 +38,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// Occurs when changes occur to the Continuity service connection.
         /// </summary>
         public event EventHandler<ContinuityStateChangedEventArgs> ContinuityStateChanged;
-        public event Action<ServiceAgent> ServiceAgentInitialized;
+        public event Action<Extension.Server.ServiceAgent> ServiceAgentInitialized;
 
         /// <summary>
         /// Initialises a new instance of the <see cref="ConnectivityService"/> class.

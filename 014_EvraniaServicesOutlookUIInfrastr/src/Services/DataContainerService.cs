@@ -651,6 +651,27 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             MessageService.PopOut(category, list);
         }
 
+        /// <summary>
+        /// The active mailbox's managed senders of one list (a ManagedSource *_SOURCE name: its sender type), with
+        /// the trusted senders when includeTrusted; trusted gives the trusted senders alone.
+        /// </summary>
+        public IEnumerable<ManagedSource> GetManagedSenders(string source, bool includeTrusted = false, bool trusted = false)
+        {
+            var mailbox = ProfileService.ActivePadea.MailboxAddress.Address;
+            var senders = new List<ManagedSource>();
+            if (!trusted)
+            {
+                senders.AddRange(ServiceAgent.Instance.OutlookService.GetAllWhiteList(mailbox, new[] { ManagedSource.ParseType(source) }) ?? new ManagedSource[0]);
+            }
+
+            if (trusted || includeTrusted)
+            {
+                senders.AddRange(ServiceAgent.Instance.GetTrustedSenders(mailbox, 0, int.MaxValue) ?? Enumerable.Empty<ManagedSource>());
+            }
+
+            return senders;
+        }
+
         /// <summary>Notified the UI to refresh</summary>
         /// <param name="refreshItemAction">(Optional) sets the item to be selected on refresh</param>
         public void NotifyRefresh(Func<IDataItemViewModel> refreshItemAction = null)

@@ -15,6 +15,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Microsoft.Practices.Prism.Regions;
     using CommonServiceLocator;
     using Evrania.Services.Outlook.Extension;
+    using Evrania.Services.Outlook.Extension.Common;
     using Evrania.Logging;
     using Evrania.Services.Outlook.Extension.Help;
     using Evrania.Services.Outlook.UI.Infrastructure.Extensions;

@@ -26,7 +26,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// Only information alerts have a showToast switch, and it defaults to true.
         /// </summary>
         StandardAlert CreateInformationAlert(string title, string message, AlertPersistencyMode persistency, Action response = null, bool showToast = true);
-        StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency, Action response = null);
+        StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency = AlertPersistencyMode.Timed, Action response = null);
 
         /// <summary>
         /// The progress value is a double. The range it expects is set by the implementation.

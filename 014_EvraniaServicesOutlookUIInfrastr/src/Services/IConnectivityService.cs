@@ -24,7 +24,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// <summary>
         /// This hands subscribers the ServiceAgent instance once it is initialised.
         /// </summary>
-        event Action<ServiceAgent> ServiceAgentInitialized;
+        event Action<Extension.Server.ServiceAgent> ServiceAgentInitialized;
 
         /// <summary>
         /// Both flags have public setters here, so any holder of the interface can change them.

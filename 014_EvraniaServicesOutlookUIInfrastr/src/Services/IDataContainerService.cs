@@ -50,5 +50,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 		/// The refresh action defaults to null when none is passed.
 		/// </summary>
 		void NotifyRefresh(Func<IDataItemViewModel> refreshItemAction = null);
+
+        IEnumerable<ManagedSource> GetManagedSenders(string source, bool includeTrusted = false, bool trusted = false);
     }
 }

@@ -34,7 +34,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// <summary>
         /// Navigation parameters are passed as they are to the target menu.
         /// </summary>
-        Task NavigateAsync(MenuNames navigationTarget, NavigationEventSource navigationEventSource, params Object[] navigationParameters);
+        Task NavigateAsync(MenuNames navigationTarget, NavigationEventSource navigationEventSource = NavigationEventSource.Ui, params Object[] navigationParameters);
 
         /// <summary>
         /// Synchronous, unlike NavigateAsync; it only activates the target menu.

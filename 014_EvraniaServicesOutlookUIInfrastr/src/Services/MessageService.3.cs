@@ -34,7 +34,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                         {
                             // A default of no preview is always set.
                             // Then depending on what's available from the service, this may be changed.
-                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewContentUnavailable);
+                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewContentUnavailable, true, "edge", "UTF-8");
                         }
 
                         var tokenBatch = messageList.Select(m => m.Token).ToList();
@@ -91,22 +91,22 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                                         // plain message shows its own preview.
                                         if (message.IsSigned)
                                         {
-                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewSignedMessageText);
+                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewSignedMessageText, true, "edge", "UTF-8");
                                         }
                                         else if (message.IsEncrypted)
                                         {
-                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewEncryptedMessageText);
+                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewEncryptedMessageText, true, "edge", "UTF-8");
                                         }
                                         else if (!string.IsNullOrWhiteSpace(message.BodyPreview))
                                         {
                                             // The preview text is HTML-encoded before it is
                                             // wrapped as HTML, so markup in the message body is
                                             // shown as text.
-                                            m.BodyPreview = new HtmlContext(WebUtility.HtmlEncode(message.BodyPreview.StripInlineReturn())); // Encode text for `html`.
+                                            m.BodyPreview = new HtmlContext(WebUtility.HtmlEncode(message.BodyPreview.StripInlineReturn()), true, "edge", "UTF-8"); // Encode text for `html`.
                                         }
                                         else
                                         {
-                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewContentText); // No preview available.
+                                            m.BodyPreview = new HtmlContext(Resources.NoBodyPreviewContentText, true, "edge", "UTF-8"); // No preview available.
                                         }
                                     }
                                 }   

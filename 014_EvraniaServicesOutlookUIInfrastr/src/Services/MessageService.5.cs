@@ -359,6 +359,19 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 			}
 		}		
 
+		private bool CanExecuteEditSender(IDataItemViewModel item)
+		{
+			return CanExecuteAddSender(item);
+		}
+
+		/// <summary>
+		/// Edits the senders of the item's list in the add-senders panel.
+		/// </summary>
+		private void ExecuteEditSender(IDataItemViewModel item)
+		{
+			ExecuteAddSender(item);
+		}
+
 		/// <summary>
 		/// Confirms whether a domain/sender can be permitted
 		/// </summary>

@@ -74,7 +74,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                         permitResult = await this.MailMessageActionService.PermitSenderAsync(this.ProfileService.ActivePadea.MailboxAddress.Address, listItems, CancellationToken.None);
                         break;
                     case BlockPart.Domain:
-                        permitResult = await this.MailMessageActionService.PermitDomainAsync(this.ProfileService.ActivePadea.MailboxAddress.Address, listItems);
+                        permitResult = await this.MailMessageActionService.PermitDomainAsync(this.ProfileService.ActivePadea.MailboxAddress.Address, listItems, CancellationToken.None);
                         break;
                 }
 
@@ -130,7 +130,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 var listCount = listItems.Count();
                 if (message.Category == DataContainerCategoryNames.OnHoldPersonal)
                 {
-                    var status = await this.MailMessageActionService.RejectOnHoldItemsAsync(listItems, string.Empty, string.Empty);
+                    var status = await this.MailMessageActionService.RejectOnHoldItemsAsync(listItems, string.Empty, string.Empty, false, CancellationToken.None);
                     if (!status)
                     {
                         return;
@@ -144,7 +144,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                             RefreshListItems();
                             return;
                         case BlockPart.Sender:
-                            await this.MailMessageActionService.BlockSenderAsync(ProfileService.ActivePadea.MailboxAddress.Address, message.SelectedListItems.Select(m => ((MessageListItemViewModel)m).Token));
+                            await this.MailMessageActionService.BlockSenderAsync(ProfileService.ActivePadea.MailboxAddress.Address, message.SelectedListItems.Select(m => ((MessageListItemViewModel)m).Token), CancellationToken.None);
                             break;
                         case BlockPart.Domain:
                             await this.BlockDomainsAsync(message.SelectedListItems.Select(m => ((MessageListItemViewModel)m).Token));
@@ -323,7 +323,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             if (item is MessageDetailsItemViewModel)
             {
                 var message = (MessageDetailsItemViewModel)item;
-                message.Body = new HtmlContext(message.Body.Content, enableJavaScript: true, browserCompatibilityMode: message.Body.BrowserCompatibilityMode, browserCharsetEncoding: message.Body.BrowserCharsetEncoding);
+                message.Body = new HtmlContext(message.Body.Content, areImagesVisible: true, browserCompatibilityMode: message.Body.BrowserCompatibilityMode, charsetEncoding: message.Body.BrowserCharsetEncoding);
 
                 if (message.SelectedListItems != null && message.SelectedListItems.Any())
                 {

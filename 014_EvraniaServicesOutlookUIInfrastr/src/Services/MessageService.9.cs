@@ -312,7 +312,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         {
             // Restore and delete both ask for confirmation first. Resend runs immediately with no
             // prompt.
-            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_RestoreCancelledConfirmationView_ThisWillRestore_Text, confirmButtonText: Resources.Lfs_RestoreCancelledConfirmation_ConfirmButton_Text, cancelButtonText: Resources.General_Cancel)))
+            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_RestoreCancelledConfirmationView_ThisWillRestore_Text, IntPtr.Zero, confirmButtonText: Resources.Lfs_RestoreCancelledConfirmation_ConfirmButton_Text, dismissButtonText: Resources.General_Cancel)))
             {
                 await RestoreCancelledMessageAsync(model.RepositoryId);
             }
@@ -344,7 +344,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
         private async void ExecuteLfsDeleteCancelledItem(LfsCancelledItemDataItemViewModel model)
         {
-            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_DeleteCancelledConfirmationView_ThisWillDelete_Text, confirmButtonText: Resources.Lfs_DeleteCancelledConfirmation_ConfirmButton_Text, cancelButtonText: Resources.General_Cancel)))
+            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_DeleteCancelledConfirmationView_ThisWillDelete_Text, IntPtr.Zero, confirmButtonText: Resources.Lfs_DeleteCancelledConfirmation_ConfirmButton_Text, dismissButtonText: Resources.General_Cancel)))
             {
                 await DeleteCancelledMessageAsync(model.RepositoryId);
             }
@@ -448,7 +448,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// disabled in the settings, passes without any prompt. If user replies are not allowed, a
         /// warning is shown and the action is always refused.
         /// </summary>
-        private bool CheckAndWarnUserOnReplyForward(bool isSuspicious, bool isReply)
+        private bool CheckAndWarnUserOnReplyForward(bool isSuspicious, bool isReply = true)
         {
             if (isSuspicious && TtpSettings.Current.EnableWarnOnReplySuspiciousMessage)
             {

@@ -15,6 +15,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Evrania.Services.Outlook.Extension.ArchiveSearch;
     using Evrania.Services.Outlook.Extension.ArchiveSearch.Muse;
     using Evrania.Services.Outlook.Extension.Capabilities;
+    using Evrania.Services.Outlook.Extension.Common;
     using Evrania.Services.Outlook.Extension.Help;
     using Evrania.Services.Outlook.UI.Controls;
     using Evrania.Services.Outlook.UI.Infrastructure.Events;
@@ -718,7 +719,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// <param name="navigationEventSource">The navigation event source that initiated the request.</param>
         /// <param name="navigationParameters">The optional navigations parameters to consider for the passed menu.</param>
         /// <returns></returns>
-        public async Task NavigateAsync(MenuNames navigationTarget, NavigationEventSource navigationEventSource, params object[] navigationParameters)
+        public async Task NavigateAsync(MenuNames navigationTarget, NavigationEventSource navigationEventSource = NavigationEventSource.Ui, params object[] navigationParameters)
         {
             // Validate authentication.
             if (!AuthenticationService.IsAuthenticated &&
@@ -1032,11 +1033,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 await ArchiveFolderService.CreateMenuHierarchyAsync(
                     archiveFolderFavouritesMenu,
                     archiveFolderAllMenu,
-                    onItemClick: menu => ArchiveFolderFavouriteMenuCommand(menu as FolderLevelMenuItemViewModel),
-                    onSubItemClick: menu => ArchiveFolderMenuCommand(menu as HierarchyFolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
-                    onExpandToggle: menu => ArchiveFolderToggleExpansionMenuCommand(menu as HierarchyFolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
-                    onFavouriteToggle: menu => ArchiveFolderToggleFavouriteMenuCommand(menu as FolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
-                    onAspectToggle: menu => ArchiveFolderToggleAspectMenuCommand(menu as AspectFolderLevelMenuItemViewModel),
+                    menu => ArchiveFolderFavouriteMenuCommand(menu as FolderLevelMenuItemViewModel),
+                    menu => ArchiveFolderMenuCommand(menu as HierarchyFolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
+                    menu => ArchiveFolderToggleExpansionMenuCommand(menu as HierarchyFolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
+                    menu => ArchiveFolderToggleFavouriteMenuCommand(menu as FolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder),
+                    menu => ArchiveFolderToggleAspectMenuCommand(menu as AspectFolderLevelMenuItemViewModel),
                     new List<KeyValuePair<ContextMenuItemNames, Action<IMenuItemViewModel>>>
                     {
                         new KeyValuePair<ContextMenuItemNames, Action<IMenuItemViewModel>>(ContextMenuItemNames.ExportToJson, menu => ArchiveFolderExportContextMenuCommand(menu as HierarchyFolderLevelMenuItemViewModel)),
@@ -1072,7 +1073,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 // Create the cache and UI the hierarchy.
                 await SearchService.LoadSmartTagMenuItemsAsync(
                     smartTagsMenu,
-                    onItemClick: menu => SmartTagMenuCommand(menu as ThirdLevelMenuItemViewModel, Assets.Resources.Menu_SmartTags),
+                    menu => SmartTagMenuCommand(menu as ThirdLevelMenuItemViewModel, Assets.Resources.Menu_SmartTags),
                     new List<KeyValuePair<ContextMenuItemNames, Action<IMenuItemViewModel>>>
                     {
                         new KeyValuePair<ContextMenuItemNames, Action<IMenuItemViewModel>>(ContextMenuItemNames.SmartTagExport, menu => SmartTagExportContextMenuCommand(menu as ThirdLevelMenuItemViewModel)),
@@ -1629,8 +1630,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             ArchiveFolderService.ToggleFavoriteFolderMenuItem(
                 menu,
                 null,
-                onItemClick: m => ArchiveFolderFavouriteMenuCommand(m as FolderLevelMenuItemViewModel),
-                onFavouriteToggle: m => ArchiveFolderToggleFavouriteMenuCommand(m as FolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder));
+                m => ArchiveFolderFavouriteMenuCommand(m as FolderLevelMenuItemViewModel),
+                m => ArchiveFolderToggleFavouriteMenuCommand(m as FolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder));
         }
 
         /// <summary>

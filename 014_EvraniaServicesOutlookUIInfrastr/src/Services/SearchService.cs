@@ -1578,7 +1578,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 }
             }
 
-            var current = TokenHelper.GetCurrentToken(request.Value)?.Trim();
+            var current = TokenHelper.GetCurrentToken(request.Value, request.Value?.Length ?? 0)?.Trim();
             if (IsValid(current))
             {
                 var contacts = await ServiceAgent.Instance.GetContactsAsync(new Windows.Interfaces.Data.ContactQuery(current), cancellationToken);

@@ -15,5 +15,12 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         public string Token { get; private set; }
 
         public string Address { get; private set; }
+
+        /// <summary>
+        /// The UI's names for the same values: the message token and the sender address.
+        /// </summary>
+        public string MToken => Token;
+
+        public string From => Address;
     }
 }

@@ -27,7 +27,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models.Designtime
             // The password goes through ToSecureString because the model takes it as a secure
             // string.
             this.ProxySettings = new ProxySettingsModel(
-                isProxyAuthenticationRequired: true, host: @"my.proxy.example", port: @"666", userName: @"secretuser", password: @"secretpassword".ToSecureString());
+                useProxy: true, address: @"my.proxy.example", port: @"666", username: @"secretuser", password: @"secretpassword".ToSecureString());
         }
 
         /// <summary>

@@ -161,11 +161,21 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     }
 
     /// <summary>
-    /// A leaf entry; Data holds what it opens (a saved query, a smart tag...).
+    /// A leaf entry; Data holds what it opens (a saved query, a smart tag...), Summary a count shown beside it.
     /// </summary>
     public class ThirdLevelMenuItemViewModel : MenuItemViewModelBase
     {
         private object _data;
+        private string _summary;
+
+        /// <summary>
+        /// A short text shown beside the title (the number of items on hold).
+        /// </summary>
+        public string Summary
+        {
+            get { return _summary; }
+            set { SetProperty(ref _summary, value); }
+        }
 
         public object Data
         {
