@@ -13,18 +13,13 @@ using Microsoft.Practices.Prism.Mvvm;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Capabilities;
-using Evrania.Services.Outlook.Extension.Capabilities.Attachments;
-using Evrania.Services.Outlook.Extension.Capabilities.Message;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Server.Interfaces;
 using Evrania.Services.Outlook.UI.Controls;
-using Evrania.Services.Outlook.UI.Infrastructure.Views;
-using Attachment = Evrania.Services.Outlook.Extension.Capabilities.Attachments.Attachment;
 using BodyType = Evrania.Services.Windows.Interfaces.Data.BodyType;
-using KeyValuePair = Evrania.Services.Outlook.Extension.KeyValuePair;
 using TtpSettings = Evrania.Services.Outlook.Extension.Capabilities.TtpSettings;
 using WindowsSvcClient = Evrania.Services.Windows.Client;
 
@@ -317,7 +312,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         {
             // Restore and delete both ask for confirmation first. Resend runs immediately with no
             // prompt.
-            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_RestoreCancelledConfirmationView_ThisWillRestore_Text, confirmButtonText: Resources.Lfs_RestoreCancelledConfirmation_ConfirmButton_Text, cancelButtonText: Resources.General_Cancel)))
+            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_RestoreCancelledConfirmationView_ThisWillRestore_Text, IntPtr.Zero, confirmButtonText: Resources.Lfs_RestoreCancelledConfirmation_ConfirmButton_Text, dismissButtonText: Resources.General_Cancel)))
             {
                 await RestoreCancelledMessageAsync(model.RepositoryId);
             }
@@ -349,7 +344,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
         private async void ExecuteLfsDeleteCancelledItem(LfsCancelledItemDataItemViewModel model)
         {
-            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_DeleteCancelledConfirmationView_ThisWillDelete_Text, confirmButtonText: Resources.Lfs_DeleteCancelledConfirmation_ConfirmButton_Text, cancelButtonText: Resources.General_Cancel)))
+            if ((model != null) && (WindowService.ShowConfirmation(Resources.Menu_Lfs, Resources.Lfs_DeleteCancelledConfirmationView_ThisWillDelete_Text, IntPtr.Zero, confirmButtonText: Resources.Lfs_DeleteCancelledConfirmation_ConfirmButton_Text, dismissButtonText: Resources.General_Cancel)))
             {
                 await DeleteCancelledMessageAsync(model.RepositoryId);
             }
@@ -453,7 +448,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// disabled in the settings, passes without any prompt. If user replies are not allowed, a
         /// warning is shown and the action is always refused.
         /// </summary>
-        private bool CheckAndWarnUserOnReplyForward(bool isSuspicious, bool isReply)
+        private bool CheckAndWarnUserOnReplyForward(bool isSuspicious, bool isReply = true)
         {
             if (isSuspicious && TtpSettings.Current.EnableWarnOnReplySuspiciousMessage)
             {
