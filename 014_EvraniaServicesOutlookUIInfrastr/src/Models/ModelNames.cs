@@ -230,7 +230,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     public enum HelpItemCategoryNames
     {
         Recommended,
-        SearchResult
+        SearchResult,
+        // The names 013's design-time help panel uses.
+        Recommendations = Recommended,
+        SearchResults = SearchResult
     }
 
     #endregion

@@ -6,6 +6,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     public enum NavigationContainerStateNames
     {
         Expanded,
-        Compacted
+        Compacted,
+        // The name 013's navigation view model uses for the compacted layout.
+        Collapsed = Compacted
     }
 }
