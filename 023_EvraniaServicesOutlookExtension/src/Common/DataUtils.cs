@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Evrania.Services.Outlook.Extension.Common
 {
-    internal class DataUtils
+    public class DataUtils
     {
         /// <summary>
         /// Names are matched exactly with the default case-sensitive comparer.
