@@ -58,7 +58,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 
         Unknown,
 
-        Uploading
+        Uploading,
+
+        // The name 001's set-expiry view model uses.
+        Expired = SentExpired
     }
 
     

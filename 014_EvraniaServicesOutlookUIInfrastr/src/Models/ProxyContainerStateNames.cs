@@ -12,6 +12,15 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         Editing,
         Saving,
         Saved,
-        Invalid
+        Invalid,
+        // The names 026's proxy settings view model uses.
+        Default = Unknow,
+        ProxyWaitingOnLoad = NoData,
+        ProxyLoading = Loading,
+        ProxyFinishedLoading = Loaded,
+        ProxyReadyToChange = Editing,
+        ProxyWaitingOnSave = Invalid,
+        ProxySaving = Saving,
+        ProxyFinishedSaving = Saved
     }
 }

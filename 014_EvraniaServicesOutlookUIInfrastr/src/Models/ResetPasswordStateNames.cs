@@ -12,6 +12,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 		SendConfirmation,
 		ResetPassword,
 		ResetComplete,
-		VerificationCodeExpired
+		VerificationCodeExpired,
+		// The names 026's password reset view model uses.
+		ValidateVerificationCode = SendConfirmation,
+		ResetCodeExpired = VerificationCodeExpired,
+		PasswordReset = ResetComplete
 	}
 }

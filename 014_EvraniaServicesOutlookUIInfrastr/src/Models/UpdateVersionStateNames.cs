@@ -7,6 +7,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     {
         Unknown,
         UpToDate,
-        NewVersionAvailable
+        NewVersionAvailable,
+        // The names 026's about view model uses.
+        NotAvailable = Unknown,
+        NoUpdate = UpToDate,
+        NewerVersionAvailable = NewVersionAvailable
     }
 }
