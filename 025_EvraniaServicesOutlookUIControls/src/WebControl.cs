@@ -23,6 +23,7 @@ namespace Evrania.Services.Outlook.UI.Controls
     using Evrania.Services.Outlook.Assets;
     using Evrania.Services.Outlook.Extension.WindowsApi;
     using Evrania.Services.Outlook.UI.Controls.WindowsApi;
+    using Win32 = Evrania.Services.Outlook.UI.Controls.WindowsApi.Win32;
     using mshtml;
     using WindowsForm = System.Windows.Forms;
 
