@@ -23,6 +23,7 @@ using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.UI.Modules.Policy.Views
 {
@@ -780,7 +781,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Policy.Views
 
             try
             {
-                var messages = _serviceAgent.Instance.GetOnlineSentItems();
+                var messages = _serviceAgent.Instance.GetOnlineSentItems(null);
 
                 // An empty sent items list ends the search here, so the secure message search is
                 // never reached in that case.

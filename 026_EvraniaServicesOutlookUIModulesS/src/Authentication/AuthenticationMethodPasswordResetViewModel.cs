@@ -37,7 +37,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class AuthenticationMethodPasswordResetViewModel : NavigationAwareViewModelBase, INotifyDataErrorInfo, IAuthenticationMethodPasswordResetViewModel
     {
-        protected readonly ILog _log = Log.Default.GetLogger<AuthenticationMethodPasswordResetViewModel>();
+        protected readonly ILog _log = Evrania.Logging.Log.Default.GetLogger<AuthenticationMethodPasswordResetViewModel>();
         private readonly IAuthenticationService _authenticationService;
         private readonly IAlertService _alertService;
         /// <summary>
