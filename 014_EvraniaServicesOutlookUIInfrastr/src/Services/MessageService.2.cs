@@ -9,6 +9,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Evrania.Services.Outlook.Extension.ArchiveSearch.Muse;
     using Evrania.Services.Outlook.Extension.Archive;
     using Evrania.Services.Outlook.Extension.Cache;
+    using Evrania.Services.Outlook.UI.Controls.Converters;
     using Evrania.Services.Outlook.UI.Infrastructure.Models;
     using Evrania.Services.Windows.Interfaces.Data;
     using Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;

@@ -10,6 +10,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     using Evrania.Logging;
     using Evrania.Services.Outlook.Assets;
     using Evrania.Services.Outlook.Extension.Common;
+    using Evrania.Services.Outlook.UI.Controls.Converters;
     using Evrania.Services.Outlook.UI.Infrastructure.Models;
 
     using Microsoft.Practices.Prism.Mvvm;

@@ -12,6 +12,7 @@ using CommonServiceLocator;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension.Cache;
 using Evrania.Services.Outlook.Extension.Common;
+using Evrania.Services.Outlook.UI.Controls.Converters;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces;

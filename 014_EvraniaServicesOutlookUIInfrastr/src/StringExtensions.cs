@@ -8,28 +8,6 @@ using Evrania.Services.Outlook.Extension.Common;
 namespace Evrania.Services.Outlook.UI.Infrastructure
 {
     /// <summary>
-    /// How list rows show a subject (on one line) and a size ("12.3 kB").
-    /// </summary>
-    public static class ConverterHelper
-    {
-        /// <summary>
-        /// The text with its line breaks turned into spaces; no text stays none.
-        /// </summary>
-        public static string StripInlineReturn(this string text)
-        {
-            return text?.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' ');
-        }
-
-        /// <summary>
-        /// A byte count in SI units; a negative count shows as 0 B.
-        /// </summary>
-        public static string ByteSize(this long size)
-        {
-            return ByteFormat.ToString((ulong)Math.Max(0, size), ByteFormat.Standard.SI);
-        }
-    }
-
-    /// <summary>
     /// String helpers of the services: token and query text, HTML text.
     /// </summary>
     public static class StringExtensions
