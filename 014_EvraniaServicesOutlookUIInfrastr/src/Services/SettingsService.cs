@@ -4,6 +4,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Common;
+using Evrania.Services.Outlook.UI.Controls.Converters;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
 using System;
