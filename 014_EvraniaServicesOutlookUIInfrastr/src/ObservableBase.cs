@@ -43,7 +43,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
             ref T field, T newValue = default(T),
             params string[] dependantProps)
         {
-            if (SetProperty(ref field, newValue, propertyName))
+            if (base.SetProperty(ref field, newValue, propertyName))
             {
                 foreach (var prop in dependantProps)
                 {
@@ -59,7 +59,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
         /// </summary>
         protected bool SetProperty<T>(ref T protField, T value, string propertyName, params string[] dependentPropertyNames)
         {
-            if (!SetProperty(ref protField, value, propertyName))
+            if (!base.SetProperty(ref protField, value, propertyName))
             {
                 return false;
             }
