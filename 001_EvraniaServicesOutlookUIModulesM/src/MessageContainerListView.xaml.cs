@@ -1,4 +1,6 @@
 using Evrania.Services.Outlook.UI.Controls;
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -38,6 +40,27 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
                 // The scrolled control is passed as source so handlers can tell which template
                 // asked.
                 RaiseEvent(new RoutedEventArgs(RequestNextPageEvent, sender));
+            }
+        }
+
+        public void MessageList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // The list's selection is copied into the view model's SelectedListItems, which the
+            // details loader and the message commands read.
+            var selectedListItems = (DataContext as IDataContainerViewModel)?.SelectedListItems;
+            if (selectedListItems == null)
+            {
+                return;
+            }
+
+            foreach (var item in e.RemovedItems.OfType<IDataItemViewModel>())
+            {
+                selectedListItems.Remove(item);
+            }
+
+            foreach (var item in e.AddedItems.OfType<IDataItemViewModel>())
+            {
+                selectedListItems.Add(item);
             }
         }
     }

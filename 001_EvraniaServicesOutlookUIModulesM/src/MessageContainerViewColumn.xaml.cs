@@ -1,7 +1,9 @@
 using Evrania.Services.Outlook.UI.Controls;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Behaviors;
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using System.ComponentModel.Composition;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
@@ -17,6 +19,12 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
         public MessageContainerViewColumn()
         {
             InitializeComponent();
+        }
+
+        private void MessageList_RequestNextPage(object sender, RoutedEventArgs e)
+        {
+            // The list raises this when scrolled to its end; the view model loads the next page.
+            (DataContext as IDataContainerViewModel)?.RequestNextPageCommand?.Execute(null);
         }
     }
 }

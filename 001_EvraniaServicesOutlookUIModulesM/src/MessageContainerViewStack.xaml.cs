@@ -1,5 +1,7 @@
 using Evrania.Services.Outlook.UI.Infrastructure.Behaviors;
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using System.ComponentModel.Composition;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
@@ -17,6 +19,12 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
         public MessageContainerViewStack()
         {
             InitializeComponent();
+        }
+
+        private void MessageList_RequestNextPage(object sender, RoutedEventArgs e)
+        {
+            // The list raises this when scrolled to its end; the view model loads the next page.
+            (DataContext as IDataContainerViewModel)?.RequestNextPageCommand?.Execute(null);
         }
 	}
 }
