@@ -67,7 +67,7 @@ namespace Evrania.Services.Windows.Model {
         // this way, the property getter knows for sure whether the value was set or not using the nullable value; and callers can check that it once per session (only).
         public bool? IsInDomain {
             get;
-            private set;
+            set;
         }
 
         public override void Dispose() {

@@ -21,5 +21,13 @@ namespace Ninject
         {
             return (T)root.Resolve(typeof(T), name);
         }
+
+        /// <summary>
+        /// As <see cref="Get{T}(IResolutionRoot)"/> for a service type known at run time (027 MswSessionServiceBehavior).
+        /// </summary>
+        public static object Get(this IResolutionRoot root, System.Type service)
+        {
+            return root.Resolve(service, null);
+        }
     }
 }

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace Evrania.Services.Windows.Model.Utils
 {
-    public class HashUtils
+    public static class HashUtils
     {
         /// <summary>
         /// A single shared SHA256 instance serves all callers. Every hash goes through this lock
@@ -36,7 +36,7 @@ namespace Evrania.Services.Windows.Model.Utils
             return sb.ToString();
         }
 
-        public static string CalculateStringSha256(string content)
+        public static string CalculateStringSha256(this string content)
         {
             // Null input gives null. Text is hashed as UTF-8 bytes.
             return content != null
@@ -61,7 +61,7 @@ namespace Evrania.Services.Windows.Model.Utils
             }
         }
 
-        public static string CalculateByteArraySha256(byte[] bytearray)
+        public static string CalculateByteArraySha256(this byte[] bytearray)
         {
             lock (Sha256Lock)
             {

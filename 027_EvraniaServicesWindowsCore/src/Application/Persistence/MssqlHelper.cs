@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
@@ -17,7 +18,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         /// <summary>
         /// An empty or null connection string is rejected before any connection attempt.
         /// </summary>
-        public MssqlHelper(string connectionString) : base(_derived: false)
+        public MssqlHelper(string connectionString) : base(logExecutionMetrics: false)
         {
             if (string.IsNullOrEmpty(connectionString))
             {
@@ -132,6 +133,31 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         public override IDbTransaction BeginTransaction()
         {
             return Connection.BeginTransaction(IsolationLevel.ReadCommitted);
+        }
+
+        /// <summary>
+        /// The base tables of the connected database whose names start with the prefix (any case);
+        /// SQL Server keeps no CREATE statement, so the descriptions carry none.
+        /// </summary>
+        public override IEnumerable<TableDescription> GetAllTables(string prefix = null)
+        {
+            var tables = new List<TableDescription>();
+            using (var cmd = CreateCommand())
+            {
+                cmd.CommandText = "select TABLE_NAME from INFORMATION_SCHEMA.TABLES where TABLE_TYPE = 'BASE TABLE'";
+                using (var reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var tableName = reader.GetString(0);
+                        if (prefix == null || tableName.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase))
+                        {
+                            tables.Add(new TableDescription(tableName, null));
+                        }
+                    }
+                }
+            }
+            return tables;
         }
 
         /// <summary>

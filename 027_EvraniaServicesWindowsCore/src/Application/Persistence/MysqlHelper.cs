@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Threading;
@@ -18,7 +19,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         /// Passes false for the base class's _derived flag; an empty or null connection string is
         /// rejected here, before any connection attempt.
         /// </summary>
-        public MysqlHelper(string connectionString) : base(_derived: false)
+        public MysqlHelper(string connectionString) : base(logExecutionMetrics: false)
         {
             if (string.IsNullOrEmpty(connectionString))
             {
@@ -94,6 +95,44 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         public override IDbTransaction BeginTransaction()
         {
             return Connection.BeginTransaction(IsolationLevel.ReadCommitted);
+        }
+
+        /// <summary>
+        /// The base tables of the connected database whose names start with the prefix (any case),
+        /// each with its CREATE TABLE statement.
+        /// </summary>
+        public override IEnumerable<TableDescription> GetAllTables(string prefix = null)
+        {
+            var names = new List<string>();
+            using (var cmd = CreateCommand())
+            {
+                cmd.CommandText = "select TABLE_NAME from INFORMATION_SCHEMA.TABLES where TABLE_SCHEMA = database() and TABLE_TYPE = 'BASE TABLE'";
+                using (var reader = cmd.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var tableName = reader.GetString(0);
+                        if (prefix == null || tableName.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase))
+                        {
+                            names.Add(tableName);
+                        }
+                    }
+                }
+            }
+
+            var tables = new List<TableDescription>();
+            foreach (var name in names)
+            {
+                using (var cmd = CreateCommand())
+                {
+                    cmd.CommandText = "show create table `" + name.Replace("`", "``") + "`";
+                    using (var reader = cmd.ExecuteReader())
+                    {
+                        tables.Add(new TableDescription(name, reader.Read() ? reader.GetString(1) : null));
+                    }
+                }
+            }
+            return tables;
         }
     }
 }

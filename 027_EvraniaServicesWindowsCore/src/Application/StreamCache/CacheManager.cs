@@ -396,7 +396,7 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
             try
             {
                 var source = OpenDataSource(clientSessionId, mtoken, msoService, accountAddress);
-                var read = source.SafeRead(buffer, start, offset, count);
+                var read = source.SafeRead(buffer, start, offset, count, true);
 
                 if (_log.IsDebugEnabled)
                 {

@@ -316,7 +316,7 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
         {
             // Not forced, so the persistence for the session is released only when the persistence
             // allows it.
-            SqliteVersionedPersistence.Dispose(session, force: false);
+            SqliteVersionedPersistence.Dispose(session, disposeAll: false);
         }
     }
 
