@@ -10,6 +10,7 @@ using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Model;
 using Evrania.Services.Windows.Model.Configuration;
 using Evrania.Services.Windows.Model.Utils;
+using OfficeHelper = Evrania.Services.Windows.Common.OfficeHelper;
 
 namespace Evrania.Services.Windows.Core
 {

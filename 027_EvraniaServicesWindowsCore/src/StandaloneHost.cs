@@ -19,6 +19,7 @@ using Evrania.Services.Windows.Model;
 using Evrania.Services.Windows.Model.Configuration;
 using Evrania.Services.Windows.Model.Resources;
 using Evrania.Services.Windows.Model.Utils;
+using OfficeHelper = Evrania.Services.Windows.Common.OfficeHelper;
 using Ninject;
 using Ninject.Extensions.Wcf;
 using Ninject.Modules;

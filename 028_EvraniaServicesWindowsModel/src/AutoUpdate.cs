@@ -95,14 +95,23 @@ namespace Evrania.Services.Windows.Model
             }
         }
 
+        private static string _outlookCultureName;
+
         /// <summary>
-        /// The user interface language of the mail client (its LanguageResources key); null when
-        /// it is not set.
+        /// The user interface language of the mail client: as the add-in reported it (027
+        /// OutlookService.SetProductInfo), else its LanguageResources key; null when neither is set.
         /// </summary>
         public static string OutlookCultureName
         {
+            set
+            {
+                _outlookCultureName = value;
+            }
             get
             {
+                if (!string.IsNullOrEmpty(_outlookCultureName))
+                    return _outlookCultureName;
+
                 try
                 {
                     bool is64Bit;

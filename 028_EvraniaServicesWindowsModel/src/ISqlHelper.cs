@@ -53,7 +53,7 @@ namespace Evrania.Services.Windows.Model
         /// <summary>
         /// Deletes the records that match the where clauses.
         /// </summary>
-        void DeleteRecord(string tableName, string[] where, params object[] parameters);
+        void DeleteRecord(string tableName, string[] where = null, params object[] parameters);
         void DeleteRecord(IDbTransaction transaction, string tableName, string[] where, params object[] parameters);
 
         /// <summary>

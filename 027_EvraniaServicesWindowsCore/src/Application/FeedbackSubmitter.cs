@@ -15,6 +15,7 @@ using Evrania.Services.Windows.Model;
 using Evrania.Services.Windows.Model.Configuration;
 using Evrania.Services.Windows.Model.Update;
 using Evrania.Services.Windows.Model.Utils;
+using OfficeHelper = Evrania.Services.Windows.Common.OfficeHelper;
 
 namespace Evrania.Services.Windows.Core.Application {
     /// <summary>
@@ -283,7 +284,7 @@ namespace Evrania.Services.Windows.Core.Application {
                 _log.Debug("{0}: Sending feedback message...", "FBACK");
             }
 
-            string feedbackMessageId = _mail.SendMessage(from, caseReference, feedbackRecipients.Select(MailAddress.FromAddress), null, null, null, comment, BodyType.HTML, attachments, priority: MessageImportance.Low);
+            string feedbackMessageId = _mail.SendMessage(from, caseReference, feedbackRecipients.Select(MailAddress.FromAddress), null, null, null, comment, BodyType.HTML, attachments, importance: MessageImportance.Low);
 
             if (_log.IsDebugEnabled) {
                 _log.Debug("{0}: Message sent, id: {1}", "FBACK", feedbackMessageId);

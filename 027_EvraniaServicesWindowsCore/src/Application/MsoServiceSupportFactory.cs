@@ -9,7 +9,6 @@ using System;
 using Evrania.Logging;
 using Evrania.Services.Windows.Common;
 using Evrania.Services.Windows.Core.Application.Persistence;
-using Evrania.Services.Windows.Interfaces.MST;
 
 namespace Evrania.Services.Windows.Core.Application
 {

@@ -447,7 +447,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
             }
         }
 
-        public void DeleteRecord(string tableName, string[] where, params object[] parameters)
+        public void DeleteRecord(string tableName, string[] where = null, params object[] parameters)
         {
             DeleteRecord(null, tableName, where, parameters);
         }

@@ -829,7 +829,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
             var address = MailAddress.FromAddress(ledn);
             this.CheckAndResolve(sessionId, address);
 
-            return (MailAddress.IsLedn(address.Address, allowProxy: false)) ? null : address.Address;
+            return (MailAddress.IsLedn(address.Address, isHeader: false)) ? null : address.Address;
         }
 
         public string GetMessageBody(ClientSessionId sessionId, string accountAddress, string mtoken, BodyType bodyType)
@@ -909,7 +909,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
                 if (this._log.IsDebugEnabled) {
                     // result may be null here if a fetch threw. StripHtml is called on it as an
                     // extension method, and the null check is applied to its output.
-                    var bodyStrippedOfHtml = result.StripHtml(replaceWithSpaces: true);
+                    var bodyStrippedOfHtml = result.StripHtml(removeLineBreaks: true);
                     if (bodyStrippedOfHtml != null && bodyStrippedOfHtml.Length > 50) {
                         bodyStrippedOfHtml = bodyStrippedOfHtml.Substring(0, 50);
                     }
@@ -949,7 +949,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
                 return null;
             }
 
-            if (MailAddress.IsLedn(dirty.Address, allowProxy: false)) {
+            if (MailAddress.IsLedn(dirty.Address, isHeader: false)) {
                 var resolvedAddress = this._persistence.ResolveLegacyDn(sessionId, dirty.Address);
                 if (resolvedAddress != null) {
                     if (this._log.IsDebugEnabled) {
@@ -995,7 +995,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
                 
                 foreach (var address in dirty)
                 {
-                    if (!MailAddress.IsLedn(address.Address, allowProxy: false))
+                    if (!MailAddress.IsLedn(address.Address, isHeader: false))
                     {
                         resolved.Add(address);
                         continue;

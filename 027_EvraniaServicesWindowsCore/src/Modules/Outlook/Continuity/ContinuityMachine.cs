@@ -448,7 +448,10 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
             PostduplicationStart,
             PostduplicationComplete,
             WentOnline,
-            InternetOffline
+            InternetOffline,
+            // The names ContinuityModule.NotifyExchangeOnline fires for the mail client's Exchange link.
+            OutlookOffline = ExchangeOffline,
+            OutlookBackOnline = ExchangeOnline
         }
     }
 }
