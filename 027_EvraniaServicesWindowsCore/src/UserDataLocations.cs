@@ -389,6 +389,15 @@ namespace Evrania.Services.Windows.Core
                     _log.Debug("Successfully granted FullControl permission to folder: {0}", folderPath);
                 }
             }
+            catch (PlatformNotSupportedException)
+            {
+                // No Windows access lists on this platform (Mono on Unix): the folder keeps the
+                // file system's own permissions.
+                if (_log.IsDebugEnabled)
+                {
+                    _log.Debug("Access lists are not supported here; folder {0} keeps its permissions.", folderPath);
+                }
+            }
             catch (Exception e)
             {
                 if (_log.IsErrorEnabled)

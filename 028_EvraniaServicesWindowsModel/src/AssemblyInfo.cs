@@ -7,3 +7,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("DynamicProxyGenAssembly2")]
 [assembly: InternalsVisibleTo("Evrania.Services.Windows.Model.Tests")]
 [assembly: InternalsVisibleTo("Evrania.Services.Windows.CloudClient.Api.Tests")]
+[assembly: InternalsVisibleTo("Evrania.Services.Windows.Core.Tests")]

@@ -100,6 +100,14 @@ namespace Evrania.Services.Windows.Model {
         #region Key IO
 
         public static void saveKey(String path, byte[] key) {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) {
+                // No Windows access lists on this platform (Mono on Unix): the file keeps the file
+                // system's own permissions.
+                using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+                    fs.Write(key, 0, key.Length);
+                return;
+            }
+
             FileSecurity fileSecurity = new FileSecurity();
             // The new file's access list grants only the current Windows identity read/write data,
             // attributes and permission reading.

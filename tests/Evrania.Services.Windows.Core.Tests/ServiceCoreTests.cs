@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices.ComTypes;
+using CloudApi;
+using Evrania.Mapi.Stubbing.Model;
+using Evrania.Services.Windows.Core.Application.Persistence;
+using Evrania.Services.Windows.Core.Application.StreamCache;
+using Evrania.Services.Windows.Interfaces.Data;
+using Evrania.Services.Windows.Interfaces.Data.Authentication;
+using Evrania.Services.Windows.Model;
+using Evrania.Services.Windows.Model.Configuration;
+using Ninject;
+using Ninject.Extensions.Wcf;
+using Xunit;
+
+namespace Evrania.Services.Windows.Core.Tests
+{
+    /// <summary>The service's kernel (InjectionModule, SQLite mode) with its store in a temporary folder
+    /// (setting Global.OverrideDataFolder), and the cloud API stand-in with its demo data on a free loopback
+    /// port (setting Global.AutoDiscovery.GridOverrideUrl); both settings through the settings.mcx feed.</summary>
+    public sealed class ServiceFixture : IDisposable
+    {
+        public ServiceFixture()
+        {
+            Server = new CloudApiServer();
+            DemoData.Seed(Server.Store);
+            Server.Start(0);
+            DataFolder = Path.Combine(Path.GetTempPath(), "evrania-core-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(DataFolder);
+            // The sign-in key files go to the user's application data (CredentialStore): here, the same folder.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataFolder);
+            MstToolFeed.Instance.Options["global.autodiscovery.gridoverrideurl"] = Server.BaseUri.AbsoluteUri.TrimEnd('/');
+            MstToolFeed.Instance.Options["global.overridedatafolder"] = DataFolder;
+            Kernel = new StandardKernel(new InjectionModule());
+            KernelContainer.Kernel = Kernel;
+        }
+
+        public CloudApiServer Server { get; }
+
+        public string DataFolder { get; }
+
+        public IKernel Kernel { get; }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            CacheManager.DisposeAllInstances();
+            SqliteVersionedPersistence.DisposeAll();
+            try
+            {
+                Directory.Delete(DataFolder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+
+    public class ServiceCoreTests : IClassFixture<ServiceFixture>
+    {
+        private const string Profile = "Work";
+        private readonly ServiceFixture _fixture;
+
+        public ServiceCoreTests(ServiceFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        private static ClientSessionId Session(string osUser)
+        {
+            return ClientSessionId.Create(osUser, Profile, DemoData.DemoUser, 4242);
+        }
+
+        /// <summary>What the add-in's sign-in leaves in the store: the session's cloud binding
+        /// (discovery and a password sign-in through the kernel's cloud classes).</summary>
+        private void SignIn(ClientSessionId sessionId)
+        {
+            using (new MswContext(sessionId))
+            using (var persistence = _fixture.Kernel.Get<IPersistence>())
+            {
+                var service = _fixture.Kernel.Get<IMsoService>();
+                _fixture.Kernel.Get<IUserDiscovery>().DiscoverAndCache(service, persistence, sessionId);
+                var response = _fixture.Kernel.Get<IMcAuthService>().Authenticate(service.EndpointAddress, sessionId.Padea, AuthMethodType.Normal,
+                    new NameValueCollection { { AuthMethod.PasswordParamKey, DemoData.DemoPassword } }, null, null);
+                new CredentialStore(persistence).SaveToken(sessionId, response.ApiBinding);
+            }
+        }
+
+        private static FILETIME FileTime(DateTime utc)
+        {
+            var ticks = utc.ToFileTimeUtc();
+            return new FILETIME { dwLowDateTime = unchecked((int)ticks), dwHighDateTime = (int)(ticks >> 32) };
+        }
+
+        [Fact]
+        public void StubViewerSessionReturnsMessageDetailsAndBodyFromTheCloud()
+        {
+            SignIn(Session("stub-user"));
+            var report = _fixture.Server.Store.Messages.Single(m => m.Subject == "Quarterly report");
+            var resources = new Dictionary<string, string> { { "Stub_UnknownError", "unknown" }, { "Stub_DetailedDetailsError", "details" }, { "Stub_DetailedBodyError", "body" } };
+
+            var session = _fixture.Kernel.Get<IStubViewerSession>();
+            session.Logon("stub-user", Profile, null, 4242);
+            var detail = session.GetMessageDetail(DemoData.DemoUser, report.Smash, FileTime(report.Received), resources);
+
+            Assert.Equal(MessageBodyFormat.Text | MessageBodyFormat.Html, detail.BodyFormats);
+            var attachment = Assert.Single(detail.Attachments);
+            Assert.Equal("report.txt", attachment.Name);
+            var body = session.GetMessageBody(DemoData.DemoUser, detail.EvraniaId, MessageBodyFormat.Text, resources);
+            Assert.Contains("please find the quarterly report attached", body);
+        }
+
+        [Fact]
+        public void SessionSettingPersistsInTheStoreAndReadsBack()
+        {
+            var sessionId = Session("settings-user");
+            using (new MswContext(sessionId))
+            {
+                using (var persistence = _fixture.Kernel.Get<IPersistence>())
+                {
+                    new ConfigMgr(persistence, null, MstToolFeed.Instance, null).Write(sessionId, "Outlook.Options.TestSetting", "on");
+                }
+
+                // The store is closed when its last persistence goes; the value is read back from the file.
+                using (var persistence = _fixture.Kernel.Get<IPersistence>())
+                {
+                    Assert.Equal("on", new ConfigMgr(persistence, null, MstToolFeed.Instance, null).Read(sessionId, "Outlook.Options.TestSetting", null));
+                    Assert.Null(new ConfigMgr(persistence, null, MstToolFeed.Instance, null).Read(Session("other-user"), "Outlook.Options.TestSetting", null));
+                }
+            }
+        }
+
+        [Fact]
+        public void AttachmentIsServedFromTheCacheOnTheSecondRead()
+        {
+            var sessionId = Session("cache-user");
+            SignIn(sessionId);
+            var report = _fixture.Server.Store.Messages.Single(m => m.Subject == "Quarterly report");
+            var cloudAttachment = report.Attachments.Single();
+            var original = cloudAttachment.Content;
+            using (new MswContext(sessionId))
+            {
+                var mail = _fixture.Kernel.Get<IMailRepository>();
+                var token = mail.GetMessageDetailByStubToken(sessionId, DemoData.DemoUser, report.Smash, report.Received).Attachments.Single().Token;
+
+                var first = new byte[original.Length];
+                Assert.Equal(original.Length, mail.ReadAttachmentChunk(DemoData.DemoUser, token, first, 0, 0, first.Length));
+                try
+                {
+                    lock (_fixture.Server.Store.Sync)
+                    {
+                        cloudAttachment.Content = new byte[original.Length];
+                    }
+
+                    var second = new byte[original.Length];
+                    Assert.Equal(original.Length, _fixture.Kernel.Get<IMailRepository>().ReadAttachmentChunk(DemoData.DemoUser, token, second, 0, 0, second.Length));
+                    Assert.Equal(original, first);
+                    Assert.Equal(original, second);
+                }
+                finally
+                {
+                    lock (_fixture.Server.Store.Sync)
+                    {
+                        cloudAttachment.Content = original;
+                    }
+                }
+            }
+        }
+    }
+}
