@@ -20,7 +20,6 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend
         MessageQueued, /* not supported (msging doesn't always have a source), obsoleted in rework from original impl. */
         // Names the callers in the other parts use; "A = B" names the existing value B.
         Pending,
-        Saved,
         Conflict,
         Downloading,
         Stopped,
@@ -44,6 +43,9 @@ namespace Evrania.Services.Windows.Interfaces.Data.LargeFileSend
         Deleted = MessageDeleted,
         ItemDeleted = MessageDeleted,
         LargeFileSendDeleted = MessageDeleted,
-        Queued = MessageQueued
+        Queued = MessageQueued,
+        // The pool raises Saved when a message enters the queue (QueueMessage); that is the Pending
+        // the notification counts up on, before the message's one Sent, Failed or Cancelled.
+        Saved = Pending
     }
 }
