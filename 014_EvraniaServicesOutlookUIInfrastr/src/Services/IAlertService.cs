@@ -1,7 +1,6 @@
 using Microsoft.Practices.Prism.PubSubEvents;
 using CommonServiceLocator;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using System;
@@ -27,7 +26,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// Only information alerts have a showToast switch, and it defaults to true.
         /// </summary>
         StandardAlert CreateInformationAlert(string title, string message, AlertPersistencyMode persistency, Action response = null, bool showToast = true);
-        StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency, Action response = null);
+        StandardAlert CreateSuccessAlert(string title, string message, AlertPersistencyMode persistency = AlertPersistencyMode.Timed, Action response = null);
 
         /// <summary>
         /// The progress value is a double. The range it expects is set by the implementation.
