@@ -4,9 +4,11 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
+using System.ServiceModel.Channels;
 using CloudApi;
 using Evrania.Mapi.Stubbing.Model;
 using Evrania.Services.Windows.Core.Application.Persistence;
+using Evrania.Services.Windows.Core.Application.WCF;
 using Evrania.Services.Windows.Core.Application.StreamCache;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
@@ -168,6 +170,30 @@ namespace Evrania.Services.Windows.Core.Tests
                     }
                 }
             }
+        }
+
+        [Fact]
+        public void CallSessionComesFromTheHeadersTheAddInSends()
+        {
+            // The headers as the add-in's OutlookSessionInspector (005) writes them.
+            var message = Message.CreateMessage(MessageVersion.Default, "urn:test");
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-request-id", "ns", Guid.NewGuid().ToString()));
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-workspace-id", "ns", Profile));
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-padea", "ns", DemoData.DemoUser));
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-iscem", "ns", true.ToString()));
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-indomain", "ns", false.ToString()));
+            message.Headers.Add(MessageHeader.CreateHeader("mcs-process-id", "ns", 4120.ToString()));
+
+            using (var context = MswSessionServiceBehavior.CreateContext(message.Headers))
+            {
+                Assert.Same(context, TlsContext<MswContext>.Current);
+                Assert.Equal(new[] { Profile, DemoData.DemoUser }, new[] { context.SessionId.WorkspaceId, context.SessionId.Padea });
+                Assert.Equal(4120, context.SessionId.ClientProcessId);
+                Assert.False(context.IsInDomain);
+            }
+
+            Assert.Null(TlsContext<MswContext>.Current);
+            Assert.Null(MswSessionServiceBehavior.CreateContext(Message.CreateMessage(MessageVersion.Default, "urn:test").Headers));
         }
     }
 }
