@@ -134,12 +134,17 @@ namespace Evrania.Mapi.Remote
                 _log.Debug("STUB: System sid={0}, localized name = {1}, ", sidSY.ToString(), sidSY.Translate(typeof(NTAccount)).Value);
             }
 
-            var accessControl = new System.IO.Pipes.PipeSecurity();
+            // Pipe access lists exist on Windows only; elsewhere the pipe takes the platform's default access.
+            System.IO.Pipes.PipeSecurity accessControl = null;
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+            accessControl = new System.IO.Pipes.PipeSecurity();
 
             accessControl.AddAccessRule(new System.IO.Pipes.PipeAccessRule(WindowsIdentity.GetCurrent().User, System.IO.Pipes.PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
             accessControl.AddAccessRule(new System.IO.Pipes.PipeAccessRule(sidSY, System.IO.Pipes.PipeAccessRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
             accessControl.AddAccessRule(new System.IO.Pipes.PipeAccessRule(sidAU, System.IO.Pipes.PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
             accessControl.AddAccessRule(new System.IO.Pipes.PipeAccessRule(sidUS, System.IO.Pipes.PipeAccessRights.ReadWrite, System.Security.AccessControl.AccessControlType.Allow));
+            }
 
     		try
 			{
