@@ -9,6 +9,11 @@ namespace Evrania.Services.Windows.Model {
 
     internal class MswContext : TlsContext<MswContext> {
         /// <summary>
+        /// Log tag of the data (persistence) layer.
+        /// </summary>
+        public const string DataTag = "DATA";
+
+        /// <summary>
         /// Disposing restores the previous context through the base class and the UI culture saved
         /// at construction, so a context should be disposed on the thread that created it.
         /// </summary>
@@ -62,7 +67,7 @@ namespace Evrania.Services.Windows.Model {
         // this way, the property getter knows for sure whether the value was set or not using the nullable value; and callers can check that it once per session (only).
         public bool? IsInDomain {
             get;
-            private set;
+            set;
         }
 
         public override void Dispose() {
