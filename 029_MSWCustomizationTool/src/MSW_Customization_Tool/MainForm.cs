@@ -1,6 +1,7 @@
 using Evrania.Installer.ConfigTool.resources.strings;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces;
+using Evrania.Services.Windows.Common;
 using Evrania.Services.Outlook;
 using Evrania.Services.Outlook.Forms.Dialogs.Base;
 using Evrania.Installer.ConfigTool.Source;
@@ -18,7 +19,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Pahvant.MSI.Interop;
 using Telerik.WinControls.UI;
 
 using Task = System.Threading.Tasks.Task;

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Windows.Forms;
+using Evrania.Services.Windows.Common;
 
 
 namespace MSW_Customization_Tool {

@@ -26,21 +26,23 @@ namespace MSW_Customization_Tool
 		private readonly T _maxValue;
 		private object _baseValue; 
 		private object _overrideValue;
+		private readonly bool _updateRequired = true;
 
-		public Setting(KnownSettingDefinition<T> definition, T minValue = default(T), T maxValue = default(T))
-			: this(definition.Name, definition.DefaultValue, minValue, maxValue)
+		public Setting(KnownSettingDefinition<T> definition, T minimumValue = default(T), T maximumValue = default(T), bool updateRequired = true)
+			: this(definition.Name, definition.DefaultValue, minimumValue, maximumValue)
 		{
+			_updateRequired = updateRequired;
 		}
 
-		public Setting(string name, T defaultValue, T minValue = default(T), T maxValue = default(T))
+		public Setting(string name, T defaultValue = default(T), T minimumValue = default(T), T maximumValue = default(T))
 		{
 			if (string.IsNullOrEmpty(name))
 				throw new ArgumentNullException("name");
 
 			_name = name;
 			_defaultValue = defaultValue;
-			_minValue = minValue;
-			_maxValue = maxValue;
+			_minValue = minimumValue;
+			_maxValue = maximumValue;
 		}
 
 		#region IXSetting interface

@@ -349,11 +349,12 @@ namespace Evrania.Services.Outlook.Forms.Dialogs.Base {
         }
 
         /// <summary>
-        /// Returns null if the handle is not created yet. The bitmap is owned by the caller and is
+        /// Returns null if the handle is not created yet, or without the native calls. The bitmap is owned by the caller and is
         /// replaced on the next activation.
         /// </summary>
         private Bitmap GetDialogSnapshot() {
             if (IsHandleCreated) {
+              try {
                 IntPtr hDesktop = GetDC(Handle);
                 Bitmap background = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
                 using (Graphics g = System.Drawing.Graphics.FromImage(background)) {
@@ -368,6 +369,10 @@ namespace Evrania.Services.Outlook.Forms.Dialogs.Base {
                     g.DrawImage(s_busy_overlay, background.Width / 2 - s_busy_overlay.Width / 2, background.Height / 2 - s_busy_overlay.Height / 2);
                 }
                 return background;
+              } catch (EntryPointNotFoundException) {
+                // No user32/gdi32 (Mono off Windows): no snapshot, the busy wash is painted instead.
+              } catch (DllNotFoundException) {
+              }
             }
             return null;
         }
