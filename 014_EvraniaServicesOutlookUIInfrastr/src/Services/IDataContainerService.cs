@@ -1,11 +1,8 @@
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Utility;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.Data.ActionButtonDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -53,5 +50,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 		/// The refresh action defaults to null when none is passed.
 		/// </summary>
 		void NotifyRefresh(Func<IDataItemViewModel> refreshItemAction = null);
+
+        IEnumerable<ManagedSource> GetManagedSenders(string source, bool includeTrusted = false, bool trusted = false);
     }
 }
