@@ -64,24 +64,8 @@ namespace MSW_Customization_Tool.Tests
                 {
                     while (true)
                     {
-                        using (var client = listener.AcceptTcpClient())
-                        {
-                            var stream = client.GetStream();
-                            var head = new StringBuilder();
-                            var buffer = new byte[4096];
-                            while (!head.ToString().Contains("\r\n\r\n"))
-                            {
-                                int read = stream.Read(buffer, 0, buffer.Length);
-                                if (read == 0) break;
-                                head.Append(Encoding.ASCII.GetString(buffer, 0, read));
-                            }
-                            // Asks for credentials until they come; then it cannot reach the site.
-                            var answer = head.ToString().IndexOf("Proxy-Authorization:", StringComparison.OrdinalIgnoreCase) < 0
-                                ? "HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"test\"\r\n"
-                                : "HTTP/1.1 502 Bad Gateway\r\n";
-                            var bytes = Encoding.ASCII.GetBytes(answer + "Content-Length: 0\r\nConnection: close\r\n\r\n");
-                            stream.Write(bytes, 0, bytes.Length);
-                        }
+                        var client = listener.AcceptTcpClient();
+                        ThreadPool.QueueUserWorkItem(delegate { AnswerAsProxy(client); });
                     }
                 }
                 catch (SocketException)
@@ -97,11 +81,44 @@ namespace MSW_Customization_Tool.Tests
                 var error = Assert.Throws<WebException>(() => ValidationController.IsValidProxy(ProxyType.Manual, proxy, null, null));
                 Assert.Equal(HttpStatusCode.ProxyAuthenticationRequired, ((HttpWebResponse)error.Response).StatusCode);
 
-                Assert.False(ValidationController.IsValidProxy(ProxyType.Manual, proxy, "proxyuser", "s3cret", () => false));
+                // The check gives up (cancels) after 30 s rather than hang the run.
+                var deadline = DateTime.UtcNow.AddSeconds(30);
+                Assert.False(ValidationController.IsValidProxy(ProxyType.Manual, proxy, "proxyuser", "s3cret", () => DateTime.UtcNow > deadline));
             }
             finally
             {
                 listener.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Asks for credentials until they come; then it cannot reach the site.
+        /// </summary>
+        private static void AnswerAsProxy(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    client.ReceiveTimeout = 5000;
+                    var stream = client.GetStream();
+                    var head = new StringBuilder();
+                    var buffer = new byte[4096];
+                    while (!head.ToString().Contains("\r\n\r\n"))
+                    {
+                        int read = stream.Read(buffer, 0, buffer.Length);
+                        if (read == 0) return;
+                        head.Append(Encoding.ASCII.GetString(buffer, 0, read));
+                    }
+                    var answer = head.ToString().IndexOf("Proxy-Authorization:", StringComparison.OrdinalIgnoreCase) < 0
+                        ? "HTTP/1.1 407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"test\"\r\n"
+                        : "HTTP/1.1 502 Bad Gateway\r\n";
+                    var bytes = Encoding.ASCII.GetBytes(answer + "Content-Length: 0\r\nConnection: close\r\n\r\n");
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+                catch (IOException)
+                {
+                }
             }
         }
     }

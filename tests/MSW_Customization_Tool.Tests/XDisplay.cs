@@ -20,7 +20,9 @@ namespace MSW_Customization_Tool.Tests
         {
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
             {
-                for (int display = 90; display < 190; display++)
+                // Starts from a number of this process's own, so test runs side by side take different displays.
+                int first = 100 + Process.GetCurrentProcess().Id % 800;
+                for (int display = first; display < first + 100; display++)
                 {
                     if (File.Exists("/tmp/.X" + display + "-lock"))
                     {
