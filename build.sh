@@ -1,15 +1,18 @@
 #!/usr/bin/env bash
 # Builds every project of Evrania.sln, then runs every xunit test assembly under tests/ with
-# xunit.console under Mono. Its last line is "N passed, N failed"; it exits non-zero on any failure.
+# xunit.console under Mono (under Xvfb when there is no display). Its last line is "N passed, N failed"; it exits non-zero on any failure.
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Evrania.sln -nologo -v q -clp:ErrorsOnly || exit 1
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
+# WinForms tests need an X display: without one, run them under Xvfb.
+x=""
+if [ -z "${DISPLAY:-}" ] && command -v xvfb-run >/dev/null; then x="xvfb-run -a"; fi
 passed=0 failed=0 status=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   [ -f "$dll" ] || continue
-  out=$(mono "$runner" "$dll" -parallel none 2>&1); rc=$?
+  out=$($x mono "$runner" "$dll" -parallel none 2>&1); rc=$?
   echo "$out" | grep -vE '^\s*$' | tail -n 40
   line=$(echo "$out" | grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' | tail -n 1)
   if [ -z "$line" ]; then echo "no summary from $dll"; status=1; failed=$((failed + 1)); continue; fi

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MSW_Customization_Tool.Tests
 {
-    public class ValidationTests : IClassFixture<XDisplay>
+    public class ValidationTests
     {
         [Theory]
         [InlineData("[ProgramFilesFolder]|Evrania", true)]
