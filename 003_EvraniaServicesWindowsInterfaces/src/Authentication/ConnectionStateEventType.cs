@@ -10,12 +10,12 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         ClientDisconnected, // client cannot be reached, check isOffline to see new value (it's almost always true).
         ClientConnectionRestored, // client connection has been restored.
         // Names the callers in the other parts use; "A = B" names the existing value B.
-        ConnectionEstablished,
-        ConnectionAttemptCompleted,
         RecoveringFromError,
         RecoveryComplete,
         Unavailable,
         AuthStateChanged = AuthenticationStateChanged,
+        ConnectionEstablished = AuthenticationStateChanged, // raised by the client after AuthenticateMcService with the state read back
+        ConnectionAttemptCompleted = AuthenticationStateChanged, // what the add-in's AuthenticationService waits for after that attempt
         AuthenticationChange = AuthenticationStateChanged,
         CloudAvailabilityChange = CloudConnectionChanged,
         ConnectivityChanged = CloudConnectionChanged,
