@@ -22,11 +22,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
     using Evrania.Services.Outlook.Extension;
     using Evrania.Services.Outlook.Extension.Server.Exceptions;
-    using Evrania.Services.Outlook.UI.Controls.Navigation;
 
     using Evrania.Services.Windows.Interfaces.Data.Authentication;
     using Evrania.Services.Windows.Interfaces.Faults;
-    using Evrania.Services.Windows.Interfaces.Service;
 
     using Models;
     using Extensions;
@@ -276,7 +274,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                             return this.Service.Instance.TestLogin(
                                 vm.AuthType,
                                 vm.SecurePassword.ToUnsecureString(),
-                                vm.VerificationCode);
+                                vm.VerificationCode,
+                                null);
                         }
                         catch (Exception exception)
                         {
