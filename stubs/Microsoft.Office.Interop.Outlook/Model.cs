@@ -30,6 +30,12 @@ namespace Microsoft.Office.Interop.Outlook
 
     public delegate void ExplorerEvents_SelectionChangeEventHandler();
 
+    public delegate void ItemEvents_10_ReplyEventHandler(object Response, ref bool Cancel);
+
+    public delegate void ItemEvents_10_ReplyAllEventHandler(object Response, ref bool Cancel);
+
+    public delegate void ItemEvents_10_ForwardEventHandler(object Forward, ref bool Cancel);
+
     /// <summary>The application's events (host side): a send about to happen (cancellable), new mail, closing.</summary>
     public interface ApplicationEvents
     {
@@ -327,7 +333,17 @@ namespace Microsoft.Office.Interop.Outlook
         MailItem Forward();
     }
 
-    public interface MailItem : _MailItem
+    /// <summary>An item's events (host side): the user replies, replies to all or forwards it; a handler may cancel.</summary>
+    public interface ItemEvents_10_Event
+    {
+        event ItemEvents_10_ReplyEventHandler Reply;
+
+        event ItemEvents_10_ReplyAllEventHandler ReplyAll;
+
+        event ItemEvents_10_ForwardEventHandler Forward;
+    }
+
+    public interface MailItem : _MailItem, ItemEvents_10_Event
     {
     }
 

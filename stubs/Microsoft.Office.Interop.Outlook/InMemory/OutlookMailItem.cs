@@ -1,7 +1,8 @@
 // Stand-in for the mail client's mail items (Microsoft.Office.Interop.Outlook): a plain in-memory message for the
 // example host and the tests, with its recipients, attachments, custom properties and properties by schema name.
 // Saving stores it in its folder (Drafts by default), Send raises the application's ItemSend and, unless a handler
-// cancels, marks it sent and moves it to Sent Items. It also serves as a post (IPM.Post) created in a folder.
+// cancels, marks it sent and moves it to Sent Items. Reply, ReplyAll and Forward raise the item's events of those
+// names (a handler may cancel). It also serves as a post (IPM.Post) created in a folder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +19,9 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         private OutlookFolder _folder;
         private OutlookFolder _saveTo;
         private string _entryId;
+        private ItemEvents_10_ReplyEventHandler _reply;
+        private ItemEvents_10_ReplyAllEventHandler _replyAll;
+        private ItemEvents_10_ForwardEventHandler _forward;
 
         /// <summary>A new, unsaved item; Save stores it in saveTo, or in Drafts when none is given.</summary>
         public OutlookMailItem(OutlookApplication application, OutlookFolder saveTo = null)
@@ -222,18 +226,40 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             return this;
         }
 
-        /// <summary>A new reply to the sender, with the subject "RE: " + Subject and the original body.</summary>
-        public MailItem Reply()
+        event ItemEvents_10_ReplyEventHandler ItemEvents_10_Event.Reply
         {
-            var reply = CopyContent(new OutlookMailItem(_application), "RE: " + Subject, withAttachments: false);
-            reply.Recipients.Add(SenderEmailAddress);
-            return reply;
+            add { _reply += value; }
+            remove { _reply -= value; }
         }
 
-        /// <summary>A new reply to the sender and the other To and Cc recipients.</summary>
+        event ItemEvents_10_ReplyAllEventHandler ItemEvents_10_Event.ReplyAll
+        {
+            add { _replyAll += value; }
+            remove { _replyAll -= value; }
+        }
+
+        event ItemEvents_10_ForwardEventHandler ItemEvents_10_Event.Forward
+        {
+            add { _forward += value; }
+            remove { _forward -= value; }
+        }
+
+        /// <summary>
+        /// A new reply to the sender, with the subject "RE: " + Subject and the original body; raises Reply, and
+        /// when a handler cancels, no reply is made (null).
+        /// </summary>
+        public MailItem Reply()
+        {
+            var reply = NewReply();
+            var cancel = false;
+            _reply?.Invoke(reply, ref cancel);
+            return cancel ? null : reply;
+        }
+
+        /// <summary>A new reply to the sender and the other To and Cc recipients; raises ReplyAll (cancel: null).</summary>
         public MailItem ReplyAll()
         {
-            var reply = (OutlookMailItem)Reply();
+            var reply = NewReply();
             foreach (OutlookRecipient recipient in Recipients)
             {
                 if (recipient.Type != (int)OlMailRecipientType.olBCC && !string.Equals(recipient.Address, SenderEmailAddress, StringComparison.OrdinalIgnoreCase))
@@ -241,13 +267,21 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                     reply.Recipients.Add(recipient.Address).Type = recipient.Type;
                 }
             }
-            return reply;
+            var cancel = false;
+            _replyAll?.Invoke(reply, ref cancel);
+            return cancel ? null : reply;
         }
 
-        /// <summary>A new message without recipients, with the subject "FW: " + Subject, the body and the attachments.</summary>
+        /// <summary>
+        /// A new message without recipients, with the subject "FW: " + Subject, the body and the attachments;
+        /// raises Forward (cancel: null).
+        /// </summary>
         public MailItem Forward()
         {
-            return CopyContent(new OutlookMailItem(_application), "FW: " + Subject);
+            var forward = CopyContent(new OutlookMailItem(_application), "FW: " + Subject);
+            var cancel = false;
+            _forward?.Invoke(forward, ref cancel);
+            return cancel ? null : forward;
         }
 
         /// <summary>Stores a received item in the folder: received now, unread, sent.</summary>
@@ -274,6 +308,13 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                 _entryId = OutlookNameSpace.NewId();
             }
             folder.Contents.Add(this);
+        }
+
+        private OutlookMailItem NewReply()
+        {
+            var reply = CopyContent(new OutlookMailItem(_application), "RE: " + Subject, withAttachments: false);
+            reply.Recipients.Add(SenderEmailAddress);
+            return reply;
         }
 
         private OutlookMailItem CopyContent(OutlookMailItem target, string subject, bool withAttachments = true)
