@@ -18,6 +18,12 @@ namespace Evrania.Services.Outlook.Extension.Banners
         /// <summary>
         /// Indicates a `Mail Recalled` banner
         /// </summary>
-        RecalledMessageBanner
+        RecalledMessageBanner,
+
+        // The names the TTP banners are added and looked up under (015): the same banners.
+        Suspicious = SuspiciousMessageBanner,
+        External = ExternalMessageBanner,
+        ExternalRecipient = ExternalMessageBanner,
+        RecalledMessage = RecalledMessageBanner
     }
 }

@@ -37,7 +37,7 @@ namespace Evrania.Services.Outlook.Extension.Common
         /// <param name="messageContent">Mime message string.</param>
         /// <param name="cancellationToken">The cancellation token.</param>
         /// <returns>List of message headers</returns>
-        public static MailHeaderList ExtractHeaders(string messageContent, CancellationToken cancellationToken)
+        public static MailHeaderList ExtractHeaders(string messageContent, CancellationToken cancellationToken = default(CancellationToken))
         {
             if (messageContent == null)
             {

@@ -26,7 +26,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         Ok, 
         Cancel,
         Left,
-        Right
+        Right,
+        // The question's first (left) button, the action asked about (015).
+        Primary = Left
     }
 
     /// <summary>
