@@ -38,6 +38,7 @@ namespace Evrania.Services.Outlook
         SecureMessageStatusView,
         StationaryPoliciesView,
         TtpCompose,
+        TtpImpersonationProtectDetails,
         TtpMailPreviewExportName,
         TtpMessageWarning,
         TtpRecipientValidationView,
