@@ -1,4 +1,4 @@
-namespace Evrania.Services.Outlook.Ttp {
+namespace Evrania.Services.Outlook.Ttp.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

@@ -449,7 +449,7 @@ namespace Evrania.Services.Outlook.Ttp
             }
             finally
             {
-                ComObj<OfficeInterop.Recipients>.SafeRelease(outlookRecipients, suppressRelease: false);
+                ComObj<OfficeInterop.Recipients>.SafeRelease(outlookRecipients, false);
             }
 
             // Skipped by the early return above, but allRecipients was already set to null at the
@@ -553,7 +553,7 @@ namespace Evrania.Services.Outlook.Ttp
                 }
                 finally
                 {
-                    ComObj<OfficeInterop.Attachments>.SafeRelease(outlookAttachments, suppressRelease: false);
+                    ComObj<OfficeInterop.Attachments>.SafeRelease(outlookAttachments, false);
                 }
             }
 
@@ -690,7 +690,7 @@ namespace Evrania.Services.Outlook.Ttp
                 return;
             }
 
-            ComObj<OfficeInterop.MailItem>.SafeRelease(_mailItem, suppressRelease: false);
+            ComObj<OfficeInterop.MailItem>.SafeRelease(_mailItem, false);
         }
     }
 }

@@ -5,5 +5,5 @@ namespace Evrania.Services.Outlook.Ttp
     /// <summary>
     /// Used as a rule-kind selector with only one value.
     /// </summary>
-    public enum SafeTtpRuleType { MoveSuspiciousMessageToFolder }
+    public enum SafeTtpRuleType { MoveSuspiciousMessageToFolder, MoveSuspiciousMessageToFolderRule = MoveSuspiciousMessageToFolder }
 }

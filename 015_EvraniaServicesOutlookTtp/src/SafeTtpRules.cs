@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using AddinExpress.MSO;
 using Evrania.Logging;
-using Evrania.Services.Outlook.Extension.Extensions;
 using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.Mapi;
 using Evrania.Services.Outlook.Framework.OOM;
-using Evrania.Services.Outlook.Ttp.Messages;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using OfficeInterop = Microsoft.Office.Interop.Outlook;
 
@@ -99,7 +97,7 @@ namespace Evrania.Services.Outlook.Ttp
             }
             finally
             {
-                ComObj<OfficeInterop.Rules>.SafeRelease(rules, suppressRelease: false);
+                ComObj<OfficeInterop.Rules>.SafeRelease(rules, false);
             }
         }
 
@@ -210,13 +208,13 @@ namespace Evrania.Services.Outlook.Ttp
             {
                 // Released in reverse order of acquisition, children before the parents they were
                 // obtained from.
-                ComObj<OfficeInterop.MAPIFolder>.SafeRelease(targetFolder, suppressRelease: false);
-                ComObj<OfficeInterop.MoveOrCopyRuleAction>.SafeRelease(moveToFolderRuleAction, suppressRelease: false);
-                ComObj<OfficeInterop.RuleActions>.SafeRelease(ruleActions, suppressRelease: false);
-                ComObj<OfficeInterop.TextRuleCondition>.SafeRelease(textRuleCondition, suppressRelease: false);
-                ComObj<OfficeInterop.RuleConditions>.SafeRelease(ruleConditions, suppressRelease: false);
-                ComObj<OfficeInterop.Rule>.SafeRelease(moveSuspiciousMessageToFolderRule, suppressRelease: false);
-                ComObj<OfficeInterop.Rules>.SafeRelease(rules, suppressRelease: false);
+                ComObj<OfficeInterop.MAPIFolder>.SafeRelease(targetFolder, false);
+                ComObj<OfficeInterop.MoveOrCopyRuleAction>.SafeRelease(moveToFolderRuleAction, false);
+                ComObj<OfficeInterop.RuleActions>.SafeRelease(ruleActions, false);
+                ComObj<OfficeInterop.TextRuleCondition>.SafeRelease(textRuleCondition, false);
+                ComObj<OfficeInterop.RuleConditions>.SafeRelease(ruleConditions, false);
+                ComObj<OfficeInterop.Rule>.SafeRelease(moveSuspiciousMessageToFolderRule, false);
+                ComObj<OfficeInterop.Rules>.SafeRelease(rules, false);
             }
         }
     }

@@ -147,6 +147,13 @@ namespace Evrania.Services.Outlook.Ttp
 				_ttpReplyInterceptor = new TtpReplyInterceptor(_adxAddinModule, _adxOutlookAppEvents, _addinModuleUtils, CacheManager.Instance.TtpMessageCache);
 			}
 
+			// New mail marked suspicious by its TTP headers is moved to the Suspicious Messages folder.
+			if (TtpCapabilities.Instance.IsTtpIpSuspiciousMessageBannerEnabled)
+			{
+				_ttpInboxMonitor = new TtpInboxMonitor(_adxOutlookAppEvents, _outlookProfile, CacheManager.Instance.TtpMessageCache, TtpInboxMonitorMode.AdxEvents);
+				_ttpInboxMonitor.Enabled = true;
+			}
+
 			if (TtpCapabilities.Instance.IsTtpProtectedPreviewEnabled || TtpCapabilities.Instance.IsTtpIpSuspiciousMessageBannerEnabled)
 			{
 				// Renders the current explorer selection at startup, since no selection change
@@ -678,6 +685,9 @@ namespace Evrania.Services.Outlook.Ttp
 
 					_ttpReplyInterceptor = null;
 				}
+
+				_ttpInboxMonitor?.Dispose();
+				_ttpInboxMonitor = null;
 
 				ServiceAgent.ServiceAgentInitialized -= ServiceAgentServiceAgentInitialized;
 

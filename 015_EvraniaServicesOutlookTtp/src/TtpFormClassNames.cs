@@ -2,7 +2,6 @@ namespace Evrania.Services.Outlook.Ttp
 {
     using System.Windows.Forms;
 
-    using Evrania.Services.Outlook.UI.Infrastructure.Helpers;
 
     /// <summary>
     /// Holds the full type names of the preview form and warning panel as strings.

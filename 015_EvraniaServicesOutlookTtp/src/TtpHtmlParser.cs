@@ -103,7 +103,7 @@ namespace Evrania.Services.Outlook.Ttp
                     // Writes the icon file on first use and reuses it afterwards; a second process
                     // may write the same file concurrently.
                     _evraniaIconPath = Path.Combine(Path.GetTempPath(), "evrania_logo.png");
-                    File.WriteAllBytes(_evraniaIconPath, Resources.Evrania168);
+                    File.WriteAllBytes(_evraniaIconPath, Properties.Resources.Evrania168);
 
                     // IE Use URL convention of / and not \
                     _evraniaIconPath = _evraniaIconPath.Replace('\\', '/');

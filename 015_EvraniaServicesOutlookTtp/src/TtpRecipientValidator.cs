@@ -11,7 +11,8 @@ namespace Evrania.Services.Outlook.Ttp {
 
   public enum TtpInboxMonitorMode {
     EventDriven,
-    RuleDriven
+    RuleDriven,
+    AdxEvents = EventDriven
   }
 
   /// <summary>

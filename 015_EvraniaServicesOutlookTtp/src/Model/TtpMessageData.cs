@@ -3,6 +3,7 @@ namespace Evrania.Services.Outlook.Ttp.Model
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Evrania.Services.Outlook.Ttp.Security.Scanner;
     using Evrania.Services.Windows.Interfaces.Data;
 
     /// <summary>
@@ -130,6 +131,11 @@ namespace Evrania.Services.Outlook.Ttp.Model
         /// Gets or sets the binary search key which can be used to identify this message.
         /// </summary>
         public byte[] SearchKey { get; set; }
+
+        /// <summary>
+        /// Gets or sets the risk assessment of this message, which the user can rate.
+        /// </summary>
+        public AssessmentResult AssessmentResult { get; set; }
 
         #endregion Public Properties
 

@@ -4,7 +4,6 @@ using Evrania.Services.Outlook.Ttp.Model;
 using Evrania.Services.Outlook.UI.Infrastructure.Behaviors;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
 using Evrania.Services.Windows.Interfaces.Data;
-using Evrania.Services.Windows.Interfaces.Outlook;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;

@@ -160,7 +160,7 @@ namespace Evrania.Services.Outlook.Ttp.Views
                 Website = "http://www.microsoft.com",
                 ResultScore = 38,
                 Source = "Wikipedia",
-                Logo = Resources.Evrania168
+                Logo = Properties.Resources.Evrania168
             };
 
             var senderDetails = new SenderDetails
