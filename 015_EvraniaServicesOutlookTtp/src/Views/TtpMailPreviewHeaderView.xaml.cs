@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
+using Evrania.Services.Windows.Interfaces.Data;
 
 namespace Evrania.Services.Outlook.Ttp.Views
 {
@@ -21,6 +22,19 @@ namespace Evrania.Services.Outlook.Ttp.Views
         public TtpMailPreviewViewModel ViewModel
         {
             set { DataContext = value; }
+        }
+
+        /// <summary>
+        /// Keeps the view model's selected attachments, which the open and save commands act on, in step with the
+        /// list.
+        /// </summary>
+        private void LstMessageAttachments_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedAttachments = (DataContext as TtpMailPreviewViewModel)?.SelectedAttachments;
+            if (selectedAttachments == null) return;
+
+            foreach (MailAttachment attachment in e.RemovedItems) selectedAttachments.Remove(attachment);
+            foreach (MailAttachment attachment in e.AddedItems) selectedAttachments.Add(attachment);
         }
 
         /// <summary>
