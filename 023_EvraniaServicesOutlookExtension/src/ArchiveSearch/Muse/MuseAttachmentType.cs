@@ -84,5 +84,26 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         SpecifiedFile = Optional,
 
         DocumentsButSpecifiedFile = Documents,
+
+        // The names Smart Compose (011) uses for the same kinds.
+        Document = Documents,
+
+        Spreadsheet = Spreadsheets,
+
+        Presentation = Presentations,
+
+        TextFile = Text,
+
+        Image = Images,
+
+        Multimedia = Media,
+
+        Compressed = Zips,
+
+        All = Any,
+
+        AnyFile = Any,
+
+        NotSet = None,
     }
 }

@@ -72,5 +72,20 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         LastOneYear = LastYear,
 
         LastTooDays = AllTime,
+
+        // The periods the attach-from-cloud picker (011) offers besides those above.
+        ToDate = 8,
+
+        ThisMonth = 9,
+
+        ThisQuarter = 10,
+
+        ThisYear = 11,
+
+        LastQuarter = 12,
+
+        ThisFiscalQuarter = 13,
+
+        FromTo = Between,
     }
 }
