@@ -15,6 +15,7 @@ namespace Evrania.Services.Outlook.SmartCompose
         Spreadsheet = 5,
         Presentation = 6,
         Zip = 7,
-        TextFile = 8
+        TextFile = 8,
+        Subject = 9
     }
 }

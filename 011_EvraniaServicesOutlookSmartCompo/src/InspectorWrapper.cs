@@ -9,8 +9,6 @@ using Evrania.Logging;
 using Evrania.Services.Outlook.Framework.Mapi;
 using Evrania.Services.Windows.Interfaces.Data;
 
-#pragma warning disable 67
-
 namespace Evrania.Services.Outlook.SmartCompose
 {
     /// <summary>
@@ -26,6 +24,22 @@ namespace Evrania.Services.Outlook.SmartCompose
         private IntPtr _inspectorHandle;
         private IWin32Window _win32Window;
         private System.Drawing.Point _lastCaretPosition;
+
+        /// <summary>
+        /// Wraps the inspector Smart Compose runs beside, with its id and the ribbon button that toggles Smart
+        /// Compose; the inspector's closing raises InspectorClose.
+        /// </summary>
+        /// <param name="inspector">Outlook inspector.</param>
+        /// <param name="inspectorId">Inspector id.</param>
+        /// <param name="adxRibbonButtonSmartCompose">Smart compose ribbon button.</param>
+        public InspectorWrapper(Microsoft.Office.Interop.Outlook.Inspector inspector, string inspectorId, ADXRibbonButton adxRibbonButtonSmartCompose)
+        {
+            _inspector = inspector;
+            InspectorId = inspectorId;
+            _adxRibbonButtonSmartCompose = adxRibbonButtonSmartCompose;
+
+            ((InspectorEvents)_inspector).Close += InspectorEventsClose;
+        }
 
         /// <summary>
         /// Structure containing window rectangle.
@@ -197,6 +211,15 @@ namespace Evrania.Services.Outlook.SmartCompose
         /// Inspector close event handler.
         /// </summary>
         public event EventHandler InspectorClose;
+
+        /// <summary>
+        /// Raises InspectorClose once, when the inspector closes.
+        /// </summary>
+        private void InspectorEventsClose()
+        {
+            ((InspectorEvents)_inspector).Close -= InspectorEventsClose;
+            InspectorClose?.Invoke(this, EventArgs.Empty);
+        }
 
         /// <summary>
         /// Attach a document to current mail item in inspector.

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Evrania.Services.Outlook.Assets.Helpers;
 using Evrania.Services.Outlook.SmartCompose.Controls;
 using Evrania.Services.Outlook.SmartCompose.Extensions;
 using Evrania.Services.Windows.Interfaces.Data;

@@ -747,9 +747,9 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
                             : documentSearchParameters.Name;
 
                         queryResult = Service.Instance.Search(xmlQueryText,
-                            displayText: "Text: " + searchText,
+                            name: "Text: " + searchText,
                             nextPageMetadata: _mailAttachmentPager.NextPageMetadata,
-                            moreInfo: false);
+                            recent: false);
 
                         if (queryResult == null)
                         {

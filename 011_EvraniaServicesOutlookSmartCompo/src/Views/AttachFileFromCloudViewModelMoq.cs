@@ -7,8 +7,6 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
     using Extension.ArchiveSearch.Muse;
     using Microsoft.Practices.Prism.Mvvm;
     using Models;
-    using UI.Infrastructure.Commands;
-    using UI.Infrastructure.Helpers;
     using UI.Infrastructure.Models;
     using Windows.Interfaces.Data;
 
