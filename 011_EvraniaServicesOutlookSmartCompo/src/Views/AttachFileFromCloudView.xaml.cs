@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using System.Windows;
 using System.Windows.Controls;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Behaviors;
@@ -13,6 +14,14 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
         public AttachFileFromCloudView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The list was scrolled to its end: the next page of attachments is asked for.
+        /// </summary>
+        private void AttachmentListView_OnRequestNextPage(object sender, RoutedEventArgs e)
+        {
+            (DataContext as AttachFileFromCloudViewModel)?.RequestNextPageCommand.Execute(null);
         }
 
         /// <summary>

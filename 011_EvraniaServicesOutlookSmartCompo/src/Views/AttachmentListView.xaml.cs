@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Evrania.Services.Outlook.SmartCompose.Models;
 
 namespace Evrania.Services.Outlook.SmartCompose.Views
 {
@@ -29,6 +30,29 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
         public AttachmentListView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Keeps the view model's selected attachments, which OK, preview and the selection texts follow, in step
+        /// with the list.
+        /// </summary>
+        private void AttachmentList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedAttachments = (DataContext as AttachFileFromCloudViewModel)?.SelectedAttachments;
+            if (selectedAttachments == null)
+                return;
+
+            foreach (AttachmentItemModel item in e.RemovedItems)
+            {
+                item.IsSelected = false;
+                selectedAttachments.Remove(item);
+            }
+
+            foreach (AttachmentItemModel item in e.AddedItems)
+            {
+                item.IsSelected = true;
+                selectedAttachments.Add(item);
+            }
         }
 
         /// <summary>
