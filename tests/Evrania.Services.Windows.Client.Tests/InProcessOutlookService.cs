@@ -12,6 +12,7 @@ using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
+using Evrania.Services.Windows.Interfaces.Data.Ttp;
 
 namespace Evrania.Services.Windows.Client.Tests
 {
@@ -35,6 +36,7 @@ namespace Evrania.Services.Windows.Client.Tests
             [OperationContract] void ReportAsSpam(MailXSmash[] spams, ReportSpamType reportSpamType, string recipientAddress);
             [OperationContract] void ReportAsSpamWithTokens(string[] messageTokens, ReportSpamType reportSpamType, string recipientAddress);
             [OperationContract(Name = "AddWhiteListEntriesManagedSource")] ManagedSource[] AddWhiteListEntries(string emailAddress, ManagedSource[] entries);
+            [OperationContract] TtpRecallMessageResult RecallMessage(MailXSmash mailXSmash);
         }
 
         public sealed class Call
@@ -57,6 +59,7 @@ namespace Evrania.Services.Windows.Client.Tests
             public void ReportAsSpam(MailXSmash[] spams, ReportSpamType reportSpamType, string recipientAddress) { _owner.Answer<object>("ReportAsSpam", spams, reportSpamType, recipientAddress); }
             public void ReportAsSpamWithTokens(string[] messageTokens, ReportSpamType reportSpamType, string recipientAddress) { _owner.Answer<object>("ReportAsSpamWithTokens", messageTokens, reportSpamType, recipientAddress); }
             public ManagedSource[] AddWhiteListEntries(string emailAddress, ManagedSource[] entries) { return _owner.Answer<ManagedSource[]>("AddWhiteListEntries", emailAddress, entries); }
+            public TtpRecallMessageResult RecallMessage(MailXSmash mailXSmash) { return _owner.Answer<TtpRecallMessageResult>("RecallMessage", mailXSmash); }
         }
 
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
