@@ -1,6 +1,7 @@
 // Stub: stands in for Prism 5's Microsoft.Practices.Prism.Regions.Region, its region adapters and its navigation
-// service. The host control decides the kind: a ContentControl shows its one active view as Content, a Selector holds
-// the views as items with the active one selected, any other ItemsControl holds all views as items, all active.
+// service. The host control decides the kind: a ContentControl shows its one active view as Content (the first view
+// added, until another is activated), a Selector holds the views as items with the active one selected, any other
+// ItemsControl holds all views as items, all active.
 // Navigation finds the view by name among the region's views (or makes the MEF export of that name), tells the
 // INavigationAware views and view models it leaves and reaches, and activates it.
 using System;
@@ -109,6 +110,12 @@ namespace Microsoft.Practices.Prism.Regions
                 {
                     Activate(view);
                 }
+            }
+
+            // As Prism's ContentControl adapter: the first view added to an empty content region is shown.
+            if (_host is ContentControl && !_activeViews.Any())
+            {
+                Activate(view);
             }
         }
 
