@@ -19,6 +19,7 @@ using Microsoft.Practices.Prism.Regions.Behaviors;
 using Evrania.Services.Outlook.Assets;
 using Evrania.Services.Outlook.Extension;
 using Evrania.Services.Outlook.Extension.Server;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 using Evrania.Services.Outlook.SmartCompose;
 using Evrania.Services.Outlook.UI.Modules.Policy;
 using Evrania.Services.Outlook.UI.Modules.Settings;

@@ -1,7 +1,6 @@
 #region usings
 
 
-using Evrania.Services.Outlook.UI.Core.Resources;
 
 #endregion
 

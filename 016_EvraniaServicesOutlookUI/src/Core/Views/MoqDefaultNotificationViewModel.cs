@@ -2,7 +2,6 @@
 
 
 using Evrania.Services.Outlook.Assets;
-using Evrania.Services.Outlook.UI.Core.Resources;
 
 #endregion
 

@@ -203,9 +203,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             // We need to hook in to the close of this window so when close is called by the view itself close the window.
             // This is not the Closing event above for dealing with the close button press.
             var popupView = (popupRegion.Regions["ExternalRegion"].GetView(viewName.ToString())) as FrameworkElement;
-            // Any PopupViewResultEvent closes this window, with no filter by view. The
-            // subscription holds a reference to the window.
-            EventAggregator.GetEvent<PopupViewResultEvent<object>>().Subscribe(payload => { popupWindow.Close(); });
+            // The result its view publishes (the views that close themselves answer with a bool) closes this
+            // window. The subscription holds a reference to the window.
+            EventAggregator.GetEvent<PopupViewResultEvent<bool>>().Subscribe(payload => { popupWindow.Close(); }, ThreadOption.PublisherThread, false, payload => payload.ViewName == viewName);
 
             popupWindow.Show();
 
