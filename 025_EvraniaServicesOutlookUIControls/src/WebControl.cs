@@ -22,8 +22,8 @@ namespace Evrania.Services.Outlook.UI.Controls
     using Logging;
     using Evrania.Services.Outlook.Assets;
     using Evrania.Services.Outlook.Extension.WindowsApi;
-    using Evrania.Services.Outlook.UI.Controls.Extensions;
     using Evrania.Services.Outlook.UI.Controls.WindowsApi;
+    using Win32 = Evrania.Services.Outlook.UI.Controls.WindowsApi.Win32;
     using mshtml;
     using WindowsForm = System.Windows.Forms;
 

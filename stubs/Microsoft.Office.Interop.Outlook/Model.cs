@@ -30,6 +30,12 @@ namespace Microsoft.Office.Interop.Outlook
 
     public delegate void ExplorerEvents_SelectionChangeEventHandler();
 
+    public delegate void ItemEvents_10_ReplyEventHandler(object Response, ref bool Cancel);
+
+    public delegate void ItemEvents_10_ReplyAllEventHandler(object Response, ref bool Cancel);
+
+    public delegate void ItemEvents_10_ForwardEventHandler(object Forward, ref bool Cancel);
+
     /// <summary>The application's events (host side): a send about to happen (cancellable), new mail, closing.</summary>
     public interface ApplicationEvents
     {
@@ -329,9 +335,18 @@ namespace Microsoft.Office.Interop.Outlook
 
     public delegate void ItemEvents_10_WriteEventHandler(ref bool Cancel);
 
-    /// <summary>An item's events (host side): Write is raised when the item is saved; a handler may cancel the save.</summary>
+    /// <summary>
+    /// An item's events (host side): the user replies, replies to all or forwards it; the item is saved (Write). A
+    /// handler may cancel.
+    /// </summary>
     public interface ItemEvents_10_Event
     {
+        event ItemEvents_10_ReplyEventHandler Reply;
+
+        event ItemEvents_10_ReplyAllEventHandler ReplyAll;
+
+        event ItemEvents_10_ForwardEventHandler Forward;
+
         event ItemEvents_10_WriteEventHandler Write;
     }
 

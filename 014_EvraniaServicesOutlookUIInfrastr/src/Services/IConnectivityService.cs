@@ -1,15 +1,13 @@
 using CommonServiceLocator;
 using Evrania.Logging;
 using Evrania.Services.Outlook.Extension.Server;
-using Evrania.Services.Outlook.UI.Infrastructure.Cache;
-using Evrania.Services.Outlook.UI.Infrastructure.Constants;
 using Evrania.Services.Outlook.UI.Infrastructure.Events;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
 using Evrania.Services.Outlook.UI.Infrastructure.Models;
-using Evrania.Services.Outlook.UI.Infrastructure.Session;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;
+using ContinuityStateChangedEventArgs = Evrania.Services.Outlook.UI.Infrastructure.Events.ContinuityStateChangedEventArgs;
 using System;
 using System.Timers;
 
@@ -26,7 +24,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         /// <summary>
         /// This hands subscribers the ServiceAgent instance once it is initialised.
         /// </summary>
-        event Action<ServiceAgent> ServiceAgentInitialized;
+        event Action<Extension.Server.ServiceAgent> ServiceAgentInitialized;
 
         /// <summary>
         /// Both flags have public setters here, so any holder of the interface can change them.

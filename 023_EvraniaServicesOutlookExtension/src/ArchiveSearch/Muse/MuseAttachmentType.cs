@@ -78,5 +78,32 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         [EnumMember]
         [XmlEnum(Name = "none")]
         None,
+
+        SearchAll = Any,
+
+        SpecifiedFile = Optional,
+
+        DocumentsButSpecifiedFile = Documents,
+
+        // The names Smart Compose (011) uses for the same kinds.
+        Document = Documents,
+
+        Spreadsheet = Spreadsheets,
+
+        Presentation = Presentations,
+
+        TextFile = Text,
+
+        Image = Images,
+
+        Multimedia = Media,
+
+        Compressed = Zips,
+
+        All = Any,
+
+        AnyFile = Any,
+
+        NotSet = None,
     }
 }

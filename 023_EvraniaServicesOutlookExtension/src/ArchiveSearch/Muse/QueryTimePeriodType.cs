@@ -64,5 +64,28 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
         [EnumMember]
         [XmlEnum(Name = "between")]
         Between = 7,
+
+        Any = AllTime,
+
+        CustomRange = Between,
+
+        LastOneYear = LastYear,
+
+        LastTooDays = AllTime,
+
+        // The periods the attach-from-cloud picker (011) offers besides those above.
+        ToDate = 8,
+
+        ThisMonth = 9,
+
+        ThisQuarter = 10,
+
+        ThisYear = 11,
+
+        LastQuarter = 12,
+
+        ThisFiscalQuarter = 13,
+
+        FromTo = Between,
     }
 }

@@ -26,7 +26,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         Ok, 
         Cancel,
         Left,
-        Right
+        Right,
+        // The question's first (left) button, the action asked about (015).
+        Primary = Left
     }
 
     /// <summary>
@@ -43,7 +45,14 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         No,
         Close,
         ReplyCancel,
-        ForwardCancel
+        ForwardCancel,
+        OK = Ok,
+        OKOnly = Ok,
+        OKCancel = OkCancel,
+        CancelOkay = OkCancel,
+        CloseOnly = Close,
+        ConfirmDismissReply = ReplyCancel,
+        ConfirmDismissForward = ForwardCancel
     }
 
     public interface IWindowService
