@@ -213,8 +213,16 @@ namespace Microsoft.Office.Interop.Outlook
         Rules GetRules();
     }
 
+    public delegate void ItemsEvents_ItemAddEventHandler(object Item);
+
+    /// <summary>A folder's items events (host side): an item was stored in the folder.</summary>
+    public interface ItemsEvents_Event
+    {
+        event ItemsEvents_ItemAddEventHandler ItemAdd;
+    }
+
     /// <summary>The items of a folder; Item is 1-based.</summary>
-    public interface Items : IEnumerable
+    public interface Items : IEnumerable, ItemsEvents_Event
     {
         int Count { get; }
 

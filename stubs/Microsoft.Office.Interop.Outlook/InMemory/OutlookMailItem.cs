@@ -317,6 +317,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
                 _entryId = OutlookNameSpace.NewId();
             }
             folder.Contents.Add(this);
+            folder.RaiseItemAdded(this);
         }
 
         private OutlookMailItem NewReply()

@@ -186,6 +186,14 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         /// <summary>The items stored in the folder.</summary>
         internal List<OutlookMailItem> Contents { get; }
 
+        /// <summary>Raised when an item is stored in the folder (the ItemAdd of its Items).</summary>
+        internal event ItemsEvents_ItemAddEventHandler ItemAdded;
+
+        internal void RaiseItemAdded(OutlookMailItem item)
+        {
+            ItemAdded?.Invoke(item);
+        }
+
         internal OutlookApplication Application => _session.OutlookApplication;
 
         internal OutlookNameSpace Session => _session;
@@ -388,6 +396,13 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public dynamic this[object Index] => View()[Convert.ToInt32(Index) - 1];
 
         public bool IncludeRecurrences { get; set; }
+
+        /// <summary>Raised when an item is stored in the folder.</summary>
+        public event ItemsEvents_ItemAddEventHandler ItemAdd
+        {
+            add => _folder.ItemAdded += value;
+            remove => _folder.ItemAdded -= value;
+        }
 
         /// <summary>A new item of the message class given (e.g. "IPM.Note", "IPM.Post"); it is stored in the folder when saved or posted.</summary>
         public dynamic Add(object Type)
