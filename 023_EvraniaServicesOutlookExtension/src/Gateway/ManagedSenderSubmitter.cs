@@ -31,6 +31,14 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         protected IEnumerable<string> _domains;
 
         /// <summary>
+        /// True when the address is outside the internal domains: a sender that can be submitted.
+        /// </summary>
+        public bool IsSubmittableAddress(string address)
+        {
+            return !string.IsNullOrWhiteSpace(address) && !MailUtils.IsInDomains(address, _domains);
+        }
+
+        /// <summary>
         /// The sources whose sender is outside the internal domains, each sender once.
         /// </summary>
         public IEnumerable<MessageSource> GetSubmittableAddresses(IEnumerable<MessageSource> items)
