@@ -50,6 +50,7 @@ namespace Evrania.Services.Outlook.AddIn
     using Evrania.Mapi.Forms;
 
     using Evrania.Services.Outlook.Framework.Mapi.FormServer;
+    using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
     internal partial class AddInApplication : IDisposable, Evrania.Services.Outlook.Extension.Server.Interfaces.IAddinExitInvoker
     {

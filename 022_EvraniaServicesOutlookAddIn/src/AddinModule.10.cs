@@ -28,6 +28,7 @@ using Evrania.Services.Windows.Interfaces.Data.Ttp;
 namespace Evrania.Services.Outlook.AddIn
 {
     using Outlook = Microsoft.Office.Interop.Outlook;
+    using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
     public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
     {

@@ -42,6 +42,7 @@ using Evrania.Services.Outlook.Extension.Archive;
 namespace Evrania.Services.Outlook.AddIn
 {
 	using Outlook = Microsoft.Office.Interop.Outlook;
+	using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 	public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
 	{

@@ -37,6 +37,7 @@ using System.Linq;
 using Evrania.Services.Outlook.Ttp;
 using Microsoft.Office.Interop.Outlook;
 using Evrania.Services.Outlook.Framework.OOM;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn
 {

@@ -27,6 +27,7 @@ using Evrania.Services.Outlook.UI.Modules.Policy.Views;
 using Evrania.Services.Windows.Interfaces.Data;
 using Point = System.Windows.Point;
 using Resources = Evrania.Services.Outlook.Assets.Resources;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn
 {

@@ -25,6 +25,7 @@ using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.UI.Infrastructure;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Interfaces.Data;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn
 {

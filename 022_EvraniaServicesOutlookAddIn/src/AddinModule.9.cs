@@ -24,6 +24,7 @@ namespace Evrania.Services.Outlook.AddIn
   using Evrania.Services.Windows.Interfaces.Data;
 
   using Microsoft.Office.Interop.Outlook;
+  using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
   public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
   {

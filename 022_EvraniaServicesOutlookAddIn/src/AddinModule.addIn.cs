@@ -33,6 +33,7 @@ using Evrania.Services.Outlook.UI.Infrastructure.Services;
 namespace Evrania.Services.Outlook.AddIn
 {
     using Outlook = Microsoft.Office.Interop.Outlook;
+    using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
     public partial class AddinModule : ADXAddinModule, IAddInAppUiEvents
     {

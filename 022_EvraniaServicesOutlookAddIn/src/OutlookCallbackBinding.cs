@@ -25,6 +25,7 @@ using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn
 {
@@ -86,6 +87,7 @@ namespace Evrania.Services.Outlook.AddIn
     {
         private readonly ILog _log = Log.Default.GetLogger<OutlookCallbackBinding>();
         private readonly IWorkOfflineHandler _workOfflineHandler;
+        private readonly OutlookProfile _op;
         private readonly ADXOutlookAppEvents _adxEvents;
         private ExchangeStatusMonitor _softMonitor;
         private OutboxMonitor _outboxMonitor;

@@ -265,6 +265,22 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
             {
                 return (_inboxItems != null);
             }
+            set
+            {
+                // Follows ItemAdd of the Inbox's items while true; the items are kept, so the
+                // subscription lives as long as the monitor.
+                if (value && _inboxItems == null)
+                {
+                    _inboxItems = _profile.Session.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderInbox).Items;
+                    _inboxItems.ItemAdd += InboxItemsItemAdd;
+                }
+                else if (!value && _inboxItems != null)
+                {
+                    _inboxItems.ItemAdd -= InboxItemsItemAdd;
+                    global::Evrania.Services.Outlook.Framework.Mapi.ComObj<object>.SafeRelease(_inboxItems, false);
+                    _inboxItems = null;
+                }
+            }
         }
 
         private void InboxItemsItemAdd(object genericItem)
@@ -349,6 +365,7 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
 
         #region instance members
 
+        private readonly OutlookProfile _profile;
         private readonly ADXOutlookAppEvents _adxEvents;
         private bool _monitoringNewMailEx;
 

@@ -20,6 +20,7 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
     internal sealed partial class Notifications : IDisposable
     {
         private readonly IAlertService _alertService;
+        private readonly OutlookProfile _profile;
         /// <summary>
         /// The queue is filled from NotifyMessageReceived and drained on timer threads, so it must
         /// stay thread safe.

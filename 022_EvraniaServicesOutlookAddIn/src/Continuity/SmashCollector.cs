@@ -15,6 +15,7 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
     public partial class SmashCollector
     {
         private readonly ILog _log;
+        private readonly OutlookProfile _op;
         private readonly IStoreBrowser _storeBrowser;
 
         public SmashCollector(OutlookProfile outlookProfile)

@@ -30,6 +30,8 @@ namespace Evrania.Services.Outlook.AddIn.Feedback
 
     public partial class MailFeedbackProvider : IFeedbackProvider
     {
+        private readonly OutlookProfile _profile;
+
         public MailFeedbackProvider(OutlookProfile profile)
         {
             _profile = profile;

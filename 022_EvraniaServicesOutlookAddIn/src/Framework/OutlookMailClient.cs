@@ -25,6 +25,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Exception = System.Exception;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn.Framework
 {
@@ -49,6 +50,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
         }
 
         private ILog _log = Log.Default.GetLogger<OutlookMailClient>();
+        private readonly OutlookProfile _profile;
 
         #region IFolderProvider
 

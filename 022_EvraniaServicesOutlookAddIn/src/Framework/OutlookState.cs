@@ -5,6 +5,8 @@ namespace Evrania.Services.Outlook.AddIn.Framework
 {
     public partial class OutlookState : IMailApplicationState
     {
+        private readonly OutlookProfile _profile;
+
         /// <summary>
         /// A null profile is accepted. Every property then reports false, including
         /// IsNetworkConnected, which otherwise inverts IsExchangeNetworkOffline.

@@ -32,6 +32,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         private ILog                                        _log;
         private List<LargeFileAttachmentInfo>               _lfsAttachments;
+        private SafeMailItem                                _safeMailitem;
 
         public LargeFileMailItem( OutlookProfile profile, MailItem mailItem )
         {

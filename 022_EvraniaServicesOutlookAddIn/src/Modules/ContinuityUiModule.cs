@@ -12,6 +12,7 @@ using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Interfaces.Data;
+using ServiceAgent = Evrania.Services.Outlook.Extension.Server.ServiceAgent;
 
 namespace Evrania.Services.Outlook.AddIn.Modules
 {

@@ -19,6 +19,7 @@ namespace Evrania.Services.Outlook.AddIn.Modules
     internal partial class StubMessageHandler
     {
         private readonly _MailItem _mailItem;
+        private readonly OutlookProfile _op;
         private AddinModuleUtils _utils;
         private readonly MailReplyMode _replyMode;
 
