@@ -25,5 +25,11 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
         Outbound = From,
 
         ToMe = From,
+
+        // The direction 022's context menu gives a selected mail: None for received mail (its sender), Outgoing for sent
+        // mail (its recipients).
+        None = From,
+
+        Outgoing = To,
     }
 }
