@@ -17,7 +17,21 @@ namespace Evrania.Services.Outlook.Extension.WindowsApi
             X125,
             X150,
             X175,
-            X200
+            X200,
+            Percent100 = X100,
+            Percent125 = X125,
+            Percent150 = X150,
+            Percent175 = X175,
+            Percent200 = X200
+        }
+
+        /// <summary>The screen's logical DPI, horizontal (X) and vertical (Y).</summary>
+        public static Point GetCurrentDpi()
+        {
+            using (var graphics = Graphics.FromHwnd(IntPtr.Zero))
+            {
+                return new Point((int)graphics.DpiX, (int)graphics.DpiY);
+            }
         }
 
         /// <summary>True when the screen is scaled above 125 percent (above 120 DPI).</summary>
