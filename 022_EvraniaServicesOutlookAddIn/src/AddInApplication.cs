@@ -638,7 +638,7 @@ namespace Evrania.Services.Outlook.AddIn
             // effect. This happens every time Shutdown is called, even if no alert is shown.
             if (UserHasUnsentLfsMessages())
             {
-                _alertService.CreateWarningAlert(Resources.LargeFileSend, Resources.UserHasUnsentLfsMessages);
+                _alertService.CreateWarningAlert(Resources.LargeFileSend, Resources.UserHasUnsentLfsMessages, AlertPersistencyMode.Timed);
                 await Task.Delay(2000);
             }
 

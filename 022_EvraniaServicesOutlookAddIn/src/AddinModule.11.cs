@@ -14,6 +14,7 @@ using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.OOM;
 using Evrania.Services.Outlook.UI.Core;
 using Evrania.Services.Windows.Interfaces.Data;
+using SpamAndBlockConfirmation = Evrania.Services.Outlook.UI.Infrastructure.Services.SpamAndBlockConfirmation;
 
 namespace Evrania.Services.Outlook.AddIn
 {
@@ -62,7 +63,7 @@ namespace Evrania.Services.Outlook.AddIn
                 foreach (SafeMailItem item in selectedItems)
                 {
                     // Stubbed messages cannot be blocked from the explorer
-                    if (eventSource == OutlookEventSource.Explorer && item.IsStubbed(ref stubbedFlag))
+                    if (eventSource == OutlookEventSource.Explorer && item.IsStubbed(out stubbedFlag))
                     {
                         containsStubbedItem = true;
                         break;
@@ -98,7 +99,7 @@ namespace Evrania.Services.Outlook.AddIn
 
                 // Nothing is sent to the service until the user confirms the listed senders.
                 // Declining ends here with no alert.
-                if (!SpamAndBlockConfirmation.GetUserConfirmation(BootstrapperFactory.Instance.WindowService, blockPart, senders.ToArray(), ownerHandle))
+                if (!SpamAndBlockConfirmation.GetUserConfirmation(BootstrapperFactory.Instance.WindowService, blockPart, senders.Select(s => s.Address).ToArray(), ownerHandle))
                     return;
 
                 NotifyingManagedSenderSubmitResult result = await submitter.SubmitAndNotifyAsync(null, blockPart, BlockType.Block, senders, CancellationToken.None, false);
@@ -222,13 +223,13 @@ namespace Evrania.Services.Outlook.AddIn
             adxRibbonMenu.Invalidate();
         }
 
-        private static object GetGlyph(string resourceKeyName)
+        private static System.Drawing.Image GetGlyph(string resourceKeyName)
         {
             try
             {
                 // The culture is fixed to "en" so the icon lookup never depends on the user's UI
                 // language. A missing key or a failed lookup leaves the glyph null.
-                return _resourceManager.GetObject(resourceKeyName, CultureInfo.GetCultureInfo("en"));
+                return _resourceManager.GetObject(resourceKeyName, CultureInfo.GetCultureInfo("en")) as System.Drawing.Image;
             }
             catch (Exception ex)
             {

@@ -109,7 +109,7 @@ namespace Evrania.Services.Outlook.AddIn
             };
 
             Policy selectedDocumentPolicy = BootstrapperFactory.Instance.ShowViewDialog<Policy>(Resources.DocumentPolicies, ViewNames.DocumentPoliciesWindow, parameters, AddInApplication.Instance.Utils?.GetActiveOutlookWindowHandle(),
-                sizeToContent: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, onHelp: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
+                sizeOption: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, helpRequestedAction: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
 
             if (selectedDocumentPolicy != null)
             {
@@ -134,7 +134,7 @@ namespace Evrania.Services.Outlook.AddIn
             };
 
             Policy selectedStationeryPolicy = BootstrapperFactory.Instance.ShowViewDialog<Policy>(Resources.Stationery, ViewNames.DocumentStationariesWindow, parameters, AddInApplication.Instance.Utils?.GetActiveOutlookWindowHandle(),
-                sizeToContent: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, onHelp: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
+                sizeOption: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, helpRequestedAction: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
 
             if (selectedStationeryPolicy != null)
             {
@@ -155,7 +155,7 @@ namespace Evrania.Services.Outlook.AddIn
             };
 
             SecureMessagePolicy selectedSecureMessagePolicy = BootstrapperFactory.Instance.ShowViewDialog<SecureMessagePolicy>(Resources.SecureMessagePolicyView_SendSecure_Title, ViewNames.SecureMessagePoliciesWindow, parameters, AddInApplication.Instance.Utils?.GetActiveOutlookWindowHandle(),
-                sizeToContent: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, onHelp: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
+                sizeOption: System.Windows.SizeToContent.WidthAndHeight, resizeMode: System.Windows.ResizeMode.NoResize, helpRequestedAction: () => OnlineHelp.ShowHelp(OnlineHelpAspectId.DocumentPolices));
 
             if (selectedSecureMessagePolicy != null)
             {

@@ -476,7 +476,7 @@ namespace Evrania.Services.Outlook.AddIn
                 bool isStubbed = false;
                 // When IsStubbed returns true the region is not shown; otherwise the stubbed flag
                 // it filled in decides.
-                if(safeMailItem.IsStubbed(ref isStubbed))
+                if(safeMailItem.IsStubbed(out isStubbed))
                 {
                     return false;
                 }

@@ -40,7 +40,7 @@ namespace Evrania.Services.Outlook.AddIn
         return;
       }
 
-      var subjects = _app.Utils.GetSelectedMailItemSubjects(NavigationEventSource.Outlook);
+      var subjects = _app.Utils.GetSelectedMailItemSubjects();
       if (subjects == null || subjects.Length == 0)
       {
         return;
@@ -382,7 +382,7 @@ namespace Evrania.Services.Outlook.AddIn
       {
         // With a single item, the ref flag reports that the item is already marked. A stubbed item
         // shows neither entry. A marked item shows Unmark, and an unmarked item shows Mark.
-        isStubbed = items.First().IsStubbed(ref showMarkUnmark);
+        isStubbed = items.First().IsStubbed(out showMarkUnmark);
         ui_mailitem_menu_gateway_user_stubbing_mark.Visible = !isStubbed && !showMarkUnmark;
         ui_mailitem_menu_gateway_user_stubbing_unmark.Visible = !isStubbed && showMarkUnmark;
 
@@ -400,7 +400,7 @@ namespace Evrania.Services.Outlook.AddIn
         // left in it.
         foreach (var i in items)
         {
-          if (i.IsStubbed(ref hasUnstubbed))
+          if (i.IsStubbed(out hasUnstubbed))
           {
             stubCount++;
           }
@@ -520,7 +520,7 @@ namespace Evrania.Services.Outlook.AddIn
         ui_mailitem_menu_search_sender.Visible = isFirstSenderSupported;
         ui_mailitem_menu_search_sender_2013.Visible = isFirstSenderSupported;
 
-        var subject = _app.Utils.GetSelectedMailItemSubjects(NavigationEventSource.Outlook);
+        var subject = _app.Utils.GetSelectedMailItemSubjects();
         var isFirstSubjectSupported = subject != null && subject.Any();
 
         ui_mailitem_menu_search_subject.Visible = isFirstSubjectSupported;

@@ -20,6 +20,8 @@ namespace Evrania.Services.Outlook.AddIn
     using Evrania.Services.Outlook.UI.Core;
     using Evrania.Services.Windows.Interfaces.Data;
     using Evrania.Services.Windows.Interfaces.Data.Ttp;
+    using AlertPersistencyMode = Evrania.Services.Outlook.UI.Infrastructure.Models.AlertPersistencyMode;
+    using SpamAndBlockConfirmation = Evrania.Services.Outlook.UI.Infrastructure.Services.SpamAndBlockConfirmation;
 
     /// Represents the Add-In module.
     /// It implements the required interface and instantiates the whole Add-In functionality. 
@@ -60,7 +62,8 @@ namespace Evrania.Services.Outlook.AddIn
                 {
                     BootstrapperFactory.Instance.AlertService.CreateWarningAlert(
                         Resources.Ttp_Recall_Message_Title,
-                        Resources.Ttp_Recall_Message_Only_MailMessagesCanBeRecalled);
+                        Resources.Ttp_Recall_Message_Only_MailMessagesCanBeRecalled,
+                        AlertPersistencyMode.Timed);
                     return;
                 }
 
@@ -104,7 +107,8 @@ namespace Evrania.Services.Outlook.AddIn
                     {
                         BootstrapperFactory.Instance.AlertService.CreateWarningAlert(
                             Resources.Ttp_Recall_Message_Title,
-                            warningMessage);
+                            warningMessage,
+                            AlertPersistencyMode.Timed);
                         return;
                     }
 
@@ -132,7 +136,7 @@ namespace Evrania.Services.Outlook.AddIn
                     var confirmationResult = BootstrapperFactory.Instance.WindowService.ShowConfirmation(
                         title: Resources.Ttp_Recall_Message_Title,
                         message: confirmationQuestion,
-                        parent: parentWindowHandle);
+                        parentWindow: parentWindowHandle);
 
                     if (!confirmationResult)
                     {

@@ -268,7 +268,7 @@ namespace Evrania.Services.Outlook.AddIn
                 windowHandle,
                 SizeToContent.WidthAndHeight,
                 ResizeMode.NoResize,
-                onHelpClicked: () =>
+                helpRequestedAction: () =>
                 {
                     OnlineHelp.ShowHelp(OnlineHelpAspectId.LargeFileSend);
                 });
@@ -322,7 +322,7 @@ namespace Evrania.Services.Outlook.AddIn
                 windowHandle,
                 SizeToContent.WidthAndHeight,
                 ResizeMode.NoResize,
-                onHelpClicked: () =>
+                helpRequestedAction: () =>
                 {
                     OnlineHelp.ShowHelp(OnlineHelpAspectId.LargeFileSend);
                 });
@@ -657,12 +657,12 @@ namespace Evrania.Services.Outlook.AddIn
             BootstrapperFactory.Instance.AlertService.CreateInformationAlert(
                 string.Empty,
                 $"{string.Format(Resources.ANewVersionOfMSOIsNowAvailableForDownload_FS, version.Version)}",
-                persistencyMode: AlertPersistencyMode.None,
-                clicked: () =>
+                persistency: AlertPersistencyMode.None,
+                response: () =>
                 {
                     ShowAbout(NavigationEventSource.UpdateAvailableAlert);
                 }, 
-                inline: true);
+                showToast: true);
         }
 
         public void UpdateRibbonRecallMessageStatus(bool enabled)

@@ -285,7 +285,7 @@ namespace Evrania.Services.Outlook.AddIn
         /// </summary>
         private void DisplayArchiveCapabilities(ExtensionCapabilities caps)
         {
-            this.ShowSmartSearchPanel(this.IsSmartSearchPanelEnabled(caps));
+            this.ShowSmartSearchPanel(IsSmartSearchPanelEnabled(caps));
             // The smart compose group is hidden by default and shown only when archive search is
             // enabled, so it never outlives a capability being withdrawn.
             this.ui_mailitem_ribbon_compose_smart_compose_group.Visible = false;
@@ -397,7 +397,7 @@ namespace Evrania.Services.Outlook.AddIn
                 return;
             try
             {
-                bool oneButtonEnabled = this.IsOneButtonExperienceEnabled(caps);
+                bool oneButtonEnabled = IsOneButtonExperienceEnabled(caps);
                 if (oneButtonEnabled || caps.IsEnabled("Gateway") && caps.IsEnabled("Gateway.Block") && caps.IsEnabled("Gateway.Block.ReportSpam"))
                 {
                     // Reporting acts on a single message, so a selection of 0 or 1 enables the

@@ -19,6 +19,7 @@ using Evrania.Services.Outlook.Framework;
 using Evrania.Services.Outlook.Framework.Mapi;
 using Evrania.Services.Outlook.Framework.OOM;
 using Evrania.Services.Windows.Interfaces.Data;
+using OutlookWindowHandle = Evrania.Services.Outlook.SmartCompose.OutlookWindowHandle;
 
 namespace Evrania.Services.Outlook.AddIn.Common
 {
@@ -468,7 +469,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
                                 {
                                     foreach (var recipient in recipients)
                                     {
-                                        if (!recipient.Address.IsAddress())
+                                        if (!MailUtils.IsAddress(recipient.Address))
                                         {
                                             continue;
                                         }
@@ -489,7 +490,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
                                     }
                                 }
                             }
-                            else if (sender.IsAddress() && !senders.Contains(sender))
+                            else if (MailUtils.IsAddress(sender) && !senders.Contains(sender))
                             {
                                 senders.Add(sender);
                             }
@@ -525,7 +526,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
                 foreach (var item in items)
                 {
                     var sender = item.GetSenderSmtpAddress(resolve);
-                    if (sender.IsAddress() && !senders.Contains(sender))
+                    if (MailUtils.IsAddress(sender) && !senders.Contains(sender))
                     {
                         senders.Add(sender);
                     }
@@ -712,7 +713,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
 
                     // Drops entries whose sender is missing or is not a valid address, so the
                     // result can be shorter than the input.
-                    if (xsmash == null || xsmash.From == null || !xsmash.From.Address.IsAddress())
+                    if (xsmash == null || xsmash.From == null || !MailUtils.IsAddress(xsmash.From.Address))
                     {
                         continue;
                     }

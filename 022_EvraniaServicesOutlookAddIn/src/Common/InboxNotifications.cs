@@ -159,7 +159,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
                 var inbox = outlookProfile.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
                 if (inbox != null)
                 {
-                    using (var containerFolder = new SafeFolder(inbox, attachEvents: false)) //If update moves to inbox, dont want to hande item add
+                    using (var containerFolder = new SafeFolder(inbox))
                     {
                         using (var mailItem = SafeMailItem.CreateSentMailItem(outlookProfile, outlookProfile.PadeaRootFolder))
                         {

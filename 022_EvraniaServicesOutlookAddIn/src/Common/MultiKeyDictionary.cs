@@ -66,7 +66,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
         /// Gives the fallback when either key is absent, even if default(V) would be a valid stored
         /// value.
         /// </summary>
-        public V SafeGetValue(H hiKey, L loKey, V fallback)
+        public V SafeGetValue(H hiKey, L loKey, V fallback = default(V))
         {
             var value = default(V);
             if (TryGetValue(hiKey, loKey, out value))

@@ -210,7 +210,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                         _log.Debug("{0}: WriteMailMessage, setting SmtpSpoolerHeaders.", "MSG");
                     }
 
-                    var headers = message.Headers.ToDictionary();
+                    var headers = message.Headers.ToDictionary(false);
 
                     foreach (var header in headers)
                     {
@@ -379,7 +379,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
         {
             if (message == null)
             {
-                BootstrapperFactory.Instance.WindowService.ShowError(Resources.ProductName, Resources.CannotReplyToThisEmaiTheMailMessageCouldNotBeRetrieved_T, null);
+                BootstrapperFactory.Instance.WindowService.ShowError(Resources.ProductName, Resources.CannotReplyToThisEmaiTheMailMessageCouldNotBeRetrieved_T);
                 return;
             }
 
@@ -615,7 +615,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
 
                 BootstrapperFactory.Instance.WindowService.ShowError(
                     Resources.BlockSender,
-                    Resources.UnableToBlockAsNoExternalSender, null);
+                    Resources.UnableToBlockAsNoExternalSender);
             }
             else
             {
@@ -732,7 +732,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
 
             if (!askForEachSave)
             {
-                path = view.ChooseTargetPath();
+                path = view.ChooseTargetPath(null, null);
 
                 if (string.IsNullOrWhiteSpace(path))
                 {
@@ -760,7 +760,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                         {
                             // If the prompt throws, path keeps its previous value, so the
                             // attachment may be saved to the folder chosen last.
-                            path = view.ChooseTargetPath(safeName);
+                            path = view.ChooseTargetPath(safeName, null);
                         }
                         catch (Exception exception)
                         {

@@ -161,7 +161,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
             {
                 string message = GetProgressString(progressPercentage);
 
-                alert = _alertService.CreateProgressAlert(Resources.LargeFileSend, args.Subject, message, progressPercentage);
+                alert = _alertService.CreateProgressAlert(Resources.LargeFileSend, args.Subject, message, progressPercentage, ProgressAlertType.LargeFileSend);
                 _lfsAlerts[GetUniqueId(args)] = alert;
             }
         }

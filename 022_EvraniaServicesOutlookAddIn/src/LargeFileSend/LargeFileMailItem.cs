@@ -37,7 +37,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
         public LargeFileMailItem( OutlookProfile profile, MailItem mailItem )
         {
             _log         = Log.Default.GetLogger<LargeFileMailItem>();
-            _safeMailitem = new SafeMailItem( profile, mailItem, autoAdjustOST: true );
+            _safeMailitem = new SafeMailItem( profile, mailItem );
             // A new item is saved straight away so that later SaveAsFile calls on its attachments
             // work against a message that already exists in the store.
             EnsureSaved();
@@ -128,7 +128,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public static bool ContainsLargeFiles( MailItem mailItem, OutlookProfile profile )
         {
-            using ( var safeMailItem = new SafeMailItem( profile, mailItem, autoAdjustOST: true ) )
+            using ( var safeMailItem = new SafeMailItem( profile, mailItem ) )
             {
                 return safeMailItem.Attachments.Any( s => LargeFileProxy.IsBackingFile( s.Name ) );
             }
@@ -136,7 +136,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public static int CountLargeFiles( MailItem mailItem )
         {
-            using ( var safeMailItem = new SafeMailItem( AddInApplication.Instance.Profile, mailItem, autoAdjustOST: true ) )
+            using ( var safeMailItem = new SafeMailItem( AddInApplication.Instance.Profile, mailItem ) )
             {
                 return safeMailItem.Attachments.Count();
             }
@@ -154,7 +154,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
         {
             var attachmentType = AttachmentTypes.None;
 
-            using ( var safeMailItem = new SafeMailItem( profile, mailItem, autoAdjustOST: true ) )
+            using ( var safeMailItem = new SafeMailItem( profile, mailItem ) )
             {
                 if ( safeMailItem.Attachments.Any( s => LargeFileProxy.IsBackingFile( s.Name ) ) )
                 {
@@ -176,7 +176,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public static void RemoveLargeFiles( MailItem mailItem, OutlookProfile profile )
         {
-            using ( var safeMailItem = new SafeMailItem( profile, mailItem, autoAdjustOST: true ) )
+            using ( var safeMailItem = new SafeMailItem( profile, mailItem ) )
             {
                 // Where is lazy, so the backing files are picked out while the loop deletes them.
                 var largeFiles = safeMailItem.Attachments.Where( s => LargeFileProxy.IsBackingFile( s.Name ) );
@@ -194,7 +194,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public static bool HasOnlyEmbeddedAttachments(MailItem mailItem, OutlookProfile profile)
         {
-            using (var safeMailItem = new SafeMailItem(profile, mailItem, autoAdjustOST: true))
+            using (var safeMailItem = new SafeMailItem(profile, mailItem))
             {
                 var htmlAttachmentFinder = new HtmlInlineAttachmentFinder();
 

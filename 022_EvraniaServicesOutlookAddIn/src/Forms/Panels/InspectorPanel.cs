@@ -129,7 +129,7 @@ namespace Evrania.Services.Outlook.AddIn.Forms.Panels
             {
                 // A message counts as secure only when it also sits in Sent Items.
                 var isSecureMessage = safemailItem.IsInSentItems() && safemailItem.IsSecureMessage;
-                safemailItem.IsStubbed(ref safeMailItem);
+                safemailItem.IsStubbed(out safeMailItem);
 
                 // The combined case is tested first because an item can be both secure and
                 // stubbed.
