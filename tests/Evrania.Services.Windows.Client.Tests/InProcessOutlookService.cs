@@ -37,6 +37,7 @@ namespace Evrania.Services.Windows.Client.Tests
             [OperationContract] void ReportAsSpamWithTokens(string[] messageTokens, ReportSpamType reportSpamType, string recipientAddress);
             [OperationContract(Name = "AddWhiteListEntriesManagedSource")] ManagedSource[] AddWhiteListEntries(string emailAddress, ManagedSource[] entries);
             [OperationContract] TtpRecallMessageResult RecallMessage(MailXSmash mailXSmash);
+            [OperationContract] McServiceStatus GetMcServiceStatus();
         }
 
         public sealed class Call
@@ -60,6 +61,7 @@ namespace Evrania.Services.Windows.Client.Tests
             public void ReportAsSpamWithTokens(string[] messageTokens, ReportSpamType reportSpamType, string recipientAddress) { _owner.Answer<object>("ReportAsSpamWithTokens", messageTokens, reportSpamType, recipientAddress); }
             public ManagedSource[] AddWhiteListEntries(string emailAddress, ManagedSource[] entries) { return _owner.Answer<ManagedSource[]>("AddWhiteListEntries", emailAddress, entries); }
             public TtpRecallMessageResult RecallMessage(MailXSmash mailXSmash) { return _owner.Answer<TtpRecallMessageResult>("RecallMessage", mailXSmash); }
+            public McServiceStatus GetMcServiceStatus() { return _owner.Answer<McServiceStatus>("GetMcServiceStatus"); }
         }
 
         [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
