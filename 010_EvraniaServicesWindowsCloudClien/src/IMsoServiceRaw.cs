@@ -722,6 +722,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
             BodyStyle = WebMessageBodyStyle.Wrapped)]
         void GetCompleteFolderTree(string user, bool archive, [MessageParameter(Name = "data")] out PitsItemRaw[] items);
 
+        [OperationContract]
         [WebGet(
             UriTemplate =
                 "/metadata/onlinefolders/messages?archive={archive}&offSet={offSet}&pageSize={pageSize}&parentId={parentId}&sortBy={sortBy}&user={user}",

@@ -18,10 +18,9 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook
     internal partial class OutlookService
     {
         /// <summary>
-        /// User option recording when the add-in last merged its address book into the legacy DN
-        /// cache.
+        /// Set once the add-in has merged its addresses on this connection.
         /// </summary>
-        private const string MailAddressesMergedKey = "MailAddresses.LastMergedUtc";
+        private bool _mailAddressesMerged;
 
         #region Managed and trusted senders
 
@@ -234,15 +233,16 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook
                 }
             }
 
-            _persistence.SetUserOption(sessionId, MailAddressesMergedKey, System.DateTime.UtcNow.ToString("o"));
+            _mailAddressesMerged = true;
         }
 
         /// <summary>
-        /// True until the add-in has merged its addresses for this session.
+        /// True until the add-in has merged its addresses on this connection, so each add-in
+        /// start refreshes the cache once.
         /// </summary>
         public bool NeedsMailAddressesRefresh()
         {
-            return _persistence.GetUserOption(SessionId, MailAddressesMergedKey) == null;
+            return !_mailAddressesMerged;
         }
 
         #endregion
