@@ -81,7 +81,8 @@ namespace CloudApi
         /// POST /api/login/login with "Authorization: BASIC-CLOUD|BASIC-AD base64(user:password)":
         /// checks the stored password. A user with a verification code gets 401 "0016" whose fail
         /// key is a first-step binding to submit the code on; others get a verified binding
-        /// (bindingType "two_step") at once. Signed by an existing binding instead (a refresh, and
+        /// (bindingType "two_step") at once. "Authorization: SAML" (the single sign-on probe) is
+        /// refused as get-saml-response is. Signed by an existing binding instead (a refresh, and
         /// /api/login/reset-binding): new keys for that binding's user.
         /// </summary>
         private static Reply Login(Call c)
@@ -127,6 +128,12 @@ namespace CloudApi
                 }
 
                 return Reply.V2(BindingItem(c.Store.IssueBinding(user.Email, true), user, "two_step"));
+            }
+
+            if (scheme == "SAML")
+            {
+                // The single sign-on probe: no user here signs in through an identity provider.
+                throw new ApiException(400, "err_sso_not_configured", "0400 No enterprise is configured with single sign-on for this domain");
             }
 
             var old = c.Binding();
