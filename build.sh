@@ -12,8 +12,9 @@ if [ -z "${DISPLAY:-}" ] && command -v xvfb-run >/dev/null; then x="xvfb-run -a"
 passed=0 failed=0 status=0
 for dll in tests/*/bin/Debug/net48/*.Tests.dll; do
   [ -f "$dll" ] || continue
-  out=$($x mono "$runner" "$dll" -parallel none 2>&1); rc=$?
-  echo "$out" | grep -vE '^\s*$' | tail -n 40
+  # A test assembly that hangs prints its threads' stacks (SIGQUIT) and is stopped after 5 minutes.
+  out=$($x timeout -s QUIT -k 10 300 mono "$runner" "$dll" -parallel none 2>&1); rc=$?
+  if [ "$rc" -eq 0 ]; then echo "$out" | grep -vE '^\s*$' | tail -n 3; else echo "$out"; fi
   line=$(echo "$out" | grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' | tail -n 1)
   if [ -z "$line" ]; then echo "no summary from $dll"; status=1; failed=$((failed + 1)); continue; fi
   t=$(echo "$line" | sed -E 's/.*Total: ([0-9]+).*/\1/'); e=$(echo "$line" | sed -E 's/.*Errors: ([0-9]+).*/\1/')

@@ -87,8 +87,8 @@ namespace Evrania.Services.Outlook.AddIn.Tests
         }
 
         /// <summary>
-        /// ItemSend's first step (SetGatewayPolicyHeaders): the gateway policy headers, encrypted with the gateway's
-        /// key, carry the account code and mailbox the service reports. (The send's next step, the large-file
+        /// ItemSend's first step (SetGatewayPolicyHeaders): with strip-and-link chosen on the ribbon, the gateway policy
+        /// headers, encrypted with the gateway's key, carry the account code and mailbox the service reports. (The send's next step, the large-file
         /// decision, names the WPF shell's dialogs and can't be compiled by Mono, so it is followed through the code.)
         /// </summary>
         [Fact]
@@ -101,6 +101,8 @@ namespace Evrania.Services.Outlook.AddIn.Tests
                 var mail = (OutlookMailItem)_application.CreateItem(OlItemType.olMailItem);
                 mail.To = "lee@partner.test";
                 mail.Subject = "Quarterly figures";
+                var stripLink = (AddinExpress.MSO.ADXRibbonButton)typeof(AddinModule).GetField("ui_mailitem_ribbon_compose_gateway_striplink", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_module);
+                stripLink.Pressed = true;
 
                 var set = (bool)typeof(AddinModule).GetMethod("SetGatewayPolicyHeaders", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_module, new object[] { mail });
 

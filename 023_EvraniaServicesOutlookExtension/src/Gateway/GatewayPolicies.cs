@@ -30,7 +30,7 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         private readonly IEncryptionManager _encryptionManager;
 
         /// <summary>
-        /// Blank policy values mean "not chosen". A blank account code is refused, since the gateway can't apply
+        /// Blank policy values, and the ribbon's "_default" entries, mean "not chosen". A blank account code is refused, since the gateway can't apply
         /// policies without one.
         /// </summary>
         public GatewayPolicies(string accountCode, string encryptionPolicyId, string stationeryTag, string documentsTag, string stripLinkTag, IEncryptionManager encryptionManager)
@@ -47,9 +47,9 @@ namespace Evrania.Services.Outlook.Extension.Gateway
 
             AccountCode = accountCode;
             EncryptionId = Chosen(encryptionPolicyId);
-            StationeryTag = Chosen(stationeryTag);
-            DocumentsTag = Chosen(documentsTag);
-            StripLinkTag = Chosen(stripLinkTag);
+            StationeryTag = ChosenFromTag(stationeryTag);
+            DocumentsTag = ChosenFromTag(documentsTag);
+            StripLinkTag = ChosenFromTag(stripLinkTag);
             _encryptionManager = encryptionManager;
         }
 
@@ -115,6 +115,22 @@ namespace Evrania.Services.Outlook.Extension.Gateway
         private static string Chosen(string value)
         {
             return string.IsNullOrWhiteSpace(value) ? null : value.Trim();
+        }
+
+        /// <summary>
+        /// The ribbon's tag is the pressed control's id: "…_default" (nothing chosen: the gateway's default applies),
+        /// "…_policy&lt;id&gt;" (that policy), else the part after the last '_' ("none", or "striplink" for a pressed button).
+        /// </summary>
+        private static string ChosenFromTag(string tag)
+        {
+            tag = Chosen(tag);
+            if (tag == null || tag.EndsWith("_default", StringComparison.OrdinalIgnoreCase))
+            {
+                return null;
+            }
+
+            var policy = tag.LastIndexOf("_policy", StringComparison.OrdinalIgnoreCase);
+            return policy >= 0 ? tag.Substring(policy + "_policy".Length) : tag.Substring(tag.LastIndexOf('_') + 1);
         }
     }
 
