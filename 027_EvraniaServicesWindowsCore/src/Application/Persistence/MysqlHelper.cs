@@ -16,7 +16,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         private readonly ILog _log = LogFactory.GetLogger<MysqlHelper>();
 
         /// <summary>
-        /// Passes false for the base class's _derived flag; an empty or null connection string is
+        /// Passes false for the base class's logExecutionMetrics flag; an empty or null connection string is
         /// rejected here, before any connection attempt.
         /// </summary>
         public MysqlHelper(string connectionString) : base(logExecutionMetrics: false)
