@@ -9,12 +9,7 @@ namespace Evrania.Common
 	public enum LogonType
 	{
 		Interactive = 2,
-		Network = 3,
-		Batch = 4,
-		Service = 5,
-		Unlock = 7,
-		NetworkClearText = 8,
-		NewCredentials = 9
+		Service = 5
 	}
 
 	/// <summary>
@@ -22,10 +17,7 @@ namespace Evrania.Common
 	/// </summary>
 	public enum LogonProvider
 	{
-		Default = 0,
-		WinNT35 = 1,
-		WinNT40 = 2,
-		WinNT50 = 3
+		Default = 0
 	}
 
 	/// <summary>
@@ -33,10 +25,7 @@ namespace Evrania.Common
 	/// </summary>
 	public enum SecurityImpersonationLevel
 	{
-		Anonymous = 0,
-		Identification = 1,
-		Impersonation = 2,
-		Delegation = 3
+		Impersonation = 2
 	}
 
 	/// <summary>

@@ -10,7 +10,6 @@ namespace Evrania.Services.Common
 	{
 		internal enum UserLogonType
 		{
-			LOGON32_LOGON_INTERACTIVE = 2,
 			LOGON32_LOGON_NETWORK = 3
 		}
 
