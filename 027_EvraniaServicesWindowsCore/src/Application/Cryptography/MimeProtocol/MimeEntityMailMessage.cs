@@ -21,8 +21,6 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography.MimeProtocol
                 throw new ArgumentNullException("rawMessageContent");
             }
 
-            RawMessage = rawMessageContent;
-
             Dictionary<string, string> headers;
             int bodyStart;
             MimeEntityMessagePart.SplitHeaders(rawMessageContent, 0, rawMessageContent.Length, out headers, out bodyStart);
@@ -33,8 +31,6 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography.MimeProtocol
                 MessagePart = new MimeEntityMessagePart(rawMessageContent, 0, rawMessageContent.Length);
             }
         }
-
-        public byte[] RawMessage { get; private set; }
 
         public MimeEntityHeaders Headers { get; private set; }
 
@@ -122,10 +118,6 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography.MimeProtocol
         }
 
         public string Subject => this["Subject"];
-
-        public string From => this["From"];
-
-        public string MessageId => this["Message-ID"];
 
         /// <summary>
         /// The message's content type; text/plain when the message gives none.
