@@ -237,21 +237,12 @@ namespace Ninject
         }
 
         /// <summary>
-        /// Fills the [Inject] properties, then calls the [Inject] methods with resolved arguments.
+        /// Calls the [Inject] methods with resolved arguments.
         /// </summary>
         private void InjectMembers(object instance, Context context)
         {
             Type type = instance.GetType();
             const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-            foreach (PropertyInfo property in type.GetProperties(Members))
-            {
-                if (property.CanWrite && property.IsDefined(typeof(InjectAttribute), true))
-                {
-                    object value = Resolve(new Request(property.PropertyType, null, new Target(property.PropertyType, property.Name)));
-                    Invoke(() => { property.SetValue(instance, value, null); return null; });
-                }
-            }
 
             foreach (MethodInfo method in type.GetMethods(Members))
             {
