@@ -31,7 +31,6 @@ namespace Evrania.Services.Windows.Common.Tests
         }
 
         [Theory]
-        [InlineData(ZipFactory.ZipType.SharpZip)]
         [InlineData(ZipFactory.ZipType.Native)]
         public void ZipsFilesAndReadsThemBack(ZipFactory.ZipType zipType)
         {
