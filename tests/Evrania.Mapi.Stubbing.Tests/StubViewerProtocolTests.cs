@@ -204,7 +204,6 @@ namespace Evrania.Mapi.Stubbing.Tests
             public FILETIME Date;
             public Dictionary<string, string> Resources;
             public StubMessageDetail Detail;
-            public Exception Failure;
             public byte[] Attachment;
             public readonly List<int> ReadPositions = new List<int>();
 
@@ -225,10 +224,6 @@ namespace Evrania.Mapi.Stubbing.Tests
 
             public StubMessageDetail GetMessageDetail(string mailbox, string messageSmash, FILETIME messageDate, IEnumerable<KeyValuePair<string, string>> resources)
             {
-                if (Failure != null)
-                {
-                    throw Failure;
-                }
                 Requested = mailbox + "|" + messageSmash;
                 Date = messageDate;
                 Resources = resources.ToDictionary(r => r.Key, r => r.Value);
