@@ -80,30 +80,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
         {
             // Raw messages without RcptTo are dropped rather than converted.
             return
-            (from im in messages where null != im.RcptTo select ToResultMessage(im)).ToArray();
-        }
-
-        private ResultMessage ToResultMessage(ResultMessageRaw raw)
-        {
-            MailRoute routing;
-            return new ResultMessage
-            {
-                Token = raw.Token,
-                Subject = raw.Subject,
-                EvraniaSmash = raw.EvraniaSmash,
-                Status = raw.Status != null ? (MailMessageStatus)Enum.Parse(typeof(MailMessageStatus), raw.Status, true) : default(MailMessageStatus),
-                ReceivedDate = GetTimeFromApiDateTime(raw.ReceivedDate),
-                DisplayFrom = raw.DisplayFrom,
-                DisplayTo = raw.DisplayTo,
-                AttachmentCount = raw.AttachmentCount,
-                HasAttachments = raw.AttachmentCount > 0,
-                Size = raw.Size,
-                Routing = Enum.TryParse(raw.Routing, true, out routing) ? routing : MailRoute.NoRoute,
-                EventType = raw.EventType,
-                IsSecureMessage = raw.IsCcm,
-                IsSecureMessageExpired = raw.IsExpired,
-                InternetMessageId = raw.InternetMessageId
-            };
+            (from im in messages where null != im.RcptTo select MapResultMessage(im)).ToArray();
         }
 
 
