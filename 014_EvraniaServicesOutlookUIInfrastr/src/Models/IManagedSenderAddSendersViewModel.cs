@@ -74,8 +74,6 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
 
         EmailAddresses,
 
-        None = All,
-
         WouldHaveBeenMicro,
 
         RecipientEnterprise,
