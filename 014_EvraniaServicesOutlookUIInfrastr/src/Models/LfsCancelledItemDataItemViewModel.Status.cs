@@ -16,7 +16,5 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         {
             _lfsMessageUploadStatus = uploadStatus;
         }
-
-        public LfsMessageUploadStatus UploadStatus => _lfsMessageUploadStatus;
     }
 }
