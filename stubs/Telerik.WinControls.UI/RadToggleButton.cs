@@ -9,26 +9,10 @@ namespace Telerik.WinControls.UI
     using System.Drawing;
     using System.Windows.Forms;
 
-    public enum ToggleState
-    {
-        Off = CheckState.Unchecked,
-        On = CheckState.Checked,
-        Indeterminate = CheckState.Indeterminate
-    }
-
     public delegate void StateChangedEventHandler(object sender, StateChangedEventArgs args);
 
     public class StateChangedEventArgs : EventArgs
     {
-        public StateChangedEventArgs(ToggleState toggleState)
-        {
-            ToggleState = toggleState;
-        }
-
-        /// <summary>
-        /// The state the control has changed to.
-        /// </summary>
-        public ToggleState ToggleState { get; private set; }
     }
 
     public class RadToggleButton : CheckBox, ISupportInitialize
@@ -49,19 +33,13 @@ namespace Telerik.WinControls.UI
             set { Checked = value; }
         }
 
-        public ToggleState ToggleState
-        {
-            get { return (ToggleState)CheckState; }
-            set { CheckState = (CheckState)value; }
-        }
-
         protected override void OnCheckedChanged(EventArgs e)
         {
             base.OnCheckedChanged(e);
             var handler = ToggleStateChanged;
             if (handler != null)
             {
-                handler(this, new StateChangedEventArgs(ToggleState));
+                handler(this, new StateChangedEventArgs());
             }
         }
 
