@@ -59,8 +59,7 @@ namespace Evrania.Services.Outlook.Framework
 
                 using (
                     var items =
-                        new ComObj<Microsoft.Office.Interop.Outlook.Items>(folder.UnsafeItem.Items,
-                            throwsException: true)
+                        new ComObj<Microsoft.Office.Interop.Outlook.Items>(((Microsoft.Office.Interop.Outlook.MAPIFolder)folder.UnsafeItem).Items)
                 )
                 {
                     if (items.IsValid)
@@ -99,7 +98,7 @@ namespace Evrania.Services.Outlook.Framework
                             else
                             {
                                 // Clean up the COM reference
-                                ComObj<object>.SafeRelease(item, throwException: true);
+                                ComObj<object>.SafeRelease(item);
                             }
                         }
                     }
@@ -109,7 +108,7 @@ namespace Evrania.Services.Outlook.Framework
                 // interrupted item walk.
                 using (
                     var folders =
-                        new ComObj<Microsoft.Office.Interop.Outlook.Folders>(folder.UnsafeItem.Folders, throwsException: true)
+                        new ComObj<Microsoft.Office.Interop.Outlook.Folders>(((Microsoft.Office.Interop.Outlook.MAPIFolder)folder.UnsafeItem).Folders)
                 )
                 {
                     foreach (Microsoft.Office.Interop.Outlook.MAPIFolder mapiFolder in folders.Value)
