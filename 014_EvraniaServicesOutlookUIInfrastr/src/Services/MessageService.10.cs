@@ -13,6 +13,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
     /// <summary>
     /// View service for messages.
     /// </summary>
+    [Export(typeof(IMessageService))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class MessageService : BindableBase, IMessageService, IDisposable, IRequireInitialisation
     {
         #region Managed Senders
