@@ -431,11 +431,13 @@ namespace Evrania.Services.Outlook.AddIn
                     {
                         _mailboxMonitor = new MailboxMonitor(_op, _adxEvents);
                         _mailboxMonitor.NewMessageReceived += MailboxMonitorNewMessageReceived;
+                        _mailboxMonitor.NewMeetingReceived += MailboxMonitorNewMeetingReceived;
                     }
                 }
                 else if (_mailboxMonitor != null)
                 {
                     _mailboxMonitor.NewMessageReceived -= MailboxMonitorNewMessageReceived;
+                    _mailboxMonitor.NewMeetingReceived -= MailboxMonitorNewMeetingReceived;
                     _mailboxMonitor.Dispose();
                     _mailboxMonitor = null;
                 }
@@ -513,9 +515,6 @@ namespace Evrania.Services.Outlook.AddIn
             e.MailItem.SuppressRelease = false;
         }
 
-        /// <summary>
-        /// This handler is never subscribed in this class.
-        /// </summary>
         private void MailboxMonitorNewMeetingReceived(object sender, MeetingReceivedEventArgs e)
         {
             if (e.MeetingItem == null)
