@@ -23,8 +23,6 @@ namespace Evrania.Services.Outlook.Extension.AsyncOperations
         /// </summary>
         public UiOperation CreateUiOperation(Action action, ISynchronizeInvoke owner)
         {
-            if (action == null) throw new ArgumentNullException("action");
-
             return new UiOperation(action, owner);
         }
     }
