@@ -40,11 +40,6 @@ namespace Evrania.Services.Outlook.Extension.Gateway
                 throw new ArgumentNullException(AccountCodeParamName, Resources.GatewayPoliciesNullAccountCodeErrorMessage);
             }
 
-            if (encryptionManager == null)
-            {
-                throw new ArgumentNullException("encryptionManager");
-            }
-
             AccountCode = accountCode;
             EncryptionId = Chosen(encryptionPolicyId);
             StationeryTag = ChosenFromTag(stationeryTag);
