@@ -26,12 +26,10 @@ namespace MSW_Customization_Tool
 		private readonly T _maxValue;
 		private object _baseValue; 
 		private object _overrideValue;
-		private readonly bool _updateRequired = true;
 
 		public Setting(KnownSettingDefinition<T> definition, T minimumValue = default(T), T maximumValue = default(T), bool updateRequired = true)
 			: this(definition.Name, definition.DefaultValue, minimumValue, maximumValue)
 		{
-			_updateRequired = updateRequired;
 		}
 
 		public Setting(string name, T defaultValue = default(T), T minimumValue = default(T), T maximumValue = default(T))
