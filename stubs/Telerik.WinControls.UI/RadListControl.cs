@@ -16,10 +16,6 @@ namespace Telerik.WinControls.UI
     /// </summary>
     public class RadListDataItem
     {
-        public RadListDataItem()
-        {
-        }
-
         public RadListDataItem(string text)
         {
             Text = text;
