@@ -116,21 +116,12 @@ namespace Evrania.Services.Windows.Client.Tests
             _streamsHost.Open();
         }
 
-        public void Close()
-        {
-            foreach (var host in new[] { _host, _streamsHost })
-            {
-                if (host != null)
-                {
-                    host.Abort();
-                }
-            }
-            _host = _streamsHost = null;
-        }
-
+        /// <summary>
+        /// The hosts stay open until the test process ends: Mono's net.tcp listener, closed while an accept completes,
+        /// throws on a thread-pool thread, which ends the process.
+        /// </summary>
         public void Dispose()
         {
-            Close();
         }
 
         private T Answer<T>(string operation, params object[] arguments)
