@@ -1,9 +1,8 @@
 // Stand-in for Add-in Express (AddinExpress.MSO): the add-in module, the component a mail-client add-in derives
 // from. It keeps the host application and profile it is connected to, holds the add-in's components in its
 // container and raises the module events. The host's part (what the mail client and the add-in loader do
-// internally) is the public Connect / StartupComplete / BeginShutdown / Disconnect methods: a host creates the
-// module, calls Connect(application, profileName), then StartupComplete(), and at the end BeginShutdown() and
-// Disconnect().
+// internally) is the public Connect / StartupComplete / Disconnect methods: a host creates the module, calls
+// Connect(application, profileName), then StartupComplete(), and at the end Disconnect().
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -128,12 +127,6 @@ namespace AddinExpress.MSO
             Raise(AddinStartupComplete);
         }
 
-        /// <summary>Host's part: the host is closing; raises AddinBeginShutdown.</summary>
-        public void BeginShutdown()
-        {
-            Raise(AddinBeginShutdown);
-        }
-
         /// <summary>
         /// Host's part: the host unloads the add-in. Disconnects the components from the application and forgets it.
         /// </summary>
@@ -144,12 +137,6 @@ namespace AddinExpress.MSO
                 component.Disconnect();
             }
             _hostApplication = null;
-        }
-
-        /// <summary>Host's part: the user picked another colour scheme; raises OfficeColorSchemeChanged.</summary>
-        public void ChangeColorScheme(OfficeColorScheme scheme)
-        {
-            OfficeColorSchemeChanged?.Invoke(this, scheme);
         }
 
         /// <summary>

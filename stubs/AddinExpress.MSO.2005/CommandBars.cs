@@ -75,12 +75,6 @@ namespace AddinExpress.MSO
         public event ADXClick_EventHandler Click;
 
         public ADXMsoButtonStyle Style { get; set; }
-
-        /// <summary>Host's part: the user clicks the button.</summary>
-        public void RaiseClick()
-        {
-            Click?.Invoke(this);
-        }
     }
 
     public class ADXCommandBarPopup : ADXCommandBarControl
@@ -124,11 +118,5 @@ namespace AddinExpress.MSO
         public bool Temporary { get; set; }
 
         public int UpdateCounter { get; set; }
-
-        /// <summary>Host's part: the context menu is about to be shown; raises BeforeAddControls.</summary>
-        public void RaiseBeforeAddControls()
-        {
-            BeforeAddControls?.Invoke(this, EventArgs.Empty);
-        }
     }
 }

@@ -1,8 +1,6 @@
 // Stand-in for Add-in Express (AddinExpress.MSO): the ribbon components (tabs, groups, buttons, split buttons,
 // menus, separators, labels, context menus and built-in command overrides). Each keeps the state the add-in
-// sets and raises the events it subscribes to. The host's part (what the mail client does when the user works
-// the ribbon) is the public Raise* and QueryProperty methods: a click, a built-in command, a dynamic menu being
-// opened, the host asking for a property.
+// sets and takes the handlers it subscribes; no host here works the ribbon, so none of its events is raised.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -131,17 +129,6 @@ namespace AddinExpress.MSO
         }
     }
 
-    /// <summary>What the host reports for a control: the window it is used in.</summary>
-    internal class RibbonControlContext : IRibbonControl
-    {
-        public RibbonControlContext(object context)
-        {
-            Context = context;
-        }
-
-        public object Context { get; }
-    }
-
     /// <summary>The base of every ribbon component: the state the add-in sets and the host reads.</summary>
     public class ADXRibbonCustomControl : Component
     {
@@ -201,22 +188,6 @@ namespace AddinExpress.MSO
         /// </summary>
         public void Invalidate()
         {
-        }
-
-        /// <summary>
-        /// Host's part: the host is about to show the control and asks whether it is visible. Raises
-        /// PropertyChanging with the control's Visible; returns the value the handlers leave.
-        /// </summary>
-        public bool QueryVisible()
-        {
-            var args = new ADXRibbonPropertyChangingEventArgs(ADXRibbonControlPropertyType.rcptVisible, Visible);
-            PropertyChanging?.Invoke(this, args);
-            return (bool)args.Value;
-        }
-
-        internal IRibbonControl ContextFor(object context)
-        {
-            return new RibbonControlContext(context);
         }
     }
 
@@ -286,19 +257,6 @@ namespace AddinExpress.MSO
         public Image Glyph { get; set; }
 
         public ADXRibbonXControlSize Size { get; set; }
-
-        /// <summary>
-        /// Host's part: the user clicks the button in the given window. A toggle button flips Pressed first;
-        /// OnClick gets the state after the click.
-        /// </summary>
-        public void RaiseClick(object context)
-        {
-            if (ToggleButton)
-            {
-                Pressed = !Pressed;
-            }
-            OnClick?.Invoke(this, ContextFor(context), Pressed);
-        }
     }
 
     public class ADXRibbonSplitButton : ADXRibbonCustomControl
@@ -317,12 +275,6 @@ namespace AddinExpress.MSO
         public Image Glyph { get; set; }
 
         public ADXRibbonXControlSize Size { get; set; }
-
-        /// <summary>Host's part: the user clicks the button part of the split button in the given window.</summary>
-        public void RaiseClick(object context)
-        {
-            OnClick?.Invoke(this, ContextFor(context), false);
-        }
     }
 
     public class ADXRibbonMenu : ADXRibbonCustomControl
@@ -344,15 +296,6 @@ namespace AddinExpress.MSO
         public Image Glyph { get; set; }
 
         public ADXRibbonXControlSize Size { get; set; }
-
-        /// <summary>Host's part: the user opens the menu; a dynamic menu raises OnCreate.</summary>
-        public void RaiseCreate()
-        {
-            if (Dynamic)
-            {
-                OnCreate?.Invoke(this, new ADXRibbonCreateMenuEventArgs(this));
-            }
-        }
     }
 
     public class ADXRibbonMenuSeparator : ADXRibbonCustomControl
@@ -409,16 +352,5 @@ namespace AddinExpress.MSO
         public event ADXRibbonCommand_EventHandler OnAction;
 
         public ADXRibbonCommandTarget ActionTarget { get; set; }
-
-        /// <summary>
-        /// Host's part: the user uses the built-in control in the given window (pressed: its toggle state after
-        /// the use). Returns true when the built-in action is to run, false when a handler cancelled it.
-        /// </summary>
-        public bool RaiseAction(object context, bool pressed)
-        {
-            var args = new ADXCancelEventArgs();
-            OnAction?.Invoke(this, ContextFor(context), pressed, args);
-            return !args.Cancel;
-        }
     }
 }

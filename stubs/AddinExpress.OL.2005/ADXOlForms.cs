@@ -1,7 +1,7 @@
 // Stand-in for Add-in Express for Outlook (AddinExpress.OL): form regions. The forms manager holds the add-in's
 // collection items; each item creates, for an explorer or inspector window it is applied to, an instance of
 // its form class (a WinForms ADXOlForm), after asking the manager's ADXBeforeFormInstanceCreate handlers, and
-// keeps one form per window. The host's part is ADXOlForm.RaiseFolderSwitch (the user switches folders).
+// keeps one form per window. No host here switches folders, so ADXFolderSwitch isn't raised.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -313,12 +313,6 @@ namespace AddinExpress.OL
         {
             Item = item;
             Window = window;
-        }
-
-        /// <summary>Host's part: the user switches the explorer to another folder; raises ADXFolderSwitch.</summary>
-        public void RaiseFolderSwitch()
-        {
-            ADXFolderSwitch?.Invoke(this, new ADXFolderSwitchEventArgs());
         }
 
         protected override void SetVisibleCore(bool value)

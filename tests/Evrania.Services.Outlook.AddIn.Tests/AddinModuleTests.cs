@@ -12,6 +12,7 @@ using Evrania.Services.Outlook.Extension.Encryption;
 using Evrania.Services.Outlook.Extension.Gateway;
 using Evrania.Services.Outlook.Extension.Server;
 using Evrania.Services.Outlook.Framework.OOM;
+using Evrania.Services.Outlook.Framework.Tests;
 using Evrania.Services.Windows.Client;
 using Evrania.Services.Windows.Client.Tests;
 using Evrania.Services.Windows.Interfaces.Data;
@@ -107,14 +108,7 @@ namespace Evrania.Services.Outlook.AddIn.Tests
                 var set = (bool)typeof(AddinModule).GetMethod("SetGatewayPolicyHeaders", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(_module, new object[] { mail });
 
                 Assert.True(set);
-                var accessor = mail.PropertyAccessor;
-                var prolog = Encoding.ASCII.GetString(gateway.Decrypt(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + GatewayPolicies.PrologHeaderName)), false));
-                var parts = prolog.Split(' ').Select(p => Convert.FromBase64String(p.Substring(p.IndexOf('=') + 1))).ToArray();
-                using (var aes = new AesCryptoServiceProvider { Key = parts[0], IV = parts[1] })
-                using (var reader = new StreamReader(new CryptoStream(new MemoryStream(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + GatewayPolicies.HeaderHeaderName))), aes.CreateDecryptor(), CryptoStreamMode.Read)))
-                {
-                    Assert.Equal("account=ACC1;mailbox=pat@example.com", reader.ReadToEnd());
-                }
+                Assert.Equal("account=ACC1;mailbox=pat@example.com", GatewayHeaders.Decrypt(gateway, mail, GatewayPolicies.HeaderHeaderName));
                 Assert.True(mail.Saved);
             }
         }

@@ -1,9 +1,7 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Text;
 using Evrania.Services.Outlook.Extension.Encryption;
 using Evrania.Services.Outlook.Extension.Gateway;
 using Evrania.Services.Outlook.Framework.OOM;
@@ -15,8 +13,6 @@ namespace Evrania.Services.Outlook.Framework.Tests
 {
     public class SafeMailItemTests
     {
-        private const string HeaderSchema = "http://schemas.microsoft.com/mapi/string/{00020386-0000-0000-C000-000000000046}/";
-
         private static OutlookProfile NewProfile(OutlookApplication application)
         {
             ((OutlookNameSpace)application.Session).AddAccount("Pat Doe", "pat@example.com", OlAccountType.olExchange);
@@ -37,20 +33,9 @@ namespace Evrania.Services.Outlook.Framework.Tests
 
                 item.SetGatewayPolicyDirectives(policies);
 
-                var accessor = mail.PropertyAccessor;
-                var prolog = Encoding.ASCII.GetString(gateway.Decrypt(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + "X-MC-Policy-Prolog")), false));
-                var parts = prolog.Split(' ').Select(p => Convert.FromBase64String(p.Substring(p.IndexOf('=') + 1))).ToArray();
-                Func<string, string> decrypt = name =>
-                {
-                    using (var aes = new AesCryptoServiceProvider { Key = parts[0], IV = parts[1] })
-                    using (var reader = new StreamReader(new CryptoStream(new MemoryStream(Convert.FromBase64String((string)accessor.GetProperty(HeaderSchema + name))), aes.CreateDecryptor(), CryptoStreamMode.Read)))
-                    {
-                        return reader.ReadToEnd();
-                    }
-                };
-                Assert.Equal("account=ACC-42;mailbox=pat@example.com", decrypt("X-MC-Policy-Header"));
-                Assert.Equal("add:" + (int)PolicyIdentifier.SecureSend + ":7", decrypt("X-MC-Policy-Directive-1"));
-                Assert.Equal("add:" + (int)PolicyIdentifier.Document + ":11", decrypt("X-MC-Policy-Directive-2"));
+                Assert.Equal("account=ACC-42;mailbox=pat@example.com", GatewayHeaders.Decrypt(gateway, mail, "X-MC-Policy-Header"));
+                Assert.Equal("add:" + (int)PolicyIdentifier.SecureSend + ":7", GatewayHeaders.Decrypt(gateway, mail, "X-MC-Policy-Directive-1"));
+                Assert.Equal("add:" + (int)PolicyIdentifier.Document + ":11", GatewayHeaders.Decrypt(gateway, mail, "X-MC-Policy-Directive-2"));
                 Assert.Equal(
                     new[] { "X-MC-Policy-Prolog", "X-MC-Policy-Header", "X-MC-Policy-KeyId", "X-MC-Policy-Directive-1", "X-MC-Policy-Directive-2" },
                     item.AllSpoolerHeaders.Select(h => h.Key));

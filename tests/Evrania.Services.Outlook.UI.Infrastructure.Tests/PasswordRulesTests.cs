@@ -24,49 +24,19 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Tests
             });
         }
 
-        private static bool? Rule(SecureStringValidator validator, string key)
-        {
-            return validator.Rules.Single(r => r.Key == key).IsValidated;
-        }
-
-        [Fact]
-        public void AcceptsAStrongConfirmedPasswordUnlikeTheOldOne()
-        {
-            var validator = CreateValidator();
-
-            validator.Validate("Winter-Garden42".ToSecureString(), "oldpass1".ToSecureString(), "Winter-Garden42".ToSecureString());
-
-            Assert.True(validator.AreAllRulesValidated());
-            Assert.True(Rule(validator, "PasswordNotSimilarValid"));
-        }
-
-        [Fact]
-        public void RefusesEachBrokenRule()
+        /// <summary>Each case: the new, old and confirmation passwords, and the rules they break.</summary>
+        [Theory]
+        [InlineData("Winter-Garden42", "oldpass1", "Winter-Garden42", "")]
+        [InlineData("short", "oldpass1", "shorter", "PasswordMinLength PasswordUpperChar PasswordNumericChar PasswordSpecialChar NewAndConfirmationPwdAreEqual")]
+        [InlineData("Winter-Garden42", "Winter-Garden4", "Winter-Garden42", "PasswordNotSimilarValid")]
+        public void RefusesEachBrokenRuleAndOnlyThose(string newPassword, string oldPassword, string confirmation, string broken)
         {
             var validator = CreateValidator();
 
-            validator.Validate("short".ToSecureString(), "oldpass1".ToSecureString(), "shorter".ToSecureString());
+            validator.Validate(newPassword.ToSecureString(), oldPassword.ToSecureString(), confirmation.ToSecureString());
 
-            Assert.False(validator.AreAllRulesValidated());
-            Assert.False(Rule(validator, "PasswordMinLength"));
-            Assert.True(Rule(validator, "PasswordLowerChar"));
-            Assert.False(Rule(validator, "PasswordUpperChar"));
-            Assert.False(Rule(validator, "PasswordNumericChar"));
-            Assert.False(Rule(validator, "PasswordSpecialChar"));
-            Assert.False(Rule(validator, "NewAndConfirmationPwdAreEqual"));
-        }
-
-        [Fact]
-        public void RefusesANewPasswordTooLikeTheOldOne()
-        {
-            var validator = CreateValidator();
-
-            validator.Validate("Winter-Garden42".ToSecureString(), "Winter-Garden4".ToSecureString(), "Winter-Garden42".ToSecureString());
-
-            Assert.False(validator.AreAllRulesValidated());
-            var similarity = validator.Rules.Single(r => r.Key == "PasswordNotSimilarValid");
-            Assert.False(similarity.IsValidated);
-            Assert.True(similarity.IsEnabled);
+            Assert.Equal(broken.Length == 0, validator.AreAllRulesValidated());
+            Assert.Equal(broken.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries), validator.Rules.Where(r => r.IsValidated == false).Select(r => r.Key));
         }
     }
 }

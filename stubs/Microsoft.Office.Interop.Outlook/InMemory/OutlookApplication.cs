@@ -318,12 +318,6 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             _application.Activated(this);
             Activate?.Invoke();
         }
-
-        /// <summary>Host's part: the window loses the focus; raises Deactivate.</summary>
-        public void RaiseDeactivate()
-        {
-            Deactivate?.Invoke();
-        }
     }
 
     /// <summary>A window's built-in commands: toggle commands keep their pressed state, ExecuteMso flips it.</summary>

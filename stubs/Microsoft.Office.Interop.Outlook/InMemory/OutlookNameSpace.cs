@@ -65,9 +65,6 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
             return account;
         }
 
-        /// <summary>The global address list (host side: its entries can be added).</summary>
-        public OutlookAddressList GlobalAddressList => _globalAddressList;
-
         public AddressList GetGlobalAddressList()
         {
             return _globalAddressList;
