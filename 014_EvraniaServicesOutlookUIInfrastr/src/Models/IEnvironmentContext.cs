@@ -3,8 +3,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
     #region Public Interfaces
 
     /// <summary>
-    /// Two independent flags; bool defaults to false, so an unset context reads as neither Reset
-    /// nor Compose.
+    /// Two independent flags; a new EnvironmentContext reads as both Reset and Compose.
     /// </summary>
     public interface IEnvironmentContext
     {
