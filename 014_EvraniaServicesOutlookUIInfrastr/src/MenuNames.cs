@@ -52,7 +52,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
         ManageSenders = ManagedSenders,
         SearchResults = Searches,
         PickSearchFolders = ArchiveFolder,
-        ArchiveBrowseFavourite = ArchiveFolderFavourite,
+        ArchiveBrowseFavourite = ArchiveFolder,
         SecureFileSendStatus = LfsSentItemsView,
         AccountOptions = Authentication,
         Settings = Authentication,
