@@ -52,8 +52,8 @@ namespace Evrania.Services.Outlook.Ttp.Views
             MailMessageActionService = mailMessageActionService;
             AlertService = alertService;
             _bannerService = bannerService;
-            // Both commands' can-execute checks read TtpMessageData, which is set later on
-            // navigation.
+            // Both commands' can-execute checks read TtpMessageData, which OnNavigatedTo sets;
+            // it raises their CanExecuteChanged then.
             ImpersonationProtectDetailsCommand = new DelegateCommand(OnImpersonationProtectDetails, CanExecuteImpersonationProtectDetails);
             ReportPhishingCommand = new DelegateCommand(OnReportPhishing, CanExecuteReportPhishing);
         }
@@ -77,6 +77,8 @@ namespace Evrania.Services.Outlook.Ttp.Views
                     // A parameter of any other type sets TtpMessageData to null, which takes the
                     // early-return path below.
                     TtpMessageData = navigationContext.Parameters["TtpMailPreviewData"] as TtpMessageData;
+                    ((DelegateCommand)ImpersonationProtectDetailsCommand).RaiseCanExecuteChanged();
+                    ((DelegateCommand)ReportPhishingCommand).RaiseCanExecuteChanged();
                 }
 
                 IsSuspiciousBannerVisible = false;
