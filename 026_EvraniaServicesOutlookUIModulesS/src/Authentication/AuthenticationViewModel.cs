@@ -96,6 +96,20 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
                 value?.InvalidateCommands();
             }
         }
+
+        /// <summary>
+        /// The method and password change views show SelectedMethod. A method's Edit and change-password commands
+        /// hand over the method as "AuthMethod" (a click on a button inside a list item doesn't select the item).
+        /// </summary>
+        protected override void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            var method = navigationContext.Parameters["AuthMethod"] as IAuthenticationMethodViewModel;
+            if (method != null)
+            {
+                SelectedMethod = method;
+            }
+        }
+
         public ICommand ShowAuthenticationSettingsHelp
         {
             get
