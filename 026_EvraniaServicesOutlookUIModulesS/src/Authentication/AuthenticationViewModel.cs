@@ -1,5 +1,7 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
+using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
@@ -100,14 +102,22 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Authentication
         /// <summary>
         /// The method and password change views show SelectedMethod. A method's Edit and change-password commands
         /// hand over the method as "AuthMethod" (a click on a button inside a list item doesn't select the item).
+        /// Navigated to without one, the list reads the methods again; RetryRefreshAuthenticationMethods relies on it.
         /// </summary>
-        protected override void OnNavigatedTo(NavigationContext navigationContext)
+        protected override async void OnNavigatedTo(NavigationContext navigationContext)
         {
             var method = navigationContext.Parameters["AuthMethod"] as IAuthenticationMethodViewModel;
             if (method != null)
             {
                 SelectedMethod = method;
+                return;
             }
+
+            AuthenticationMethodsProgressMessage = AuthenticationMethodsProgressMessageNames.RetrievingAuthenticationMethods;
+            AuthMethodsVm = await AuthManager.RefreshAsync(TaskScheduler.Current);
+            AuthenticationMethodsProgressMessage = AuthMethodsVm.Any()
+                ? AuthenticationMethodsProgressMessageNames.None
+                : AuthenticationMethodsProgressMessageNames.FailedToDetermineAuthenticationMethods;
         }
 
         public ICommand ShowAuthenticationSettingsHelp
