@@ -19,7 +19,6 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         // Names the callers in the other parts use; "A = B" names the existing value B.
         Azure,
         OAuth2,
-        Password,
         ManualLogin,
         ManuallyEnteredUsernamePassword,
         CredentialOutlook,
@@ -28,6 +27,7 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         Unknown = None,
         Cloud = BasicCloud,
         PasswordCloud = BasicCloud,
+        Password = BasicCloud,
         Normal = BasicCloud,
         Evrania = BasicCloud,
         ActiveDirectory = BasicAd,
