@@ -13,8 +13,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
         /// </summary>
         public MessageDetailsItemView()
         {
-            // Loads the body view under an overlay that only the Loading visual state makes
-            // visible.
+            // Loads the message's parts, header to body, under an overlay that only the Loading
+            // visual state makes visible.
             InitializeComponent();
         }
     }
