@@ -12,8 +12,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
         /// </summary>
         public RejectedMessageItemView()
         {
-            // Loads a view whose content is the data context itself, shown through whatever
-            // template matches it.
+            // Loads a view whose content is the data context itself, shown through the template
+            // the view names.
             InitializeComponent();
         }
     }
