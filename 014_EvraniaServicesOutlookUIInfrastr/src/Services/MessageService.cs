@@ -173,7 +173,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 {
                     Category = category,
                     AddSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecuteAddSender(null), ms => CanExecuteAddSender(null)),
-                    EditSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecuteEditSender(ms), ms => CanExecuteEditSender(ms))
+                    EditSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecuteEditSender(ms), ms => CanExecuteEditSender(ms)),
+                    DeleteSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecuteDeleteSender(ms), ms => CanExecuteDeleteSender(ms)),
+                    PermitSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecutePermitSender(ms), ms => CanExecutePermitSender(ms)),
+                    TrustSenderCommand = new DelegateCommand<ManagedSenderDataItemViewModel>(ms => ExecuteTrustSender(ms), ms => CanExecuteTrustSender(ms))
                 }
                 })                                                                                    
                     .Where(a => (showOptions == ManagedSendersShowOptionNames.WouldHaveBeenMicro && a.s.Source == ManagedSource.WOULD_HAVE_BEEN_BLOCKED_SOURCE) ||
