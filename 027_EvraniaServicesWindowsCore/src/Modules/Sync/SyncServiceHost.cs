@@ -23,15 +23,12 @@ namespace Evrania.Services.Windows.Core.Modules.Sync
         private const string HostIdentification = "SYNC";
 
         private readonly ILog _log = LogFactory.GetLogger(typeof(SyncServiceHost));
-        private readonly IKernel _injectionKernel;
-
-        public SyncServiceHost()
-        {
-            _injectionKernel = new StandardKernel(new InjectionModule());
-        }
+        private IKernel _injectionKernel;
 
         public void Start()
         {
+            // Built here, inside the utility's try, so a settings error is printed as Start's failure.
+            _injectionKernel = new StandardKernel(new InjectionModule());
             if (KernelContainer.Kernel == null)
             {
                 KernelContainer.Kernel = _injectionKernel;
