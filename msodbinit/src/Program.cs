@@ -111,12 +111,12 @@ namespace Evrania.Services.Windows.DbInit
                 connection.Open();
                 // Names can't be parameters: the server quotes them (quotename) into the statements it runs.
                 var exists = Run(connection, "select db_id(@db)", P("@db", database)) != DBNull.Value;
-                Run(connection, "if db_id(@db) is null exec (N'create database ' + quotename(@db))", P("@db", database));
-                Run(connection, "if suser_id(@user) is null exec (N'create login ' + quotename(@user) + N' with password = N''' + replace(@password, N'''', N'''''') + N'''')",
-                    P("@user", user), P("@password", password));
+                Run(connection, "declare @sql nvarchar(max) = N'create database ' + quotename(@db); if db_id(@db) is null exec (@sql)", P("@db", database));
+                Run(connection, "declare @sql nvarchar(max) = N'create login ' + quotename(@user) + N' with password = N''' + replace(@password, N'''', N'''''') + N''''; " +
+                    "if suser_id(@user) is null exec (@sql)", P("@user", user), P("@password", password));
                 connection.ChangeDatabase(database);
-                Run(connection, "if user_id(@user) is null exec (N'create user ' + quotename(@user) + N' for login ' + quotename(@user))", P("@user", user));
-                Run(connection, "exec (N'alter role db_owner add member ' + quotename(@user))", P("@user", user));
+                Run(connection, "declare @sql nvarchar(max) = N'create user ' + quotename(@user) + N' for login ' + quotename(@user); if user_id(@user) is null exec (@sql)", P("@user", user));
+                Run(connection, "declare @sql nvarchar(max) = N'alter role db_owner add member ' + quotename(@user); exec (@sql)", P("@user", user));
                 Run(connection, Script("msw-mssql.sql"));
                 return !exists;
             }
