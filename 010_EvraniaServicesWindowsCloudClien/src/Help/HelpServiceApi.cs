@@ -1,7 +1,9 @@
 using Evrania.Services.Windows.CloudClient.Api.Data;
 using Evrania.Services.Windows.CloudClient.Api.Data.Mapping;
+using Evrania.Services.Windows.CloudClient.Api.Wcf;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Model;
+using Evrania.Services.Windows.Model.Configuration;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
@@ -91,7 +93,13 @@ namespace Evrania.Services.Windows.CloudClient.Api.Help
     {
         private static readonly ILog Log = LogFactory.GetLogger<HelpServiceApi>();
 
-        private const string BaseHelpEndpointAddress = "https://community.vendor.example";
+        private const string DefaultHelpEndpointAddress = "https://community.vendor.example";
+
+        /// <summary>
+        /// The setting HelpService.Endpoint when set (appSettings, or the service's other settings
+        /// sources; read as the endpoint is set up), else the default address.
+        /// </summary>
+        private string BaseHelpEndpointAddress { get; set; } = DefaultHelpEndpointAddress;
 
         /// <summary>
         /// Proxy and context are the same channel object, seen through two interfaces.
@@ -130,6 +138,9 @@ namespace Evrania.Services.Windows.CloudClient.Api.Help
         {
             lock (_endpointSync)
             {
+                var overrideEndpoint = new ConfigMgr(null, null, MstToolFeed.Instance, null).Read("HelpService.Endpoint");
+                if (!string.IsNullOrWhiteSpace(overrideEndpoint))
+                    BaseHelpEndpointAddress = overrideEndpoint;
                 _endpointAddress = new Uri(BaseHelpEndpointAddress);
 
                 var binding = new WebHttpBinding();
@@ -139,7 +150,8 @@ namespace Evrania.Services.Windows.CloudClient.Api.Help
                 //will not be sent
                 binding.AllowCookies = false;  
 
-                binding.Security.Mode = WebHttpSecurityMode.Transport;
+                // Transport security needs https; an overriding http address (a loopback stand-in) goes without.
+                binding.Security.Mode = _endpointAddress.Scheme == Uri.UriSchemeHttps ? WebHttpSecurityMode.Transport : WebHttpSecurityMode.None;
                 binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.None;
 
                 // Message size, buffer size and string length all share the 4MB cap so no single
@@ -148,6 +160,10 @@ namespace Evrania.Services.Windows.CloudClient.Api.Help
                 binding.ReaderQuotas.MaxStringContentLength = MaxRequestSize; // 4MB
                 binding.ReaderQuotas.MaxDepth = MaxNodeDepth; // Default is 32
                 _apiFactory = new WebChannelFactory<IHelpServiceApiRaw>(binding, _endpointAddress);
+                // Mono's web formatter can neither write these calls nor read their wrapped replies;
+                // the v1 endpoints' behaviour gives them one that does (unsigned: it holds no binding).
+                if (Type.GetType("Mono.Runtime") != null)
+                    _apiFactory.Endpoint.Behaviors.Add(new McAuthBehavior());
 
                 CreateProxy();
             }
