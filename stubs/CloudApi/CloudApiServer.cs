@@ -35,6 +35,9 @@ namespace CloudApi
             GatewayHandlers.Register(this);
             FileHandlers.Register(this);
             TtpHandlers.Register(this);
+            UpdateHandlers.Register(this);
+            HelpHandlers.Register(this);
+            SsoHandlers.Register(this);
         }
 
         public CloudStore Store { get; }
@@ -282,7 +285,8 @@ namespace CloudApi
     {
         private readonly HttpListenerContext _context;
         private readonly Dictionary<string, string> _values;
-        private readonly Dictionary<string, string> _query = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, string> _query;
+        private Dictionary<string, string> _form;
         private byte[] _body;
         private JObject _json;
 
@@ -291,12 +295,21 @@ namespace CloudApi
             Server = server;
             _context = context;
             _values = values;
-            foreach (var pair in query.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            _query = Pairs(query);
+        }
+
+        /// <summary>name=value pairs joined by '&amp;', URL-encoded (a query, or a posted form).</summary>
+        private static Dictionary<string, string> Pairs(string text)
+        {
+            var pairs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var pair in text.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var eq = pair.IndexOf('=');
                 var name = Uri.UnescapeDataString((eq < 0 ? pair : pair.Substring(0, eq)).Replace('+', ' '));
-                _query[name] = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
+                pairs[name] = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1).Replace('+', ' '));
             }
+
+            return pairs;
         }
 
         public CloudApiServer Server { get; }
@@ -332,6 +345,17 @@ namespace CloudApi
         }
 
         public string Text => Encoding.UTF8.GetString(Body);
+
+        /// <summary>A field of a posted HTML form (application/x-www-form-urlencoded).</summary>
+        public string Form(string name)
+        {
+            if (_form == null)
+            {
+                _form = Pairs(Text);
+            }
+
+            return _form.TryGetValue(name, out var v) ? v : null;
+        }
 
         /// <summary>The JSON body (an empty object when there is none).</summary>
         public JObject Json
@@ -379,8 +403,9 @@ namespace CloudApi
             }
         }
 
-        /// <summary>The binding of a signed request; a missing or unknown key is refused.</summary>
-        public CloudBinding Binding(bool verified = true)
+        /// <summary>The binding of a signed request; a missing, unknown or (unless evenExpired:
+        /// a binding refresh) expired key is refused.</summary>
+        public CloudBinding Binding(bool verified = true, bool evenExpired = false)
         {
             var key = AccessKey;
             if (key == null)
@@ -389,7 +414,7 @@ namespace CloudApi
             }
 
             var binding = Store.FindBinding(key);
-            if (binding == null || (verified && !binding.Verified))
+            if (binding == null || (verified && !binding.Verified) || (!evenExpired && binding.Expired))
             {
                 throw new ApiException(401, "err_access_key_invalid", "0001 Access key not found or expired");
             }
@@ -436,6 +461,9 @@ namespace CloudApi
         public byte[] Body { get; }
 
         public string Description { get; private set; }
+
+        /// <summary>Where a redirect sends the caller.</summary>
+        public string Location { get; private set; }
 
         public static Reply Json(JToken json, int status = 200)
         {
@@ -496,6 +524,12 @@ namespace CloudApi
 
         public static Reply Raw(byte[] body, string contentType) => new Reply(200, contentType, body);
 
+        /// <summary>An HTML page (the sign-in provider's pages a browser shows).</summary>
+        public static Reply Html(string html, int status = 200) => new Reply(status, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(html));
+
+        /// <summary>302 to the given address.</summary>
+        public static Reply Redirect(string location) => new Reply(302, null, new byte[0]) { Location = location };
+
         /// <summary>A refusal in the v2 envelope; v1 replies carry the same body and also the
         /// "NNNN text" message as status description and x-mc-reasonphrase.</summary>
         public static Reply Error(ApiException ex, bool v2)
@@ -528,6 +562,11 @@ namespace CloudApi
             if (ContentType != null)
             {
                 response.ContentType = ContentType;
+            }
+
+            if (Location != null)
+            {
+                response.RedirectLocation = Location;
             }
 
             response.ContentLength64 = Body.Length;

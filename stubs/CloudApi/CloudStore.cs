@@ -63,6 +63,13 @@ namespace CloudApi
         /// <summary>Result sets of searches whose later pages are still to be fetched.</summary>
         public Dictionary<string, CloudSearchPage> SearchPages { get; } = new Dictionary<string, CloudSearchPage>();
 
+        /// <summary>Installers the update feed offers, each an entry of its manifest.</summary>
+        public List<CloudUpdate> Updates { get; } = new List<CloudUpdate>();
+        /// <summary>Articles the help search and help content calls answer from.</summary>
+        public List<CloudHelpArticle> HelpArticles { get; } = new List<CloudHelpArticle>();
+        /// <summary>SAML keys the sign-in provider issued, to the address each signs in (used once).</summary>
+        public Dictionary<string, string> SamlKeys { get; } = new Dictionary<string, string>();
+
         public CloudPasswordRules PasswordRules { get; } = new CloudPasswordRules();
 
         /// <summary>Public key handed out by GET /gpd, and its alias.</summary>
@@ -274,6 +281,8 @@ namespace CloudApi
         public bool Revoked { get; set; }
         public DateTime Created { get; set; }
         public long Duration { get; set; } = 30L * 24 * 3600 * 1000;
+        /// <summary>Past its duration: refused on every call but a binding refresh.</summary>
+        public bool Expired => Created.AddMilliseconds(Duration) < DateTime.UtcNow;
     }
 
     public class CloudDevice
@@ -517,6 +526,33 @@ namespace CloudApi
         public string Key { get; set; }
         public string Name { get; set; }
         public byte[] Content { get; set; }
+    }
+
+    /// <summary>An installer the update feed offers, with what its manifest entry tells (the
+    /// entry 029's auto-update entry writes: product-key, product-file, download).</summary>
+    public class CloudUpdate
+    {
+        public string FileName { get; set; }
+        public byte[] Content { get; set; }
+        public string ProductCode { get; set; } = "MSW";
+        public string Version { get; set; }
+        /// <summary>X32, X64 or ANY.</summary>
+        public string Bitness { get; set; } = "X64";
+        public string Language { get; set; } = "en-US";
+        public DateTime Date { get; set; } = DateTime.UtcNow;
+        /// <summary>Release notes address; none when null.</summary>
+        public string Notes { get; set; }
+    }
+
+    public class CloudHelpArticle
+    {
+        public string Id { get; set; }
+        public string ArticleNumber { get; set; }
+        public string Language { get; set; } = "en-US";
+        public string Title { get; set; }
+        public string Summary { get; set; }
+        public string UrlName { get; set; }
+        public long ViewCount { get; set; }
     }
 
     public class CloudPasswordReset

@@ -14,6 +14,8 @@ namespace CloudApi
         public const string TwoStepPassword = "Two-Step1";
         public const string TwoStepCode = "246810";
         public const string SharedMailbox = "shared@evrania.example";
+        public const string SsoUser = "sso@evrania.example";
+        public const string SsoPassword = "Sso-Pass1";
 
         public static void Seed(CloudStore store)
         {
@@ -41,6 +43,15 @@ namespace CloudApi
             }
 
             store.AddUser(SharedMailbox, "Shared-Pass1", "Shared Mailbox").CanChangePassword = false;
+
+            // Signs in through the identity provider (the password is the provider's).
+            var sso = store.AddUser(SsoUser, SsoPassword, "Single Sign-On User");
+            sso.AuthMethods.Clear();
+            sso.AuthMethods.Add("SAML");
+            foreach (var name in demo.Capabilities.Keys.ToList())
+            {
+                sso.Capabilities[name] = true;
+            }
 
             var me = new CloudRecipient(DemoUser, "Demo User");
             var alice = new CloudRecipient("alice@partner.example", "Alice Partner");
@@ -87,6 +98,15 @@ namespace CloudApi
             store.LegacyDns["/o=Loopback/ou=Exchange/cn=Recipients/cn=demo"] = DemoUser;
             store.Branding["loopback"] = new[] { new CloudBrandingItem { Key = "logo", Name = "logo.bmp", Content = Captcha.Render("0") } }.ToList();
             demo.BrandingPrefix = "loopback";
+
+            store.HelpArticles.Add(new CloudHelpArticle { Id = "ka0001", ArticleNumber = "000001001", Title = "Sending large files", UrlName = "Sending-large-files", ViewCount = 420,
+                Summary = "Files over the size limit are uploaded to the cloud and the recipients get a link to download them." });
+            store.HelpArticles.Add(new CloudHelpArticle { Id = "ka0002", ArticleNumber = "000001002", Title = "Releasing held messages", UrlName = "Releasing-held-messages", ViewCount = 260,
+                Summary = "Messages held by a policy can be released to your inbox or rejected with a reason." });
+            store.HelpArticles.Add(new CloudHelpArticle { Id = "ka0003", ArticleNumber = "000001003", Title = "Searching the archive", UrlName = "Searching-the-archive", ViewCount = 310,
+                Summary = "Search your archived messages by text, sender, date or folder, and save the searches you repeat." });
+            store.HelpArticles.Add(new CloudHelpArticle { Id = "ka0004", ArticleNumber = "000001004", Language = "de-DE", Title = "Große Dateien senden", UrlName = "Grosse-Dateien-senden", ViewCount = 40,
+                Summary = "Dateien über der Größengrenze werden hochgeladen; die Empfänger erhalten einen Link." });
         }
 
         private static CloudMessage Message(string mailbox, string folder, CloudRecipient from, string subject, DateTime received, string body, CloudRecipient to)

@@ -18,7 +18,6 @@ namespace CloudApi
             s.Add("POST", "/api/login/submit-verification-code", SubmitVerificationCode, true);
             s.Add("POST", "/api/login/logout", Logout, true);
             s.Add("POST", "/api/login/reset-otp", ResetOtp, true);
-            s.Add("POST", "/api/login/get-saml-response", c => throw new ApiException(400, "err_sso_not_configured", "0400 No enterprise is configured with single sign-on for this domain"), true);
             s.Add("POST", "/api/api-gateway/get-app-version-info", AppVersion, true);
             s.Add("POST", "/api/login/reset-password/request", ResetRequest, true);
             s.Add("POST", "/api/login/reset-password/validate-captcha-response", ResetValidateCaptcha, true);
@@ -55,7 +54,7 @@ namespace CloudApi
         }
 
         /// <summary>The login reply item (ApiV2LoginResponseRaw) of a binding.</summary>
-        private static JObject BindingItem(CloudBinding b, CloudUser user, string bindingType)
+        internal static JObject BindingItem(CloudBinding b, CloudUser user, string bindingType)
         {
             return new JObject
             {
@@ -66,8 +65,8 @@ namespace CloudApi
                 ["primaryEmailAddress"] = user.Email,
                 ["duration"] = b.Duration.ToString(),
                 ["extendOnValidate"] = "false",
-                ["verificationCodeDeliveryMethod"] = bindingType == "two_step" ? null : "1",
-                ["verificationCodeDeliveryAddress"] = bindingType == "two_step" ? null : Mask(user.Email)
+                ["verificationCodeDeliveryMethod"] = bindingType != "first_step" ? null : "1",
+                ["verificationCodeDeliveryAddress"] = bindingType != "first_step" ? null : Mask(user.Email)
             };
         }
 
@@ -81,9 +80,9 @@ namespace CloudApi
         /// POST /api/login/login with "Authorization: BASIC-CLOUD|BASIC-AD base64(user:password)":
         /// checks the stored password. A user with a verification code gets 401 "0016" whose fail
         /// key is a first-step binding to submit the code on; others get a verified binding
-        /// (bindingType "two_step") at once. "Authorization: SAML" (the single sign-on probe) is
-        /// refused as get-saml-response is. Signed by an existing binding instead (a refresh, and
-        /// /api/login/reset-binding): new keys for that binding's user.
+        /// (bindingType "two_step") at once. "Authorization: SAML" is the single sign-on probe
+        /// (SsoHandlers.Probe). Signed by an existing binding instead (a refresh, and
+        /// /api/login/reset-binding, also of an expired binding): new keys for that binding's user.
         /// </summary>
         private static Reply Login(Call c)
         {
@@ -132,11 +131,10 @@ namespace CloudApi
 
             if (scheme == "SAML")
             {
-                // The single sign-on probe: no user here signs in through an identity provider.
-                throw new ApiException(400, "err_sso_not_configured", "0400 No enterprise is configured with single sign-on for this domain");
+                return SsoHandlers.Probe(c);
             }
 
-            var old = c.Binding();
+            var old = c.Binding(evenExpired: true);
             old.Revoked = true;
             var renewed = c.Store.IssueBinding(old.Email, true);
             return Reply.V2(BindingItem(renewed, c.Store.RequireUser(old.Email), "two_step"));
