@@ -34,10 +34,12 @@ namespace Evrania.Services.Windows.Core.Tests
         private sealed class Connection : IDisposable
         {
             private readonly string _osUser;
+            private readonly string _padea;
 
-            public Connection(ServiceFixture fixture, string osUser)
+            public Connection(ServiceFixture fixture, string osUser, string padea = DemoData.DemoUser)
             {
                 _osUser = osUser;
+                _padea = padea;
                 using (new MswContext(SessionId))
                 {
                     Service = fixture.Kernel.Get<OutlookService>();
@@ -46,7 +48,7 @@ namespace Evrania.Services.Windows.Core.Tests
 
             public OutlookService Service { get; }
 
-            public ClientSessionId SessionId => ClientSessionId.Create(_osUser, Profile, DemoData.DemoUser, 4242);
+            public ClientSessionId SessionId => ClientSessionId.Create(_osUser, Profile, _padea, 4242);
 
             public T Call<T>(Func<OutlookService, T> operation)
             {
@@ -253,6 +255,113 @@ namespace Evrania.Services.Windows.Core.Tests
                 {
                     Assert.True(_fixture.Server.Store.Messages.Single(m => m.Subject == "Contract draft (secure)").Recalled);
                 }
+            }
+        }
+
+        [Fact]
+        public void NoticesANewVersionAndDownloadsItsInstaller()
+        {
+            var update = new CloudUpdate { FileName = "Evrania-update-test.msi", Version = "99.1.2.3", Content = Guid.NewGuid().ToByteArray() };
+            // Where 028's AutoUpdate keeps the installers it downloads.
+            var downloaded = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Evrania", "Updates", update.FileName);
+            lock (_fixture.Server.Store.Sync)
+            {
+                _fixture.Server.Store.Updates.Add(update);
+            }
+
+            try
+            {
+                using (var connection = new Connection(_fixture, "update-user"))
+                {
+                    var addIn = new AddInCallback();
+                    OutlookCallbackCache.RegisterCallback(connection.SessionId, addIn);
+
+                    Assert.Equal("99.1.2.3", connection.Call(s => s.GetLatestVersion()).Version);
+
+                    // The update checker tells the add-in and downloads the installer the manifest names.
+                    var until = DateTime.UtcNow.AddSeconds(30);
+                    while (!update.Content.SequenceEqual(connection.Call(s => s.GetMsiInstallerBinary()) ?? new byte[0]) && DateTime.UtcNow < until)
+                    {
+                        Thread.Sleep(100);
+                    }
+
+                    Assert.Equal(update.Content, connection.Call(s => s.GetMsiInstallerBinary()));
+                    lock (addIn.Notifications)
+                    {
+                        var notice = Assert.Single(addIn.Notifications, n => n.Type == NotificationType.NewUpdateAvailable);
+                        Assert.Equal("99.1.2.3", ((LatestVersion)notice.Data).Version);
+                    }
+                }
+            }
+            finally
+            {
+                lock (_fixture.Server.Store.Sync)
+                {
+                    _fixture.Server.Store.Updates.Remove(update);
+                }
+
+                File.Delete(downloaded);
+            }
+        }
+
+        [Fact]
+        public void SearchesHelpArticlesAndGetsOne()
+        {
+            using (var connection = new Connection(_fixture, "help-user"))
+            {
+                var found = connection.Call(s => s.HelpSearch(new HelpSearchParameters { Text = "large files" }));
+
+                var article = Assert.Single(found.Items);
+                Assert.Equal("Sending large files", article.Title);
+                Assert.Equal(_fixture.Server.BaseUri.AbsoluteUri + "s/article/Sending-large-files", article.AbsoluteUrl);
+
+                var content = Assert.Single(connection.Call(s => s.GetHelpContent("ka0003", "en-US")).Items);
+                Assert.Equal("Searching the archive", content.Title);
+                Assert.StartsWith("Search your archived messages", content.Summary);
+            }
+        }
+
+        [Fact]
+        public void SignsInWithTheKeyOfTheSingleSignOnProvider_ThenRefreshesTheExpiredBinding()
+        {
+            using (var connection = new Connection(_fixture, "sso-user", DemoData.SsoUser))
+            {
+                // The add-in's SSO view opens the provider's page the service names and hands over the key.
+                var sso = connection.Call(s => s.GetSingleSignOnData());
+                connection.Call(s => s.SetMcServiceSsoKey(AddInCallback.SignInAtProvider(sso, DemoData.SsoUser, DemoData.SsoPassword)));
+                connection.Call(s => s.AuthenticateMcService());
+
+                var state = connection.Call(s => s.GetMcAuthenticationState());
+                Assert.Equal(new object[] { GlobalAuthStatus.Succeeded, AuthMethodType.Sso }, new object[] { state.GlobalStatus, state.EffectiveMethodType });
+
+                CloudBinding first;
+                lock (_fixture.Server.Store.Sync)
+                {
+                    first = _fixture.Server.Store.Bindings.Values.Single(b => b.Email == DemoData.SsoUser && !b.Revoked);
+                    first.Created = DateTime.UtcNow.AddDays(-31);
+                }
+
+                connection.Call(s => s.AuthenticateMcService());
+
+                lock (_fixture.Server.Store.Sync)
+                {
+                    Assert.True(first.Revoked);
+                    Assert.False(_fixture.Server.Store.Bindings.Values.Single(b => b.Email == DemoData.SsoUser && !b.Revoked).Expired);
+                }
+            }
+        }
+
+        [Fact]
+        public void SingleSignOnUserIsSignedInThroughTheAddInWhenItConnects()
+        {
+            using (var connection = new Connection(_fixture, "sso-connect-user", DemoData.SsoUser))
+            {
+                OutlookCallbackCache.RegisterCallback(connection.SessionId, new AddInCallback(DemoData.SsoUser, DemoData.SsoPassword));
+
+                var environment = connection.Call(s => s.AuthenticateMcService());
+
+                Assert.Contains(environment.Capabilities, c => c.Name == "Archive.Search" && c.Enabled);
+                Assert.Equal(AuthMethodType.Sso, connection.Call(s => s.GetMcAuthenticationState()).EffectiveMethodType);
             }
         }
 

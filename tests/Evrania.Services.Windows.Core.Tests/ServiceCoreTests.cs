@@ -22,7 +22,9 @@ namespace Evrania.Services.Windows.Core.Tests
 {
     /// <summary>The service's kernel (InjectionModule, SQLite mode) with its store in a temporary folder
     /// (setting Global.OverrideDataFolder), and the cloud API stand-in with its demo data on a free loopback
-    /// port (setting Global.AutoDiscovery.GridOverrideUrl); both settings through the settings.mcx feed.</summary>
+    /// port (setting Global.AutoDiscovery.GridOverrideUrl), which is also the update feed (settings
+    /// vellenia4.overrideupdateurl and Global.AutoUpdate.URL) and the help articles' address (setting
+    /// HelpService.Endpoint); all settings through the settings.mcx feed.</summary>
     public sealed class ServiceFixture : IDisposable
     {
         public ServiceFixture()
@@ -36,6 +38,9 @@ namespace Evrania.Services.Windows.Core.Tests
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataFolder);
             MstToolFeed.Instance.Options["global.autodiscovery.gridoverrideurl"] = Server.BaseUri.AbsoluteUri.TrimEnd('/');
             MstToolFeed.Instance.Options["global.overridedatafolder"] = DataFolder;
+            MstToolFeed.Instance.Options["vellenia4.overrideupdateurl"] = "true";
+            MstToolFeed.Instance.Options["global.autoupdate.url"] = Server.BaseUri.AbsoluteUri + "update/descriptor/latest/";
+            MstToolFeed.Instance.Options["helpservice.endpoint"] = Server.BaseUri.AbsoluteUri.TrimEnd('/');
             Kernel = new StandardKernel(new InjectionModule());
             KernelContainer.Kernel = Kernel;
         }
