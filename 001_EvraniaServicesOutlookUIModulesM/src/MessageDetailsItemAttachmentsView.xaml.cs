@@ -2,6 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
+using Evrania.Services.Windows.Interfaces.Data;
+using Microsoft.Practices.Prism.Commands;
 
 namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
 {
@@ -10,6 +13,21 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
         public MessageDetailsItemAttachmentsView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Keeps the details' SelectedAttachments, which the open and save commands act on, in step with the list, and
+        /// has the menu ask those commands again.
+        /// </summary>
+        private void LstMessageAttachments_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var details = DataContext as MessageDetailsItemViewModel;
+            if (details == null) return;
+
+            foreach (MailAttachment attachment in e.RemovedItems) details.SelectedAttachments.Remove(attachment);
+            foreach (MailAttachment attachment in e.AddedItems) details.SelectedAttachments.Add(attachment);
+            (details.OpenAttachmentsCommand as DelegateCommandBase)?.RaiseCanExecuteChanged();
+            (details.SaveAttachmentsCommand as DelegateCommandBase)?.RaiseCanExecuteChanged();
         }
 
         /// <summary>

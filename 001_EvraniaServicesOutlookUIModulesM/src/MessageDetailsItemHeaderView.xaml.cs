@@ -2,6 +2,8 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using Evrania.Services.Outlook.UI.Infrastructure.Extensions;
+using Evrania.Services.Outlook.UI.Infrastructure.Models;
+using Evrania.Services.Windows.Interfaces.Data;
 
 namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
 {
@@ -13,6 +15,20 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
     public MessageDetailsItemHeaderView()
     {
       InitializeComponent();
+    }
+
+    /// <summary>
+    /// Shared by the Other, Cc and Bcc lists: keeps the details' SelectedRecipients, SelectedCcs or SelectedBccs, which
+    /// the list's copy and compose menu passes, in step with the list's selection.
+    /// </summary>
+    private void ListMailAddress_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+      var details = DataContext as MessageDetailsItemViewModel;
+      if(details == null) return;
+
+      var selected = sender == LstCc ? details.SelectedCcs : sender == LstBcc ? details.SelectedBccs : details.SelectedRecipients;
+      foreach(MailAddress address in e.RemovedItems) selected.Remove(address);
+      foreach(MailAddress address in e.AddedItems) selected.Add(address);
     }
 
     /// <summary>
