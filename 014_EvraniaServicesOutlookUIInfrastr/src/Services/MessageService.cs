@@ -184,6 +184,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                                 (showOptions == ManagedSendersShowOptionNames.EditableRecipientEnterprise && a.s.Source == ManagedSource.PERMITTED_SOURCE && a.s.SubSource == ManagedSubSource.RecipientEnterprise) ||
                                 (showOptions == ManagedSendersShowOptionNames.EditableMicro && a.s.Source == ManagedSource.PERMITTED_SOURCE && a.s.SubSource != ManagedSubSource.RecipientEnterprise) ||
                                 (showOptions == ManagedSendersShowOptionNames.TrustedSender && a.s.Source.Equals(ManagedSource.TRUSTED_SOURCE, StringComparison.OrdinalIgnoreCase)) ||
+                                (showOptions == ManagedSendersShowOptionNames.EmailAddresses && a.vm.IsEmailAddress) ||
+                                (showOptions == ManagedSendersShowOptionNames.Domains && a.vm.IsDomainAddress) ||
                                 (showOptions == ManagedSendersShowOptionNames.All))
                     .Select(a => a.vm);
 
