@@ -869,6 +869,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 if (context.Environment.Compose)
                 {
                     ComposeEnvironment(context);
+                    // The layout is in place for this context: its paging, refresh and filtering load into it.
+                    context.Environment.Compose = false;
                 }
 
                 if (context.Breadcrumb != null)
