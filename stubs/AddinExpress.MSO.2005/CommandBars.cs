@@ -1,6 +1,6 @@
 // Stand-in for Add-in Express (AddinExpress.MSO): the command-bar components (a context menu of the host, its
-// popups and buttons) for hosts without a ribbon context menu. They keep the state the add-in sets and raise
-// its events. The host's part is RaiseBeforeAddControls (the menu is about to be built) and RaiseClick.
+// popups and buttons) for hosts without a ribbon context menu. They keep the state and the event handlers the
+// add-in sets; no host here builds the menu or clicks its buttons.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -125,7 +125,7 @@ namespace CloudApi
                 },
                 "mso4Settings", new JObject
                 {
-                    ["enableAutoUpdate"] = false,
+                    ["enableAutoUpdate"] = user.EnableAutoUpdate,
                     ["logLevel"] = 2,
                     ["notificationLevel"] = 1,
                     ["overrideLocalSettings"] = false,

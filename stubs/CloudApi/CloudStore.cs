@@ -266,6 +266,8 @@ namespace CloudApi
         public int LfsThresholdMb { get; set; } = 10;
         public int LfsUploadLimitMb { get; set; } = 2048;
         public int LfsMaxExpirationDays { get; set; } = 30;
+        /// <summary>The client policy's automatic updates (mso4Settings.enableAutoUpdate).</summary>
+        public bool EnableAutoUpdate { get; set; }
         public string BrandingPrefix { get; set; }
         public int FailedLogins { get; set; }
         public int OtpResets { get; set; }

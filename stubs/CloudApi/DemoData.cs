@@ -22,6 +22,7 @@ namespace CloudApi
             var demo = store.AddUser(DemoUser, DemoPassword, "Demo User");
             demo.Aliases.Add("d.user@evrania.example");
             demo.Delegates.Add(SharedMailbox);
+            demo.EnableAutoUpdate = true;
             foreach (var name in new[]
             {
                 "Application.LargeFileSend", "Application.MSO4", "Archive.Search", "Archive.Search.Basic", "Archive.Search.Quick",
@@ -37,6 +38,7 @@ namespace CloudApi
 
             var twoStep = store.AddUser(TwoStepUser, TwoStepPassword, "Two Step User");
             twoStep.VerificationCode = TwoStepCode;
+            twoStep.EnableAutoUpdate = true;
             foreach (var name in demo.Capabilities.Keys.ToList())
             {
                 twoStep.Capabilities[name] = true;
@@ -48,6 +50,7 @@ namespace CloudApi
             var sso = store.AddUser(SsoUser, SsoPassword, "Single Sign-On User");
             sso.AuthMethods.Clear();
             sso.AuthMethods.Add("SAML");
+            sso.EnableAutoUpdate = true;
             foreach (var name in demo.Capabilities.Keys.ToList())
             {
                 sso.Capabilities[name] = true;

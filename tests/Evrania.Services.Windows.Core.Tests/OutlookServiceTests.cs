@@ -271,7 +271,7 @@ namespace Evrania.Services.Windows.Core.Tests
 
             try
             {
-                using (var connection = new Connection(_fixture, "update-user"))
+                using (var connection = new Connection(_fixture, "update-user").SignIn())
                 {
                     var addIn = new AddInCallback();
                     OutlookCallbackCache.RegisterCallback(connection.SessionId, addIn);
