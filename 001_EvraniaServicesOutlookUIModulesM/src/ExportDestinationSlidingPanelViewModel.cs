@@ -750,10 +750,19 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
                         IsPopulatingFolders = true;
                         // The token is the one in effect when the folder was set up, so a folder
                         // added before a later activation keeps using the earlier source.
-                        await PopulateSubFoldersAsync(f, cancellationToken);
-                        // IsPopulatingFolders is shared by all loads, so the first expand to
-                        // finish clears the busy state while other loads may still be running.
-                        IsPopulatingFolders = false;
+                        try
+                        {
+                            await PopulateSubFoldersAsync(f, cancellationToken);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                        }
+                        finally
+                        {
+                            // IsPopulatingFolders is shared by all loads, so the first expand to
+                            // finish clears the busy state while other loads may still be running.
+                            IsPopulatingFolders = false;
+                        }
                     }
                 };
             }
