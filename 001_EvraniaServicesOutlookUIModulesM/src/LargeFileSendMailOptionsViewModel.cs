@@ -111,7 +111,11 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
             get { return this._selectedExpiryDay; }
             // Changing the selection also raises change notices for ExpiryDate and
             // IsCustomDaysSelected, which are computed from it.
-            set { this.SetProperty(ref this._selectedExpiryDay, value, () => this.ExpiryDate, () => this.IsCustomDaysSelected); }
+            set
+            {
+                this.SetProperty(ref this._selectedExpiryDay, value, () => this.ExpiryDate, () => this.IsCustomDaysSelected);
+                (this._sendCommand as DelegateCommand)?.RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
