@@ -60,8 +60,8 @@ namespace Evrania.Services.Windows.Common.Configuration
             {
                 // OpenSubKey returns null when the key is missing; the null-conditional then
                 // yields null and the method returns null. A default value that is not a DWORD
-                // makes this cast throw.
-                int? regKey = (int?)key?.GetValue(DefaultRegKey);
+                // is treated as absent.
+                int? regKey = key?.GetValue(DefaultRegKey) as int?;
                 // When the default key is not ignored, the value is read only if the key's default
                 // value is exactly 1; a missing key or default value means no value.
                 if (ignoreDefaultKey || (regKey.HasValue && regKey == 1))
