@@ -16,6 +16,13 @@ namespace Evrania.Services.Windows.Common.Tests
         }
 
         [Fact]
+        public void AMailDateIsWrittenWithItsWeekday()
+        {
+            const string header = "Tue, 15 Sep 2020 17:45:30 +0200";
+            Assert.Equal(header, Rfc2822Utils.ParseCalendarDate(header, Rfc2822Impl.Legacy).ToRfc2822());
+        }
+
+        [Fact]
         public void TextThatIsNoDateDoesNotParse()
         {
             DateTime date;

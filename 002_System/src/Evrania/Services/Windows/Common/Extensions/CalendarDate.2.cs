@@ -734,8 +734,8 @@ namespace Evrania.Services.Windows.Common.Extensions
                 long dayTimeTicks = _date.Ticks + TimeZoneOffsetTicks;
                 long days = dayTimeTicks / TimeSpan.TicksPerDay;
                 // Mod is used rather than % so that tick values before the epoch still give a
-                // weekday between 0 and 6; day 0 is 0001-01-01.
-                return CalendarMath.Mod(days, 7);
+                // weekday between 0 and 6; day 0 is 0001-01-01, a Monday, hence the shift by one.
+                return CalendarMath.Mod(days + 1, 7);
             }
         }
 
