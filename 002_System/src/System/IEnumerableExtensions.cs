@@ -21,7 +21,16 @@ namespace System
                 // be read only once loses its first item to this check.
                 var e = enumerable.GetEnumerator();
 
-                return !e.MoveNext();
+                try
+                {
+                    return !e.MoveNext();
+                }
+                finally
+                {
+                    var d = e as IDisposable;
+                    if (d != null)
+                        d.Dispose();
+                }
             }
 
             return true;
