@@ -950,8 +950,9 @@ namespace System
                 throw new ParseException("Bad Alpha TimeZone", this.index);
             }
 
-            // This second read is outside the try, so running out of input here throws
-            // IndexOutOfRangeException rather than ParseException.
+            // Running out of input in this second read also throws ParseException.
+            try
+            {
             if (useDSTable)
             {
                 switch (this.orig[this.index++])
@@ -986,6 +987,11 @@ namespace System
 
                         break;
                 }
+            }
+            }
+            catch (IndexOutOfRangeException)
+            {
+                throw new ParseException("Bad Alpha TimeZone", this.index);
             }
 
             return tzoffset;
