@@ -35,6 +35,10 @@ namespace System
                 {
                     // ignore
                 }
+                catch (InvalidOperationException)
+                {
+                    // ignore
+                }
             }
 
             return deserialized;
