@@ -62,7 +62,7 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         }
 
         /// <summary>
-        /// Hashcode for this instance
+        /// Identifier of this instance
         /// </summary>
         public string EventId
         {
@@ -190,12 +190,18 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         }
 
         /// <summary>
-        /// Get the hashcode for this instance, based on its event id.
+        /// Get the hashcode for this instance, based on the members compared in Equals.
         /// </summary>
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return _eventId.GetHashCode();
+            unchecked
+            {
+                int hash = AuthState != null ? AuthState.GetHashCode() : 0;
+                hash = (hash * 397) ^ IsCloudOnline.GetHashCode();
+                hash = (hash * 397) ^ ConnectionStateEventType.GetHashCode();
+                return hash;
+            }
         }
 
         /// <summary>
