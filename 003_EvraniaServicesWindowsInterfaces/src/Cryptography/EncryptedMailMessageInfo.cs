@@ -100,7 +100,7 @@ namespace Evrania.Services.Windows.Interfaces.Data.Cryptography
     /// <summary>
     /// Exception that involves an encrypted mail message.
     /// </summary>
-    [DataContract]
+    [Serializable]
     public class EncryptedMailMessageException : Exception
     {
         /// <summary>
@@ -115,6 +115,18 @@ namespace Evrania.Services.Windows.Interfaces.Data.Cryptography
             // The error id is fixed at construction and is the only extra member on the contract.
             // The message and inner exception go to the Exception base.
             ErrorId = errorId;
+        }
+
+        protected EncryptedMailMessageException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            ErrorId = (EncryptionErrorId)info.GetValue("ErrorId", typeof(EncryptionErrorId));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ErrorId", ErrorId, typeof(EncryptionErrorId));
         }
     }
 }
