@@ -256,7 +256,7 @@ namespace Evrania.Services.Windows.Interfaces.Data
                 {
                     DetectMessageEncryption();
                 }
-                // Detection fills both flags at once, so reading either one also fixes the other.
+                // Detection fills whichever flags are still unset, so reading either one also fixes the other.
                 return _isEncrypted == true;
             }
 
@@ -385,8 +385,10 @@ namespace Evrania.Services.Windows.Interfaces.Data
         /// </summary>
         private void DetectMessageEncryption()
         {
-            _isEncrypted = false;
-            _isSigned = false;
+            bool keepEncrypted = _isEncrypted.HasValue;
+            bool keepSigned = _isSigned.HasValue;
+            if (!keepEncrypted) _isEncrypted = false;
+            if (!keepSigned) _isSigned = false;
 
             string contentType = null;
             if (Headers != null)
@@ -421,16 +423,16 @@ namespace Evrania.Services.Windows.Interfaces.Data
             {
                 if (String.IsNullOrWhiteSpace(mtoken) && contentType.Contains(SMimeTypeSignedData))
                 {
-                    _isSigned = true;
+                    if (!keepSigned) _isSigned = true;
                 }
                 else
                 {
-                    _isEncrypted = true;
+                    if (!keepEncrypted) _isEncrypted = true;
                 }
             }
             else if (contentType.Contains(SMimeP7SSignatureType))
             {
-                _isSigned = true;
+                if (!keepSigned) _isSigned = true;
             }
         }
 
