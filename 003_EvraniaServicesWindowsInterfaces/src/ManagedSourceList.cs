@@ -3,8 +3,8 @@ using System.Runtime.Serialization;
 namespace Evrania.Services.Windows.Interfaces.Data
 {
     /// <summary>
-    /// Only TotalCount and Entries exist here, and neither is marked DataMember, so the contract
-    /// serializes no members.
+    /// Only TotalCount and Entries exist here, and both are marked DataMember, so the contract
+    /// serializes both members.
     /// </summary>
     [DataContract]
     public class ManagedSourceList
@@ -19,8 +19,10 @@ namespace Evrania.Services.Windows.Interfaces.Data
             TotalCount = totalCount;
         }
 
+        [DataMember]
         public int TotalCount { get; set; }
 
+        [DataMember]
         public ManagedSource[] Entries { get; set; }
     }
 }
