@@ -173,7 +173,15 @@ namespace Evrania.Services.Windows.Interfaces.Data
         /// <returns>Hash code</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode() * 12;
+            unchecked
+            {
+                var hash = 17;
+                hash = hash * 31 + (CompanyName == null ? 0 : CompanyName.GetHashCode());
+                hash = hash * 31 + (AccountCode == null ? 0 : AccountCode.GetHashCode());
+                hash = hash * 31 + (ServiceUri == null ? 0 : ServiceUri.GetHashCode());
+                hash = hash * 31 + (RegionName == null ? 0 : RegionName.GetHashCode());
+                return hash * 12;
+            }
         }
 
         /// <summary>
