@@ -461,6 +461,7 @@ namespace Evrania.Services.Windows.Client
 					}
 
 					_channel = default(TChannel);
+					_channelStreams = default(TStreamsChannel);
 				}
 
 				_disconnectedOn = DateTime.Now;
@@ -485,7 +486,7 @@ namespace Evrania.Services.Windows.Client
 		{
 			// The flag is checked outside the lock, so two threads can both pass it; CreateService
 			// clears it again for the next channel.
-			if (!_disposed)
+			if (!_disposed || !watch)
 			{
 				_disposed = true;
 
