@@ -27,18 +27,20 @@ namespace Evrania.Services.Windows.Client.Wcf
             // reply will arrive to balance the count.
             bool oneWay = (request.Headers.ReplyTo == null); 
 
-            // Increment here must pair with Decrement in AfterReceiveReply; a fault reply skips
-            // the decrement, so counts stay balanced only for requests and replies that are not
-            // faults.
+            // Increment here is paired with Decrement in AfterReceiveReply through the correlation
+            // state; for a fault reply the interceptor decrements when the fault is thrown.
             if (!oneWay && !request.IsFault)
+            {
                 _service.Increment();
+                return true;
+            }
             
             return null;
         }
 
         public void AfterReceiveReply(ref System.ServiceModel.Channels.Message reply, object correlationState)
         {
-                if (!reply.IsFault)
+                if (correlationState != null && !reply.IsFault)
                     _service.Decrement();
         }
         #endregion
