@@ -588,10 +588,25 @@ namespace Evrania.Services.Outlook.UI.Modules.Policy.Views
 
                     // Awaited with the original context, so the property updates that follow run
                     // on the calling thread.
-                    SecureMessageDetail = await GetSecureMessageDetailsAsync(smash);
+                    try
+                    {
+                        SecureMessageDetail = await GetSecureMessageDetailsAsync(smash);
+                    }
+                    catch (Exception ex)
+                    {
+                        if (Log.IsErrorEnabled)
+                        {
+                            Log.Error("Failed to get secure message details.", ex);
+                        }
+
+                        _alertService.CreateErrorAlert(Resources.SecureMessageDetailsFormRegionTitle, ex.Message);
+                        IsExpandButtonEnabled = true;
+                        return;
+                    }
 
                     if (SecureMessageDetail == null)
                     {
+                        IsExpandButtonEnabled = true;
                         return;
                     }
 
