@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
@@ -16,10 +17,15 @@ namespace Evrania.Services.Windows.CloudClient.Api
       private const string DISCO = "DISCO";
 
       /// <summary>
-      /// Performs a discovery GET; a 301 to a different address is followed recursively, with no
-      /// limit on the number of hops.
+      /// Performs a discovery GET; a 301 to an address not yet visited in this discovery is
+      /// followed recursively.
       /// </summary>
       public string DownloadString(Uri uri) 
+      {
+         return DownloadString(uri, new HashSet<Uri>());
+      }
+
+      private string DownloadString(Uri uri, HashSet<Uri> visited)
       {
          WebClient client = null;
          try
@@ -60,7 +66,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
             // the same uri is not followed, which stops a direct self-loop.
             if (response.StatusCode == HttpStatusCode.MovedPermanently
                 && Uri.TryCreate(uri, response.Headers[HttpResponseHeader.Location], out target)
-                && target != uri)
+                && target != uri
+                && visited.Add(uri)
+                && !visited.Contains(target))
             {
                // Rebuilds the target from scheme, authority and path plus query, which leaves out
                // any fragment.
@@ -71,7 +79,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                   _log.Debug(string.Format("The url has moved to {0}. Performing discovery recursively.", location));
                }
 
-               return DownloadString(new Uri(location));
+               return DownloadString(new Uri(location), visited);
             }
 
             // Any other HTTP status, including a 301 that is not followed, becomes a client
