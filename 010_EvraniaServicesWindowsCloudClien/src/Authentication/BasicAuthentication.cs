@@ -80,12 +80,11 @@ namespace Evrania.Services.Windows.CloudClient.Api.Authentication
 
             var bindingParameter = this._authenticationParameters.OldApiBinding;
 
-            // Because the URI switch sits inside the debug check, a two-step or single sign-on
-            // refresh only targets RefreshBindingUriV2 when debug logging is enabled; otherwise it
-            // posts to AuthorizationUriV2 while still signing with the old binding.
-            if (_log.IsDebugEnabled && bindingParameter != null)
+            // A two-step or single sign-on refresh targets RefreshBindingUriV2 and signs with the
+            // old binding.
+            if (bindingParameter != null)
             {
-                _log.Debug($"AUTH Refreshing Api Binding. IsTwoStep={bindingParameter.IsTwoStep} IsSingleSignOn={bindingParameter.IsSingleSignOn}");
+                if (_log.IsDebugEnabled) _log.Debug($"AUTH Refreshing Api Binding. IsTwoStep={bindingParameter.IsTwoStep} IsSingleSignOn={bindingParameter.IsSingleSignOn}");
                 if (bindingParameter.IsTwoStep || bindingParameter.IsSingleSignOn)
                 {
                     if (_log.IsDebugEnabled) _log.Debug("{0} Refreshing two step authentication binding.", "AUTH");
