@@ -286,8 +286,8 @@ namespace Evrania.Services.Windows.CloudClient.Api.Authentication
             {
                 // ex403		n1X			Not authorized access or API Account not authorized
                 case (int)FailureSubCodes.NoAccess:
-                    // The NoAccess subcode maps to RateLimitExceeded, not AccessDenied.
-                    throw new MsdAuthMethodException(new Interfaces.Data.Authentication.AuthMethod(authMethodType, Interfaces.Data.Authentication.AuthMethodStatus.RateLimitExceeded), statusDescriptionMessage);
+                    // The NoAccess subcode maps to AccessDenied.
+                    throw new MsdAuthMethodException(new Interfaces.Data.Authentication.AuthMethod(authMethodType, Interfaces.Data.Authentication.AuthMethodStatus.AccessDenied), statusDescriptionMessage);
 
                 // ex403		m1X			User denied all international access to all Sending MTAs
                 // ex403		m3X			Jailed Source IP, no Access.
