@@ -20,9 +20,8 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
             try
             {
                 var ser = new DataContractJsonSerializer(typeof(T));
-                // Encoding.Default is the machine's ANSI code page, so non-ASCII characters in the
-                // reply may not survive the round trip.
-                var v2Response = ser.ReadObject(new MemoryStream(Encoding.Default.GetBytes(data))) as T;
+                // The reply is encoded as UTF-8, which the serializer reads by default.
+                var v2Response = ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
                 return v2Response;
             }
             catch (Exception ex)
