@@ -23,9 +23,9 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
             try
             {
                 var ser = new DataContractJsonSerializer(typeof(T));
-                // Encoding.Default is the ANSI code page here as well, so non-ASCII text in the
-                // reply can be altered.
-                var v2Response = ser.ReadObject(new MemoryStream(Encoding.Default.GetBytes(response))) as T;
+                // The text is encoded as UTF-8, which the JSON reader expects, so non-ASCII text in
+                // the reply is kept intact.
+                var v2Response = ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(response))) as T;
                 return v2Response;
             }
             catch (Exception ex)
