@@ -8,8 +8,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
     public sealed class RawMessageDetailConverter : RawClassConverter<MessageDetailRaw, MailMessage>
     {
         /// <summary>
-        /// Unlike RawMessageConverter, this has no null check on Status, and Enum.Parse throws on a
-        /// null or unknown value.
+        /// A null or unknown Status leaves the message with the default status value.
         /// </summary>
         public override MailMessage Convert(MessageDetailRaw msgRaw)
         {
@@ -18,8 +17,11 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
                 return new MailMessage();
             }
 
+            MailMessageStatus status;
+            Enum.TryParse(msgRaw.Status, true, out status);
+
             var msg = new MailMessage(
-                (MailMessageStatus)Enum.Parse(typeof(MailMessageStatus), msgRaw.Status, true),
+                status,
                 msgRaw.Subject,
                 GetTimeFromApiDateTime(msgRaw.DateReceivedString),
                 GetTimeFromApiDateTime(msgRaw.DateProcessedString),
