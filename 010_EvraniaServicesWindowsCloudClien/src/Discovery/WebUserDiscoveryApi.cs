@@ -210,8 +210,13 @@ namespace Evrania.Services.Windows.CloudClient.Api.Discovery
             var current = GetUserEnvironment(msoService, persistence);
             var discoveryResponse = DiscoverMsoServiceAddress(sessionId.Padea);
 
+            if (discoveryResponse?.ServiceUri == null)
+            {
+                throw new MsdAuthGlobalException(GlobalAuthStatus.NoMsdConnection, authMethods: null, message: "Discovery returned no service address.");
+            }
+
             var credentialStore = new CredentialStore(persistence);
-            // A null discovery response throws here, and a null ServiceUri throws below.
+            // A missing discovery response or ServiceUri has already been rejected above.
             credentialStore.InitialiseActiveAuthMethods(sessionId, discoveryResponse.AuthMethods);
 
             if (current == null)
