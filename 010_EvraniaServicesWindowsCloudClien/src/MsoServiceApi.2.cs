@@ -565,7 +565,10 @@ namespace Evrania.Services.Windows.CloudClient.Api
         {
             this.CheckState();
 
-            emailAddress = _userName;
+            if (string.IsNullOrWhiteSpace(emailAddress))
+            {
+                emailAddress = _userName;
+            }
 
             SmartFolderRaw[] smartFolders;
             using (new OperationContextScope(this._context))
