@@ -342,7 +342,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
       try
       {
         var serializer = new DataContractJsonSerializer(typeof(T));
-        var response = serializer.ReadObject(new MemoryStream(Encoding.Default.GetBytes(data))) as T;
+        var response = serializer.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
 
         return response;
       }
