@@ -6,6 +6,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Net;
+    using System.Runtime.ExceptionServices;
     using System.Security;
     using System.ServiceModel;
     using System.ServiceModel.Description;
@@ -68,6 +69,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
 
         private AuthState _authState;
 
+        private WebProxy _proxy;
+
         private readonly MsoServiceInterceptorApi _interceptor;
 
         public MsoServiceApi(IWebClient webClient, MsoServiceInterceptorApi interceptor) : base(webClient)
@@ -123,8 +126,11 @@ namespace Evrania.Services.Windows.CloudClient.Api
                     baseStreamBinding.TransferMode = TransferMode.Streamed;
                     baseStreamBinding.MaxReceivedMessageSize = int.MaxValue;
 
+                    this.SetProxy(baseBinding, this._proxy);
+                    this.SetProxy(baseStreamBinding, this._proxy);
+
                     // Both factories are rebuilt on every endpoint change. Any proxy set earlier
-                    // through Proxy is lost, so Proxy must be set again after EndpointAddress.
+                    // through Proxy is applied to the new bindings.
                     this._factory = new WebChannelFactory<IMsoServiceRaw>(baseBinding, this._endpointAddress);
                     this._streamsFactory = new WebChannelFactory<IMsoStreamingServiceRaw>(baseStreamBinding, this._endpointAddress);
 
@@ -417,14 +423,14 @@ namespace Evrania.Services.Windows.CloudClient.Api
         }
 
         /// <summary>
-        /// Needs EndpointAddress set first; otherwise _factory is null and this setter throws.
+        /// Needs EndpointAddress set first; otherwise this setter throws.
         /// </summary>
         public WebProxy Proxy
         {
             set
             {
-                this.SetProxy(this._factory.Endpoint.Binding as WebHttpBinding, value);
-                this.SetProxy(this._streamsFactory.Endpoint.Binding as WebHttpBinding, value);
+                this._proxy = value;
+                this.EndpointAddress = this._endpointAddress;
             }
         }
 
@@ -543,6 +549,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
             var applicationDescription = string.Empty;
 
             // Execute concurrently because these are all network calls but don't depend on each other
+            try
+            {
             Parallel.Invoke(
                 () => {
                     this._cloudProxy.GetClientSettings(Uri.EscapeDataString(this.MailboxName), "MSW", out applicationDescription, out capabilitiesRaw, out lfsSettingsRaw, out mso4SettingsRaw, out settingsRaw);
@@ -576,7 +584,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                             }
                         }
 
-                        throw new MsdAuthGlobalException(GlobalAuthStatus.ApplicationDisabled, AuthState.Methods, "The application is disabled in the administration console.");
+                        throw new MsdAuthGlobalException(GlobalAuthStatus.ApplicationDisabled, AuthState?.Methods, "The application is disabled in the administration console.");
                     }
                 },
                 () => {
@@ -663,6 +671,12 @@ namespace Evrania.Services.Windows.CloudClient.Api
                         _log.Debug("{0}: User Delegates={1}", RegisterDeviceTag, alternates);
                     }
                 });
+            }
+            catch (AggregateException ae)
+            {
+                ExceptionDispatchInfo.Capture(ae.InnerException).Throw();
+                throw;
+            }
 
             // Runs after the parallel block on the same proxy and is not caught, so a failure here
             // aborts registration.
