@@ -284,7 +284,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                             // service.
                             CallbackCall(cb => cb.NotifyExceptionEvent(new ServiceExceptionEventArgsBase(new Exception(msg), GlobalAuthStatus.RequestDateSkewed)));
 
-                            var authFault = new AuthenticationFault(new AuthState(GlobalAuthStatus.RequestDateSkewed, _authState.Methods));
+                            var authFault = new AuthenticationFault(new AuthState(GlobalAuthStatus.RequestDateSkewed, _authState == null ? null : _authState.Methods));
                             throw new FaultException<AuthenticationFault>(authFault, msg);
                         }
                         else if (webEx.HttpStatusCode == System.Net.HttpStatusCode.NotFound && webEx.Subcode == (int)ApiError.NotFound.Subcode.AccountNotFound)
@@ -304,7 +304,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                                 _log.Debug("{0}: Missing Credentials.", "API");
                             }
 
-                            var authFault = new AuthenticationFault(new AuthState(GlobalAuthStatus.MissingCredential, _authState.Methods));
+                            var authFault = new AuthenticationFault(new AuthState(GlobalAuthStatus.MissingCredential, _authState == null ? null : _authState.Methods));
                             throw new FaultException<AuthenticationFault>(authFault, webEx.HttpStatusDescription);
                         }
                         else if (webEx.HttpStatusCode == System.Net.HttpStatusCode.BadRequest && webEx.Subcode == (int)ApiError.BadRequest.Subcode.InvalidSearchXml)
@@ -619,7 +619,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                         newToken = _authenticator.RenewToken(sessionId, msoService.EndpointAddress, availableMethods, seenInDomain, out authState);
 
                         msoService.AuthState = authState;
-                        if (authState.GlobalStatus == GlobalAuthStatus.LoginMethodChanged)
+                        if (authState != null && authState.GlobalStatus == GlobalAuthStatus.LoginMethodChanged)
                         {
                             if (_log.IsDebugEnabled)
                             {
@@ -631,7 +631,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
                             msoService.Token = null;
                             _cs.DropToken(sessionId);
                         }
-                        else if (authState.GlobalStatus == GlobalAuthStatus.UnauthorisedAccess)
+                        else if (authState != null && authState.GlobalStatus == GlobalAuthStatus.UnauthorisedAccess)
                         {
                             InvalidateUserCredentials(msoService, sessionId, AuthMethodStatus.AccountIsDisabled, true);
                         }
