@@ -9,6 +9,7 @@ using CloudApi;
 using Evrania.Services.Windows.CloudClient.Api;
 using Evrania.Services.Windows.CloudClient.Api.Authentication;
 using Evrania.Services.Windows.CloudClient.Api.Discovery;
+using Evrania.Services.Windows.CloudClient.Api.Ttp;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.Authentication;
 using Evrania.Services.Windows.Model;
@@ -178,6 +179,22 @@ namespace Evrania.Services.Windows.CloudClient.Api.Tests
                 {
                     Assert.Equal(file, _server.Store.Files[token].Content);
                 }
+            }
+        }
+
+        [Fact]
+        public void DecodesEachShortUrlToItsOwnTarget_UnknownOneKeptAsIs()
+        {
+            using (var session = new Session(DemoData.DemoUser))
+            {
+                session.LogIn(DemoData.DemoPassword);
+                const string unknown = "https://protect.loopback.example/s/unknown";
+                const string known = "https://protect.loopback.example/s/abc123";
+
+                var decoded = new TtpService(session.Service).TtpDecodeShortUrl(new[] { unknown, known });
+
+                Assert.Equal(unknown, decoded[unknown]);
+                Assert.Equal("https://www.partner.example/quarterly", decoded[known]);
             }
         }
     }

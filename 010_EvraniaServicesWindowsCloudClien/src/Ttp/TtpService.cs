@@ -88,9 +88,10 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
             foreach (var group in shortUrlGroups)
             {
                 //call api to decode the url's
-                var listOfDecodedUrl = TtpDecodeShortUrlInternal(group);
-                // A group whose call failed adds nothing, which leaves fewer results than inputs.
-                if (listOfDecodedUrl != null) tmpReturnList.AddRange(listOfDecodedUrl);
+                var listOfDecodedUrl = TtpDecodeShortUrlInternal(group)?.ToList();
+                // A group whose call failed, or whose result count differs, adds its own short URLs so results stay aligned with inputs.
+                if (listOfDecodedUrl != null && listOfDecodedUrl.Count == group.Count) tmpReturnList.AddRange(listOfDecodedUrl);
+                else tmpReturnList.AddRange(group);
             }
 
             var returnList = new Dictionary<string, string>(tmpReturnList.Count);
@@ -376,6 +377,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
         private IEnumerable<string> TtpDecodeShortUrlInternal(IEnumerable<string> shortUrlList)
         {
             if (shortUrlList == null) return null;
+            var shortUrls = shortUrlList.ToList();
 
             var builder = new StringBuilder();
             foreach (var url in shortUrlList)
@@ -411,10 +413,10 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
 
                     if (decodeResponse.Data != null)
                     {
-                        // Only items flagged as successful are returned. Failed items are dropped,
-                        // so the output can be shorter than the input. The sequence is deferred
+                        // Items flagged as successful give their decoded URL. Failed items give the
+                        // original short URL at the same position. The sequence is deferred
                         // until it is enumerated.
-                        var result = decodeResponse.Data.Where(raw => raw.Success).Select(raw => raw.Url);
+                        var result = decodeResponse.Data.Select((raw, i) => raw.Success || i >= shortUrls.Count ? raw.Url : shortUrls[i]);
                         return result;
                     }
                 }
@@ -679,9 +681,8 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
             try
             {
                 var js = new DataContractJsonSerializer(typeof(T));
-                // The response text is turned into bytes with the system's default ANSI code page
-                // before it is deserialised.
-                var response = js.ReadObject(new MemoryStream(Encoding.Default.GetBytes(data))) as T;
+                // The response text is turned into UTF-8 bytes before it is deserialised.
+                var response = js.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
                 return response;
             }
             catch (Exception ex)
@@ -797,7 +798,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
                             var posEqual = nameVal.IndexOf("=", StringComparison.Ordinal);
                             var name = nameVal.Substring(0, posEqual);
                             var value = nameVal.Substring(posEqual + 1, nameVal.Length - (posEqual + 1));
-                            ck.Name = name;
+                            ck.Name = name.Trim();
                             ck.Value = value;
                         }
                     }
@@ -849,9 +850,9 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
                     }
                 }
 
-                // If the header gave no path or domain, they default to "/" and the enrolment URL.
+                // If the header gave no path or domain, they default to "/" and the enrolment URL's host.
                 if (ck.Path == string.Empty) ck.Path = "/";
-                if (ck.Domain == string.Empty) ck.Domain = strHost;
+                if (ck.Domain == string.Empty) ck.Domain = new Uri(strHost).Host;
                 cc.Add(ck);
             }
 
