@@ -31,7 +31,7 @@ namespace Evrania.Services.Outlook.SmartCompose.Controls
                 var selectedText = ui_rich_textbo_body_preview.SelectedText;
 
                 if (string.IsNullOrWhiteSpace(selectedText))
-                    selectedText = ui_context_menu_copy_text.Text;
+                    selectedText = ui_rich_textbo_body_preview.Text;
 
                 Clipboard.SetText(selectedText);
             }
