@@ -609,10 +609,9 @@ namespace Evrania.Services.Outlook.SmartCompose
 
                     if (mailMessage.To != null)
                     {
-                        // Only a non-null To list leads here, yet the address written to the To
-                        // field is the sender's From address, not the To list; if From is null
-                        // this throws and the catch logs it.
-                        toRecipients = mailMessage.From.Address;
+                        // Only a non-null To list leads here, and its addresses are joined with
+                        // ';' for the To field.
+                        toRecipients = string.Join(";", mailMessage.To.Select(address => address.Address));
                     }
 
                     if (mailMessage.Cc != null)

@@ -101,6 +101,24 @@ namespace Evrania.Services.Outlook.SmartCompose.Tests
             Assert.Equal(new[] { "budget-2023.xlsx" }, MailAttachmentFilter.ApplyFilter(found, between).Select(model => model.AttachmentName));
         }
 
+        [Fact]
+        public void PopulatingRecipientsCopiesTheSuggestedMailsToAndCcIntoTheDraft()
+        {
+            var application = new OutlookApplication();
+            var draft = new OutlookMailItem(application) { Subject = "Numbers" };
+            var wrapper = new InspectorWrapper(application.Display(draft), "inspector-1", null);
+
+            wrapper.PopulateRecipientFields(new MailMessage
+            {
+                From = new MailAddress("Pat", "pat@example.com"),
+                To = new[] { new MailAddress("Sam", "sam@example.com"), new MailAddress("Kim", "kim@example.com") },
+                Cc = new[] { new MailAddress("Lee", "lee@example.com") }
+            });
+
+            Assert.Equal("sam@example.com; kim@example.com", draft.To);
+            Assert.Equal("lee@example.com", draft.CC);
+        }
+
         private static MailAttachment Attachment(string name)
         {
             return new MailAttachment("tok-" + name, name, "application/octet-stream", null, null, 1024);
