@@ -375,9 +375,25 @@ namespace Evrania.Services.Outlook.SmartCompose
             // The await resumes on the UI thread, because the timer tick that calls Search runs
             // there, so ProcessSearchResults may touch the views directly. _searchInProgress stays
             // true until ProcessSearchResults clears it, which blocks every timer tick from
-            // starting a second search meanwhile. If the task throws, the flag is never cleared
-            // and no further search starts for this composer.
-            List<MailMessage> result = await this.SearchRelatedEmailsTask(searchRequest);
+            // starting a second search meanwhile. If the task throws, the error is logged and the
+            // flag is cleared so later searches can still start.
+            List<MailMessage> result;
+            try
+            {
+                result = await this.SearchRelatedEmailsTask(searchRequest);
+            }
+            catch (Exception ex)
+            {
+                if (this._log.IsErrorEnabled)
+                {
+                    this._log.Error("Failed to search related emails. {0}", ex.Message);
+                }
+
+                this._smartComposerView.ShowProgressAnimation(false);
+                this._searchInProgress = false;
+                return;
+            }
+
             this.ProcessSearchResults(result, this._lastSearchSubjectText, bodyKeywords, smartComposeSearchField);
         }
 
@@ -627,7 +643,9 @@ namespace Evrania.Services.Outlook.SmartCompose
 
                 // Keyword matches come first, so the trim to the maximum drops unmatched items
                 // before matched ones.
-                attachmentSuggestionItems.AddRange(otherIMageSuggestionsItem);
+                attachmentSuggestionItems.AddRange(otherIMageSuggestionsItem.Where(
+                    other => !attachmentSuggestionItems.Any(
+                        item => item.Item.Name == other.Item.Name && item.Item.Size == other.Item.Size)).ToList());
                 imageAttachments.AddRange(embeddedImageAttachments);
 
                 if (attachmentSuggestionItems.Any())
