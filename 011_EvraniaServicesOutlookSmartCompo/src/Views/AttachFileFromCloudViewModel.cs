@@ -517,12 +517,12 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
                        {
                            // A next page exists while more email pages remain or leftover matches
                            // are buffered. Otherwise the request does nothing.
-                           if (_mailAttachmentPager.HasNextEmailPage || _attachmentPageBuffer.Any())
+                           if (!IsSearching && (_mailAttachmentPager.HasNextEmailPage || _attachmentPageBuffer.Any()))
                            {
                                await
                                    SearchDocumentsAsync(new DocumentSearchParameters(
                                        string.Empty,
-                                       null,
+                                       AttachmentNameSearchText,
                                        SelectedAttachmentType,
                                        null,
                                        SelectedSmartComposeSearchQueryPeriod,
@@ -822,14 +822,7 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
 
                             // This nested search adds the rows itself. Returning here keeps this
                             // call from adding the buffered items a second time.
-                            await SearchDocumentsAsync(new DocumentSearchParameters(
-                                string.Empty,
-                                null,
-                                documentSearchParameters.AttachmentType,
-                                null,
-                                SelectedSmartComposeSearchQueryPeriod,
-                                default(DateTime),
-                                default(DateTime)));
+                            await SearchDocumentsAsync(documentSearchParameters);
 
                             return false;
                         }
@@ -1088,6 +1081,8 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
             Attachments?.Clear();
             SelectedAttachment = null;
             SelectedAttachments?.Clear();
+            _mailAttachmentPager.Reset();
+            _attachmentPageBuffer = new List<AttachmentItemModel>();
 
             AttachmentNameSearchText = null;
             SelectedAttachmentType = MuseAttachmentType.AnyFile;
