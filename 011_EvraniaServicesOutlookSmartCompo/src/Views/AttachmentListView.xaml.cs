@@ -63,13 +63,13 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
         /// <param name="e">The scroll changed event args</param>
         public void MessageList_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            // Raises only at the very bottom, skipping a zero offset (unscrolled, or the content
+            // Raises within one unit of the bottom, skipping a zero offset (unscrolled, or the content
             // fits) and an empty extent. For example, extent 500, viewport 200 and offset 300 give
             // 300 + 200 = 500, so a page is requested. The scrolled control becomes the event
             // source.
             if (e.VerticalOffset > 0 &&
                 e.ExtentHeight > 0 &&
-                e.VerticalOffset + e.ViewportHeight == e.ExtentHeight)
+                e.ExtentHeight - (e.VerticalOffset + e.ViewportHeight) < 1)
                 RaiseEvent(new RoutedEventArgs(RequestNextPageEvent, sender));
         }
     }
