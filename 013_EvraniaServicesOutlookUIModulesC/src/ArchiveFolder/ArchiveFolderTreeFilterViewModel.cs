@@ -166,7 +166,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.ArchiveFolder
         public ICommand SetSelectedFavouriteFolder => this._setSelectedFavouriteFolder ?? (this._setSelectedFavouriteFolder = new DelegateCommand<ArchiveFolderModel>(
             folder =>
             {
-                this.ActionEventManager.QueueAction(this.FilteredFolderSelectionCallback != null ? new KeyValuePair<Action<ArchiveFolderModel>, ArchiveFolderModel>(this.FavouritesFolderSelectionCallback, folder) : new KeyValuePair<Action<ArchiveFolderModel>, ArchiveFolderModel>(this.FolderSelectionCallback, folder));
+                this.ActionEventManager.QueueAction(this.FavouritesFolderSelectionCallback != null ? new KeyValuePair<Action<ArchiveFolderModel>, ArchiveFolderModel>(this.FavouritesFolderSelectionCallback, folder) : new KeyValuePair<Action<ArchiveFolderModel>, ArchiveFolderModel>(this.FolderSelectionCallback, folder));
             },
             folder => folder != null));
 
