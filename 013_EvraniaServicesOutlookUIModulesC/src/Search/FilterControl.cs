@@ -129,6 +129,19 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.Search
         {
             base.OnApplyTemplate();
 
+            TextChanged -= OnTextChanged;
+            PreviewKeyDown -= OnPreviewKeyDown;
+
+            if (SearchButtonPart != null)
+            {
+                SearchButtonPart.Click -= SearchButtonPart_Click;
+            }
+
+            if (ResetButtonPart != null)
+            {
+                ResetButtonPart.Click -= ResetButtonPart_Click;
+            }
+
             SearchButtonPart = GetTemplateChild(SearchButtonPartName) as ImageButton;
             ResetButtonPart = GetTemplateChild(ResetButtonPartName) as ImageButton;
 
@@ -140,9 +153,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Core.Search
             // Undo is turned off, so Ctrl+Z cannot bring back a reset filter.
             UndoLimit = 0;
 
-            // These subscriptions happen on every successful template application. Applying the
-            // template more than once attaches the handlers again, so the commands fire once per
-            // subscription.
+            // These subscriptions happen on every successful template application. Handlers from
+            // an earlier application are detached above, so each handler is attached only once.
             TextChanged += OnTextChanged;
             PreviewKeyDown += OnPreviewKeyDown;
             SearchButtonPart.Click += SearchButtonPart_Click;
