@@ -37,16 +37,18 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Behaviors
             {
                 itemsControl.DataContextChanged += delegate { };
 
+                ScrollViewer attachedViewer = null;
                 itemsControl.Loaded += (s, args) =>
                                        {
                                            var control = (ItemsControl)s;
-                                           // The DataContext is captured once at Loaded and used
-                                           // for every later scroll event.
+                                           // The DataContext is read again on every scroll event,
+                                           // as it may be set or replaced after Loaded.
                                            var dataContext = control.DataContext;
 
                                            var scrollViewer = itemsControl.GetChildByType<ScrollViewer>();
-                                           if(scrollViewer != null)
+                                           if(scrollViewer != null && scrollViewer != attachedViewer)
                                            {
+                                               attachedViewer = scrollViewer;
                                                scrollViewer.ScrollChanged += (o, se) =>
                                                                              {
                                                                                  // VerticalOffset > 0 means a list that is never
@@ -55,11 +57,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Behaviors
                                                                                  if(se.VerticalOffset > 0 && se.ExtentHeight > 0 && se.VerticalOffset + se.ViewportHeight == se.ExtentHeight)
                                                                                  {
                                                                                      var al = GetOnLastItemCommand(itemsControl);
-                                                                                     var methodInfo = dataContext.GetType().GetProperty(al);
+                                                                                     var currentContext = itemsControl.DataContext;
+                                                                                     var methodInfo = currentContext != null ? currentContext.GetType().GetProperty(al) : null;
                                                                                     
                                                                                      if(methodInfo != null)
                                                                                      {
-                                                                                         var command = methodInfo.GetValue(dataContext, null) as ICommand;
+                                                                                         var command = methodInfo.GetValue(currentContext, null) as ICommand;
                                                                                          if(command != null)
                                                                                          {
                                                                                              // The command receives null as its parameter. If
