@@ -59,15 +59,26 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Behaviors
             }
         }
 
+        private static readonly DependencyProperty ErrorCountProperty =
+            DependencyProperty.RegisterAttached("ErrorCount", typeof(int), typeof(ValidationBehaviors), new PropertyMetadata(0));
+
         /// <summary>
         /// Validation.Error bubbles, so errors from child elements arrive here too, with the sender
-        /// being the element that carries the handler. The flag reflects only the most recent
-        /// event: Added sets true, Removed sets false.
+        /// being the element that carries the handler. The flag is true while any reported error
+        /// remains: Added increments a count, Removed decrements it.
         /// </summary>
         private static void ValidationErrorHandler(object sender, ValidationErrorEventArgs args)
         {
-            var hasErrors = args.Action == ValidationErrorEventAction.Added;
-            SetOnHasErrorTargetProperty(sender as DependencyObject, hasErrors);
+            var element = sender as DependencyObject;
+            var count = (int)element.GetValue(ErrorCountProperty);
+            count += args.Action == ValidationErrorEventAction.Added ? 1 : -1;
+            if(count < 0)
+            {
+                count = 0;
+            }
+            element.SetValue(ErrorCountProperty, count);
+            var hasErrors = count > 0;
+            SetOnHasErrorTargetProperty(element, hasErrors);
             // Makes WPF re-query CanExecute, so commands disabled on error update at once.
             CommandManager.InvalidateRequerySuggested();
         }
