@@ -158,14 +158,14 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
             // false. For {true, false, true} the result is false.
             if (this.Mode == MultiValueMode.And)
             {
-                // Every element is cast to bool, so an unset or null entry in the array throws.
-                values.ToList().ForEach(v => result = (bool)v ? (result ?? true) : false);
+                // Every element is cast to bool; an unset or null entry in the array counts as false.
+                values.ToList().ForEach(v => result = (v != null && v != DependencyProperty.UnsetValue && (bool)v) ? (result ?? true) : false);
             }
             else
             {
                 // Or mode: a false never changes the result, so it stays null until a true
                 // appears. For {false, false} the result stays null and shows the false text.
-                values.ToList().ForEach(v => result = (bool)v ? true : result);
+                values.ToList().ForEach(v => result = (v != null && v != DependencyProperty.UnsetValue && (bool)v) ? true : result);
             }
 
             // An empty array leaves result null, which shows the false text in both modes.
