@@ -16,7 +16,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
         {
             // A null value throws here; a text that does not parse for the culture throws
             // FormatException.
-            double d = double.Parse(value.ToString(), culture);
+            double d = double.Parse(System.Convert.ToString(value, culture), culture);
             if (parameter != null)
             {
                 d *= double.Parse(parameter.ToString(), culture);
