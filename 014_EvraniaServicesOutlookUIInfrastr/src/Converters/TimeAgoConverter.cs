@@ -20,7 +20,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // A null DateTime? boxes to null, fails both checks and throws.
+            // A null DateTime? boxes to null and shows nothing.
+            if (value == null)
+            {
+                return string.Empty;
+            }
+
             if (!(value is DateTime?) && !(value is DateTime))
             {
                 throw new InvalidOperationException("The value must be a DateTime");
