@@ -38,5 +38,16 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Tests
             Assert.Equal(broken.Length == 0, validator.AreAllRulesValidated());
             Assert.Equal(broken.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries), validator.Rules.Where(r => r.IsValidated == false).Select(r => r.Key));
         }
+
+        /// <summary>The password reset form has no old password to compare with.</summary>
+        [Fact]
+        public void AcceptsAGoodNewPasswordWithoutAnOldOne()
+        {
+            var validator = CreateValidator();
+
+            validator.Validate("Winter-Garden42".ToSecureString(), null, "Winter-Garden42".ToSecureString());
+
+            Assert.True(validator.AreAllRulesValidated());
+        }
     }
 }

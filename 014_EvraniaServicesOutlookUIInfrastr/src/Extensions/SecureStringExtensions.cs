@@ -88,12 +88,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Extensions
                     ((SecureStringEqualComparisonRule)rule).IsValidated = ((SecureStringEqualComparisonRule)rule).AreSecureStringEqual(securePassword, secureOtherPassword);
             }
 
-            // The similarity check runs only when a similarity rule exists and every other enabled
-            // rule has passed.
-            if (diffRule == null || !validator.AreAllRulesValidated()) return;
+            // The similarity check runs only when a similarity rule exists, an old password is given
+            // and every other enabled rule has passed.
+            if (diffRule == null || secureOldPassword == null || !validator.AreAllRulesValidated()) return;
 
-            // Called with secureOldPassword even when it is null; the rule's comparison function
-            // receives that null as given.
+            // Called only with a non-null secureOldPassword.
             diffRule.IsValidated = diffRule.AreSecureStringEqual(securePassword, secureOldPassword);
             // The rule stays disabled when it passes or cannot decide, and is shown as enabled
             // only when it fails.
