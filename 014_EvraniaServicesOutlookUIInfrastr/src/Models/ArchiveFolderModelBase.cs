@@ -144,8 +144,15 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                         IsSelected = true;
                     }
                     // Clear raises Reset with no old items, so the handler can't pick the
-                    // selection up from this; the check above covers it.
+                    // selection up from this; the check above covers it. The old children are
+                    // detached and the derived flags announced here instead.
+                    var oldItems = _subMenuList.ToList();
                     _subMenuList.Clear();
+                    RemoveMenu(oldItems);
+                    OnPropertyChanged(nameof(HasChildren));
+                    OnPropertyChanged(nameof(SubMenuList));
+                    OnPropertyChanged(nameof(IsNode));
+                    OnPropertyChanged(nameof(IsLeaf));
                 }
                 else
                 {
