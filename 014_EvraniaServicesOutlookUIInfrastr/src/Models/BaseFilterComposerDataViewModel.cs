@@ -117,7 +117,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
             get => _filterOptions;
             // Replacing the options raises HasOptions, which the option command's CanExecute
             // depends on.
-            set => SetProperty(protField: ref _filterOptions, value: value, triggerNotifyForDependentProperties: new string[]{ nameof(HasOptions)});
+            set
+            {
+                SetProperty(protField: ref _filterOptions, value: value, triggerNotifyForDependentProperties: new string[]{ nameof(HasOptions)});
+                (FilterOptionCommand as DelegateCommandBase)?.RaiseCanExecuteChanged();
+            }
         }
 
         /// <summary>
