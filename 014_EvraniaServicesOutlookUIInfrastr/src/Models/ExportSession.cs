@@ -197,7 +197,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                 }
 
                 // check if all are Completed
-                if (_tokens.All(kvp =>
+                if (Status != ExportStatusNames.Cancelled && _tokens.All(kvp =>
                     kvp.Value == ExportStatusNames.Completed ||
                     kvp.Value == ExportStatusNames.Cancelled ||
                     kvp.Value == ExportStatusNames.Faulted))
