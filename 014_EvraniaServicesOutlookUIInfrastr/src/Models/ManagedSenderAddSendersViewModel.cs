@@ -818,10 +818,17 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
             {
                 if (Log.IsErrorEnabled)
                 {
-                    // Exceptions are logged and swallowed. The user sees an alert only when
-                    // isErrorNotification was still true when the exception was thrown.
+                    // Exceptions are logged and swallowed. The user is always shown an alert
+                    // when an exception is thrown.
                     Log.Error($"Failed to Add {spvm.Data?.SendersType} Senders: {0}", exception);
                 }
+
+                if (string.IsNullOrEmpty(errorDescription))
+                {
+                    errorDescription = Resources.FailedToAddManagedSender;
+                }
+
+                isErrorNotification = true;
             }
             finally
             {
