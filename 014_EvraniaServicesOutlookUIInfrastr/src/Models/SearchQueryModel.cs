@@ -341,7 +341,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         {
             get
             {
-                return _queryValidator.IsValid;
+                return (_queryValidator ?? (_queryValidator = new QueryValidator(this))).IsValid;
             }
         }
 
@@ -456,7 +456,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
             // Mailbox must be assigned before SentMailbox, because this setter overwrites
             // SentMailbox.
             Mailbox = query.Mailbox;
-            SentMailbox = Mailbox?.Item1; // Do NOT copy SentMailbox from previous query, use the currentMailbox when the search was invoked. 
+            SentMailbox = currentMailbox; // Do NOT copy SentMailbox from previous query, use the currentMailbox when the search was invoked. 
 
             _queryValidator = null; // force recreation of qeury validator
             _queryValidator = new QueryValidator(this);
@@ -640,7 +640,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                 string.Equals(SentMailbox, other.SentMailbox, StringComparison.Ordinal) && 
                 Equals(Mailbox, other.Mailbox) &&
                 Equals(RouteSelect, other.RouteSelect) &&
-                Equals(Field, other.Field);
+                Equals(Field, other.Field) &&
+                string.Equals(TextEdit, other.TextEdit, StringComparison.Ordinal) &&
+                PageSize == other.PageSize;
         }
 
         /// <summary>
