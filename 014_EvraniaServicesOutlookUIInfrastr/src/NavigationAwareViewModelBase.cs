@@ -165,12 +165,20 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
         public bool IsActive
         {
             get { return _isActive; }
-            set { SetProperty(ref _isActive, value); }
+            set
+            {
+                var changed = _isActive != value;
+                SetProperty(ref _isActive, value);
+                if (changed)
+                {
+                    IsActiveChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
         }
 
         /// <summary>
-        /// IsActive notifies bindings through PropertyChanged only; the shown code never raises
-        /// this event.
+        /// IsActive notifies bindings through PropertyChanged and raises this event when its
+        /// value changes.
         /// </summary>
         public event EventHandler IsActiveChanged;
     }
