@@ -22,10 +22,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure
         private bool _hasErrors;
 
         /// <summary>
-        /// Returned instead of an empty sequence when there are no errors; it holds a single
-        /// ValidationResult.Success entry.
+        /// Returned when there are no errors; it holds no entries.
         /// </summary>
-        private static readonly List<ValidationResult> NoErrors = new List<ValidationResult> { ValidationResult.Success };
+        private static readonly List<ValidationResult> NoErrors = new List<ValidationResult>();
 
         protected ObservableValidatableModel()
         {
