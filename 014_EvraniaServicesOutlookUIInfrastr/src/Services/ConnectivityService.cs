@@ -159,7 +159,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 _continuityKind = args.Kind;
                 // Updates the existing state object in place; Starting disables the toggle, and
                 // only Active marks it active.
-                ContinuityState.IsEnabled = args.Stage != ContinuityStage.Starting;
+                ExtensionCapabilities caps = ServiceAgent.Instance.GetCapabilities();
+                ContinuityState.IsEnabled = ServiceAgent.Instance.IsContinuitySupported && caps != null &&
+                                            (caps.IsEnabled("Continuity") | caps["Continuity.Monitor.User"] | caps["Continuity.Mailbox"]) &&
+                                            caps.IsEnabled("Continuity.Enable") &&
+                                            args.Stage != ContinuityStage.Starting;
                 ContinuityState.IsActive = args.Stage == ContinuityStage.Active;
                 ContinuityStateChanged?.Invoke(this, new ContinuityStateChangedEventArgs(ContinuityState));
             };
