@@ -224,6 +224,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         private async Task SetListItemsAsync(IContext context, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
+            if ((context.Category == DataContainerCategoryNames.Search || context.Category == DataContainerCategoryNames.SmartTag) && context.Search == null)
+            {
+                ListItemsState = context.Category == DataContainerCategoryNames.SmartTag ? DataContainerStateNames.NoSmartTagSelected : DataContainerStateNames.NoSearchCriteria;
+                return;
+            }
+
             ListItemsState = context.Category == DataContainerCategoryNames.Search || context.Category == DataContainerCategoryNames.SmartTag ? DataContainerStateNames.LoadingSearchResults : DataContainerStateNames.Loading;
             // Each load gets a fresh request id, so a response that comes back after a newer load
             // has started can be told apart and dropped.
