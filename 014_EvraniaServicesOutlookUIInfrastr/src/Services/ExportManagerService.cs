@@ -66,6 +66,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     Log.Debug($"ExporManagerService.StartExport('{tokens.Count()}' tokens, '{destination.Name}')...");
 
                 IExportSession result;
+                bool startWorker;
                 lock (_exportSessionsLockObject)
                 {
                     // The session id is taken from the destination's hash code.
@@ -77,24 +78,30 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     SessionQueued?.Invoke(result);
 
                     _exportSessions.Add(result);
+
+                    startWorker = !_isExportTaskRunning;
+                    if (startWorker)
+                        _isExportTaskRunning = true;
                 }
 
                 // Only one worker loop runs at a time; later calls just add their session to the
                 // list, and the running loop picks it up on its next pass.
-                if (!_isExportTaskRunning)
+                if (startWorker)
                 {
-                    _isExportTaskRunning = true;
                     Task.Run(() =>
                     {
+                        bool finished = false;
                         try
                         {
-                            ExportDelegate();
+                            finished = ExportDelegate();
                         }
                         finally
                         {
                             // The flag is cleared in finally so that a failing loop still lets the
                             // next StartExportAsync start a new one.
-                            _isExportTaskRunning = false;
+                            if (!finished)
+                                lock (_exportSessionsLockObject)
+                                    _isExportTaskRunning = false;
                         }
                     });
                 }
@@ -216,7 +223,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     // The worker stops only when no session is queued, started or paused; a paused
                     // session keeps it cycling through the list rather than letting it exit.
                     if (!_exportSessions.Any(s => s.Status == ExportStatusNames.Queued || s.Status == ExportStatusNames.Started || s.Status == ExportStatusNames.Paused))
+                    {
+                        _exportSessions.Clear();
+                        _isExportTaskRunning = false;
                         break;
+                    }
 
                     // Cancelled and completed sessions are removed from the list between passes,
                     // so the saved index can point past the end; it wraps to the first session
@@ -256,8 +267,6 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 else
                     currentExportSessionIndex = 0;
             }
-
-            _exportSessions.Clear();
 
             if (Log.IsDebugEnabled)
                 Log.Debug($"ExporManagerService.ExportDelegate() ENDED...Thread:{Thread.CurrentThread.ManagedThreadId}");
