@@ -115,9 +115,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             // The scheduler is captured here, on the thread that runs the command, and passed down
             // so the clipboard step runs on that thread. WPF's Clipboard class only works on an
             // STA thread, which a thread-pool thread is not.
-            var attachments = await UploadArtifactsAsync(alertProgress, _cancellationTokenSource.Token, feedback, TaskScheduler.FromCurrentSynchronizationContext());
             try
             {
+                var attachments = await UploadArtifactsAsync(alertProgress, _cancellationTokenSource.Token, feedback, TaskScheduler.FromCurrentSynchronizationContext());
                 // Marks the move from the upload stage to submitting the feedback.
                 alertProgress.Value++;
                 alertProgress.Message = Resources.Settings_FeedbackStatus_Sending;
@@ -139,6 +139,25 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 if (Log.IsDebugEnabled)
                 {
                     Log.Debug("feedback Send Failed for user " + ProfileService.PrimaryPadea.MailboxAddress.Address, exception);
+                }
+
+                alertProgress.Message = Resources.Settings_FeedbackStatus_Failed;
+                AlertService.CreateWarningAlert(Resources.Failed, Resources.Settings_FeedbackAlert_FeedbackFailedToSend, AlertPersistencyMode.Timed);
+                feedback.SendStatus = MethodActionStatus.Failed;
+            }
+            catch (OperationCanceledException)
+            {
+                // The newer send or the reopened form that cancelled this request owns the status.
+                if (Log.IsDebugEnabled)
+                {
+                    Log.Debug("feedback Send cancelled");
+                }
+            }
+            catch (Exception exception)
+            {
+                if (Log.IsErrorEnabled)
+                {
+                    Log.Error("feedback Send Failed", exception);
                 }
 
                 alertProgress.Message = Resources.Settings_FeedbackStatus_Failed;
