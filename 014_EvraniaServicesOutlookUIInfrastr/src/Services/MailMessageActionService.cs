@@ -492,9 +492,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                         }
                     }
 
-                    // The method returns true even after an exception, so callers cannot detect a
+                    // The method returns false after an exception, so callers can detect a
                     // failed delete from the result.
-                    return true;
+                    return false;
                 },
                 cancellationToken);
         }
