@@ -55,7 +55,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 return new DataItemViewModelResponse()
                 {
                     RequestId = requestId,
-                    NextPageMetadata = results.NextPageMetadata,
+                    NextPageMetadata = results?.NextPageMetadata,
                     List = results != null && results.Results != null && results.Results.Any() ? results.Results.Select(message =>
                     {
                         var viewModuel = new MessageListItemViewModel();
@@ -161,7 +161,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 return new DataItemViewModelResponse()
                 {
                     RequestId = requestId,
-                    NextPageMetadata = results.NextPageMetadata,
+                    NextPageMetadata = results?.NextPageMetadata,
                     List = results?.Items != null && results.Items.Any() ?
                         results.Items.Select(message =>
                         {
@@ -223,7 +223,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 return new DataItemViewModelResponse()
                 {
                     RequestId = requestId,
-                    NextPageMetadata = results.NextPageMetadata,
+                    NextPageMetadata = results?.NextPageMetadata,
                     List = results?.Items != null && results.Items.Any() ?
                         results.Items.Select(message =>
                         {
