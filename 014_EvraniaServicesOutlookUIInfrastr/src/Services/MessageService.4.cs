@@ -265,6 +265,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 if (original == null)
                 {
                     body = string.Empty;
+                    return details;
                 }
 
                 string messageBody = null;
