@@ -1629,7 +1629,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             var archiveFolderFavouritesMenu = GetMenu(MenuNames.ArchiveFolderFavourite);
             ArchiveFolderService.ToggleFavoriteFolderMenuItem(
                 menu,
-                null,
+                archiveFolderFavouritesMenu,
                 m => ArchiveFolderFavouriteMenuCommand(m as FolderLevelMenuItemViewModel),
                 m => ArchiveFolderToggleFavouriteMenuCommand(m as FolderLevelMenuItemViewModel, Assets.Resources.Menu_ArchiveFolder));
         }
