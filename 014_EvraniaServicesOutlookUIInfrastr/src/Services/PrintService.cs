@@ -140,20 +140,27 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
         public void ExecutePrintPreview(IDataItemViewModel dataContext, Window parentWindow)
         {
-            // The lock covers only scheduling the task. The token sources are replaced inside the
-            // task, so each run gets fresh sources, and the cancel handler acts on whichever run
-            // assigned them last.
+            // The lock covers claiming the run and replacing the token sources, so each run gets
+            // fresh sources and no second run starts while one is previewing.
             lock (_printPreviewLockObject)
             {                
+                if (IsPreviewing)
+                {
+                    return;
+                }
+
+                IsPreviewing = true;
+                _pauseTokenSource = new PauseTokenSource();
+                _cancellationTokenSource = new CancellationTokenSource();
+                var cancellationToken = _cancellationTokenSource.Token;
+                var pauseToken = _pauseTokenSource.Token;
                 Task.Run(
                     async () =>
                     {
-                        _pauseTokenSource = new PauseTokenSource();
-                        _cancellationTokenSource = new CancellationTokenSource();
                         await ExecutePrintPreviewInternal(dataContext,
                             parentWindow,
-                            _cancellationTokenSource.Token,
-                            _pauseTokenSource.Token);
+                            cancellationToken,
+                            pauseToken);
                     });
             }
         }
@@ -170,11 +177,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
         {
             try
             {
+                Action clearProgressAlert = null;
                 try
                 {
-                    // Returns without touching IsPreviewing, so the finally block still sets it to
-                    // false.
-                    if (IsPreviewing)
+                    // Runs only once ExecutePrintPreview has claimed the preview; an unclaimed
+                    // call returns and the finally block leaves IsPreviewing false.
+                    if (!IsPreviewing)
                     {
                         return;
                     }
@@ -196,6 +204,13 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 
                     var progressAlert = AlertService.CreateProgressAlert(Resources.Print,
                         Resources.Print_PreparingContentsForPrint, "", 0, ProgressAlertType.Print);
+                    clearProgressAlert = () =>
+                    {
+                        if (!progressAlert.IsCancelled)
+                        {
+                            AlertService.ClearProgressAlert(progressAlert);
+                        }
+                    };
 
                     // Waits here while the cancel confirmation is open, then checks whether it was
                     // confirmed.
@@ -260,6 +275,8 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 catch (Exception ex)
                 {
                     Log.Error("An exception occured while setting the Print Preview context.", ex);
+
+                    clearProgressAlert?.Invoke();
 
                     throw;
                 }
