@@ -1691,7 +1691,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                                         }
 
                                         // Only return all saved search queries when searchToken is null or empty, require minimum searchToken length if not null (space) or empty
-                                        if (searchToken.Length == 1)
+                                        if (searchToken?.Length == 1)
                                         {
                                             return false;
                                         }
@@ -1979,6 +1979,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             if (Context.Category == DataContainerCategoryNames.ManagedSendersAutoPermitted ||
                 Context.Category == DataContainerCategoryNames.ManagedSendersBlocked ||
                 Context.Category == DataContainerCategoryNames.ManagedSendersPermitted ||
+                Context.Category == DataContainerCategoryNames.ManagedSendersTrusted ||
                 Context.Category == DataContainerCategoryNames.LfsCancelledItems ||
                 Context.Category == DataContainerCategoryNames.LfsQueueItems ||
                 Context.Category == DataContainerCategoryNames.LfsSentItems ||
