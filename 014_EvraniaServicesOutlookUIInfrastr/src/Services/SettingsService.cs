@@ -364,6 +364,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 return;
             }
 
+            var themeLoaded = false;
             try
             {
 
@@ -415,8 +416,6 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 // the company theme. It only ever goes from true to false, and Initialise sets it
                 // again.
                 SettingsData.CanChangeTheme = SettingsData.CanChangeTheme && selectedTheme != ColorThemeNames.None;
-                // Clear out resource 
-                Application.Current.Resources.MergedDictionaries.Clear();
 
                 var colors = new ResourceDictionary { Source = new Uri($"{ResourceBaseUri}/Themes/{selectedTheme}/Colors.xaml", UriKind.RelativeOrAbsolute) };
 
@@ -498,6 +497,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 colors.AddOrReplace("HighlightColor20Darker", Blend(colors, "HighlightColor", "HighlightDarkBlendColor", 0.2f));
                 colors.AddOrReplace("ForegroundColor16HighlightColor", Blend(colors, "ForegroundColor", "HighlightColor", 0.16f));
 
+                // Clear out resource 
+                Application.Current.Resources.MergedDictionaries.Clear();
+
                 //changing the dictionary at the application level, would trigger a rendering pass
                 // and trigger coercion method for all dependency properties where CoerceValueCallback is specified.
                 Application.Current.Resources.MergedDictionaries.Add(colors);
@@ -509,21 +511,25 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     var d = new ResourceDictionary { Source = new Uri($"{ResourceBaseUri}/{s}", UriKind.RelativeOrAbsolute) };
                     Application.Current.Resources.MergedDictionaries.Add(d);
                 }
+                themeLoaded = true;
             }
             catch (Exception e)
             {
-                if (Log.IsDebugEnabled)
+                if (Log.IsErrorEnabled)
                 {
-                    Log.Debug("LoadTheme has encountered an error preventing to complete the loading of the required resources.", e);
+                    Log.Error("LoadTheme has encountered an error preventing to complete the loading of the required resources.", e);
                 }
 
             }
             finally
             {
-                // The finally runs even when theme loading threw, so the chosen theme is recorded
-                // as applied and a later call returns early instead of retrying; only ResetTheme
-                // clears this. When branding was applied the stored theme becomes None.
-                _appliedTheme = SettingsData.Theme = selectedTheme;
+                // The chosen theme is recorded as applied only when loading completed, so after a
+                // failure a later call tries again. When branding was applied the stored theme
+                // becomes None.
+                if (themeLoaded)
+                {
+                    _appliedTheme = SettingsData.Theme = selectedTheme;
+                }
             }
         }
 
