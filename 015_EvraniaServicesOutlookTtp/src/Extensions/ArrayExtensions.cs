@@ -64,7 +64,7 @@ namespace Evrania.Services.Outlook.Ttp.Extensions
 
             for (int indexRow = 0; indexRow < lenRow; indexRow++)
             {
-                if (array[indexRow, x].Contains(textLower))
+                if (array[indexRow, x].ToLowerInvariant().Contains(textLower))
                 {
                     return true;
                 }
