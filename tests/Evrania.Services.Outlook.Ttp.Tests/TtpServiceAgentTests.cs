@@ -89,6 +89,36 @@ namespace Evrania.Services.Outlook.Ttp.Tests
         }
 
         [Fact]
+        public void TheUrlProtectHeaderMapsEachProtectedLinkToItsFullUrl()
+        {
+            var json = "{\"https://protect.example.com/s/1\":\"https://example.com/report?cols=a,b\",\"https://protect.example.com/s/2\":\"https://example.com/plan\"}";
+            var mail = Received(new OutlookApplication(), "X-Evrania-Url-Protect-Urls: " + Compressed(json) + "\r\n");
+
+            var pairs = new SafeTtpMailItem(mail, true).TtpMessageData.UrlProtectUrlMapList.ToList();
+
+            Assert.Equal(new[] { "https://protect.example.com/s/1", "https://protect.example.com/s/2" }, pairs.Select(pair => pair.ShortUrl));
+            Assert.Equal(new[] { "https://example.com/report?cols=a,b", "https://example.com/plan" }, pairs.Select(pair => pair.Url));
+        }
+
+        /// <summary>
+        /// As the header carries it: base64 of a two-byte stream header followed by deflate data.
+        /// </summary>
+        private static string Compressed(string text)
+        {
+            var bytes = System.Text.Encoding.UTF8.GetBytes(text);
+            using (var stream = new System.IO.MemoryStream())
+            {
+                stream.WriteByte(0x78);
+                stream.WriteByte(0x9C);
+                using (var deflate = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Compress, true))
+                {
+                    deflate.Write(bytes, 0, bytes.Length);
+                }
+                return Convert.ToBase64String(stream.ToArray());
+            }
+        }
+
+        [Fact]
         public void ARecallGoesThroughTheTtpServiceToTheService()
         {
             _service.Returns["RecallMessage"] = args => new TtpRecallMessageResult("req-1", true, null);

@@ -117,7 +117,7 @@ namespace Evrania.Services.Outlook.Ttp.Extensions
                     doubleQuoteCount++;
                 }
 
-                if (nextChar == ',')
+                if (nextChar == ',' && doubleQuoteCount == 0)
                 {
                     // A comma sends the next quoted string back to the key.
                     isConsumingKey = true;
