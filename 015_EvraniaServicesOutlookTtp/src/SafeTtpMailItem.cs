@@ -520,7 +520,7 @@ namespace Evrania.Services.Outlook.Ttp
                                 // An attachment counts as embedded only when the HTML references
                                 // its content id and its extension is an image type listed by the
                                 // HTML parser.
-                                isEmbedded = htmlBody.Contains(contentId) && TtpHtmlParser.EmbeddedImageExtensions.Contains(extension);
+                                isEmbedded = contentId != null && htmlBody.Contains(contentId) && TtpHtmlParser.EmbeddedImageExtensions.Contains(extension);
                             }
 
                             MailAttachment mailAttachment = new MailAttachment(
