@@ -236,17 +236,19 @@ namespace Evrania.Services.Outlook.Ttp.Views
                 visible => true);
 
             // this is needed in order for the control to be reloaded with new data when the connection is restored
-            ConnectivityService.CloudConnectionStateChanged += (obj, args) =>
+            ConnectivityService.CloudConnectionStateChanged += OnCloudConnectionStateChanged;
+        }
+
+        private void OnCloudConnectionStateChanged(object sender, EventArgs args)
+        {
+            if (!ConnectivityService.IsCloudConnectionAvailable)
             {
-                if (!ConnectivityService.IsCloudConnectionAvailable)
-                {
-                    DetailsState = DataContainerStateNames.OfflineMessage;
-                }
-                else
-                {
-                    Initialize(_ttpMailPreviewData);
-                }
-            };
+                DetailsState = DataContainerStateNames.OfflineMessage;
+            }
+            else
+            {
+                Initialize(_ttpMailPreviewData);
+            }
         }
 
         public string Subject
@@ -439,16 +441,21 @@ namespace Evrania.Services.Outlook.Ttp.Views
             DetailsState = DataContainerStateNames.Loading;
 
             TtpMailPreviewData ttpMailPreviewData = null;
+            var cancellationToken = _cancellationTokenSource.Token;
 
             try
             {
-                // A cancelled request leaves the result null and so ends in the exception state
-                // below, the same as a failed fetch.
-                ttpMailPreviewData = await _ttpService?.GetTtpMailPreviewDataAsync(ttpMailPreviewNavigationData, _cancellationTokenSource.Token);
+                // A cancelled request returns below without changing the view.
+                ttpMailPreviewData = await _ttpService?.GetTtpMailPreviewDataAsync(ttpMailPreviewNavigationData, cancellationToken);
             }
             catch (OperationCanceledException)
             {
                 // suppress
+            }
+
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return;
             }
 
             if (ttpMailPreviewData == null)
@@ -618,6 +625,11 @@ namespace Evrania.Services.Outlook.Ttp.Views
         protected override void Dispose(bool disposing)
         {
             Cancel();
+            if (ConnectivityService != null)
+            {
+                ConnectivityService.CloudConnectionStateChanged -= OnCloudConnectionStateChanged;
+            }
+
             base.Dispose(disposing);
         }
 
