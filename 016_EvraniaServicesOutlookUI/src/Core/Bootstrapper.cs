@@ -50,6 +50,11 @@ namespace Evrania.Services.Outlook.UI.Core
         /// would fire more than once per activation, which gets logged as an error.
         /// </summary>
         private int _activateShellCallCounter = 0;
+        /// <summary>
+        /// The authentication service that the state-change handler is attached to, so the handler
+        /// is attached only once per service instance.
+        /// </summary>
+        private IAuthenticationService _authStateSubscribedService;
 
         #endregion Members
 
@@ -271,19 +276,22 @@ namespace Evrania.Services.Outlook.UI.Core
             var helpService = ServiceLocator.Current.GetInstance<IHelpService>();
             ((IRequireInitialisation)helpService).Initialise();
 
-            // A new handler is attached on every call, so after N activations each auth change
-            // re-initialises settings N times. The work is marshalled to the UI thread because the
-            // theme and settings drive WPF.
-            authenticationService.AuthenticationStateChanged += (obj, args) =>
+            // The handler is attached once per authentication service instance. The work is
+            // marshalled to the UI thread because the theme and settings drive WPF.
+            if (!ReferenceEquals(_authStateSubscribedService, authenticationService))
             {
-                Application.Current?.Dispatcher?.Invoke(() =>
+                _authStateSubscribedService = authenticationService;
+                authenticationService.AuthenticationStateChanged += (obj, args) =>
                 {
-                    if (args.State != null && args.State.Succeeded && args.State.GlobalStatus == GlobalAuthStatus.Ok)
-                        ((IRequireInitialisation)settingsService).Initialise();
-                    else
-                        settingsService.ResetTheme();
-                });
-            };
+                    Application.Current?.Dispatcher?.Invoke(() =>
+                    {
+                        if (args.State != null && args.State.Succeeded && args.State.GlobalStatus == GlobalAuthStatus.Ok)
+                            ((IRequireInitialisation)settingsService).Initialise();
+                        else
+                            settingsService.ResetTheme();
+                    });
+                };
+            }
 
             // The shell is shown before the connectivity checks, so the warnings and the
             // not-signed-in view appear over a visible window.
