@@ -124,7 +124,7 @@ namespace Evrania.Services.Outlook.UI.Core
                     }
 
                     // Set mouse hook
-                    WindowStateHelper.SetModal(isModal);
+                    WindowStateHelper.SetModal(IsModal);
                 });
         }
 
