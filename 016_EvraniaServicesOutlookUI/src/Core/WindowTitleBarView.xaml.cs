@@ -349,7 +349,7 @@ namespace Evrania.Services.Outlook.UI.Core
 
         public void UserControl_MouseDoubleClick(object sender, RoutedEventArgs e)
         {
-            if (sender != null && CanMinimize || CanMaximize)
+            if (sender != null && CanMaximize)
             {
                 // Allow the parent window to take control of this event
                 var newEventArgs = new RoutedEventArgs(OnDoubleClickEvent, sender);
