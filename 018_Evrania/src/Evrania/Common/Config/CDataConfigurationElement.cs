@@ -71,15 +71,13 @@ namespace Evrania.Common.Config
                     // The property's own converter formats each value, so non-string properties
                     // keep the same text form the base class would use.
                     var value = typeConverter.ConvertToString(this[name]);
-                    if (name == _cDataConfigurationPropertyName)
-                    {
-                        writer.WriteCData(value);
-                    }
-                    else
+                    if (name != _cDataConfigurationPropertyName)
                     {
                         writer.WriteAttributeString(name, value);
                     }
                 }
+                var cdataProperty = Properties[_cDataConfigurationPropertyName];
+                writer.WriteCData(cdataProperty.Converter.ConvertToString(this[_cDataConfigurationPropertyName]));
                 serializeState = true;
             }
             return serializeState;
@@ -94,24 +92,23 @@ namespace Evrania.Common.Config
             }
 
             // Attributes are read before the text block, because ReadString moves the reader past
-            // the start tag. If the text property comes first, the attributes read after it come
-            // back null.
+            // the start tag.
             foreach (ConfigurationProperty p in Properties)
             {
                 var name = p.Name;
-                if (name == _cDataConfigurationPropertyName)
-                {
-                    var value = reader.ReadString();
-                    // Trimming drops the whitespace and line breaks around the block that come
-                    // from indenting the config file.
-                    this[name] = value.Trim();
-                }
-                else
+                if (name != _cDataConfigurationPropertyName)
                 {
                     var attribute = reader.GetAttribute(name);
-                    this[name] = attribute;
+                    if (attribute != null)
+                    {
+                        this[name] = p.Converter.ConvertFromString(attribute);
+                    }
                 }
             }
+            var value = reader.ReadString();
+            // Trimming drops the whitespace and line breaks around the block that come
+            // from indenting the config file.
+            this[_cDataConfigurationPropertyName] = value.Trim();
 
             // ReadEndElement requires the reader to be on the element's closing tag after
             // ReadString.
