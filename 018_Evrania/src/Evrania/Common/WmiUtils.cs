@@ -106,9 +106,9 @@ namespace Evrania.Common
 		{
 			Process process = Process.GetProcessById(processId);
 			
-			// The counter instance here is the bare process name, so with several processes of the
-			// same name it may read another process's parent.
-			PerformanceCounter performanceCounter = new PerformanceCounter("Process", "Creating Process Id", process.ProcessName);
+			// The counter instance here is looked up by process id, because several processes may
+			// share the same name.
+			PerformanceCounter performanceCounter = new PerformanceCounter("Process", "Creating Process Id", GetProcessInstanceName(process.Id));
 			int ppid = (int)performanceCounter.RawValue;
 			return ppid;
 		}
