@@ -52,7 +52,7 @@ namespace Evrania.Services.Common
 
         public static int LoadIntSetting(string setting, int def)
         {
-            return LoadIntSetting(setting, -1, -1, def, String.Empty);
+            return LoadIntSetting(setting, Int32.MinValue, Int32.MaxValue, def, String.Empty);
         }
 
         public static int LoadIntSetting(string setting, int min, int max, int def)
@@ -88,7 +88,7 @@ namespace Evrania.Services.Common
 
         public static long LoadLongSetting(string setting, long def)
         {
-            return LoadLongSetting(setting, -1, -1, def, String.Empty);
+            return LoadLongSetting(setting, long.MinValue, long.MaxValue, def, String.Empty);
         }
 
         public static long LoadLongSetting(string setting,
@@ -124,7 +124,7 @@ namespace Evrania.Services.Common
 
         public static float LoadFloatSetting(string setting, float def)
         {
-            return LoadFloatSetting(setting, -1, -1, def, String.Empty);
+            return LoadFloatSetting(setting, float.MinValue, float.MaxValue, def, String.Empty);
         }
 
         public static float LoadFloatSetting(string setting,
@@ -242,7 +242,7 @@ namespace Evrania.Services.Common
                         FileStream stream = File.Create(fileName);
                         stream.Close();
                         stream.Dispose();
-                        File.Delete(fileName);
+                        return fileName;
                     }
                 }
                 catch
@@ -312,7 +312,7 @@ namespace Evrania.Services.Common
             // save the file back out (if there were changes)
             if (changed)
             {
-                using (XmlTextWriter writer = new XmlTextWriter(pathToConfigFile, Encoding.Default))
+                using (XmlTextWriter writer = new XmlTextWriter(pathToConfigFile, Encoding.UTF8))
                 {
                     writer.Formatting = Formatting.Indented;
                     configDoc.WriteTo(writer);
