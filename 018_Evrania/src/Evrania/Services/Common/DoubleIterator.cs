@@ -69,6 +69,8 @@ namespace Evrania.Services.Common
 		/// </summary>
 		public void Dispose()
 		{
+			_first.Dispose();
+			_second.Dispose();
 		}
 
 		/// <summary>
