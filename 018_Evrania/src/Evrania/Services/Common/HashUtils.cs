@@ -303,18 +303,24 @@ namespace Evrania.Services.Common
 			{
 				lock(Md5Lock)
 				{
-					while ((count = stream.Read(block, 0, blockSize)) > 0)
+					try
 					{
-						Md5.TransformBlock(block, 0, count, block, 0);
-						Sha256.TransformBlock(block, 0, count, block, 0);
+						while ((count = stream.Read(block, 0, blockSize)) > 0)
+						{
+							Md5.TransformBlock(block, 0, count, block, 0);
+							Sha256.TransformBlock(block, 0, count, block, 0);
+						}
+						Md5.TransformFinalBlock(block, 0, count);
+						Sha256.TransformFinalBlock(block, 0, count);
+						result[0] = HashBytesToString(Md5.Hash);
+						result[1] = HashBytesToString(Sha256.Hash);
+						return result;
 					}
-					Md5.TransformFinalBlock(block, 0, count);
-					Sha256.TransformFinalBlock(block, 0, count);
-					result[0] = HashBytesToString(Md5.Hash);
-					result[1] = HashBytesToString(Sha256.Hash);
-					Md5.Initialize();
-					Sha256.Initialize();
-					return result;
+					finally
+					{
+						Md5.Initialize();
+						Sha256.Initialize();
+					}
 				}
 			}
 		}
