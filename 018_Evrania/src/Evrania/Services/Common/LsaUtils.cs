@@ -21,11 +21,11 @@ namespace Evrania.Services.Common
           out IntPtr PolicyHandle);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern long LsaAddAccountRights(
+        private static extern uint LsaAddAccountRights(
              IntPtr PolicyHandle,
              IntPtr AccountSid,
              LSA_UNICODE_STRING[] UserRights,
-             long CountOfRights);
+             uint CountOfRights);
 
         /// Sidの開放
         [DllImport("advapi32.dll", SetLastError = false)]
@@ -53,7 +53,7 @@ namespace Evrania.Services.Common
         private static extern int GetLastError();
 
         [DllImport("advapi32.dll")]
-        private static extern long LsaNtStatusToWinError(long status);
+        private static extern uint LsaNtStatusToWinError(uint status);
 
         private enum LSA_AccessPolicy : long
         {
@@ -191,14 +191,14 @@ namespace Evrania.Services.Common
             userRights[0].MaximumLength = (ushort)((permissionName.Length + 1) * sizeof(char));
 
             // ローカル・ポリシーにアカウント権限を設定する　(Win32ErroCode = 0x00000005 の場合はNTアカウントの権限が無い)
-            long returnCode = LsaAddAccountRights(policyHandle, pSid, userRights, 1);
+            uint returnCode = LsaAddAccountRights(policyHandle, pSid, userRights, 1);
 
             Win32ErrorCode = LsaNtStatusToWinError(returnCode);
 
             // ローカル・セキュリティ設定が正常に終了したら、
             // ポリシーのハンドルを閉じて、メモリを開放して終了する
             LsaClose(policyHandle);
-            FreeSid(pSid);
+            Marshal.FreeHGlobal(pSid);
 
             if (Win32ErrorCode != 0)
                 throw new Win32Exception((int)Win32ErrorCode);  // For LsaNtStatusToWinError if call failed
@@ -235,7 +235,7 @@ namespace Evrania.Services.Common
             }
 
             LsaClose(policyHandle);
-            FreeSid(pSid);
+            Marshal.FreeHGlobal(pSid);
 
             return rights.ToArray();
         }
