@@ -649,7 +649,10 @@ namespace Evrania.Services.Common
 
 						throw new ParseException("Bad Alpha TimeZone", index);
 					}
-					str = string.Concat(str, chr);
+					if (char.IsLetterOrDigit(chr))
+					{
+						str = string.Concat(str, chr);
+					}
 				} while (char.IsLetterOrDigit(chr) && index < orig.Length);
 			}
 			catch
@@ -1096,26 +1099,33 @@ namespace Evrania.Services.Common
 			// less, so "EDT" gives 240.
 			if (flag)
 			{
-				chr = orig[index++];
-				if (chr == 'S' || chr == 's')
+				try
 				{
 					chr = orig[index++];
-					if (chr != 'T' && chr != 't')
+					if (chr == 'S' || chr == 's')
 					{
-						throw new ParseException("Bad Alpha TimeZone", index);
+						chr = orig[index++];
+						if (chr != 'T' && chr != 't')
+						{
+							throw new ParseException("Bad Alpha TimeZone", index);
+						}
+					}
+					else if (chr == 'D' || chr == 'd')
+					{
+						chr = orig[index++];
+						if (chr == 'T' || chr == 't')
+						{
+							num -= 60;
+						}
+						else
+						{
+							throw new ParseException("Bad Alpha TimeZone", index);
+						}
 					}
 				}
-				else if (chr == 'D' || chr == 'd')
+				catch (IndexOutOfRangeException)
 				{
-					chr = orig[index++];
-					if (chr == 'T' || chr == 't')
-					{
-						num -= 60;
-					}
-					else
-					{
-						throw new ParseException("Bad Alpha TimeZone", index);
-					}
+					throw new ParseException("Bad Alpha TimeZone", index);
 				}
 			}
 			return num;
