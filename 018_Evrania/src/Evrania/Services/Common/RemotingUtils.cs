@@ -24,7 +24,7 @@ namespace Evrania.Services.Common
 				IDictionary ipcProps = new Hashtable();
 
 				ipcProps[ "portName" ] = portName;
-				ipcProps[ "typeFilterLevel" ] = "Full";
+				ipcProps[ "typeFilterLevel" ] = "Low";
 				ipcProps[ "exclusiveAddressUse" ] = false;
 				ipcProps[ "authorizedGroup" ] = "users";
 
