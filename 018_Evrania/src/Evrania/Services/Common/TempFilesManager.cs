@@ -159,6 +159,7 @@ namespace Evrania.Services.Common
 				{
 					file = Path.Combine( _dirFullName,
 						TempFilePrefix + "-" + TimeUtils.GetTerseIso8601( DateTime.Now, false ) +
+						"-" + tempFilesRequested.ToString( CultureInfo.InvariantCulture ) +
 						( i == 0 ? "" : "-" + i.ToString( CultureInfo.InvariantCulture ) ) + extension );
 
 					i++;
