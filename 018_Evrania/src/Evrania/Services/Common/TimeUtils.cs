@@ -54,8 +54,8 @@ namespace Evrania.Services.Common
 			var hours = Convert.ToInt32(offset.Substring(1, 2));
 			var minutes = Convert.ToInt32(offset.Substring(3, 2));
 
-			// Hours above 12 are rejected, so "+1300" throws FormatException.
-			if (hours > 12 ||
+			// Hours above 14 are rejected, so "+1500" throws FormatException.
+			if (hours > 14 ||
 			    minutes > 59)
 			{
 				throw new FormatException();
@@ -144,7 +144,7 @@ namespace Evrania.Services.Common
 		/// <summary>
 		/// The RFC 822 Date format for the current time
 		/// </summary>
-		public static string NowAsRfc822 => GetRfc822Format(DateTime.Now);
+		public static string NowAsRfc822 => GetRfc822Format(DateTime.UtcNow);
 
 		public static string NowAsIso8601 => GetTerseIso8601(DateTime.Now);
 
