@@ -64,6 +64,10 @@ namespace Evrania.Services.Persistence.Decoration
             }
 			
 			byte[] keyBytes = Encoding.UTF8.GetBytes(realCryptoKey);
+			if (keyBytes.Length > 24)
+			{
+				Array.Resize(ref keyBytes, 24);
+			}
 			byte[] ivBytes = MD5.Create().ComputeHash(keyBytes);
 			ICryptoTransform transform;
 			
