@@ -119,7 +119,12 @@ namespace System.IO
 			{
 				// Length of stream is supported
 				contentBytes = new byte[ length ];
-				contentStream.Read( contentBytes, 0, ( int ) length );
+				int readTotal = 0;
+				int readCount;
+				while ( readTotal < length && ( readCount = contentStream.Read( contentBytes, readTotal, ( int ) length - readTotal ) ) > 0 )
+					readTotal += readCount;
+				if ( readTotal < length )
+					Array.Resize( ref contentBytes, readTotal );
 			}
 
 			return contentBytes;
