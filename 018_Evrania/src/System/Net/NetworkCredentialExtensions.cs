@@ -11,17 +11,18 @@ namespace System.Net
         }
 
         /// <summary>
-        /// Null or empty text clears all three fields. Other text needs at least three tokens after
-        /// splitting, or the indexing throws.
+        /// Null or empty text clears all three fields. Other text is split at its first ':' and last '@',
+        /// and needs a ':' before an '@', or the substring call throws.
         /// </summary>
         public static void Assign(this NetworkCredential credential, string s)
         {
             if (!string.IsNullOrEmpty(s))
             {
-                var tokens = s.Split(':', '@');
-                credential.UserName = tokens[0];
-                credential.Password = tokens[1];
-                credential.Domain = tokens[2];
+                var colon = s.IndexOf(':');
+                var at = s.LastIndexOf('@');
+                credential.UserName = s.Substring(0, colon);
+                credential.Password = s.Substring(colon + 1, at - colon - 1);
+                credential.Domain = s.Substring(at + 1);
             }
             else
             {
