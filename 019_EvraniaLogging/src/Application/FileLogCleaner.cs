@@ -42,7 +42,14 @@ namespace Evrania.Logging.Application
             {
                 foreach (var root in roots)
                 {
-                    CleanupDir(root);
+                    try
+                    {
+                        CleanupDir(root);
+                    }
+                    catch (Exception e)
+                    {
+                        LogLog.Error(typeof(FileLogCleaner), string.Format("failed to clean up {0}", root), e);
+                    }
                 }
             }
         }
