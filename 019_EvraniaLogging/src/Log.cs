@@ -32,7 +32,21 @@ namespace Evrania.Logging
         [Serializable]
         public class Chunk
         {
-            private static readonly System.Runtime.Serialization.Formatters.Binary.BinaryFormatter Formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            private static readonly System.Runtime.Serialization.Formatters.Binary.BinaryFormatter Formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new ChunkBinder() };
+
+            private sealed class ChunkBinder : System.Runtime.Serialization.SerializationBinder
+            {
+                public override Type BindToType(string assemblyName, string typeName)
+                {
+                    var type = Type.GetType(typeName + ", " + assemblyName, false);
+                    var element = type != null && type.IsArray ? type.GetElementType() : type;
+                    if (element != null && (element == typeof(Chunk) || element == typeof(string) || element.IsPrimitive
+                        || typeof(Exception).IsAssignableFrom(element)
+                        || (element.Assembly == typeof(object).Assembly && typeName.StartsWith("System.Collections.ListDictionaryInternal", StringComparison.Ordinal))))
+                        return type;
+                    throw new System.Runtime.Serialization.SerializationException("Unexpected type in log chunk: " + typeName);
+                }
+            }
             public string ThreadName { get; set; }
             public string LoggerName { get; set; }
             public string Level { get; set; }
