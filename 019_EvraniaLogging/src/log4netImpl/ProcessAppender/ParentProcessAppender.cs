@@ -101,6 +101,9 @@ namespace Evrania.Logging.log4netImpl.ProcessAppender
                 var repository = _repository as Hierarchy;
                 if (repository != null)
                 {
+                    // wait until the redirected output has been read to the end
+                    _child.WaitForExit();
+
                     // first close the appender to close the plugin
                     base.Close();
 
