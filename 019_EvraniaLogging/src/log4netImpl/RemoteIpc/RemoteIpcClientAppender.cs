@@ -40,18 +40,18 @@ namespace Evrania.Logging.log4netImpl.RemoteIpc
             IDictionary properties = new Hashtable {
                 { "name", uniqueChannelName },
                 { "portName", uniqueChannelName },
-                { "typeFilterLevel", "Full" },
+                { "typeFilterLevel", "Low" },
                 { "exclusiveAddressUse", true }
             };
 
             try
             {
-                properties.Add("authorizedGroup", new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null).Translate(typeof(NTAccount)).Value);
+                properties.Add("authorizedGroup", WindowsIdentity.GetCurrent().User.Translate(typeof(NTAccount)).Value);
             }
             catch (SystemException e)
             {
                 ErrorHandler.Error("RemotingIpcClientAppender failed to get the NTAccount identifier.", e);
-                properties.Add("authorizedGroup", "users");
+                properties.Add("authorizedGroup", Environment.UserName);
             }
 
             var serverFormatter = new BinaryServerFormatterSinkProvider(properties, null);
