@@ -82,7 +82,7 @@ namespace Evrania.Logging.log4netImpl.RemoteIpc
             IDictionary properties = new Hashtable {
                 { "name", _channelName },
                 { "portName", _channelName },
-                { "typeFilterLevel", "Full" },
+                { "typeFilterLevel", "Low" },
                 { "exclusiveAddressUse", true }
             };
 
