@@ -89,7 +89,7 @@ namespace Evrania.Mapi.Remote
                 throw new ArgumentException("Argument passed is not NamedPipeServerStream");
 			}
 			// Completes the asynchronous wait started by BeginWaitForConnection.
-			pipeServer.WaitForConnection();
+			pipeServer.EndWaitForConnection(asyncResult);
 
 			var identity = WindowsIdentity.GetCurrent();
 			_log.Info("STUB: client connected, win-name: {0}, imp level: {1}, pipe imp user name: {2}", identity.Name, identity.ImpersonationLevel, pipeServer.GetImpersonationUserName());
