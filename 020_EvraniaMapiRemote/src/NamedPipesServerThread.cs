@@ -289,8 +289,8 @@ namespace Evrania.Mapi.Remote
 		/// <param name="responseData">response data to send after the header, if any</param>
 		private void SendResponse(MessageHeader hdr, byte[] responseData)
 		{
-			// Echoes the request's IsError flag instead of forcing false.
-			var msg_hdr = new MessageHeader(hdr.SequenceIndex, hdr.Command, hdr.IsError, (uint)(responseData == null ? 0 : responseData.Length));
+			// A successful reply always has the error flag cleared.
+			var msg_hdr = new MessageHeader(hdr.SequenceIndex, hdr.Command, false, (uint)(responseData == null ? 0 : responseData.Length));
 
 			lock (_pipeSyncHandle)
 			{
