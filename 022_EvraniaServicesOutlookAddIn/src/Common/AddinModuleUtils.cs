@@ -844,11 +844,22 @@ namespace Evrania.Services.Outlook.AddIn.Common
             if (currentItem == null)
             {
                 var inspector = this.GetActiveInspectorFromOOM();
-                // Fails if there is no active inspector, because GetActiveInspectorFromOOM returns
-                // null in that case.
-                currentItem = inspector.CurrentItem;
+                // Returns false if there is no active inspector, because GetActiveInspectorFromOOM
+                // returns null in that case.
+                if (inspector == null)
+                {
+                    return false;
+                }
+
+                object item = inspector.CurrentItem;
+                currentItem = item as Outlook.MailItem;
                 retrived = true;
                 ComObj<object>.SafeRelease(inspector);
+                if (currentItem == null)
+                {
+                    ComObj<object>.SafeRelease(item);
+                    return false;
+                }
             }
 
             rtfEmail = currentItem.BodyFormat == Outlook.OlBodyFormat.olFormatRichText;
@@ -949,7 +960,6 @@ namespace Evrania.Services.Outlook.AddIn.Common
             finally
             {
                 ComObj<object>.SafeRelease(addins);
-                ComObj<object>.SafeRelease(application);
             }
 
             if (_log.IsDebugEnabled)
