@@ -80,21 +80,26 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
         {
             // Only one worker drains the queue at a time. A running worker will pick up the item
             // just enqueued.
-            if (_queueTask != null && _queueTask.Status == TaskStatus.Running)
+            lock (_queueLock)
             {
-                return;
-            }
+                // A worker cancelled before it ran never clears the flag, so its ended task counts as idle.
+                if (_workerActive && !_queueTask.IsCompleted)
+                {
+                    return;
+                }
 
-            // Cancels the previous token source before it is replaced, so an earlier worker that
-            // is still finishing sees the cancellation.
-            if (_cancellationTokenSource != null)
-            {
-                Cancel();
-            }
+                // Cancels the previous token source before it is replaced, so an earlier worker that
+                // is still finishing sees the cancellation.
+                if (_cancellationTokenSource != null)
+                {
+                    Cancel();
+                }
 
-            _cancellationTokenSource = new CancellationTokenSource();
-            _queueTask = new Task(NewMessageQueueWorker, _cancellationTokenSource.Token);
-            _queueTask.Start();
+                _workerActive = true;
+                _cancellationTokenSource = new CancellationTokenSource();
+                _queueTask = new Task(NewMessageQueueWorker, _cancellationTokenSource.Token);
+                _queueTask.Start();
+            }
 
             if (_log.IsDebugEnabled) _log.Debug("{0}: NewMessageQueue, thread started.", "CONT");
         }
@@ -102,20 +107,44 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
         {
             // The worker runs until the queue is empty and then ends. It does not wait for new
             // items.
-            while (_mailQueue.TryDequeue(out var mailItem))
+            try
             {
-                // Cancellation is checked only after an item has been dequeued, so that item is
-                // not delivered.
-                if (_cancellationTokenSource != null && _cancellationTokenSource.IsCancellationRequested)
+                while (true)
                 {
-                    break;
-                }
+                    while (_mailQueue.TryDequeue(out var mailItem))
+                    {
+                        // Cancellation is checked only after an item has been dequeued, so that item is
+                        // not delivered.
+                        if (_cancellationTokenSource != null && _cancellationTokenSource.IsCancellationRequested)
+                        {
+                            break;
+                        }
 
-                var processNewMail = CreateNewMessageAction(mailItem);
-                // Each item is handed to the UI thread one at a time, followed by the configured
-                // pause. This spreads a large burst over time instead of flooding the UI.
-                UiScheduler.UiExecute(processNewMail);
-                Thread.Sleep(ApplicationSettings.ContinuityNewMailProcessingDelay);
+                        var processNewMail = CreateNewMessageAction(mailItem);
+                        // Each item is handed to the UI thread one at a time, followed by the configured
+                        // pause. This spreads a large burst over time instead of flooding the UI.
+                        UiScheduler.UiExecute(processNewMail);
+                        Thread.Sleep(ApplicationSettings.ContinuityNewMailProcessingDelay);
+                    }
+
+                    lock (_queueLock)
+                    {
+                        if (_mailQueue.IsEmpty ||
+                            (_cancellationTokenSource != null && _cancellationTokenSource.IsCancellationRequested))
+                        {
+                            _workerActive = false;
+                            break;
+                        }
+                    }
+                }
+            }
+            catch
+            {
+                lock (_queueLock)
+                {
+                    _workerActive = false;
+                }
+                throw;
             }
 
             if (_log.IsDebugEnabled) _log.Debug("{0}: MailboxMonitor-NewMessageQueue, processed all messages in queue.", "CONT");
@@ -384,6 +413,8 @@ namespace Evrania.Services.Outlook.AddIn.Continuity
         /// </summary>
         private static DateTime _lastNewMailProcessed = DateTime.UtcNow.AddDays(-1);
         private static Task _queueTask;
+        private static readonly object _queueLock = new object();
+        private static bool _workerActive;
         private static CancellationTokenSource _cancellationTokenSource;
         private static int _bulkNewMailCount;
         /// <summary>
