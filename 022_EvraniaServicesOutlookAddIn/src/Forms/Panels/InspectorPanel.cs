@@ -173,7 +173,7 @@ namespace Evrania.Services.Outlook.AddIn.Forms.Panels
         private void InitializeSecureMessageStatusView()
         {
             // Runs only once per panel, because both the show handler and the Mode setter call it.
-            if (_secureMessageStatusViewInitialized)
+            if (_secureMessageStatusViewInitialized || _secureMessageStatusViewModel == null)
             {
                 return;
             }
@@ -302,6 +302,11 @@ namespace Evrania.Services.Outlook.AddIn.Forms.Panels
         private void SetupRegionInterface()
         {
             InitializeSecureMessageStatusView();
+
+            if (_secureMessageStatusViewModel == null)
+            {
+                return;
+            }
 
             // SecureMessage and SecureMessageAttachmentView show the detail section. All other
             // modes take the header or banner path below.
