@@ -240,7 +240,15 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
                         ILargeFileProxy lfa = new LargeFileProxy(filename, true);
                         lfa.Info.ContentId = attachment.ContentId;
 
-                        AddAttachment( lfa );
+                        string backingFile = lfa.CreateBackingFile();
+                        try
+                        {
+                            CreateAttachment( backingFile, lfa.Info.DisplayName );
+                        }
+                        finally
+                        {
+                            File.Delete( backingFile );
+                        }
                         // The placeholder is attached before the original is removed, so a failure
                         // partway through leaves the original attachment on the message rather
                         // than losing it.
