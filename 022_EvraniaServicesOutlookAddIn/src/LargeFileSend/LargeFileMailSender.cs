@@ -616,11 +616,15 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
                 var draftsFolder = outlookProfile.Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts);
 
-                draftMailItem.Move(draftsFolder);
-                outlookEntryId = draftMailItem.EntryID;
+                var movedMailItem = draftMailItem.Move(draftsFolder) as MailItem;
+                outlookEntryId = movedMailItem != null ? movedMailItem.EntryID : draftMailItem.EntryID;
 
-                // Both COM references are released right away. draftMailItem must not be used
+                // All COM references are released right away. draftMailItem must not be used
                 // after this line.
+                if (movedMailItem != null)
+                {
+                    Marshal.ReleaseComObject(movedMailItem);
+                }
                 Marshal.ReleaseComObject(draftMailItem);
                 Marshal.ReleaseComObject(draftsFolder);
             }
