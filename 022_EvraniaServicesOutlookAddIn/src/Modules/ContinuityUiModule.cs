@@ -253,8 +253,8 @@ namespace Evrania.Services.Outlook.AddIn.Modules
             _lastKind = args.Kind;
             UpdateToolTip(args.Stage, args.Time);
 
-            // The button is shown as pressed only when the stage is Inactive.
-            var toggleActive = args.Stage == ContinuityStage.Inactive;
+            // The button is shown as pressed only while continuity is Active, as after a click.
+            var toggleActive = args.Stage == ContinuityStage.Active;
             // The button is disabled while continuity is Active and enabled in every other stage.
             var isEnabled = args.Stage != ContinuityStage.Active;
             ToggleContinuityControls(toggleActive, isEnabled);
