@@ -149,5 +149,19 @@ namespace Evrania.Services.Outlook.AddIn.Tests
             Assert.Equal("Archived report", stub.Subject);
             Assert.NotSame(stub, reply);
         }
+
+        /// <summary>Editing a stubbed mail attaches the saved clone to a new message as a .msg file that opens as a mail.</summary>
+        [Fact]
+        public void EditingAStubbedMailAttachesItAsAMsgFile()
+        {
+            Started();
+            var profile = AddInApplication.Instance.Profile;
+            var stub = profile.CreateNewMailItem("pat@example.com", null, "Archived report", "<p>stub</p>", true);
+            stub.Save();
+
+            var edit = new Modules.StubMessageHandler(stub, AddInApplication.Instance.Utils, profile, Evrania.Services.Outlook.Framework.OOM.MailReplyMode.Edit).DoVerb();
+
+            Assert.Equal("Archived r.msg", Assert.Single(edit.Attachments.Cast<Attachment>()).FileName);
+        }
     }
 }

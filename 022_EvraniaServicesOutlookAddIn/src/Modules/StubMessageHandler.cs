@@ -401,6 +401,13 @@ namespace Evrania.Services.Outlook.AddIn.Modules
             {
                 subject = subject.Substring(0, 10);
             }
+
+            if (string.IsNullOrWhiteSpace(subject))
+            {
+                subject = "message";
+            }
+
+            subject += ".msg";
            
             var tempFile = Path.Combine(tempPath, subject);           
             mailItem.SaveAs(tempFile, OlSaveAsType.olMSG);
