@@ -186,6 +186,16 @@ namespace Evrania.Services.Outlook.AddIn
                 if (_log.IsErrorEnabled)
                     _log.Error("Access Violation: ", ae);
 
+                try
+                {
+                    ServiceAgent.Instance.OutlookService.NotifySmashCollectionComplete(null);
+                }
+                catch (Exception x)
+                {
+                    if (_log.IsErrorEnabled)
+                        _log.Error("Failed to notify smash collection completion.", x);
+                }
+
                 BootstrapperFactory.Instance.WindowService.ShowError(
                    Resources.LargeFileSend,
                    Resources.UnableToAddAttachmentUnexpectedFileSize,
