@@ -213,9 +213,8 @@ namespace Evrania.Services.Outlook.Extension
             {
                 while (_isProcessing)
                 {
-                    // The flag is read from the action dequeued on the previous pass, before the
-                    // next dequeue replaces it.
-                    var scheduleForExecution = _lastAction is IActionEventManagerArgs args && args.ScheduleForExecution;
+                    // The flag is read from the next pending action, before it is dequeued.
+                    var scheduleForExecution = _actions.TryPeek(out var nextAction) && nextAction is IActionEventManagerArgs args && args.ScheduleForExecution;
                     // The sleep only happens when exactly one action is pending. If more actions
                     // arrive during the sleep, the loop dequeues them with no wait, so only the
                     // newest one survives as _lastAction. For example, with a 500 ms delay, three
@@ -228,7 +227,10 @@ namespace Evrania.Services.Outlook.Extension
                     if (scheduleForExecution) ExecuteLastAction(wait: true);
                     // Clearing the flag here ends the loop; the final action then runs from
                     // InitializeActionProcessorAsync after the await.
-                    if (_actions.Count == 0) _isProcessing = false;
+                    lock (_lock)
+                    {
+                        if (_actions.Count == 0) _isProcessing = false;
+                    }
                 }
             }, _cancellationTokenSource.Token);
         }
