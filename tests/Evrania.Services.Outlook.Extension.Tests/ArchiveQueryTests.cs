@@ -64,6 +64,23 @@ namespace Evrania.Services.Outlook.Extension.Tests
         }
 
         [Fact]
+        public void AStandardSearchLooksOnlyInItsChosenFields()
+        {
+            const string standardSearch =
+                "<xmlquery><metadata query-type=\"emailarchive\" sort-on=\"receiveddate\" sort-by=\"desc\" page-row=\"0\" page-size=\"25\">" +
+                "<mailboxes><mailbox>me@example.com</mailbox></mailboxes><smartfolders /></metadata>" +
+                "<context name=\"Budget\" structure=\"standard\" />" +
+                "<filter cicass-meta=\"std::Filter\"><conditional cicass-meta=\"std::Filter\"><conditionals /></conditional></filter>" +
+                "<search cicass-meta=\"std::Search\"><conditional cicass-meta=\"std::Search\"><conditionals>" +
+                "<conditional cicass-meta=\"std::WithAnyContent?field=Subject,Headers?value=budget\" />" +
+                "</conditionals></conditional></search></xmlquery>";
+
+            var query = ArchiveQueryFactory.ConvertRetainedQuery(new RetainedQuery("q3", "Budget", standardSearch, new DateTime(2020, 3, 4)));
+
+            Assert.Equal("subject: budget OR headers: budget", query.TextEdit);
+        }
+
+        [Fact]
         public void SavedSearchesKeepTheNewestOfEachNameAndSkipUnreadableOnes()
         {
             var queries = ArchiveQueryFactory.ConvertRetainedQueries(new[]

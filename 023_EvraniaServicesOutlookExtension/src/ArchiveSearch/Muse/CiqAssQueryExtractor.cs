@@ -254,16 +254,16 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch.Muse
             }
             #endregion
 
-            expression.Append(WrapQueryFields(std.WithAllContent, hasSubject, hasBody, hasHeader, true) + " ");
+            expression.Append(WrapQueryFields(std.WithAllContent, hasSubject, hasHeader, hasBody, true) + " ");
             if (!string.IsNullOrWhiteSpace(std.WithAnyContent))
             {
                 // The words are split on single spaces, so "a b" becomes "a OR b" before it is
                 // wrapped.
-                expression.Append(WrapQueryFields(string.Join(" OR ", std.WithAnyContent.Split(' ')), hasSubject, hasBody, hasHeader, true) + " ");
+                expression.Append(WrapQueryFields(string.Join(" OR ", std.WithAnyContent.Split(' ')), hasSubject, hasHeader, hasBody, true) + " ");
             }
             if (!string.IsNullOrWhiteSpace(std.WithoutContent))
             {
-                expression.Append(WrapQueryFields("-" + std.WithoutContent, hasSubject, hasBody, hasHeader, true));
+                expression.Append(WrapQueryFields("-" + std.WithoutContent, hasSubject, hasHeader, hasBody, true));
             }
 
             return expression.ToString().Trim();
