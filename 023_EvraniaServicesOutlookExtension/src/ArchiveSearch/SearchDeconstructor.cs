@@ -219,13 +219,14 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
                             return GetValue(c);
                         }
 
-                        // Each exact term already ends with a space, e.g. "\"a b\" " plus "c"
-                        // gives "\"a b\" c".
-                        value += GetValue(c, true);
+                        // Each value is followed by one space (an exact term already ends with
+                        // one), e.g. "\"a b\" " plus "c" gives "\"a b\" c ".
+                        var part = GetValue(c, true);
+                        value += part != null && !part.EndsWith(" ") ? part + " " : part;
                     }
                 }
 
-                // TrimEnd drops the trailing space left by a final quoted term.
+                // TrimEnd drops the trailing space left by the final value.
                 return value.TrimEnd();
             }
 
