@@ -226,9 +226,9 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
             Collection<QueryTerm> terms = new Collection<QueryTerm>();
             if (attached == AttachmentType.Extended)
             {
-                // Extended types always use a positive clause and ignore posit; the predicate
+                // Extended types use the clause given by posit; the predicate
                 // still controls how the extensions combine.
-                terms.AddRange(GenerateQueryTerms(extendedAttachTypes, QueryableField.AttachmentExtensions, predicate, true));
+                terms.AddRange(GenerateQueryTerms(extendedAttachTypes, QueryableField.AttachmentExtensions, predicate, posit));
             }
             else
             {
