@@ -93,9 +93,6 @@ namespace Evrania.Services.Outlook.Extension.Banners
             this.Width = width;
             this.BannerView = targetView;
             this.Callback = callback;
-
-            // The banner always targets all views
-            this.BannerView = BannerView.AllViews;
         }
 
         /// <summary>
