@@ -19,9 +19,8 @@ namespace Evrania.Services.Outlook.Extension.Banners
         [ImportingConstructor]
         public BannerService()
         {
-            // The handler is attached to this instance only; UnionBanners and IntersectBanners
-            // replace the collection, after which BannerCollectionChanged no longer fires and
-            // Dispose detaches from the new collection.
+            // UnionBanners and IntersectBanners replace the collection and move this handler to
+            // the new instance.
             _banners = new ObservableCollection<Banner>();
             _banners.CollectionChanged += BannersCollectionChanged;
         }
@@ -115,7 +114,9 @@ namespace Evrania.Services.Outlook.Extension.Banners
             // BannerEqualityComparer, so incoming duplicates are dropped. No add or update events
             // are raised here.
             var mergedBanners = _banners.Union(banners, new BannerEqualityComparer());
+            _banners.CollectionChanged -= BannersCollectionChanged;
             _banners = new ObservableCollection<Banner>(mergedBanners);
+            _banners.CollectionChanged += BannersCollectionChanged;
         }
 
         public void IntersectBanners(IEnumerable<Banner> banners)
@@ -126,7 +127,9 @@ namespace Evrania.Services.Outlook.Extension.Banners
             if(_banners.Any())
             {
                 var intersectedBanners = _banners.Intersect(banners, new BannerEqualityComparer());
+                _banners.CollectionChanged -= BannersCollectionChanged;
                 _banners = new ObservableCollection<Banner>(intersectedBanners);
+                _banners.CollectionChanged += BannersCollectionChanged;
                 return;
             }
 
