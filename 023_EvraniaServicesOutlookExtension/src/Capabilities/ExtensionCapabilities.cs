@@ -548,7 +548,9 @@ namespace Evrania.Services.Outlook.Extension.Capabilities
         /// </returns>
         public override int GetHashCode()
         {
-            return this.c_caps.GetHashCode();
+            // Equality compares inferred values, so instances with different key sets can be equal;
+            // only the type is shared by every pair of equal instances.
+            return this.GetType().GetHashCode();
         }
 
         /// <summary>
