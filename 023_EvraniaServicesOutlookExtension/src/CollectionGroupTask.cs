@@ -61,6 +61,7 @@ namespace Evrania.Services.Outlook.Extension
             if (_updateCollectionTask != null && _updateCollectionTask.Status != TaskStatus.Canceled) _cancellationTokenSource.Cancel();
 
             _cancellationTokenSource = new CancellationTokenSource();
+            var cancellationToken = _cancellationTokenSource.Token;
 
             // Use an asynchronous task to update in the background, the UI collection that is attached to the UI.
 
@@ -93,9 +94,9 @@ namespace Evrania.Services.Outlook.Extension
                                           .GroupBy(item => item.grp, item => item.msg)
                                           .Select(result => result.ToList());
                     // The adds are marshalled to the WPF dispatcher because the collection is
-                    // bound to the UI. The async lambda makes BeginInvoke finish at the first
-                    // await, so the returned task does not cover the whole fill.
-                    await Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.DataBind, new Action(async () =>
+                    // bound to the UI. The inner task is awaited as well, so the returned task
+                    // covers the whole fill.
+                    await await Application.Current.Dispatcher.InvokeAsync(new Func<Task>(async () =>
                     {
                         foreach (var group in filteredGroups)
                         {
@@ -103,19 +104,19 @@ namespace Evrania.Services.Outlook.Extension
                             {
                                 // Cancellation is checked before each item, so a new UpdateAsync
                                 // stops the old fill in the middle of a group.
-                                if (_cancellationTokenSource.IsCancellationRequested) return;
+                                if (cancellationToken.IsCancellationRequested) return;
                                 collectionToUpdate.Add(item);
                             }
 
                             try
                             {
-                                await Task.Delay(collectionUpdateDelay, _cancellationTokenSource.Token);
+                                await Task.Delay(collectionUpdateDelay, cancellationToken);
                             }
                             catch (TaskCanceledException) { }
 
-                            if (_cancellationTokenSource.IsCancellationRequested) return;
+                            if (cancellationToken.IsCancellationRequested) return;
                         }
-                    }));
+                    }), DispatcherPriority.DataBind);
                 }, _cancellationTokenSource.Token);
             }
             catch (TaskCanceledException) { }
