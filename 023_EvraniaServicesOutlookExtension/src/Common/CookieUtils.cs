@@ -19,7 +19,7 @@ namespace Evrania.Services.Outlook.Extension.Common
             var cookieExpiry = cookieExpiryDateTime.ToString("ddd, dd-MMM-yyyy HH:mm:ss", new CultureInfo("en-US"));
 
             // set utc expiry date
-            var compareDate = DateTime.Compare(DateTime.Parse(cookieExpiry), DateTime.UtcNow);
+            var compareDate = DateTime.Compare(DateTime.Parse(cookieExpiry, new CultureInfo("en-US")), DateTime.UtcNow);
 
             // A past or default expiry would make the embedded browser drop the cookie at once.
             // Moving it a day ahead keeps it for the session.
