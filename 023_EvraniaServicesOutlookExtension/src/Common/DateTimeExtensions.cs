@@ -72,7 +72,7 @@ namespace Evrania.Services.Outlook.Extension.Common
             {
                 if (time.Date >= now.AddDays(-4).Date)
                 {
-                    return string.Format("{0:ddd}, {1}", time, time.ToString(dtFormatInfo.ShortTimePattern));
+                    return string.Format("{0:ddd}, {1}", time, time.ToString(dtFormatInfo.ShortDatePattern));
                 }
             }
             return time.ToString(dtFormatInfo.ShortDatePattern) ?? "";
