@@ -220,7 +220,7 @@ namespace Evrania.Services.Outlook.Extension.Common
             string facebookUrl = m.Groups[1].Value;
             // Every occurrence of the URL text inside the tag is removed, not only the src value.
             // An empty URL leaves the tag unchanged.
-            string replace = fullMatch.Replace(facebookUrl, string.Empty);
+            string replace = string.IsNullOrEmpty(facebookUrl) ? fullMatch : fullMatch.Replace(facebookUrl, string.Empty);
             return replace;
         }
 
