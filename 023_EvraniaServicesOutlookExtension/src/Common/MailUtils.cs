@@ -110,7 +110,21 @@ namespace Evrania.Services.Outlook.Extension.Common
         /// <returns><c>True</c> if the specified address is in domain; otherwise, <c>false</c>.</returns>
         public static bool IsAddressInDomain(string address, string domain)
         {
-            return !string.IsNullOrWhiteSpace(address) && !string.IsNullOrWhiteSpace(domain) && address.Trim().EndsWith(domain.Trim(), StringComparison.InvariantCultureIgnoreCase);
+            if (string.IsNullOrWhiteSpace(address) || string.IsNullOrWhiteSpace(domain))
+            {
+                return false;
+            }
+
+            string trimmedAddress = address.Trim();
+            string trimmedDomain = domain.Trim();
+
+            if (!trimmedAddress.EndsWith(trimmedDomain, StringComparison.InvariantCultureIgnoreCase))
+            {
+                return false;
+            }
+
+            int boundary = trimmedAddress.Length - trimmedDomain.Length - 1;
+            return boundary < 0 || trimmedDomain[0] == '@' || trimmedDomain[0] == '.' || trimmedAddress[boundary] == '@' || trimmedAddress[boundary] == '.';
         }
 
         /// <summary>
