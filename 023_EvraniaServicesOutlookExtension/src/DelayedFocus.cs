@@ -53,11 +53,18 @@ namespace Evrania.Services.Outlook.Extension
         {
             // The timer fires on a pool thread, so focus must be marshalled to the control's UI
             // thread. BeginInvoke needs the control's handle to exist.
-            control.BeginInvoke((MethodInvoker)delegate
+            try
             {
-                control.Select();
-                control.Focus();
-            });
+                control.BeginInvoke((MethodInvoker)delegate
+                {
+                    control.Select();
+                    control.Focus();
+                });
+            }
+            catch (InvalidOperationException)
+            {
+                // The control was closed or disposed before the delay elapsed; nothing to focus.
+            }
         }
 
         /// <inheritdoc />
