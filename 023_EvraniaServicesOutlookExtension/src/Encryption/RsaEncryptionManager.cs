@@ -53,7 +53,7 @@ namespace Evrania.Services.Outlook.Extension.Encryption
         // ReSharper disable once InconsistentNaming
         public string SymmetricEncrypt(string plaintext)
         {
-            byte[] bytes = Encoding.ASCII.GetBytes(plaintext);
+            byte[] bytes = Encoding.UTF8.GetBytes(plaintext);
             ICryptoTransform enc = s_aesCryptoSProvider.CreateEncryptor(s_aesCryptoSProvider.Key, s_aesCryptoSProvider.IV);
 
             using (MemoryStream msEncrypt = new MemoryStream())
