@@ -241,8 +241,7 @@ namespace Evrania.Services.Outlook.Extension
                         lcidValueObject = registryKey.GetValue(registryValueName);
                     }
 
-                    if (lcidValueObject == null)
-                        return WindowsCultureInfo.GetOsDefaultUiLanguageId();
+                    var followSystemUiUnset = lcidValueObject == null;
 
                     // A DWORD of 1, or a string equal to "on" in any case, means follow the system
                     // UI. Any other value falls through to the explicit UI language.
@@ -251,7 +250,7 @@ namespace Evrania.Services.Outlook.Extension
                         if (keyValue == 1)
                             return WindowsCultureInfo.GetOsDefaultUiLanguageId();
                     }
-                    else
+                    else if (lcidValueObject != null)
                     {
                         // Any value that is not a DWORD is cast to string here. Other registry
                         // types throw and end in the process fallback.
@@ -278,6 +277,10 @@ namespace Evrania.Services.Outlook.Extension
                             return windowsLanguageId;
                         }
                     }
+
+                    // With neither value set, Office follows the system UI.
+                    if (lcidValueObject == null && followSystemUiUnset)
+                        return WindowsCultureInfo.GetOsDefaultUiLanguageId();
                 }
                 else
                 {
