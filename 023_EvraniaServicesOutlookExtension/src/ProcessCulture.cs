@@ -124,9 +124,10 @@ namespace Evrania.Services.Outlook.Extension
                     {
                         var tbi = (ThreadBasicInformation)Marshal.PtrToStructure(pTbi, typeof(ThreadBasicInformation));
                         var bytes = new byte[4];
-                        // The four bytes at fixed offset 0xC4 from the TEB base are taken as the
-                        // culture id, decoded by BitConverter in machine byte order.
-                        var ptr = IntPtr.Add(tbi.TebBaseAddress, 0xC4);
+                        // The four bytes at the CurrentLocale offset from the TEB base (0xC4 in a
+                        // 32-bit TEB, 0x108 in a 64-bit TEB) are taken as the culture id, decoded
+                        // by BitConverter in machine byte order.
+                        var ptr = IntPtr.Add(tbi.TebBaseAddress, IntPtr.Size == 8 ? 0x108 : 0xC4);
 
                         IntPtr readBytes;
                         // The read goes through _process.Handle, so that handle must allow memory
