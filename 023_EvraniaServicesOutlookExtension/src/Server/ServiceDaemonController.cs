@@ -56,9 +56,9 @@ namespace Evrania.Services.Outlook.Extension.Server
                             serviceController.Start();
                             break;
                     }
-                    // This wait has no timeout. If the service never reaches Running, the call
-                    // blocks indefinitely.
-                    serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                    // Waits up to 30 seconds for Running. On timeout WaitForStatus throws
+                    // System.ServiceProcess.TimeoutException, which the catch below turns into false.
+                    serviceController.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 30));
                     // Status is cached by ServiceController, so Refresh is needed before reading
                     // it again.
                     serviceController.Refresh();
@@ -70,6 +70,10 @@ namespace Evrania.Services.Outlook.Extension.Server
                 return false;
             }
             catch (Win32Exception)
+            {
+                return false;
+            }
+            catch (System.ServiceProcess.TimeoutException)
             {
                 return false;
             }
