@@ -225,7 +225,7 @@ namespace Evrania.Services.Outlook.Extension.WinFormsLegacy
             // fixed status string instead of being left open.
             if (currentUri.AbsolutePath.StartsWith("/login/saml"))
             {
-                return "status=false";
+                return "?status=false";
             }
             return null;
         }
