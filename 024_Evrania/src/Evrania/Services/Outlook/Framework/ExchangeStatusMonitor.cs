@@ -106,7 +106,19 @@ namespace Evrania.Services.Outlook.Framework
 
         private void StatusPing(object state)
         {
-            var online = !_exchange.IsExchangeNetworkOffline;
+            bool online;
+            try
+            {
+                online = !_exchange.IsExchangeNetworkOffline;
+            }
+            catch (Exception ex)
+            {
+                if (_log.IsErrorEnabled)
+                {
+                    _log.Error("Failed to call IsExchangeNetworkOffline.", ex);
+                }
+                return;
+            }
 
             if (_log.IsDebugEnabled)
             {
