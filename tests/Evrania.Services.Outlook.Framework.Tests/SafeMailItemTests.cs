@@ -2,6 +2,8 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
 using Evrania.Services.Outlook.Extension.Encryption;
 using Evrania.Services.Outlook.Extension.Gateway;
 using Evrania.Services.Outlook.Framework.OOM;
@@ -61,6 +63,34 @@ namespace Evrania.Services.Outlook.Framework.Tests
                 item.IsStubbed(out marked);
                 Assert.False(marked);
                 Assert.NotNull(item.GetFbrGracePeriodExportDate());
+            }
+        }
+
+        [Fact]
+        public void LegacySmashIsTheSameUnderAThaiCalendar()
+        {
+            var application = new OutlookApplication();
+            var profile = NewProfile(application);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("th-TH");
+                using (var item = new SafeMailItem(profile, profile.CreateNewMailItem("lee@example.com", null, "Minutes", "body", false)))
+                {
+                    item.InternetMessageId = "<m1@example.com>";
+                    item.DeliveryTime = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
+
+                    // SHA-1 of "<m1@example.com>20200102030405", the Gregorian UTC send time.
+                    using (var sha1 = SHA1.Create())
+                    {
+                        var expected = BitConverter.ToString(sha1.ComputeHash(Encoding.UTF8.GetBytes("<m1@example.com>20200102030405"))).Replace("-", "").ToLowerInvariant();
+                        Assert.Equal(expected, item.LegacySmash);
+                    }
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -63,7 +64,7 @@ namespace Evrania.Services.Outlook.Framework
         {
             // Fixed 14 digits with 24-hour clock, e.g. 2020-01-02 03:04:05 gives "20200102030405";
             // sub-second parts are dropped.
-            return date.ToString(@"yyyyMMddHHmmss");
+            return date.ToString(@"yyyyMMddHHmmss", CultureInfo.InvariantCulture);
         }
 
         public static string CalculateMessageChash(string internetId, DateTime sent)
