@@ -172,7 +172,7 @@ namespace Evrania.Services.Outlook.Framework.Mapi.FormServer
             // 
             ui_waiting_cancel.BackColor = Color.Transparent;
             ui_waiting_cancel.DialogResult = DialogResult.Cancel;
-            ui_waiting_cancel.Enabled = false;
+            ui_waiting_cancel.Enabled = true;
             ui_waiting_cancel.Location = new Point(116, 83);
             ui_waiting_cancel.Name = "ui_waiting_cancel";
             ui_waiting_cancel.Size = new Size(98, 30);
