@@ -267,7 +267,15 @@ namespace Evrania.Services.Outlook.Framework.OOM
 
                 lines[i] = orgIcalEntry;
 
-                File.WriteAllLines(filename, lines);
+                // Folded continuation lines of the old organizer entry are dropped.
+                List<string> output = new List<string>(lines);
+                int next = i + 1;
+                while (next < output.Count && (output[next].StartsWith(" ") || output[next].StartsWith("\t")))
+                {
+                    output.RemoveAt(next);
+                }
+
+                File.WriteAllLines(filename, output.ToArray());
             }
             catch (System.Exception e)
             {
@@ -351,9 +359,13 @@ namespace Evrania.Services.Outlook.Framework.OOM
             if (String.IsNullOrWhiteSpace(subject))
             {
                 // A random GUID replaces an empty subject so that the file name is never just the
-                // extension. The subject is used unchanged, so characters that are invalid in a
-                // file name are not removed.
+                // extension. Characters that are invalid in a file name are replaced in the subject.
                 subject = Guid.NewGuid().ToString();
+            }
+
+            foreach (char c in Path.GetInvalidFileNameChars())
+            {
+                subject = subject.Replace(c, '_');
             }
 
             return String.Format("{0}{1}", subject, CalendarFileExtensionVersion2);
