@@ -93,5 +93,23 @@ namespace Evrania.Services.Outlook.Framework.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
             }
         }
+
+        [Fact]
+        public void ParentFolderFollowsAMovedItem()
+        {
+            var application = new OutlookApplication();
+            var profile = NewProfile(application);
+            using (var item = new SafeMailItem(profile, profile.CreateNewMailItem("lee@example.com", null, "Minutes", "body", false)))
+            using (var drafts = profile.GetKnownFolder(OlDefaultFolders.olFolderDrafts))
+            using (var inbox = profile.GetKnownFolder(OlDefaultFolders.olFolderInbox))
+            {
+                item.Save();
+                Assert.Equal(drafts.EntryId, item.ParentFolderEntryId);
+
+                item.Move(inbox);
+
+                Assert.Equal(inbox.EntryId, item.ParentFolderEntryId);
+            }
+        }
     }
 }

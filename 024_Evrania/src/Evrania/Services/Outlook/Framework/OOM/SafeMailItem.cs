@@ -2036,6 +2036,15 @@ namespace Evrania.Services.Outlook.Framework.OOM
  
                 Assign((MailItem)targetItem);
 
+                if (_parentFolder != null)
+                {
+                    _parentFolder.Dispose();
+                    _parentFolder = null;
+                }
+                _rootFolder = null;
+                _parentFolderEntryId = null;
+                _rootFolderEntryId = null;
+
                 if (originalMessageClass != null)
                 {
                     MessageClass = originalMessageClass;
