@@ -236,6 +236,10 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>The first item matching the filter ("[Property] = 'value'", "and"-joined); null when none.</summary>
         dynamic Find(string Filter);
 
+        dynamic GetFirst();
+
+        dynamic GetNext();
+
         dynamic GetLast();
 
         dynamic GetPrevious();

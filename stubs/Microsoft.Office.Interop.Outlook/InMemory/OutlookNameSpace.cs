@@ -369,7 +369,7 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
 
     /// <summary>
     /// The items of a folder, or of a Restrict result: a view over the folder's contents with an optional filter and
-    /// sort order. Item is 1-based; GetLast/GetPrevious walk the view from its end.
+    /// sort order. Item is 1-based; GetFirst/GetNext walk the view from its start, GetLast/GetPrevious from its end.
     /// </summary>
     public class OutlookItems : Items
     {
@@ -415,6 +415,23 @@ namespace Microsoft.Office.Interop.Outlook.InMemory
         public dynamic Find(string Filter)
         {
             return View().FirstOrDefault(i => Matches(i, Filter));
+        }
+
+        public dynamic GetFirst()
+        {
+            _cursorView = View();
+            _cursor = 0;
+            return _cursorView.Count > 0 ? _cursorView[0] : null;
+        }
+
+        public dynamic GetNext()
+        {
+            if (_cursorView == null || _cursor + 1 >= _cursorView.Count)
+            {
+                return null;
+            }
+            _cursor++;
+            return _cursorView[_cursor];
         }
 
         public dynamic GetLast()

@@ -579,6 +579,8 @@ namespace Evrania.Services.Outlook.Framework.OOM {
                     }
 
                     var fileName = Path.Combine(tempPath, attachmentFileName);
+                    for ( var n = 1; fileCollection.ContainsKey(fileName); n++ )
+                        fileName = Path.Combine(tempPath, string.Format("{0} ({1}){2}", Path.GetFileNameWithoutExtension(attachmentFileName), n, Path.GetExtension(attachmentFileName)));
 
                     if ( _log.IsDebugEnabled ) {
                         _log.Debug(string.Format("Saving appointment attachment to {0}", fileName));
@@ -708,7 +710,7 @@ namespace Evrania.Services.Outlook.Framework.OOM {
 
                 // this is the suggested approach by MSDN - Counting the Items in a Collection
                 do {
-                    itemObject = restrictItems[index++];
+                    itemObject = index++ == 1L ? restrictItems.GetFirst() : restrictItems.GetNext();
 
                     if ( itemObject != null ) {
                         if ( itemObject is AppointmentItem ) {
