@@ -125,9 +125,10 @@ namespace Evrania.Services.Outlook.Framework.OOM {
             }
 
             try {
-                // Disposing this wrapper releases _unsafeItem, so a second call would find it
-                // already released; the flag below blocks that.
-                using (var recipients = new ComObj<Recipients>(_unsafeItem)) {
+                // _unsafeItem is released here unless the caller keeps ownership, so a second call
+                // would find it already released; the flag below blocks that.
+                var recipients = new ComObj<Recipients>(_unsafeItem);
+                try {
                     if (recipients.IsValid) {
                         // Outlook collections are 1-based, so the index runs from 1 to Count
                         // inclusive.
@@ -180,6 +181,10 @@ namespace Evrania.Services.Outlook.Framework.OOM {
                                 ComObj<Recipient>.SafeRelease(recipient);
                             }
                         }
+                    }
+                } finally {
+                    if (!_suppressRelease) {
+                        ComObj<Recipients>.SafeRelease(_unsafeItem);
                     }
                 }
 
