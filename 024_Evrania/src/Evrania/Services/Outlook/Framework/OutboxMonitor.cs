@@ -291,7 +291,7 @@ namespace Evrania.Services.Outlook.Framework
 
         /// <summary>
         /// Returns null when there are no attachments. An attachment that fails to upload is logged
-        /// and left out, and the message is still sent without it.
+        /// and the exception is rethrown, so the message is not sent without it.
         /// </summary>
         private IEnumerable<MailAttachment> UploadAttachments(SafeMailItem smi)
         {
@@ -327,6 +327,7 @@ namespace Evrania.Services.Outlook.Framework
                                 _log.Error("{0}: UploadAttachments: unable to upload attachment, name: [{1}] ", LogPrefix,
                                     safeAtt.Name, e);
                             }
+                            throw;
                         }
                     }
                 }
@@ -374,7 +375,7 @@ namespace Evrania.Services.Outlook.Framework
 
         /// <summary>
         /// Returns false for a locked item. Any exception is logged and rethrown so the caller can
-        /// count the attempt. An item that cannot be opened still returns true.
+        /// count the attempt. An item that cannot be opened returns false.
         /// </summary>
         private bool SendQueuedMessage(QueuedOutboxItem item)
         {
@@ -403,7 +404,7 @@ namespace Evrania.Services.Outlook.Framework
                                 var headers = new StringMap(menv.AllSpoolerHeaders);
                                 // The date header is overwritten with the send time in RFC 1123
                                 // form, e.g. "Mon, 01 Jan 2024 10:00:00 GMT".
-                                headers["date"] = date.ToString("r");
+                                headers["date"] = date.ToUniversalTime().ToString("r");
                                 headers.Remove("X-MC-SM");
                                 IEnumerable<MailAddress> to, cc, bcc;
                                 FixReplyAll(menv.To, menv.Cc, menv.Bcc, out to, out cc, out bcc);
@@ -436,6 +437,7 @@ namespace Evrania.Services.Outlook.Framework
                                 // here and written via MapiUtils only after the item has been
                                 // released.
                                 propsToSave = menv.FailedProperties;
+                                result = true;
                             }
                             else if (_log.IsErrorEnabled)
                             {
@@ -470,8 +472,6 @@ namespace Evrania.Services.Outlook.Framework
                         var mu = new MapiUtils();
                         mu.SetProperties(_profile, entryId, propsToSave);
                     }
-
-                    result = true;
                 }
                 catch
                 {
