@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -8,15 +9,27 @@ namespace Evrania.Services.Outlook.Framework
     /// </summary>
     public class TaskDelay
     {
+        private static readonly HashSet<global::System.Threading.Timer> s_pendingTimers = new HashSet<global::System.Threading.Timer>();
+
         public static Task Delay(int milliseconds)
         {
-            // The timer is kept only by this local and the closure, so a garbage collection before
-            // it fires could stop the task from completing.
+            // The timer is kept in a static set until it fires, so a garbage collection before
+            // it fires cannot stop the task from completing.
             var tcs = new TaskCompletionSource<object>();
-            var timer = new global::System.Threading.Timer((_) =>
+            global::System.Threading.Timer timer = null;
+            timer = new global::System.Threading.Timer((_) =>
             {
+                lock (s_pendingTimers)
+                {
+                    s_pendingTimers.Remove(timer);
+                }
+                timer.Dispose();
                 tcs.SetResult(null);
             });
+            lock (s_pendingTimers)
+            {
+                s_pendingTimers.Add(timer);
+            }
             // A period of -1 makes the timer fire once after the given delay.
             timer.Change(milliseconds, -1);
             return tcs.Task;
