@@ -40,7 +40,7 @@ namespace Evrania.Services.Outlook.UI.Controls
 
                 if (owner.TextBoxPart != null)
                 {
-                    returnValue = owner.TextBoxPart;
+                    returnValue = this;
                 }
             }
             else if (pattern == PatternInterface.ExpandCollapse)
