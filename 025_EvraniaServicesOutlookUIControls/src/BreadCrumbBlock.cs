@@ -415,7 +415,8 @@ namespace Evrania.Services.Outlook.UI.Controls
 
             ApplyTextTrimming = InlineTokens.Count <= 2;
 
-            // Without collapsing, the full constraint is returned as the desired size.
+            // Without collapsing, the constraint is returned as the desired size, except for an
+            // unbounded side, which is replaced below.
             if (!ApplyTextTrimming)
             {
                 desiredSize = new Size(BreadcrumbDesiredWidth(InlineTokens, Separator), constraint.Height);
@@ -437,6 +438,15 @@ namespace Evrania.Services.Outlook.UI.Controls
                     desiredSize.Width = BreadcrumbDesiredWidth(InlineTokens, Separator);
                 }
 
+            }
+
+            if (double.IsInfinity(desiredSize.Width))
+            {
+                desiredSize.Width = BreadcrumbDesiredWidth(InlineTokens, Separator);
+            }
+            if (double.IsInfinity(desiredSize.Height))
+            {
+                desiredSize.Height = base.MeasureOverride(constraint).Height;
             }
 
             return desiredSize;
@@ -545,12 +555,13 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// <summary>
         /// Sums each character's advance width, a design-unit fraction of the em, times fontSize,
         /// with no kerning; height is the largest advance height. Typefaces without a glyph
-        /// typeface, such as composite fonts, go through FormattedText instead.
+        /// typeface, such as composite fonts, and text with a character the font lacks go
+        /// through FormattedText instead.
         /// </summary>
         private static Size MeasureText(String text, FontFamily fontFamily, FontStyle fontStyle, FontWeight fontWeight, FontStretch fontStretch, double fontSize)
         {
             var typeface = new Typeface(fontFamily, fontStyle, fontWeight, fontStretch);
-            if (!typeface.TryGetGlyphTypeface(out var glyphTypeface))
+            if (!typeface.TryGetGlyphTypeface(out var glyphTypeface) || text.Any(c => !glyphTypeface.CharacterToGlyphMap.ContainsKey(c)))
             {
                 var formattedText = new FormattedText(
                     text,
@@ -573,8 +584,8 @@ namespace Evrania.Services.Outlook.UI.Controls
 
             for (int i = 0; i < text.Length; i++)
             {
-                // Every UTF-16 code unit of the text must be in the font's character map; the
-                // indexer throws for one that is not.
+                // Every UTF-16 code unit of the text is in the font's character map here; other
+                // text was measured through FormattedText above.
                 ushort glyphIndex = glyphTypeface.CharacterToGlyphMap[text[i]];
 
                 double width = glyphTypeface.AdvanceWidths[glyphIndex] * fontSize;
