@@ -27,10 +27,10 @@ namespace Evrania.Services.Outlook.UI.Controls
         private static readonly Brush DefaultDisabledForegroundBrush = Brushes.Gray;
         private static readonly Brush DefaultPressedForegroundBrush = Brushes.Black;
         /// <summary>
-        /// With a light hover background and a white hover foreground, hover text may be hard to
-        /// read unless a style overrides one of them.
+        /// The hover foreground is dark so that hover text stays readable on the light hover
+        /// background unless a style overrides one of them.
         /// </summary>
-        private static readonly Brush DefaultHoverForegroundBrush = Brushes.White;
+        private static readonly Brush DefaultHoverForegroundBrush = Brushes.Black;
 
         /// <summary>
         /// Gets or sets the disabled background brush property field.
