@@ -142,13 +142,13 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// Unlike the header height, this setter takes a GridLength, so Auto and star rows can be
         /// set from code as well as pixel rows.
         /// </summary>
-        [TypeConverter(typeof(LengthConverter))]
+        [TypeConverter(typeof(GridLengthConverter))]
         public static void SetMenuItemRowHeight(DependencyObject target, GridLength value)
         {
             target?.SetValue(MenuItemRowHeightProperty, value);
         }
 
-        [TypeConverter(typeof(LengthConverter))]
+        [TypeConverter(typeof(GridLengthConverter))]
         public static GridLength GetMenuItemRowHeight(DependencyObject target)
         {
             return (GridLength)target.GetValue(MenuItemRowHeightProperty);
