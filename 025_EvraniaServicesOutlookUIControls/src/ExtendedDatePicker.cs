@@ -601,11 +601,11 @@ namespace Evrania.Services.Outlook.UI.Controls
 					{
 						break;
 					}
-					// Calendar values are redisplayed in the culture's short date format ("d"),
-					// which may differ from DatePattern when a custom pattern is set.
-					if (!string.IsNullOrWhiteSpace(newDateString) && DateTime.TryParse(newDateString, _culture, DateTimeStyles.AssumeLocal, out var dateValue))
+					// Calendar values are redisplayed with DatePattern in the control's culture,
+					// so later exact parsing of the text box matches.
+					if (!string.IsNullOrWhiteSpace(newDateString) && DateTime.TryParseExact(newDateString, DatePattern, _culture, DateTimeStyles.AssumeLocal, out var dateValue))
 					{
-						newDateString = dateValue.ToString("d", _culture.DateTimeFormat);
+						newDateString = dateValue.ToString(DatePattern, _culture.DateTimeFormat);
 					}
 					_textBoxPart?.SetCurrentValue(TextBox.TextProperty, newDateString);
 					break;
