@@ -198,6 +198,8 @@ namespace Evrania.Services.Outlook.UI.Controls
         {
             ExtendedPasswordBox control = (ExtendedPasswordBox)sender;
 
+            value = IsEnabledProperty.GetMetadata(typeof(ExtendedTextBox)).CoerceValueCallback?.Invoke(sender, value) ?? value;
+
             // Only reacts when disabling while revealed; setting MaskedState here triggers
             // SyncText, which replaces the shown text with mask characters.
             if (((bool)value == false) && (control.MaskedState == ExtendedPasswordBoxMaskStateNames.Unmasked))
