@@ -69,9 +69,9 @@ namespace Evrania.Services.Outlook.UI.Controls
 
             if (selCount > 0)
             {
-                // With a selection count, only one character at atIndex is removed before the
-                // insert, whatever selCount is.
-                unsecure = securePassword.RemoveText(atIndex).ToUnsecureString();
+                // With a selection count, selCount characters starting at atIndex are removed
+                // before the insert.
+                unsecure = securePassword.RemoveText(atIndex, selCount).ToUnsecureString();
             }
 
             unsecure = unsecure.Insert(atIndex, textToInsert);
