@@ -186,6 +186,8 @@ namespace Evrania.Services.Outlook.UI.Controls
                 // from the previous button so a swapped template leaves no stale subscription.
                 _resetButtonPart.Click += OnResetButtonClickCallbacks;
             }
+
+            UpdateVisualState();
         }
 
         protected override void OnTemplateChanged(ControlTemplate oldTemplate, ControlTemplate newTemplate)
@@ -223,7 +225,7 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// <summary>
         /// Picks one state per group from current properties, so any caller can run it at any time
         /// to resync the template. The CommonStates order gives Disabled precedence over MouseOver.
-        /// In FocusStates only Unfocused is ever set here.
+        /// In FocusStates, Focused or Unfocused follows IsKeyboardFocusWithin.
         /// </summary>
         protected virtual void UpdateVisualState(bool useTransitions = false,
             [CallerMemberName] string callerMember = null)
@@ -244,6 +246,10 @@ namespace Evrania.Services.Outlook.UI.Controls
             if (!IsKeyboardFocusWithin)
             {
                 VisualStateManager.GoToState(this, "Unfocused", useTransitions);
+            }
+            else
+            {
+                VisualStateManager.GoToState(this, "Focused", useTransitions);
             }
 
             // Equivalent to "KeepWatermarkOnGotFocus or not focused": with the flag off, a focused
@@ -289,11 +295,24 @@ namespace Evrania.Services.Outlook.UI.Controls
         }
 
         /// <summary>
-        /// Space and Ctrl+V are handled here and marked Handled, so the base TextBox never
-        /// processes them. Their text goes through TextInsert and obeys MaxLength.
+        /// Focus gain changes the FocusStates group and can switch the watermark off, so the
+        /// states are recomputed.
+        /// </summary>
+        protected override void OnGotFocus(RoutedEventArgs e)
+        {
+            base.OnGotFocus(e);
+            UpdateVisualState();
+        }
+
+        /// <summary>
+        /// Unless IsReadOnly is set, Space and Ctrl+V are handled here and marked Handled, so the
+        /// base TextBox never processes them. Their text goes through TextInsert and obeys MaxLength.
         /// </summary>
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
+            if (IsReadOnly)
+                return;
+
             switch (e.Key)
             {
                 case Key.Space:
