@@ -270,7 +270,8 @@ namespace Evrania.Services.Outlook.UI.Controls
             // it the matches would be dropped. Escaping makes each token match literally. Where
             // tokens overlap at one position, the one earlier in the list wins: with "ab" and
             // "abc", "abcd" highlights "ab".
-            var pattern = "(" + string.Join("|", highlightTokens.Select(Regex.Escape).ToArray()) + ")";
+            var tokens = highlightTokens.Where(t => !string.IsNullOrEmpty(t)).ToList();
+            var pattern = "(" + string.Join("|", tokens.Select(Regex.Escape).ToArray()) + ")";
             // Split can return empty strings at the ends or between adjacent matches. These become
             // empty, unhighlighted runs.
             var split = Regex.Split(mainText, pattern, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
@@ -278,7 +279,7 @@ namespace Evrania.Services.Outlook.UI.Controls
             foreach (var item in split)
             {
                 // A part is highlighted only if it equals one of the tokens, ignoring case.
-                var isToken = highlightTokens.Contains(item, System.StringComparer.OrdinalIgnoreCase);
+                var isToken = tokens.Contains(item, System.StringComparer.OrdinalIgnoreCase);
                 this._highlightTokensBlock.Inlines.Add(this.GetRunForText(item, isToken));
                 if (isToken)
                 {
