@@ -139,14 +139,21 @@ namespace Evrania.Services.Outlook.UI.Controls
 
             // The width is captured on Loaded rather than here, because ActualWidth is only known
             // after the first layout.
-            Loaded += (obj, args) =>
-            {
-                // The measured width plus 10 becomes the width restored on every return to
-                // Expanded, and it is pinned as an explicit Width so the pane stops sizing to its
-                // content. For example, a pane that lays out at 250 is stored and set as 260.
-                ExpandedWidth = ActualWidth + 10;
-                SetValue(WidthProperty, ExpandedWidth);
-            };
+            Loaded -= NavigationControl_Loaded;
+            Loaded += NavigationControl_Loaded;
+        }
+
+        private void NavigationControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The width is captured once, and only while the pane is Expanded.
+            if (State != NavigationControlStateNames.Expanded || ExpandedWidth > 0)
+                return;
+
+            // The measured width plus 10 becomes the width restored on every return to
+            // Expanded, and it is pinned as an explicit Width so the pane stops sizing to its
+            // content. For example, a pane that lays out at 250 is stored and set as 260.
+            ExpandedWidth = ActualWidth + 10;
+            SetValue(WidthProperty, ExpandedWidth);
         }
 
         // This turns each horizontal drag step into a new explicit width, measured from the
@@ -177,7 +184,7 @@ namespace Evrania.Services.Outlook.UI.Controls
             // to whoever binds the command.
             if (newWidthValue <= CollapsedWidth)
             {
-                RequestChangeSizeCommand.Execute(null);
+                RequestChangeSizeCommand?.Execute(null);
 
                 return;
             }
@@ -204,8 +211,8 @@ namespace Evrania.Services.Outlook.UI.Controls
 
         private Window ParentWindow { get; set; }
 
-        // This is the width to restore when the pane expands. It is set only once the pane has
-        // loaded, so it is 0 before that.
+        // This is the width to restore when the pane expands. It is set when the pane first
+        // loads while expanded, so it is 0 until then.
         private double ExpandedWidth { get; set; }
 
         // NaN marks that the logo width has not been measured yet.
@@ -250,7 +257,7 @@ namespace Evrania.Services.Outlook.UI.Controls
                 // The width is set before the visual states change. That width change triggers the
                 // logo check, after which the header state here overrides it based on State and
                 // ActiveSection.
-                SetValue(WidthProperty, ExpandedWidth);
+                SetValue(WidthProperty, ExpandedWidth > 0 ? ExpandedWidth : double.NaN);
                 VisualStateManager.GoToState(this, ExpandedState, true);
 
                 // Template parts may be missing when State changes before the template is applied.
