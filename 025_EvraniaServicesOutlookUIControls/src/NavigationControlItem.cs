@@ -1899,11 +1899,11 @@ namespace Evrania.Services.Outlook.UI.Controls
         {
             get
             {
-                return (double)GetValue(HeaderRowHeightProperty);
+                return ((GridLength)GetValue(HeaderRowHeightProperty)).Value;
             }
             set
             {
-                SetValue(HeaderRowHeightProperty, value);
+                SetValue(HeaderRowHeightProperty, new GridLength(value, GridUnitType.Pixel));
             }
         }
         #endregion
