@@ -350,9 +350,9 @@ namespace Evrania.Services.Outlook.UI.Controls
 
         protected virtual void OnTypeChanged(object oldType, object newType)
         {
-            // Icons are updated here only once ExportIconPathData is set. OnApplyTemplate calls
-            // UpdateIcons without this condition.
-            if (ExportIconPathData == null)
+            // Before OnApplyTemplate the path parts are null, so a Type set early is ignored here
+            // and applied later by the UpdateIcons call in OnApplyTemplate.
+            if (ExportPathPart == null)
             {
                 return;
             }
