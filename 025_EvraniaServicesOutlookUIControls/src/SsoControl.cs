@@ -130,15 +130,14 @@ namespace Evrania.Services.Outlook.UI.Controls
 
         private void OnStateChanged(object oldValue, object newValue)
         {
-            // ApplyTemplate can re-enter this method through OnApplyTemplate, so the page may be
-            // requested twice. After Dispose the template is already applied, no part is found,
-            // and the change is ignored.
+            // ApplyTemplate can re-enter this method through OnApplyTemplate, which already replays
+            // State and Url, so nothing more is requested here. After Dispose the template is
+            // already applied, no part is found, and the change is ignored.
             if (WebBrowserPart == null)
             {
                 ApplyTemplate();
+                return;
             }
-
-            if (WebBrowserPart == null) return;
 
             // Result blocks the UI thread until the pooled task finishes. The task only picks a
             // resource and never needs the UI thread. Any failure surfaces as an
