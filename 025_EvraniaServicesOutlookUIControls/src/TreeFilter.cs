@@ -621,10 +621,10 @@ namespace Evrania.Services.Outlook.UI.Controls
         {
             var treeFilter = (TreeFilter) obj;
 
-            var filteredList = treeFilter._partResults;
-
             Action action = delegate()
             {
+                var filteredList = treeFilter._partResults;
+
                 if (args.NewValue != args.OldValue)
                 {
                     if (treeFilter.IsAnimated)
@@ -1161,9 +1161,10 @@ namespace Evrania.Services.Outlook.UI.Controls
             var oldValue = (IEnumerable)args.OldValue;
             var newValue = (IEnumerable)args.NewValue;
 
-            // Every new results collection also ends filtering, including when new results arrive
-            // while the user is typing.
-            treeFilter.SetValue(IsFilteringProperty, false);
+            // A new results collection ends filtering only when the filter box holds no text, so
+            // results that arrive while the user is typing stay shown.
+            if (treeFilter._partFilter == null || System.String.IsNullOrWhiteSpace(treeFilter._partFilter.Text))
+                treeFilter.SetValue(IsFilteringProperty, false);
 
             var eventArgs = new RoutedPropertyChangedEventArgs<IEnumerable>(oldValue, newValue, FilteredSourceChangedEvent);
 
