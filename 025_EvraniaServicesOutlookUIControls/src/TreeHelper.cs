@@ -154,6 +154,10 @@ namespace Evrania.Services.Outlook.UI.Controls
                         foundChild = (T)child;
                         break;
                     }
+
+                    // recursively drill down the tree
+                    foundChild = child.FindChild<T>(childName);
+                    if (foundChild != null) break;
                 }
                 else
                 {
