@@ -39,6 +39,7 @@ namespace Evrania.Services.Outlook.UI.Controls
             };
 
             _canvas.Children.Add(_textBlock);
+            AddVisualChild(_canvas);
             _textBlock.InvalidateVisual();
         }
 
