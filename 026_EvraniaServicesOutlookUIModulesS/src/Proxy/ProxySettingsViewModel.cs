@@ -162,6 +162,8 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
             UpdateContainerState();
             IsNavigatingTo = true;
             UpdateContainerState();
+            try
+            {
 
             //setup begins
             ProxySettings = new ProxySettingsModel(Service.Instance.GetNetworkSettings());
@@ -178,8 +180,11 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
             InvalidateComands();
             UpdateContainerState();
             //setup is done
-
-            IsNavigatingTo = false;
+            }
+            finally
+            {
+                IsNavigatingTo = false;
+            }
         }
 
         private void ProxySettingsOnErrorsChanged(object sender, DataErrorsChangedEventArgs dataErrorsChangedEventArgs)
@@ -272,6 +277,16 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
         #endregion
 
         #region Command Task Helpers
+        private static void SetErrorOnContext(SynchronizationContext context, ProxySettingsModel proxySettings, string propertyName, string message)
+        {
+            if (context == null)
+            {
+                proxySettings.SetErrorOnProperty(propertyName, message);
+                return;
+            }
+            context.Post(_ => proxySettings.SetErrorOnProperty(propertyName, message), null);
+        }
+
         /// <summary>
         /// Returns true only when the service accepted the settings; every exception is turned into
         /// a field error and false, so the task itself does not fault from these calls.
@@ -282,6 +297,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
             {
                 return Task.FromResult(false);
             }
+            var uiContext = SynchronizationContext.Current;
             return Task.Run(() =>
             {
                 // Throwing here before the try block ends the task as cancelled instead of
@@ -314,11 +330,11 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
                     }
                     if (string.IsNullOrEmpty(proxySettings.Username))
                     {
-                        proxySettings.SetErrorOnProperty("Password", exception.DisplayMessage);
+                        SetErrorOnContext(uiContext, proxySettings, "Password", exception.DisplayMessage);
                     }
                     else
                     {
-                        proxySettings.SetErrorOnProperty("Password", exception.DisplayMessage);
+                        SetErrorOnContext(uiContext, proxySettings, "Password", exception.DisplayMessage);
                     }
                     if (Log.IsErrorEnabled)
                     {
@@ -331,7 +347,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
                     {
                         Log.Debug(@"Call to ServiceAgent.SetNetworkSettings() failed with ServiceAgentProxyException.");
                     }
-                    proxySettings.SetErrorOnProperty("Address", exception.DisplayMessage);
+                    SetErrorOnContext(uiContext, proxySettings, "Address", exception.DisplayMessage);
                     if (Log.IsErrorEnabled)
                     {
                         Log.Error(@"An error occured while trying to set the Proxy settings.", exception);
@@ -344,7 +360,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.Proxy
                         Log.Debug(@"Call to ServiceAgent.SetNetworkSettings() failed with Exception.");
                     }
 
-                    proxySettings.SetErrorOnProperty("Address", exception.Message);
+                    SetErrorOnContext(uiContext, proxySettings, "Address", exception.Message);
 
                     if (Log.IsErrorEnabled)
                     {
