@@ -330,6 +330,12 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography
             }
             catch (System.Security.Cryptography.CryptographicException ex)
             {
+                // Content that is not enveloped data goes to the caller, which tries it as signed.
+                if (!isDecoded)
+                {
+                    throw;
+                }
+
                 if (_log.IsErrorEnabled)
                 {
                     _log.Error("Unable to decrypt enveloped email message. Attempting to decrypt on client via outlook service.", ex);
