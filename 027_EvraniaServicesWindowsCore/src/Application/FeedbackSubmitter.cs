@@ -142,7 +142,7 @@ namespace Evrania.Services.Windows.Core.Application {
             sb.Append("</b><br/>");
 
             sb.Append("MSD <b>v");
-            sb.Append(FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ToString());
+            sb.Append(FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion);
             sb.Append("</b>, service uptime: <strong>");
             sb.Append(StandaloneHost.Uptime);
             sb.Append("</strong> system uptime: <strong>");
