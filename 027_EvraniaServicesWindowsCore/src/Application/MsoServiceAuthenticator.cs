@@ -434,7 +434,7 @@ namespace Evrania.Services.Windows.Core.Application
 									{
 										// These statuses need administrator or user action, so
 										// repeating the call would return the same result.
-										bool tryAgain = attempts > 0 && status != AuthMethodStatus.LoginTypeChanged &&
+										bool tryAgain = canContinue && attempts > 0 && status != AuthMethodStatus.LoginTypeChanged &&
 										                status != AuthMethodStatus.AppDisabled &&  status != AuthMethodStatus.TwoStepAuthenticationRequired  &&  status != AuthMethodStatus.TwoStepTotpAuthenticationRequired;
 											
 										if (tryAgain)
