@@ -80,14 +80,14 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
             // becomes SqlDateTime.MinValue, so it never overflows.
             if (value is DateTime)
             {
-                var val = (DateTime)value;
+                var val = ((DateTime)value).ToUniversalTime();
                 if (val < SqlDateTime.MinValue.Value) {
                     val = SqlDateTime.MinValue.Value;
                 } else if (val > SqlDateTime.MaxValue.Value) {
                     val = SqlDateTime.MaxValue.Value;
                 }
 
-                cmd.Parameters.Add(new SqlParameter(name, DbType.DateTime) { Value = val.ToUniversalTime() });
+                cmd.Parameters.Add(new SqlParameter(name, DbType.DateTime) { Value = val });
                 return;
             }
 
