@@ -429,6 +429,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite
         {
             using (new ImpersonationManager(sessionId.ClientProcessId))
             {
+                DeleteRecord(sessionId, CachedMailAttachmentTableName, @"CachedMailMessageId", messageId);
+                DeleteRecord(sessionId, CachedMailMessageMailRecipientsTableName, @"CachedMailMessageId", messageId);
+                DeleteRecord(sessionId, CachedMailMessageSmtpHeaderTableName, @"CachedMailMessageId", messageId);
                 DeleteRecord(sessionId, CachedMailMessageTableName, @"CachedMailMessageId", messageId);
             }
         }
