@@ -113,10 +113,16 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Transactions
         /// </summary>
         public void Dispose()
         {
-            // The lock is released before the inner transaction is disposed, so the rollback of an
-            // uncommitted transaction happens outside the lock.
-            Monitor.Exit(this._lockRoot);
-            this._transaction.Dispose();
+            // The inner transaction is disposed before the lock is released, so the rollback of an
+            // uncommitted transaction happens inside the lock.
+            try
+            {
+                this._transaction.Dispose();
+            }
+            finally
+            {
+                Monitor.Exit(this._lockRoot);
+            }
 
             if (this._logExecutionMetrics)
             {
