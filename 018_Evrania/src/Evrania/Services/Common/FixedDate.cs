@@ -101,10 +101,10 @@ namespace Evrania.Services.Common
 			get
 			{
 				// Adds the offset first so the weekday is that of local wall time; Mod keeps the
-				// result in 0..6 for negative ticks, and 0 falls on the same weekday as day 0 of
-				// the tick scale.
+				// result in 0..6 (0 = Sunday) for negative ticks; day 0 of the tick scale is a
+				// Monday, hence the shift by one.
 				var day = (_date.Ticks + TimeZoneOffsetTicks)/TimeSpan.TicksPerDay;
-				return CalendarMath.Mod(day, 7);
+				return CalendarMath.Mod(day + 1, 7);
 			}
 		}
 
