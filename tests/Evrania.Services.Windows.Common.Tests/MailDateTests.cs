@@ -8,6 +8,7 @@ namespace Evrania.Services.Windows.Common.Tests
         [Theory]
         [InlineData("Tue, 15 Sep 2020 17:45:30 +0200", Rfc2822Impl.Legacy, 15)]
         [InlineData("15 Sep 2020 17:45:30 EST", Rfc2822Impl.Relaxed, 22)]
+        [InlineData("15 Sep 2020 17:45:30 EST (Eastern Standard Time)", Rfc2822Impl.Legacy, 22)]
         public void ParsesAMailDateToUtc(string header, Rfc2822Impl algorithm, int utcHour)
         {
             DateTime date;

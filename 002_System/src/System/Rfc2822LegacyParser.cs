@@ -669,9 +669,9 @@ namespace System
 
             try
             {
-                // Collection stops at end of input, at ')' after a '(', or after appending the
-                // first other character, which then stays part of the name. '(' itself is never
-                // stored. ')' without an earlier '(' is an error.
+                // Collection stops at end of input, at ')' after a '(', or at the first other
+                // character, which is not stored, nor is '(' itself. ')' without an earlier '(' is
+                // an error.
                 do
                 {
                     c = this.orig[this.index++];
@@ -692,7 +692,10 @@ namespace System
                         }
                     }
 
-                    zoneName += c;
+                    if (char.IsLetterOrDigit(c))
+                    {
+                        zoneName += c;
+                    }
                 }
                 while (char.IsLetterOrDigit(c) && this.index < orig.Length);
             }
