@@ -53,6 +53,8 @@ namespace Evrania.Services.Windows.Client
 
 		public void Dispose()
 		{
+			_first.Dispose();
+			_second.Dispose();
 		}
 
 		#endregion
