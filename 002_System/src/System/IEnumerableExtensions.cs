@@ -51,9 +51,7 @@ namespace System
                 return ((ICollection)enumerable).Count;
 
             var count = 0;
-            var e = enumerable.GetEnumerator();
-
-            while (e.MoveNext())
+            foreach (var item in enumerable)
                 count++;
 
             return count;
