@@ -7,7 +7,7 @@ namespace Evrania.Services.Windows.Interfaces.Data.Cryptography
     /// <summary>
     /// Exception that involves a signed mail message.
     /// </summary>
-    [DataContract]
+    [Serializable]
     public class SignedMailMessageException : Exception
     {
         /// <summary>
@@ -22,6 +22,18 @@ namespace Evrania.Services.Windows.Interfaces.Data.Cryptography
             // This uses the same EncryptionErrorId as EncryptedMailMessageException, and the id is
             // fixed at construction.
             ErrorId = errorId;
+        }
+
+        protected SignedMailMessageException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+            ErrorId = (EncryptionErrorId)info.GetValue("ErrorId", typeof(EncryptionErrorId));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ErrorId", ErrorId, typeof(EncryptionErrorId));
         }
     }
 }
