@@ -109,7 +109,7 @@ namespace Evrania.Services.Outlook.AddIn
             if (!pressed)
             {
                 var inspector = this._app.Utils.GetActiveInspectorFromOOM();
-                var currentItem = inspector.CurrentItem;
+                var currentItem = inspector?.CurrentItem;
                 // The inspector is released as soon as its current item is read; the item itself
                 // is released separately below.
                 ComObj<object>.SafeRelease(inspector, true);
