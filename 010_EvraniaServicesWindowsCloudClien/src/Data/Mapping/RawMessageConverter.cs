@@ -15,7 +15,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
             var mailMessage = new MailMessage()
             {
                 Token = msgRaw.Id,
-                Status = msgRaw.Status != null ? (MailMessageStatus)Enum.Parse(typeof(MailMessageStatus), msgRaw.Status, true) : default(MailMessageStatus),
+                Status = Enum.TryParse(msgRaw.Status, true, out MailMessageStatus status) ? status : default(MailMessageStatus),
                 From = msgRaw.From != null ? msgRaw.From.ToAddress() : new MailAddress(),
                 IndexedToString = msgRaw.To?.ToAddress().ToString(),
                 Subject = msgRaw.Subject,
