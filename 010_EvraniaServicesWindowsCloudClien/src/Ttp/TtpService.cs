@@ -821,8 +821,8 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
                             if (domainStr != string.Empty)
                             {
                                 var temp = domainStr.Split('=');
-                                // An empty domain value falls back to the enrolment URL passed in.
-                                ck.Domain = temp[1] != string.Empty ? temp[1] : strHost;
+                                // An empty domain value falls back to the enrolment URL's host.
+                                ck.Domain = temp[1] != string.Empty ? temp[1] : new Uri(strHost).Host;
                             }
                         }
 
