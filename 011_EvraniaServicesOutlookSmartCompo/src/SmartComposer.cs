@@ -646,7 +646,9 @@ namespace Evrania.Services.Outlook.SmartCompose
                 attachmentSuggestionItems.AddRange(otherIMageSuggestionsItem.Where(
                     other => !attachmentSuggestionItems.Any(
                         item => item.Item.Name == other.Item.Name && item.Item.Size == other.Item.Size)).ToList());
-                imageAttachments.AddRange(embeddedImageAttachments);
+                imageAttachments.AddRange(embeddedImageAttachments.Where(
+                    other => !imageAttachments.Any(
+                        item => item.Name == other.Name && item.Size == other.Size)).ToList());
 
                 if (attachmentSuggestionItems.Any())
                 {
