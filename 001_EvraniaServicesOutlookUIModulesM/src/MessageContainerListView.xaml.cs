@@ -33,9 +33,9 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
 
         public void MessageList_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            // Fires only at the exact bottom; a zero offset skips lists that fit without
+            // Fires within one unit of the bottom; a zero offset skips lists that fit without
             // scrolling, and zero extent skips empty lists.
-            if ((e.VerticalOffset > 0) && (e.ExtentHeight > 0) && ((e.VerticalOffset + e.ViewportHeight) == e.ExtentHeight))
+            if ((e.VerticalOffset > 0) && (e.ExtentHeight > 0) && (e.ExtentHeight - (e.VerticalOffset + e.ViewportHeight) < 1))
             {
                 // The scrolled control is passed as source so handlers can tell which template
                 // asked.
