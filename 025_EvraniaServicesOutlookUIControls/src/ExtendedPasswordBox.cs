@@ -424,6 +424,12 @@ namespace Evrania.Services.Outlook.UI.Controls
         [SecuritySafeCritical]
         protected override void OnPreviewTextInput(TextCompositionEventArgs e)
         {
+            // A read-only box leaves the input to the base TextBox, which ignores it.
+            if (IsReadOnly)
+            {
+                return;
+            }
+
             // Empty input is ignored, and input arriving while Return is held is dropped so the
             // key never adds a character.
             e.Handled = string.IsNullOrEmpty(e.Text) || ((Keyboard.GetKeyStates(Key.Return) & KeyStates.Down) > 0);
@@ -465,6 +471,12 @@ namespace Evrania.Services.Outlook.UI.Controls
         [SecuritySafeCritical]
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
+            // A read-only box takes no Space, Back, Delete, Ctrl+V or Escape edits.
+            if (IsReadOnly)
+            {
+                return;
+            }
+
             switch (e.Key)
             {
                 // Space is handled here rather than through text input, so it always goes through
