@@ -352,11 +352,14 @@ namespace Evrania.Services.Outlook.UI.Controls
 				}
 			}
 
-			// Only the Unfocused state is set here; the Focused state is never entered from this
-			// method.
+			// Focused or Unfocused follows IsKeyboardFocusWithin.
 			if (!IsKeyboardFocusWithin)
 			{
 				VisualStateManager.GoToState(this, "Unfocused", useTransitions);
+			}
+			else
+			{
+				VisualStateManager.GoToState(this, "Focused", useTransitions);
 			}
 
 			// The watermark shows only when there is no text. With KeepWatermarkOnGotFocus false
@@ -1089,6 +1092,7 @@ namespace Evrania.Services.Outlook.UI.Controls
 		protected override void OnIsKeyboardFocusWithinChanged(DependencyPropertyChangedEventArgs e)
 		{
 			base.OnIsKeyboardFocusWithinChanged(e);
+			UpdateVisualState(true);
 
 			// Closes only when focus has left the application's focus scope entirely (no focused
 			// element); a move to another element keeps the popup open.
