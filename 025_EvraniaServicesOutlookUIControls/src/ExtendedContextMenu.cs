@@ -69,7 +69,7 @@ namespace Evrania.Services.Outlook.UI.Controls
             target?.SetValue(HeaderHeightProperty, new GridLength(value));
         }
 
-        [TypeConverter(typeof(LengthConverter))]
+        [TypeConverter(typeof(GridLengthConverter))]
         public static GridLength GetHeaderHeight(DependencyObject target)
         {
             // The unboxing cast relies on the registered type being GridLength. The setter and the
