@@ -20,7 +20,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double value2 = Double.Parse(value.ToString(), culture);
+            double value2 = Double.Parse(System.Convert.ToString(value, culture), culture);
             if (parameter != null)
             {
                 value2 *= Double.Parse(parameter.ToString(), culture);

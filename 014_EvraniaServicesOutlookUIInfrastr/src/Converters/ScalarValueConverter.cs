@@ -26,7 +26,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double d = double.Parse(value.ToString(), culture);
+            double d = double.Parse(System.Convert.ToString(value, culture), culture);
             if (parameter != null)
             {
                 // A parameter of zero divides by zero, giving infinity or NaN rather than an
