@@ -268,27 +268,26 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 OnlineItemsResult result = null;
-                // Only Online and OnlineSentItem load anything. Any other category leaves result
-                // null, and reading result.NextPageMetadata below then throws.
+                // Only Online and OnlineSentItem load anything. Any other category, or a null
+                // result from the agent, gives no metadata and a null list.
                 if (category == DataContainerCategoryNames.Online)
                 {
                     result = await Task.Run(() => this.ServiceAgent.Instance.GetOnlineInbox(nextPageMetadata, this.ProfileService.ActivePadea.MailboxAddress.Address), cancellationToken);
                     // Inbox and sent items go to separate cache stores, so keep each cache call
-                    // paired with its own agent call. This one reads result.Messages without a
-                    // null check.
-                    await Task.Run(() => { ServiceDataCache.Instance.CacheOnlineMessagesData(result.Messages); }, cancellationToken);
+                    // paired with its own agent call.
+                    await Task.Run(() => { ServiceDataCache.Instance.CacheOnlineMessagesData(result?.Messages); }, cancellationToken);
                 }
                 else if (category == DataContainerCategoryNames.OnlineSentItem)
                 {
                     result = await Task.Run(() => this.ServiceAgent.Instance.GetOnlineSentItems(nextPageMetadata, this.ProfileService.ActivePadea.MailboxAddress.Address), cancellationToken);
-                    await Task.Run(() => { ServiceDataCache.Instance.CacheSentItemMessagesData(result.Messages); }, cancellationToken);
+                    await Task.Run(() => { ServiceDataCache.Instance.CacheSentItemMessagesData(result?.Messages); }, cancellationToken);
                 }
 
                 cancellationToken.ThrowIfCancellationRequested();
                 return new DataItemViewModelResponse()
                 {
                     RequestId = requestId,
-                    NextPageMetadata = result.NextPageMetadata,
+                    NextPageMetadata = result?.NextPageMetadata,
                     List = result != null && result.Messages != null && result.Messages.Any() ? result.Messages.Select(message =>
                      {
                          var viewModuel = new MessageListItemViewModel();
@@ -356,13 +355,13 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     result = await Task.Run(() => this.ServiceAgent.Instance.GetPersonalOnHoldItems(pageSize, nextPageToken, this.ProfileService.ActivePadea.MailboxAddress.Address));
                     // The total count is published as soon as the page arrives, before the
                     // cancellation check, so a cancelled request still updates the on-hold
-                    // counter. A null result throws here.
-                    this.NotifyUpdateOnHoldItemsCount(OnHoldType.PersonalOnHold, result.TotalCount);
+                    // counter. A null result counts as 0, as in GetOnHoldItemsCountAsync.
+                    this.NotifyUpdateOnHoldItemsCount(OnHoldType.PersonalOnHold, result?.TotalCount ?? 0);
                 }
                 else if (category == DataContainerCategoryNames.OnHoldModerated)
                 {
                     result = await Task.Run(() => this.ServiceAgent.Instance.GetModeratedOnHoldItems(pageSize, nextPageToken, this.ProfileService.ActivePadea.MailboxAddress.Address));
-                    this.NotifyUpdateOnHoldItemsCount(OnHoldType.ModeratedOnHold, result.TotalCount);
+                    this.NotifyUpdateOnHoldItemsCount(OnHoldType.ModeratedOnHold, result?.TotalCount ?? 0);
                 }
 
                 cancellationToken.ThrowIfCancellationRequested();
