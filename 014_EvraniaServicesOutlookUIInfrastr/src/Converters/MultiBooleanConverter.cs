@@ -68,12 +68,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
                 { 
                     if (!result.HasValue) 
                     { 
-                        // A null entry or a non-bool entry throws on the cast.
-                        result = v != DependencyProperty.UnsetValue && (bool)v; 
+                        // A null entry counts as false; a non-bool entry throws on the cast.
+                        result = v != null && v != DependencyProperty.UnsetValue && (bool)v; 
                     } 
                     else
                     { 
-                        result = result.Value && v != DependencyProperty.UnsetValue && (bool)v ? result.Value : false; 
+                        result = result.Value && v != null && v != DependencyProperty.UnsetValue && (bool)v ? result.Value : false; 
                     } 
                 });
             }
@@ -84,11 +84,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
                 { 
                     if (!result.HasValue) 
                     { 
-                        result = v != DependencyProperty.UnsetValue && (bool)v; 
+                        result = v != null && v != DependencyProperty.UnsetValue && (bool)v; 
                     } 
                     else
                     { 
-                        result = result.Value || v != DependencyProperty.UnsetValue && (bool)v ? true : result.Value; 
+                        result = result.Value || v != null && v != DependencyProperty.UnsetValue && (bool)v ? true : result.Value; 
                     } 
                 });
             }
