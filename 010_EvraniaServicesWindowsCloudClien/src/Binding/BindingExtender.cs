@@ -1,6 +1,7 @@
 namespace Evrania.Services.Windows.CloudClient.Api.Binding
 {
 	using System.Text;
+	using System.Web;
 
 	public class BindingExtender
 	{
@@ -27,38 +28,11 @@ namespace Evrania.Services.Windows.CloudClient.Api.Binding
 			var payloadStringBuilder = new StringBuilder();
 			payloadStringBuilder.Append("{\"data\":[{\"emailAddress\":\"");
 			// The address is JSON-escaped before it is inserted into the payload.
-			payloadStringBuilder.Append(EscapeJsonString(string.IsNullOrWhiteSpace(emailAddressToReset) ? binding.Email : emailAddressToReset));
+			payloadStringBuilder.Append(HttpUtility.JavaScriptStringEncode(string.IsNullOrWhiteSpace(emailAddressToReset) ? binding.Email : emailAddressToReset));
 			payloadStringBuilder.Append("\"}]}");
 
 			payload = payloadStringBuilder.ToString();
 			return binding.GridUrl + ResetTotpUrlV2;
-		}
-
-		private static string EscapeJsonString(string value)
-		{
-			if (value == null)
-			{
-				return null;
-			}
-
-			var sb = new StringBuilder(value.Length);
-			foreach (var c in value)
-			{
-				if (c == '"' || c == '\\')
-				{
-					sb.Append('\\').Append(c);
-				}
-				else if (c < ' ')
-				{
-					sb.Append("\\u").Append(((int)c).ToString("x4"));
-				}
-				else
-				{
-					sb.Append(c);
-				}
-			}
-
-			return sb.ToString();
 		}
 	}
 }
