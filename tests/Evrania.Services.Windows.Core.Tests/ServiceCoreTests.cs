@@ -5,9 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using System.ServiceModel.Channels;
+using System.Threading;
+using Castle.DynamicProxy;
 using CloudApi;
 using Evrania.Mapi.Stubbing.Model;
 using Evrania.Services.Windows.Core.Application.Persistence;
+using Evrania.Services.Windows.Core.Application.Repositories;
 using Evrania.Services.Windows.Core.Application.WCF;
 using Evrania.Services.Windows.Core.Application.StreamCache;
 using Evrania.Services.Windows.Interfaces.Data;
@@ -174,6 +177,35 @@ namespace Evrania.Services.Windows.Core.Tests
                         cloudAttachment.Content = original;
                     }
                 }
+            }
+        }
+
+        /// <summary>A cloud whose first recent-contacts call waits until released; later calls answer at once.</summary>
+        private sealed class SlowFirstContactsCall : IInterceptor
+        {
+            public readonly ManualResetEvent Release = new ManualResetEvent(false);
+            private int _calls;
+
+            public void Intercept(IInvocation invocation)
+            {
+                if (Interlocked.Increment(ref _calls) == 1) Release.WaitOne();
+                invocation.ReturnValue = new[] { new MailAddress("Alice", "alice@example.com") };
+            }
+        }
+
+        [Fact]
+        public void RecentContactsOfASlowFirstCallAreServedOnceEach()
+        {
+            var cloud = new SlowFirstContactsCall();
+            var cache = new ArchiveSearchCacheManager(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IMsoService>(cloud));
+            using (new MswContext(Session("contacts-user")))
+            {
+                // Past the call timeout the contacts are fetched on this thread; then the first call returns.
+                var first = cache.GetRecentContacts().Count();
+                cloud.Release.Set();
+                Thread.Sleep(1000);
+
+                Assert.Equal(new[] { 1, 1 }, new[] { first, cache.GetRecentContacts().Count() });
             }
         }
 

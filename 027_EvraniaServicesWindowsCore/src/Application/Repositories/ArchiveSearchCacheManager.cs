@@ -16,8 +16,8 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
     internal class ArchiveSearchCacheManager
     {
         /// <summary>
-        /// Both caches below only ever grow by AddRange and are never cleared, so a second fill
-        /// adds the same entries again.
+        /// Both caches below are filled by the first fill to return and never cleared; a later
+        /// fill finds them filled and adds nothing.
         /// </summary>
         private readonly IMsoService _msoService;
         /// <summary>
@@ -101,14 +101,14 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
                     {
                         queries = _msoService.GetSavedSearches();
                         if (queries != null)
-                            _savedSearches.AddRange(queries);
+                            lock (_savedSearches) if (_savedSearches.Count == 0) _savedSearches.AddRange(queries);
                     }
                 }
                 else
                 {
                     queries = _msoService.GetSavedSearches();
                     if (queries != null)
-                        _savedSearches.AddRange(queries);
+                        lock (_savedSearches) if (_savedSearches.Count == 0) _savedSearches.AddRange(queries);
                 }
 
                 if (_log.IsDebugEnabled) _log.Debug("CacheSavedSearchesTask: Completed.  Found {0} saved searches.", _savedSearches.Count);
@@ -142,8 +142,8 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
 
             if (_log.IsDebugEnabled) _log.Debug("GetSavedSearches: Found {0} saved searches.", _savedSearches.Count);
 
-            // Returns the live list, not a copy.
-            return _savedSearches;
+            // Returns a copy taken under the cache lock.
+            lock (_savedSearches) return _savedSearches.ToArray();
         }
         #endregion //SavedSearches
 
@@ -192,14 +192,14 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
                     {
                         contacts = _msoService.GetRecentContacts();
                         if (contacts != null)
-                            _recentContacts.AddRange(contacts);
+                            lock (_recentContacts) if (_recentContacts.Count == 0) _recentContacts.AddRange(contacts);
                     }
                 }
                 else
                 {
                     contacts = _msoService.GetRecentContacts();
                     if (contacts != null)
-                        _recentContacts.AddRange(contacts);
+                        lock (_recentContacts) if (_recentContacts.Count == 0) _recentContacts.AddRange(contacts);
                 }
 
                 if (_log.IsDebugEnabled) _log.Debug("CacheRecentContactsTask: Completed.  Found {0} recent contacts.", _recentContacts.Count);
@@ -232,7 +232,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
             if (_recentContacts.Count == 0) CacheRecentContactsTask();
 
             if (_log.IsDebugEnabled) _log.Debug("GetRecentContacts: Found {0} recent contacts.", _recentContacts.Count);
-            return _recentContacts;
+            lock (_recentContacts) return _recentContacts.ToArray();
         }
 
         #endregion //RecentContacts
