@@ -210,6 +210,21 @@ namespace Evrania.Services.Windows.Core.Tests
         }
 
         [Fact]
+        public void SecureMessageFetchedFromTheCloudCarriesItsSecureDetail()
+        {
+            var sessionId = Session("secure-detail-user");
+            SignIn(sessionId);
+            var contract = _fixture.Server.Store.Messages.Single(m => m.Subject == "Contract draft (secure)");
+            using (new MswContext(sessionId))
+            {
+                var detail = _fixture.Kernel.Get<IMailRepository>().GetMessageDetailByStubToken(sessionId, DemoData.DemoUser, contract.Smash, contract.Received);
+
+                Assert.True(detail.IsSecureMessage);
+                Assert.NotNull(detail.SecureMessageDetail);
+            }
+        }
+
+        [Fact]
         public void CallSessionComesFromTheHeadersTheAddInSends()
         {
             // The headers as the add-in's OutlookSessionInspector (005) writes them.

@@ -276,7 +276,6 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
             if (message == null) {
                 return;
             }
-            Core.Application.StreamCache.CacheManager.Instance.SerializableCache.AddItem(sessionId.ClientProcessId, message.Token, message);
 
             var keyMessageToken = new MToken(token);
             if (keyMessageToken.MTokenType == MTokenType.StubMessage) {
