@@ -628,6 +628,7 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
         private MailAttachmentCache _mailAttachmentCache;
         private MailMessageCache _mailMessageCache;
         private SerializableCache _serializableCache;
+        private CacheCleanser _cacheCleanser;
 
         public CacheManager(int clientSessionId, TimeSpan maxFileAge, string cacheFolder,
             TimeSpan? inactivityReleasePeriod = null)
@@ -642,6 +643,7 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
             var maxCacheSize = configMgr.Read<int>(KnownSetting.DataCacheSize);
 
             var cacheCleanser = new CacheCleanser(clientSessionId, cacheFolder, maxCacheSize, maxFileAge);
+            _cacheCleanser = cacheCleanser;
             _mailMessageBodyCache = new MailMessageBodyCache(cacheCleanser, cacheFolder);
 
             var releasePeriod = inactivityReleasePeriod.HasValue
@@ -677,6 +679,12 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
             {
                 _serializableCache.Dispose();
                 _serializableCache = null;
+            }
+
+            if (_cacheCleanser != null)
+            {
+                _cacheCleanser.Dispose();
+                _cacheCleanser = null;
             }
         }
 
