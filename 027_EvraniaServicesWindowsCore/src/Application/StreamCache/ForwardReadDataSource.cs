@@ -282,7 +282,6 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
                         catch (Exception ex)
                         {
                             if (_log.IsErrorEnabled) _log.Error("**DownloadThread Error** flushing filestream ", ex);
-                            throw;
                         }
                     }
                     if (_downloadFinished != null)
@@ -334,7 +333,7 @@ namespace Evrania.Services.Windows.Core.Application.StreamCache
         /// </summary>
         public void Dispose()
         {
-            if (_downloading)
+            if (_downloadThread != Thread.CurrentThread)
             {
                 if (_downloadThread != null)
                 {
