@@ -9,6 +9,7 @@ using System.Threading;
 using Castle.DynamicProxy;
 using CloudApi;
 using Evrania.Mapi.Stubbing.Model;
+using Evrania.Services.Windows.Core.Application;
 using Evrania.Services.Windows.Core.Application.Persistence;
 using Evrania.Services.Windows.Core.Application.Repositories;
 using Evrania.Services.Windows.Core.Application.WCF;
@@ -222,6 +223,16 @@ namespace Evrania.Services.Windows.Core.Tests
                 Assert.True(detail.IsSecureMessage);
                 Assert.NotNull(detail.SecureMessageDetail);
             }
+        }
+
+        [Fact]
+        public void MessageCacheSetReplacesTheValueOfAKeyItHolds()
+        {
+            var cache = new WeakDictionary<string, string>();
+            cache["token"] = "first";
+            cache["token"] = "second";
+
+            Assert.Equal("second", cache["token"]);
         }
 
         [Fact]

@@ -171,6 +171,9 @@ namespace Evrania.Services.Windows.Core.Application
                 // Add and Cleanup take this lock again; Monitor locks are reentrant on the same
                 // thread.
                 lock (_lockRoot) {
+                    if (_map.ContainsKey(key)) {
+                        _map[key] = value;
+                    }
                     Add(key, value);
                     _weakMap[key] = new WeakToken();
                 }
