@@ -45,7 +45,13 @@ namespace Evrania.Services.Windows.Core
                 {
                     if (_connSource != null)
                     {
-                        PingReply reply = ping.Send(_connSource);
+                        // The host of "tcp:host\instance,port" (SQL Server) or "host1,host2" (MySQL).
+                        var host = _connSource.Split('\\', ',')[0].Trim();
+                        if (host.StartsWith("tcp:", StringComparison.OrdinalIgnoreCase))
+                            host = host.Substring(4);
+                        if (host == "." || host == "(local)")
+                            host = "localhost";
+                        PingReply reply = ping.Send(host);
 
                         if (reply != null)
                         {
@@ -97,7 +103,14 @@ namespace Evrania.Services.Windows.Core
                     if (callbackTag.Callback != null)
                     {
                         if (_log.IsDebugEnabled) _log.Debug("sql server is online ...");
-                        callbackTag.Callback.NotifySqlOnline(true);
+                        try
+                        {
+                            callbackTag.Callback.NotifySqlOnline(true);
+                        }
+                        catch (Exception e)
+                        {
+                            if (_log.IsDebugEnabled) _log.Debug("failed to callback, exception", e);
+                        }
                     }
                 }
             }

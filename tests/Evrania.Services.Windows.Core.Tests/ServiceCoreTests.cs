@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices.ComTypes;
 using System.ServiceModel.Channels;
 using System.Threading;
@@ -257,6 +258,16 @@ namespace Evrania.Services.Windows.Core.Tests
 
             Assert.Null(TlsContext<MswContext>.Current);
             Assert.Null(MswSessionServiceBehavior.CreateContext(Message.CreateMessage(MessageVersion.Default, "urn:test").Headers));
+        }
+
+        [Fact]
+        public void SqlServerDataSourceWithInstanceAndPortIsPinged()
+        {
+            using (var updater = new DbServerClientStatusUpdater(@"tcp:127.0.0.1\SQLEXPRESS,1433", _fixture.Kernel))
+            {
+                var canPing = typeof(DbServerClientStatusUpdater).GetMethod("CanPingSqlServer", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True((bool)canPing.Invoke(updater, null));
+            }
         }
     }
 }
