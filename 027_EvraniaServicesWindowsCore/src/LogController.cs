@@ -189,7 +189,10 @@ namespace Evrania.Services.Windows.Core
             {
                 // GetFiles gives no guaranteed order, so "first" is not necessarily the newest.
                 var file = new DirectoryInfo(LogFolderPath).GetFiles("*.log").FirstOrDefault();
-                return file == null ? null : File.ReadAllText(file.FullName);
+                if (file == null)
+                    return null;
+                using (var reader = new StreamReader(new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    return reader.ReadToEnd();
             }
         }
 
@@ -374,10 +377,8 @@ namespace Evrania.Services.Windows.Core
             }
             else
             {
-                // Outside test mode the roll count is taken as the maximum age in days; if it is
-                // unset, FileRollingPeriod is -1 and the threshold lies in the future, so every
-                // log is deleted on each check.
-                LogCleanser = new LogCleanser(LogFolderPath, FileRollingPeriod);
+                // Outside test mode the configured MaxLogLife is taken as the maximum age in days.
+                LogCleanser = new LogCleanser(LogFolderPath, GetMaxLogLife);
             }
         }
 

@@ -269,5 +269,29 @@ namespace Evrania.Services.Windows.Core.Tests
                 Assert.True((bool)canPing.Invoke(updater, null));
             }
         }
+
+        [Fact]
+        public void LogCleanserKeepsACurrentLogWhenTheRollCountIsZero()
+        {
+            var logFolder = Path.Combine(_fixture.DataFolder, "logs-zero-rolls");
+            MstToolFeed.Instance.Options["global.logging.logdirectory"] = logFolder;
+            MstToolFeed.Instance.Options["global.logging.maxrolls"] = "0";
+            try
+            {
+                LogController.Configure(false);
+                var current = Path.Combine(logFolder, "current.log");
+                File.WriteAllText(current, "today");
+
+                var cleanser = typeof(LogController).GetProperty("LogCleanser", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                ((LogCleanser)cleanser).RemoveOldLogFiles();
+
+                Assert.True(File.Exists(current));
+            }
+            finally
+            {
+                MstToolFeed.Instance.Options.Remove("global.logging.logdirectory");
+                MstToolFeed.Instance.Options.Remove("global.logging.maxrolls");
+            }
+        }
     }
 }
