@@ -16,6 +16,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
         private readonly StateMachine<State, Trigger> _cmachine = new StateMachine<State, Trigger>(State.Idle);
         private Timer _postdupeTimer;
         private readonly ContinuitySettings _settings;
+        private readonly object _sync = new object();
 
         private DateTime? _eventStart;
         private DateTime? _lastSuggestedEventStart;
@@ -299,7 +300,10 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
             // stops the timer on its first tick, so post-duplication ends once, one period after
             // entry. The callback runs on a thread-pool thread, so FireMachine is called from
             // there.
-            _postdupeTimer = new Timer(PostdupeFinishedTick, null, _settings.PostduplicationPeriod, _settings.PostduplicationPeriod);
+            // This constructor passes the timer itself as the tick's state; it is started only
+            // once the field holds it.
+            _postdupeTimer = new Timer(PostdupeFinishedTick);
+            _postdupeTimer.Change(_settings.PostduplicationPeriod, _settings.PostduplicationPeriod);
 
             if (_log.IsDebugEnabled)
                 _log.Debug("{0}: Postduplication timer started, will finish at {1} ({2} from now)", "CONT", DateTime.Now + _settings.PostduplicationPeriod, _settings.PostduplicationPeriod);
@@ -323,74 +327,85 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
         {
             // The timer is stopped before firing so that a repeat tick cannot send
             // PostduplicationComplete again.
-            StopPostdupeTimer();
-            if (_log.IsDebugEnabled)
-                _log.Debug("{0}: Postduplication finished by timer. Firing machine.", "CONT");
-            FireMachine(Trigger.PostduplicationComplete);
+            lock (_sync)
+            {
+                if (state == null || !ReferenceEquals(state, _postdupeTimer))
+                    return;
+                StopPostdupeTimer();
+                if (_log.IsDebugEnabled)
+                    _log.Debug("{0}: Postduplication finished by timer. Firing machine.", "CONT");
+                FireMachine(Trigger.PostduplicationComplete);
+            }
         }
 
         public bool FireMachine(Trigger t, string comment = null)
         {
-            State previousState = _cmachine.State;
-
-            try
+            lock (_sync)
             {
-                // Stateless throws InvalidOperationException when no transition is permitted or a
-                // PermitIf guard fails. It is swallowed, so an unroutable trigger only shows up as
-                // an unchanged state and a false result.
-                _cmachine.Fire(t);
-            }
-            catch (InvalidOperationException)
-            {
+                State previousState = _cmachine.State;
 
-            }
-
-            State nextState = _cmachine.State;
-
-            if (_log.IsDebugEnabled)
-            {
-                if (previousState == nextState)
+                try
                 {
-                    _log.Debug("{0}: Machine has NOT triggered from {1} by {2} (no route)", "CONT", previousState, t);
+                    // Stateless throws InvalidOperationException when no transition is permitted or a
+                    // PermitIf guard fails. It is swallowed, so an unroutable trigger only shows up as
+                    // an unchanged state and a false result.
+                    _cmachine.Fire(t);
+                }
+                catch (InvalidOperationException)
+                {
+
                 }
 
-                else
+                State nextState = _cmachine.State;
+
+                if (_log.IsDebugEnabled)
                 {
-                    _log.Debug("{0}: Machine has triggered from {1} to {2} by {3}", "CONT", previousState, nextState, t);
+                    if (previousState == nextState)
+                    {
+                        _log.Debug("{0}: Machine has NOT triggered from {1} by {2} (no route)", "CONT", previousState, t);
+                    }
+
+                    else
+                    {
+                        _log.Debug("{0}: Machine has triggered from {1} to {2} by {3}", "CONT", previousState, nextState, t);
+                    }
                 }
-            }
 
 
 
-            // A trigger counts as having gone through only if the state changed. Re-entry into the
-            // same state is never reported.
-            bool wentthrough = previousState != nextState;
+                // A trigger counts as having gone through only if the state changed. Re-entry into the
+                // same state is never reported.
+                bool wentthrough = previousState != nextState;
 
-            if (wentthrough)
-            {
-                ContinuityStage newStage = HighLevelStage;
-
-                // Listeners are told only when the coarse stage changes. For example, entering
-                // continuity again straight from PostduplicationAfterRestart raises the event, but
-                // two state moves that map to the same stage raise it once.
-                if (_lastThrownStage != newStage)
+                if (wentthrough)
                 {
-                    _lastThrownStage = newStage;
+                    ContinuityStage newStage = HighLevelStage;
 
-                    if (HighLevelStageChanged != null)
-                        HighLevelStageChanged(newStage, _lastKind, comment);
+                    // Listeners are told only when the coarse stage changes. For example, entering
+                    // continuity again straight from PostduplicationAfterRestart raises the event, but
+                    // two state moves that map to the same stage raise it once.
+                    if (_lastThrownStage != newStage)
+                    {
+                        _lastThrownStage = newStage;
+
+                        if (HighLevelStageChanged != null)
+                            HighLevelStageChanged(newStage, _lastKind, comment);
+                    }
                 }
-            }
 
-            return wentthrough;
+                return wentthrough;
+            }
         }
 
         public bool FireMachine(Trigger t, DateTime? suggestedEventStart, string comment = null)
         {
             // The value is stored before firing and is kept even when no transition happens. A
             // later exit from Idle or PostduplicationAfterRestart will use it.
-            _lastSuggestedEventStart = suggestedEventStart;
-            return FireMachine(t, comment);
+            lock (_sync)
+            {
+                _lastSuggestedEventStart = suggestedEventStart;
+                return FireMachine(t, comment);
+            }
         }
 
 
@@ -422,7 +437,8 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
         {
             // Only the post-duplication timer is released here. The monitors are left to the
             // derived class.
-            StopPostdupeTimer();
+            lock (_sync)
+                StopPostdupeTimer();
         }
 
 
