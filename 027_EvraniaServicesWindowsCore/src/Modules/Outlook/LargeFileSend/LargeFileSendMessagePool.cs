@@ -188,8 +188,8 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.LargeFileSend
 
                 if (env != null && env.RawOptions != null && env.RawOptions.Count > 0)
                 {
-                    // Throws KeyNotFoundException if the options are present but lack this key; it
-                    // is only read when at least one option exists.
+                    // StringMap reads a missing key as null, so options without this key give a
+                    // null package; it is only read when at least one option exists.
                     LfsPackage = env.RawOptions["LargeFileSend.Package"];
                 }
             }
@@ -557,12 +557,14 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.LargeFileSend
                 if (faultReason == FaultReason.UserCancelled)
                 {
                     message.Cancel();
-                    Thread.ResetAbort();
+                    if ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+                        Thread.ResetAbort();
                 }
                 else if (faultReason == FaultReason.ClientConnectionTimeout)
                 {
                     ResetMessage(message);
-                    Thread.ResetAbort();
+                    if ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+                        Thread.ResetAbort();
                 }
                 else
                 {
@@ -705,7 +707,14 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.LargeFileSend
             }
             // Clearing the field lets StartCommitThread create a fresh thread for the next
             // committed message.
-            _commitThread = null;
+            lock (_queueLock)
+            {
+                _commitThread = null;
+                if (_commitMessages.Count > 0)
+                {
+                    StartCommitThread();
+                }
+            }
         }
 
         public void Close()
