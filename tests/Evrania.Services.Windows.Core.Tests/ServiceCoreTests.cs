@@ -126,6 +126,21 @@ namespace Evrania.Services.Windows.Core.Tests
         }
 
         [Fact]
+        public void StubViewerSessionReportsItsErrorWithResourcesGivenAsAListOfPairs()
+        {
+            var resources = new List<KeyValuePair<string, string>>
+            {
+                new KeyValuePair<string, string>("Stub_UnknownError", "unknown"), new KeyValuePair<string, string>("Stub_DetailedBodyError", "body")
+            };
+
+            var session = _fixture.Kernel.Get<IStubViewerSession>();
+            session.Logon("stub-list-user", Profile, null, 4242);
+            var error = Assert.Throws<ApplicationException>(() => session.GetMessageBody(DemoData.DemoUser, "no-such-id", MessageBodyFormat.Text | MessageBodyFormat.Html, resources));
+
+            Assert.Equal(new[] { "unknown", "body" }, new[] { error.Message, error.InnerException.Message });
+        }
+
+        [Fact]
         public void SessionSettingPersistsInTheStoreAndReadsBack()
         {
             var sessionId = Session("settings-user");

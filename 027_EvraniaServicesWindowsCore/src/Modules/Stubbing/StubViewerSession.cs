@@ -68,10 +68,9 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
             using (new MswContext(sessionId, _uiCulture))
             {
                 var mailRepository = KernelContainer.Kernel.Get<IMailRepository>();
-                // Only a Dictionary is used as is; any other sequence of pairs becomes an empty
-                // dictionary, so the resource lookups in the catch blocks would then throw
-                // KeyNotFoundException.
-                var localizedResource = resources as Dictionary<string, string> ?? new Dictionary<string, string>();
+                // Only a Dictionary is used as is; any other sequence of pairs is copied into a
+                // new dictionary.
+                var localizedResource = resources as Dictionary<string, string> ?? ToResourceDictionary(resources);
                 Evrania.Services.Windows.Interfaces.Data.MailMessage message = null;
                 try
                 {
@@ -216,10 +215,10 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
                 var mailRepository = KernelContainer.Kernel.Get<IMailRepository>();
                 if (_log.IsDebugEnabled)
                     _log.Debug("STUB: GetMessageBody, Mailbox = {0}, Token = {1}.", mailbox, messageId);
-                // As in GetMessageDetail, a non-Dictionary resource sequence yields an empty
-                // dictionary and the lookups below then throw.
+                // As in GetMessageDetail, a non-Dictionary resource sequence is copied into a
+                // new dictionary.
                 var localizedResource = resources as Dictionary<string, string> ??
-                                        new Dictionary<string, string>();
+                                        ToResourceDictionary(resources);
                 try
                 {
                     switch (format)
@@ -306,6 +305,20 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
             {
                 DisposePersistence(sessionId);
             }
+        }
+
+        /// <summary>
+        /// Copies a sequence of resource pairs into a dictionary; a later duplicate key wins.
+        /// </summary>
+        private static Dictionary<string, string> ToResourceDictionary(IEnumerable<KeyValuePair<string, string>> resources)
+        {
+            var dictionary = new Dictionary<string, string>();
+            if (resources != null)
+            {
+                foreach (var pair in resources)
+                    dictionary[pair.Key] = pair.Value;
+            }
+            return dictionary;
         }
 
         /// <summary>
