@@ -154,6 +154,10 @@ namespace Evrania.Services.Windows.Core
                 }
 
                 applicationDataFolder = GetAppDataFolder(sessionUser, processId);
+                if (string.IsNullOrEmpty(applicationDataFolder))
+                {
+                    applicationDataFolder = GetCommonAppDataFolder();
+                }
 
                 if (_log.IsDebugEnabled)
                 {
