@@ -49,7 +49,7 @@ namespace Evrania.Services.Windows.Core
             var status = MigrateDatabaseFile(injectionKernel, oldFilePath, newFilePath);
             if (status != DatabaseMigrationStatus.LegacyDatabaseNotFound)
             {
-                return true;
+                return status != DatabaseMigrationStatus.FailedToMoveDatabase;
             }
 
             legacyDataFileFolder = UserDataLocations.GetLegacyDatabaseFolder(UserDataLocations.LegacyDatabaseFolderLocation.ProgramFiles);
