@@ -69,5 +69,28 @@ namespace Evrania.Services.Windows.Model.Tests
                     Registry.LocalMachine.DeleteSubKeyTree(created, false);
             }
         }
+
+        [Fact]
+        public void ReadGivesTheDefaultForAnEnumValueThatNamesNoMember()
+        {
+            var policy = KnownSetting.WebProxyType;
+            var parts = policy.GroupPolicyRegistryPath.Split('\\');
+            var created = Enumerable.Range(2, parts.Length - 1).Select(n => string.Join("\\", parts.Take(n)))
+                .FirstOrDefault(path => { using (var key = Registry.LocalMachine.OpenSubKey(path)) return key == null; });
+            try
+            {
+                using (var key = Registry.LocalMachine.CreateSubKey(policy.GroupPolicyRegistryPath))
+                    key.SetValue(policy.Name, "Automatic");
+
+                Assert.Equal(policy.DefaultValue, new ConfigMgr(gpReader: new GroupPolicyReader()).Read(policy));
+            }
+            finally
+            {
+                using (var key = Registry.LocalMachine.OpenSubKey(policy.GroupPolicyRegistryPath, true))
+                    key?.DeleteValue(policy.Name, false);
+                if (created != null)
+                    Registry.LocalMachine.DeleteSubKeyTree(created, false);
+            }
+        }
     }
 }

@@ -166,7 +166,20 @@ namespace Evrania.Services.Windows.Model.Configuration
                             value = setting.DefaultValue;
                     }
                     else if (setting.Type.IsEnum)
-                        value = (T)Enum.Parse(setting.Type, s, true);
+                    {
+                        try
+                        {
+                            value = (T)Enum.Parse(setting.Type, s, true);
+                        }
+                        catch (ArgumentException)
+                        {
+                            value = setting.DefaultValue;
+                        }
+                        catch (OverflowException)
+                        {
+                            value = setting.DefaultValue;
+                        }
+                    }
                     else
                         throw new TypeAccessException("type (" + setting.Type + ") not supported");
                 }
