@@ -1,8 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using Castle.DynamicProxy;
+using Evrania.Services.Windows.Interfaces.Data;
+using Evrania.Services.Windows.Interfaces.Data.LargeFileSend;
 using Evrania.Services.Windows.Interfaces.Faults;
 using Evrania.Services.Windows.Model.LargeFileSend;
 using Xunit;
@@ -57,6 +61,43 @@ namespace Evrania.Services.Windows.Model.Tests
             stream.Position = 0;
             recorder.Fault = McFault.CreateFault(McFault.FaultReason.GeneralError, "failed");
             Assert.Throws<FaultException<McFault>>(() => chunk.Upload(msoService, "file-hash", stream));
+        }
+
+        /// <summary>
+        /// The cloud service as far as sending a message goes: keeps the Bcc it is sent and
+        /// answers that the send completed at once. Any other call (the repository's) does nothing.
+        /// </summary>
+        private class SendRecorder : IInterceptor
+        {
+            public IEnumerable<MailAddress> Bcc;
+
+            public void Intercept(IInvocation invocation)
+            {
+                if (invocation.Method.Name != nameof(IMsoService.SendLargeFileMessage))
+                    return;
+                Bcc = (IEnumerable<MailAddress>)invocation.Arguments[6];
+                invocation.Arguments[15] = "";
+                invocation.Arguments[16] = true;
+                invocation.ReturnValue = "token";
+            }
+        }
+
+        [Fact]
+        public void AReceiptWithoutASenderGoesToTheSessionMailbox()
+        {
+            // The message reads its chunk size through ConfigMgr, and the tool feed behind it is
+            // read once per run: ConfigMgrTests must write that feed first.
+            RuntimeHelpers.RunClassConstructor(typeof(ConfigMgrTests).TypeHandle);
+            var recorder = new SendRecorder();
+            var generator = new ProxyGenerator();
+            var message = new LargeFileMessage(null, "subject", new[] { MailAddress.FromAddress("to@example.com") }, null, null,
+                null, "body", BodyType.PlainText, new List<ILargeFileAttachment>(), "entry",
+                new LfsMetaData(LfsMetaData.FileShareMode.TransferExpire, sendReceipt: true));
+
+            Assert.True(message.Send(generator.CreateInterfaceProxyWithoutTarget<IMsoService>(recorder),
+                ClientSessionId.Create("user", "profile", "me@example.com", 1), 1,
+                generator.CreateInterfaceProxyWithoutTarget<ILargeFileSendRepository>(recorder), ""));
+            Assert.Equal(new[] { "me@example.com" }, recorder.Bcc.Select(a => a?.Address));
         }
     }
 }

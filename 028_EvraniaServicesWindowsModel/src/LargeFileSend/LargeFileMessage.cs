@@ -61,14 +61,15 @@ namespace Evrania.Services.Windows.Model.LargeFileSend
             To = to;
             Cc = cc;
             // The sender receives a receipt as a blind copy. A new list is built so the caller's
-            // Bcc collection is not modified, and a null Bcc becomes a one-entry list.
+            // Bcc collection is not modified. A missing sender is added when the send begins.
             if (metaData.SendReceipt)
             {
                 var bccList = bcc != null
                     ? new List<MailAddress>(bcc)
                     : new List<MailAddress>();
 
-                bccList.Add(@from);
+                if (@from != null)
+                    bccList.Add(@from);
                 Bcc = bccList;
             }
             else
@@ -560,6 +561,9 @@ namespace Evrania.Services.Windows.Model.LargeFileSend
                 // A missing sender defaults to an address taken from the current session context.
                 // This method only runs inside an MswContext block.
                 From = MailAddress.FromAddress(TlsContext<MswContext>.Current.SessionId.Padea);
+
+                if (MetaData.SendReceipt)
+                    Bcc = (Bcc ?? new List<MailAddress>()).Concat(new[] { From }).ToList();
             }
 
             if(Subject==null)
@@ -899,12 +903,8 @@ namespace Evrania.Services.Windows.Model.LargeFileSend
         /// </summary>
         public override int GetHashCode()
         {
-            // Uses the token whenever it is non-null, so the value changes when BeginSendMessage
-            // assigns a token.
-            if (Token != null)
-                return Token.GetHashCode();
-            else
-                return RepositoryId.GetHashCode();
+            // Uses RepositoryId, matching Equals.
+            return RepositoryId.GetHashCode();
         }
 
         /// <summary>
