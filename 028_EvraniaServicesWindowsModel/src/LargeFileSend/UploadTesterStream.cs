@@ -57,7 +57,7 @@ namespace Evrania.Services.Windows.Model.LargeFileSend
                 // For example, 1048576 bytes read in 4 s gives 262144 B/s, and * 60 gives a
                 // 15728640-byte chunk.
                 var bytesPerSecond = testStream._totalBytesRead / time.TotalSeconds;
-                chunkSize = bytesPerSecond * 60; // 60s upload
+                if (time.TotalSeconds > 0) chunkSize = bytesPerSecond * 60; // 60s upload
             }
 
             return Convert.ToInt64(chunkSize);
