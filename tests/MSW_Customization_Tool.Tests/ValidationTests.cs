@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -49,6 +52,23 @@ namespace MSW_Customization_Tool.Tests
                 Assert.False(ValidationController.ValidateNumericInput(box, 1, 65535, errors));
                 Assert.Equal("Value cannot be empty", errors.GetError(box));
                 Assert.True(ValidationController.ValidateNumericInput(box, 1, 65535, errors, true));
+            }
+        }
+
+        [Theory]
+        [InlineData(@"CONTOSO\svc-evrania", true)]
+        [InlineData("svc|evrania", false)]
+        public void AServiceUserMayBeADownLevelNameButNoInvalidCharacterPasses(string user, bool valid)
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            using (var form = new MainForm())
+            {
+                var box = (RadTextBox)typeof(MainForm).GetField("ui_service_account_user_value", Private).GetValue(form);
+                var failed = new List<Control>();
+                typeof(MainForm).GetField("_controlsFailedValidation", Private).SetValue(form, failed);
+                box.Text = user;
+                typeof(MainForm).GetMethod("ui_service_account_user_value_Validating", Private).Invoke(form, new object[] { box, new CancelEventArgs() });
+                Assert.Equal(valid, failed.Count == 0);
             }
         }
 

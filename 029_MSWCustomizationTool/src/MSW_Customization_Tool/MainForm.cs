@@ -35,6 +35,7 @@ namespace MSW_Customization_Tool
 
         private string _currentMsiFilePath = "";
         private string _lastOpenMsiPath;
+        private bool _connectionStringFailed;
 
         private Dictionary<string, Uri> _serviceAddresses = new Dictionary<string, Uri>();
 
@@ -252,19 +253,18 @@ namespace MSW_Customization_Tool
         #region Methods : MSI
 
         /// <summary>
-        /// Stores the path before the background task starts, so the task and later saves use this
-        /// path even if loading fails. Loading runs off the UI thread. The panels are filled in the
-        /// completion callback, which Execute is expected to run back on the UI thread.
+        /// Stores the path only once the package has passed its checks and its settings are read,
+        /// so later saves use the source of the loaded settings. Loading runs off the UI thread.
+        /// The panels are filled in the completion callback, which Execute is expected to run back
+        /// on the UI thread.
         /// </summary>
         private void OpenMsi(string msiFilePath)
         {
-            _lastOpenMsiPath = msiFilePath;
-
             this.ActivateBusyIndicator(MSWInstallerResources.Loading_T);
 
             Execute(new Task(() =>
             {
-                using (var msiDao = new MsiDao(_lastOpenMsiPath))
+                using (var msiDao = new MsiDao(msiFilePath))
                 {
                     // The package must carry the "EvraniaInstaller" property. A missing value
                     // means it is not a product installer at all. "Custom" marks output of this
@@ -279,10 +279,10 @@ namespace MSW_Customization_Tool
                         throw new Exception("This is a customized MSO installer. Please load the Evrania installer and apply change file.");
                     }
                     // Settings are replaced only after both checks pass. A rejected package still
-                    // leaves the previous _settings in place, but _lastOpenMsiPath already points
-                    // to the rejected file.
+                    // leaves the previous _settings and _lastOpenMsiPath in place.
                     _settings = new Settings();
                     msiDao.ReadSettings(_settings);
+                    _lastOpenMsiPath = msiFilePath;
                 }
             }), task =>
             {
@@ -678,6 +678,10 @@ namespace MSW_Customization_Tool
                 save_AdvancedPanel(_settings);
 
                 save_CitrixPanel(_settings);
+                if (_connectionStringFailed)
+                {
+                    return;
+                }
 
                 // get fully qualified msi path
                 var msiFilePath = Path.GetFullPath(ui_dialog_save_msi.FileName);
@@ -1484,14 +1488,18 @@ namespace MSW_Customization_Tool
             const string InvalidCharacters = "\"/\\[]:;|=,+*?<>";
             var strTemp = "";
             var isValid = true;
+            // A down-level name (DOMAIN\name) keeps the one backslash that separates its parts.
+            var separator = ui_service_account_user_value.Text.IndexOf('\\');
+            var nameParts = separator < 0 ? ui_service_account_user_value.Text : ui_service_account_user_value.Text.Remove(separator, 1);
             // Trimmed length must be 1 to 104.
             if (ui_service_account_user_value.Text.Trim().Length <= 0 || ui_service_account_user_value.Text.Trim().Length > 104)
             {
                 isValid = false;
                 strTemp = MSWInstallerResources.ServiceUsernameMustBeBetween1To104Characters;
             }
-            else if (ui_service_account_user_value.Text.IndexOfAny(InvalidCharacters.ToCharArray()) != -1)
+            else if (nameParts.IndexOfAny(InvalidCharacters.ToCharArray()) != -1)
             {
+                isValid = false;
                 strTemp = MSWInstallerResources.ServiceUsernameContainsInvalidCharacters;
             }
 
@@ -1887,6 +1895,7 @@ namespace MSW_Customization_Tool
 
         void save_CitrixPanel(Settings settings)
         {
+            _connectionStringFailed = false;
             SaveBoolSetting(settings.EnableSql, ui_change_sql_settings_enabled, ui_change_sql_settings_override);
 
             // Connection settings are written only when the effective SQL flag is on. Turning SQL
@@ -2009,6 +2018,7 @@ namespace MSW_Customization_Tool
             }
             catch (Exception ex)
             {
+                _connectionStringFailed = true;
                 _msgBox.ShowError(MSWInstallerResources.FailedToSaveConnectionString, ex);
                 return String.Empty;
             }
@@ -2047,6 +2057,7 @@ namespace MSW_Customization_Tool
             }
             catch (Exception ex)
             {
+                _connectionStringFailed = true;
                 _msgBox.ShowError(MSWInstallerResources.FailedToSaveConnectionString, ex);
                 return String.Empty;
             }
