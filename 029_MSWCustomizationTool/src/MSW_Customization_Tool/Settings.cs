@@ -71,12 +71,12 @@ namespace MSW_Customization_Tool
         public readonly Setting<string> FeedbackRecipients = new Setting<string>("Global.Feedback.Recipients", "app-feedback@company.example");
 
         /// <summary>
-        /// Unlike the durations below, these two positional arguments are not named, so they bind
-        /// to whatever the Setting constructor lists second and third.
+        /// Like the durations below, these two arguments are named, so they bind as the minimum
+        /// and maximum.
         /// </summary>
         public readonly Setting<System.TimeSpan> PreDupeDuration = new Setting<System.TimeSpan>(KnownSetting.ContinuityPreDuplicationPeriod,
-                                                                                               System.TimeSpan.FromMinutes(1),
-                                                                                               System.TimeSpan.FromMinutes(240));
+                                                                                               minimumValue: System.TimeSpan.FromMinutes(1),
+                                                                                               maximumValue: System.TimeSpan.FromMinutes(240));
 
         public readonly Setting<System.TimeSpan> PostDupeDuration = new Setting<System.TimeSpan>(KnownSetting.ContinuityPostDupeDuration,
                                                                                                minimumValue: System.TimeSpan.FromMinutes(1),
