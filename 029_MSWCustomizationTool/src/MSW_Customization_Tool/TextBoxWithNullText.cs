@@ -31,6 +31,7 @@ namespace MSW_Customization_Tool
         
         protected override void OnLeave(System.EventArgs e)
         {
+            base.OnLeave(e);
             UpdateNullText();
         }
 
@@ -43,6 +44,7 @@ namespace MSW_Customization_Tool
                 Text = string.Empty; // clear
                 ForeColor = System.Drawing.SystemColors.WindowText;
             }
+            base.OnEnter(e);
         }
 
         private void UpdateNullText()
