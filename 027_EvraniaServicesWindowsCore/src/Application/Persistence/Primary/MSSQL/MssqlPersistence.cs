@@ -1307,7 +1307,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                 FromId = reader.AsInt("FromLfsMailRecipientId"),
                 Body = reader.AsString("Body"),
                 BodyType = reader.AsInt("BodyFormat") == 0 ? BodyType.Plain : BodyType.Html,
-                QueuedTime = reader.AsDateTime("QueuedTime"),
+                QueuedTime = reader.AsMssqlDateTime("QueuedTime"),
                 SendStartTime = reader.AsNullableDateTime("SendStartTime"),
                 Token = reader.AsString("MToken"),
                 MailItemEntryId = reader.AsString("MailItemEntryId"),
@@ -1350,7 +1350,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                     FromId = reader.AsInt("FromLfsMailRecipientId"),
                     Body = reader.AsString("Body"),
                     BodyType = reader.AsInt("BodyFormat") == 0 ? BodyType.Plain : BodyType.Html,
-                    QueuedTime = reader.AsDateTime("QueuedTime"),
+                    QueuedTime = reader.AsMssqlDateTime("QueuedTime"),
                     SendStartTime = reader.AsNullableDateTime("SendStartTime"),
                     Token = reader.AsString("MToken"),
                     MailItemEntryId = reader.AsString("MailItemEntryId"),
@@ -1465,7 +1465,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                 {
                     Mailbox = reader.AsString("Mailbox"),
                     Name = reader.AsString("Name"),
-                    Created = reader.AsDateTime("Created"),
+                    Created = reader.AsMssqlDateTime("Created"),
                     FolderPath = reader.AsString("FolderPath")
                 };
 
