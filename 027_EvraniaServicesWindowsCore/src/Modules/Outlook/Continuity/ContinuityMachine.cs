@@ -329,7 +329,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
             // PostduplicationComplete again.
             lock (_sync)
             {
-                if (state == null || !ReferenceEquals(state, _postdupeTimer))
+                if (!ReferenceEquals(state, _postdupeTimer))
                     return;
                 StopPostdupeTimer();
                 if (_log.IsDebugEnabled)
