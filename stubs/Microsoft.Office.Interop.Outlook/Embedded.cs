@@ -1,6 +1,6 @@
 // Stand-in for the mail client's object model (Microsoft.Office.Interop.Outlook): the interfaces the first
-// commit carries as embedded copies (024_Evrania/src/Microsoft/Office/Interop/Outlook and
-// 015_EvraniaServicesOutlookTtp/src/Microsoft/Office/Interop/Outlook), with their GUIDs and dispatch ids, plus the
+// commit carries as embedded copies (Evrania.Services.Outlook.Framework/src/Microsoft/Office/Interop/Outlook and
+// Evrania.Services.Outlook.Ttp/src/Microsoft/Office/Interop/Outlook), with their GUIDs and dispatch ids, plus the
 // members the add-in parts call on them beyond those copies. Those copies are left out of their parts' builds:
 // one definition of each type, here, is what every part (024, 015, 011, 022) binds to.
 using System.Collections;

@@ -1,6 +1,6 @@
 // Stand-in for the mail client's Office core object model (Microsoft.Office.Core, office.dll): the command-bar
 // and COM add-in interfaces the add-in calls. GUIDs and dispatch ids are those the first commit's embedded
-// copies show (024_Evrania/src/Microsoft/Office/Core); the others are left out.
+// copies show (Evrania.Services.Outlook.Framework/src/Microsoft/Office/Core); the others are left out.
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
