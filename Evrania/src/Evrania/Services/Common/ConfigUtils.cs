@@ -63,15 +63,15 @@ namespace Evrania.Services.Common
         public static int LoadIntSetting(string setting, int min, int max, int def, string error)
         {
             string value = ConfigurationManager.AppSettings[setting];
-            int num = 0;
+            int parsed = 0;
             if (!String.IsNullOrEmpty(value))
             {
-                if (Int32.TryParse(value, out num))
+                if (Int32.TryParse(value, out parsed))
                 {
                     // A value is accepted only when it lies within the inclusive range min..max.
                     // Out-of-range values get the default or the error.
-                    if (min != max && num >= min && num <= max)
-                        return num;
+                    if (min != max && parsed >= min && parsed <= max)
+                        return parsed;
                     else if (!String.IsNullOrEmpty(error))
                         throw new ApplicationException(error);
                     else
@@ -101,13 +101,13 @@ namespace Evrania.Services.Common
             long min, long max, long def, string error)
         {
             string value = ConfigurationManager.AppSettings[setting];
-            long num = 0;
+            long parsed = 0;
             if (!String.IsNullOrEmpty(value))
             {
-                if (long.TryParse(value, out num))
+                if (long.TryParse(value, out parsed))
                 {
-                    if (min != max && (num >= min && num <= max))
-                        return num;
+                    if (min != max && (parsed >= min && parsed <= max))
+                        return parsed;
                     else if (!String.IsNullOrEmpty(error))
                         throw new ApplicationException(error);
                     else
@@ -137,15 +137,15 @@ namespace Evrania.Services.Common
             float min, float max, float def, string error)
         {
             string value = ConfigurationManager.AppSettings[setting];
-            float num = 0;
+            float parsed = 0;
             if (!String.IsNullOrEmpty(value))
             {
                 // float.TryParse uses the current culture, so the decimal separator depends on the
                 // machine's settings.
-                if (float.TryParse(value, out num))
+                if (float.TryParse(value, out parsed))
                 {
-                    if (min != max && (num >= min && num <= max))
-                        return num;
+                    if (min != max && (parsed >= min && parsed <= max))
+                        return parsed;
                     else if (!String.IsNullOrEmpty(error))
                         throw new ApplicationException(error);
                     else

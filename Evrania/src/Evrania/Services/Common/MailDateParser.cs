@@ -144,56 +144,56 @@ namespace Evrania.Services.Common
 		public int parseNumber()
 		{
 			var length = orig.Length;
-			var flag = false;
-			var num = 0;
+			var digitFound = false;
+			var value = 0;
 			while (index < length)
 			{
 				switch (orig[index])
 				{
 					case '0':
-						num *= 10;
-						flag = true;
+						value *= 10;
+						digitFound = true;
 						break;
 					case '1':
-						num = num * 10 + 1;
-						flag = true;
+						value = value * 10 + 1;
+						digitFound = true;
 						break;
 					case '2':
-						num = num * 10 + 2;
-						flag = true;
+						value = value * 10 + 2;
+						digitFound = true;
 						break;
 					case '3':
-						num = num * 10 + 3;
-						flag = true;
+						value = value * 10 + 3;
+						digitFound = true;
 						break;
 					case '4':
-						num = num * 10 + 4;
-						flag = true;
+						value = value * 10 + 4;
+						digitFound = true;
 						break;
 					case '5':
-						num = num * 10 + 5;
-						flag = true;
+						value = value * 10 + 5;
+						digitFound = true;
 						break;
 					case '6':
-						num = num * 10 + 6;
-						flag = true;
+						value = value * 10 + 6;
+						digitFound = true;
 						break;
 					case '7':
-						num = num * 10 + 7;
-						flag = true;
+						value = value * 10 + 7;
+						digitFound = true;
 						break;
 					case '8':
-						num = num * 10 + 8;
-						flag = true;
+						value = value * 10 + 8;
+						digitFound = true;
 						break;
 					case '9':
-						num = num * 10 + 9;
-						flag = true;
+						value = value * 10 + 9;
+						digitFound = true;
 						break;
 					default:
-						if (flag)
+						if (digitFound)
 						{
-							return num;
+							return value;
 						}
 
 						throw new ParseException("No Number found", index);
@@ -202,9 +202,9 @@ namespace Evrania.Services.Common
 				index++;
 			}
 
-			if (flag)
+			if (digitFound)
 			{
-				return num;
+				return value;
 			}
 
 			throw new ParseException("No Number found", index);
@@ -544,14 +544,14 @@ namespace Evrania.Services.Common
 		/// </summary>
 		public int parseNumericTimeZone()
 		{
-			var flag = false;
+			var plusSign = false;
 			var str = orig;
 			var index = this.index;
 			this.index = index + 1;
 			var chr = str[index];
 			if (chr == '+')
 			{
-				flag = true;
+				plusSign = true;
 			}
 			else if (chr != '-')
 			{
@@ -560,23 +560,23 @@ namespace Evrania.Services.Common
 
 			// Position of the first digit, kept so an out-of-range error points at the number
 			// rather than past it.
-			var num = this.index;
-			var num1 = parseNumber();
+			var numberStart = this.index;
+			var hhmm = parseNumber();
 			// The whole hhmm value must be below 2400.
-			if (num1 >= 2400)
+			if (hhmm >= 2400)
 			{
-				throw new ParseException("Numeric TimeZone out of range", num);
+				throw new ParseException("Numeric TimeZone out of range", numberStart);
 			}
 
 			// Digits are read as hhmm: 530 becomes 5 * 60 + 30 = 330 minutes. A '+' sign negates
 			// the result, so "+0530" returns -330.
-			var num2 = num1 / 100 * 60 + num1 % 100;
-			if (flag)
+			var minutes = hhmm / 100 * 60 + hhmm % 100;
+			if (plusSign)
 			{
-				return -num2;
+				return -minutes;
 			}
 
-			return num2;
+			return minutes;
 		}
 
 		/// <summary>
@@ -585,33 +585,33 @@ namespace Evrania.Services.Common
 		/// </summary>
 		public int parseNumericTimeZone(string zone)
 		{
-			var flag = false;
+			var plusSign = false;
 			if (zone[0] == '+')
 			{
-				flag = true;
+				plusSign = true;
 			}
 			else if (zone[0] != '-')
 			{
 				throw new ParseException("Bad Numeric TimeZone");
 			}
-			int num;
-			if (!int.TryParse(zone.Substring(1), out num))
+			int hhmm;
+			if (!int.TryParse(zone.Substring(1), out hhmm))
 			{
 				throw new ParseException("Bad Numeric TimeZone");
 			}
 
-			if (num >= 2400)
+			if (hhmm >= 2400)
 			{
 				throw new ParseException("Numeric TimeZone out of range");
 			}
 
-			var num1 = num / 100 * 60 + num % 100;
-			if (flag)
+			var minutes = hhmm / 100 * 60 + hhmm % 100;
+			if (plusSign)
 			{
-				return -num1;
+				return -minutes;
 			}
 
-			return num1;
+			return minutes;
 		}
 
 		/// <summary>
@@ -626,8 +626,8 @@ namespace Evrania.Services.Common
 				return parseAlphaTimeZone();
 			}
 			char chr;
-			var str = string.Empty;
-			var flag = false;
+			var name = string.Empty;
+			var inParentheses = false;
 			try
 			{
 				do
@@ -636,13 +636,13 @@ namespace Evrania.Services.Common
 					if (chr == '(')
 					{
 						chr = orig[index++];
-						flag = true;
+						inParentheses = true;
 					}
 					else if (chr == ')')
 					{
 						// A closing parenthesis ends the name only after an opening one. On its
 						// own it is rejected.
-						if (flag)
+						if (inParentheses)
 						{
 							break;
 						}
@@ -651,7 +651,7 @@ namespace Evrania.Services.Common
 					}
 					if (char.IsLetterOrDigit(chr))
 					{
-						str = string.Concat(str, chr);
+						name = string.Concat(name, chr);
 					}
 				} while (char.IsLetterOrDigit(chr) && index < orig.Length);
 			}
@@ -663,7 +663,7 @@ namespace Evrania.Services.Common
 			}
 			// Each name maps to a fixed numeric string, so results follow the numeric sign rule:
 			// "PST" maps to "-0800", which gives 480.
-			switch (str.ToUpper())
+			switch (name.ToUpper())
 			{
 				case "ACDT":
 				{
@@ -1023,8 +1023,8 @@ namespace Evrania.Services.Common
 		public int parseAlphaTimeZone()
 		{
 			char chr;
-			var num = 0;
-			var flag = false;
+			var minutes = 0;
+			var expectsSuffix = false;
 			try
 			{
 				switch (orig[index++])
@@ -1032,8 +1032,8 @@ namespace Evrania.Services.Common
 					case 'E':
 					case 'e':
 					{
-						num = 300;
-						flag = true;
+						minutes = 300;
+						expectsSuffix = true;
 						break;
 					}
 					case 'G':
@@ -1045,7 +1045,7 @@ namespace Evrania.Services.Common
 							chr = orig[index++];
 							if (chr == 'T' || chr == 't')
 							{
-								num = 0;
+								minutes = 0;
 								break;
 							}
 						}
@@ -1055,15 +1055,15 @@ namespace Evrania.Services.Common
 					case 'C':
 					case 'c':
 					{
-						num = 360;
-						flag = true;
+						minutes = 360;
+						expectsSuffix = true;
 						break;
 					}
 					case 'M':
 					case 'm':
 					{
-						num = 420;
-						flag = true;
+						minutes = 420;
+						expectsSuffix = true;
 						break;
 					}
 					case 'U':
@@ -1072,7 +1072,7 @@ namespace Evrania.Services.Common
 						chr = orig[index++];
 						if (chr == 'T' || chr == 't')
 						{
-							num = 0;
+							minutes = 0;
 							break;
 						}
 
@@ -1081,8 +1081,8 @@ namespace Evrania.Services.Common
 					case 'P':
 					case 'p':
 					{
-						num = 480;
-						flag = true;
+						minutes = 480;
+						expectsSuffix = true;
 						break;
 					}
 					default:
@@ -1097,7 +1097,7 @@ namespace Evrania.Services.Common
 			}
 			// For E, C, M and P the next letters must be "ST" or "DT". Daylight time is one hour
 			// less, so "EDT" gives 240.
-			if (flag)
+			if (expectsSuffix)
 			{
 				try
 				{
@@ -1115,7 +1115,7 @@ namespace Evrania.Services.Common
 						chr = orig[index++];
 						if (chr == 'T' || chr == 't')
 						{
-							num -= 60;
+							minutes -= 60;
 						}
 						else
 						{
@@ -1128,7 +1128,7 @@ namespace Evrania.Services.Common
 					throw new ParseException("Bad Alpha TimeZone", index);
 				}
 			}
-			return num;
+			return minutes;
 		}
 
 		private int getIndex()
