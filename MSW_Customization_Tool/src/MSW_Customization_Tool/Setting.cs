@@ -237,8 +237,7 @@ namespace MSW_Customization_Tool
 				if (!Int32.TryParse(value, out m))
 					return null; 
 
-				TimeSpan span = TimeSpan.FromMinutes(m);
-				return span;
+				return TimeSpan.FromMinutes(m);
 			}
 
 			if (valueType.IsEnum)

@@ -545,10 +545,9 @@ namespace Evrania.Services.Common
 		public int parseNumericTimeZone()
 		{
 			var plusSign = false;
-			var str = orig;
 			var index = this.index;
 			this.index = index + 1;
-			var chr = str[index];
+			var chr = orig[index];
 			if (chr == '+')
 			{
 				plusSign = true;
