@@ -153,7 +153,7 @@ namespace Evrania.Logging.log4netImpl
 
         private IAppender CreateAppender(LogType logType, object[] extra)
         {
-            IAppender iab;
+            IAppender appender;
             switch (logType)
             {
                 case LogType.File:
@@ -190,7 +190,7 @@ namespace Evrania.Logging.log4netImpl
                     else
                         rfa.StaticLogFileName = true;
                     rfa.AppendToFile = append;
-                    iab = rfa;
+                    appender = rfa;
                     break;
                 case LogType.ColoredConsole:
                     var cca = new ColoredConsoleAppender();
@@ -220,7 +220,7 @@ namespace Evrania.Logging.log4netImpl
                             Level = Level.Warn,
                             ForeColor = ColoredConsoleAppender.Colors.Yellow
                         });
-                    iab = cca;
+                    appender = cca;
                     break;
                 case LogType.ManagedColoredConsole:
                     var cca2 = new ManagedColoredConsoleAppender();
@@ -250,19 +250,19 @@ namespace Evrania.Logging.log4netImpl
                             Level = Level.Warn,
                             ForeColor = System.ConsoleColor.Yellow
                         });
-                    iab = cca2;
+                    appender = cca2;
                     break;
                 case LogType.Console:
-                    iab = new ConsoleAppender();
+                    appender = new ConsoleAppender();
                     break;
                 case LogType.Routed:
-                    iab = new RoutedAppender();
+                    appender = new RoutedAppender();
                     break;
                 case LogType.Trace:
-                    iab = new MiniTraceAppender();
+                    appender = new MiniTraceAppender();
                     break;
                 case LogType.Udp:
-                    iab = new UdpAppender
+                    appender = new UdpAppender
                               {
                                   RemoteAddress = IPAddress.Loopback,
                                   RemotePort = extra.Length == 0 || !(extra[0] is int) ? 3249 : (int)extra[0],
@@ -278,7 +278,7 @@ namespace Evrania.Logging.log4netImpl
 
                     var sink = (bool)extra[0];
                     var guid = (Guid)extra[1];
-                    iab = sink ? (IAppender)new RemoteIpcServerAppender(guid, RemoteIpcAppenderSink.RemoteSinkName, Hierarchy) : new RemoteIpcClientAppender(guid, RemoteIpcAppenderSink.RemoteSinkName);
+                    appender = sink ? (IAppender)new RemoteIpcServerAppender(guid, RemoteIpcAppenderSink.RemoteSinkName, Hierarchy) : new RemoteIpcClientAppender(guid, RemoteIpcAppenderSink.RemoteSinkName);
                     break;
                 case LogType.Process:
                     if (extra == null || extra.Length != 2)
@@ -289,17 +289,17 @@ namespace Evrania.Logging.log4netImpl
                         throw new ArgumentException("second parameter must be of type " + typeof (bool).FullName);
 
                     var process = (System.Diagnostics.Process)extra[0];
-                    iab = !(bool)extra[1] ? (IAppender)new ProcessAppender.ChildProcessAppender(process) : new ProcessAppender.ParentProcessAppender(process, Hierarchy);
+                    appender = !(bool)extra[1] ? (IAppender)new ProcessAppender.ChildProcessAppender(process) : new ProcessAppender.ParentProcessAppender(process, Hierarchy);
                     break;
                 default:
-                    iab = null;
+                    appender = null;
                     break;
             }
-            if (iab != null)
+            if (appender != null)
             {
-                iab.Name = logType.ToString();                
+                appender.Name = logType.ToString();                
                 var pl = new PatternLayout();
-                if (iab is UdpAppender)
+                if (appender is UdpAppender)
                 {
                     pl.ConversionPattern = UdpAppenderLinePattern;
                 }
@@ -308,11 +308,11 @@ namespace Evrania.Logging.log4netImpl
                     pl.ConversionPattern = _linePattern;
                 }
                 
-                ((AppenderSkeleton)iab).Layout = pl;
+                ((AppenderSkeleton)appender).Layout = pl;
                 pl.ActivateOptions();
-                ((IOptionHandler)iab).ActivateOptions();
+                ((IOptionHandler)appender).ActivateOptions();
             }
-            return iab;
+            return appender;
         }
     }
 }

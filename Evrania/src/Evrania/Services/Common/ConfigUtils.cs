@@ -304,9 +304,9 @@ namespace Evrania.Services.Common
 
                 // v4.0 is appended before v2.0.50727, and this order is the one the runtime reads
                 // preferences in. Both calls must run, so they are not short-circuited.
-                bool b1 = AddNetRuntimeElement(configDoc, startupNode, "v4.0");
-                bool b2 = AddNetRuntimeElement(configDoc, startupNode, "v2.0.50727");
-                changed = ((b1) || (b2));
+                bool v4Added = AddNetRuntimeElement(configDoc, startupNode, "v4.0");
+                bool v2Added = AddNetRuntimeElement(configDoc, startupNode, "v2.0.50727");
+                changed = ((v4Added) || (v2Added));
             }
 
             // save the file back out (if there were changes)

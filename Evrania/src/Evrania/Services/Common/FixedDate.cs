@@ -196,11 +196,11 @@ namespace Evrania.Services.Common
                         var ts = new TimeSpan(CalendarMath.Mod(date, TimeSpan.TicksPerDay));
                         return new CalendarDate(1, 2, 29, ts.Hours, ts.Minutes, ts.Seconds, ts.Milliseconds, tz, CalendarEra.Bc);
                     }
-                    long ts2;
+                    long remainderTicks;
                     // DivMod splits off whole-year blocks of the given tick length with a
                     // non-negative remainder, and the negated quotient becomes the BC year.
-                    var d = -CalendarMath.DivMod(date, 315360000000000, out ts2);
-                    result = new DateTime((int)d, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ts2);
+                    var bcYear = -CalendarMath.DivMod(date, 315360000000000, out remainderTicks);
+                    result = new DateTime((int)bcYear, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(remainderTicks);
                     era = CalendarEra.Bc;
                 }
             }
