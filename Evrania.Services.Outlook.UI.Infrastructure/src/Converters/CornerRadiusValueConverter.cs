@@ -20,13 +20,13 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            double value2 = Double.Parse(System.Convert.ToString(value, culture), culture);
+            double radius = Double.Parse(System.Convert.ToString(value, culture), culture);
             if (parameter != null)
             {
-                value2 *= Double.Parse(parameter.ToString(), culture);
+                radius *= Double.Parse(parameter.ToString(), culture);
             }
 
-            return new CornerRadius(value2);
+            return new CornerRadius(radius);
         }
 
         /// <summary>

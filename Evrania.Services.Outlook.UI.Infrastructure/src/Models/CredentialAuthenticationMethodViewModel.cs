@@ -238,12 +238,12 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                 vm.InvalidateCommands();
 
                 // test with login
-                AuthState result2;
-                result2 = await AuthManager.LoginAsync(vm);
+                AuthState loginState;
+                loginState = await AuthManager.LoginAsync(vm);
 
                 // A null AuthState from LoginAsync means the login succeeded. Any non-null state
                 // carries a failure or a two-step status that must be shown on the method.
-                if (result2 == null)
+                if (loginState == null)
                 {
                     // update all methods
                     if (Log.IsDebugEnabled)
@@ -265,7 +265,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                     }
 
                     // update the vm
-                    var method = result2.Methods?.FirstOrDefault(auth => auth.Type == AuthType);
+                    var method = loginState.Methods?.FirstOrDefault(auth => auth.Type == AuthType);
                     if (method != null)
                     {
                         // RefreshAsync can rebuild the method view models, so the status is
@@ -284,32 +284,32 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                         }
                         else
                         {
-                            updatedVm.AuthStatus = result2.GlobalStatus.ConvertToAuthMethodStatus();
-                            if (IsTwoStepAuthenticationResponse(result2.GlobalStatus))
+                            updatedVm.AuthStatus = loginState.GlobalStatus.ConvertToAuthMethodStatus();
+                            if (IsTwoStepAuthenticationResponse(loginState.GlobalStatus))
                             {
                                 updatedVm.IsTwoStepAuthentication = true;
                                 updatedVm.TestStatus = MethodActionStatus.Incomplete;
-                                updatedVm.RegistrationUrl = result2.RegistrationUrl;
-                                updatedVm.VerificationCodeDeliveryAddress = result2.VerificationCodeDeliveryAddress;
-                                updatedVm.VerificationCodeDeliveryMethod = result2.VerificationCodeDeliveryMethod;
+                                updatedVm.RegistrationUrl = loginState.RegistrationUrl;
+                                updatedVm.VerificationCodeDeliveryAddress = loginState.VerificationCodeDeliveryAddress;
+                                updatedVm.VerificationCodeDeliveryMethod = loginState.VerificationCodeDeliveryMethod;
 
                                 // An expired code is cleared so the user must type the new one.
                                 // Save's CanExecute then stays false until a code is entered
                                 // again.
-                                if (result2.GlobalStatus == GlobalAuthStatus.VerificationCodeExpired)
+                                if (loginState.GlobalStatus == GlobalAuthStatus.VerificationCodeExpired)
                                 {
                                     updatedVm.VerificationCode = string.Empty;
                                 }
-                                else if ((result2.VerificationCodeDeliveryMethod == VerificationCodeDeliveryMethod.Sms
-                                          || result2.VerificationCodeDeliveryMethod == VerificationCodeDeliveryMethod.Email)
-                                         && string.IsNullOrWhiteSpace(result2.VerificationCodeDeliveryAddress))
+                                else if ((loginState.VerificationCodeDeliveryMethod == VerificationCodeDeliveryMethod.Sms
+                                          || loginState.VerificationCodeDeliveryMethod == VerificationCodeDeliveryMethod.Email)
+                                         && string.IsNullOrWhiteSpace(loginState.VerificationCodeDeliveryAddress))
                                 {
                                     // SMS or email delivery without an address leaves nowhere for
                                     // the code to go, so the method is marked as failed even
                                     // though it remains in the two-step state.
                                     updatedVm.AuthStatus = AuthMethodStatus.TestFailed;
                                     Log.Error("Verification code delivery address is missing for Delivery method: {0}.",
-                                              result2.VerificationCodeDeliveryMethod);
+                                              loginState.VerificationCodeDeliveryMethod);
                                 }
                             }
                             else
