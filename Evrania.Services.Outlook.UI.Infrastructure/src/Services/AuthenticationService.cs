@@ -720,9 +720,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 try
                 {
-                    var result = Service.Instance.ResetPasswordRequestReset();
-
-                    return result;
+                    return Service.Instance.ResetPasswordRequestReset();
                 }
                 catch (Exception ex)
                 {
@@ -747,9 +745,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 try
                 {
-                    var result = Service.Instance.ResetPasswordValidateCaptcha(token, captchaText);
-
-                    return result;
+                    return Service.Instance.ResetPasswordValidateCaptcha(token, captchaText);
                 }
                 catch (Exception ex)
                 {
@@ -772,9 +768,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 try
                 {
-                    var result = Service.Instance.ResetPasswordSendNotification(token, notificationType);
-
-                    return result;
+                    return Service.Instance.ResetPasswordSendNotification(token, notificationType);
                 }
                 catch (Exception ex)
                 {
@@ -797,9 +791,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 try
                 {
-                    var result = Service.Instance.ResetPasswordSendConfirmation(token, resetCode);
-
-                    return result;
+                    return Service.Instance.ResetPasswordSendConfirmation(token, resetCode);
                 }
                 catch (Exception ex)
                 {
@@ -822,9 +814,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             {
                 try
                 {
-                    var result = Service.Instance.ResetPasswordPerformReset(token, resetCode, newpassword);
-
-                    return result;
+                    return Service.Instance.ResetPasswordPerformReset(token, resetCode, newpassword);
                 }
                 catch (Exception ex)
                 {

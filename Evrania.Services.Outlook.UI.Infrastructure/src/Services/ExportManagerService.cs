@@ -318,8 +318,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 var sessionTokens = session.QueryTokens(ExportStatusNames.Queued);
                 if (sessionTokens != null && sessionTokens.Any())
                 {
-                    var sessionToken = sessionTokens.First();
-                    return sessionToken;
+                    return sessionTokens.First();
                 }
             }
 

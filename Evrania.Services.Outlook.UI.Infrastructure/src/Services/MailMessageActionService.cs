@@ -988,8 +988,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 var messagesResult = await GetMessageDetailsAsync(ct, null, tokenList);
                 if (messagesResult.MessageCount > 0)
                 {
-                    var retVal = await SaveMessagesAsync(messagesResult.Messages, progressAction, ct);
-                    return retVal;
+                    return await SaveMessagesAsync(messagesResult.Messages, progressAction, ct);
                 }
             }
 
@@ -1589,8 +1588,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 }
 
                 var htmlList = messageList.Select(detail => detail.HtmlBody);
-                var result = await HtmlUtils.MergeDocuments(htmlList, progressNotifier, cancellationToken, pauseToken);
-                return result;
+                return await HtmlUtils.MergeDocuments(htmlList, progressNotifier, cancellationToken, pauseToken);
             }
             catch (Exception ex)
             {

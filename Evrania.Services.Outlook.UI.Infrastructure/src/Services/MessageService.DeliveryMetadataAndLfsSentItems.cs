@@ -371,8 +371,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                 {
                     // Errors from the block call are logged only, and the method falls through to
                     // the empty result.
-                    var blockResult = await MailMessageActionService.BlockDomainAsync(ProfileService.ActivePadea.MailboxAddress.Address, messageSources, CancellationToken.None, askForUserConfirmation);
-                    return blockResult;
+                    return await MailMessageActionService.BlockDomainAsync(ProfileService.ActivePadea.MailboxAddress.Address, messageSources, CancellationToken.None, askForUserConfirmation);
                 }
                 catch (Exception exception)
                 {

@@ -772,8 +772,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             }
 
             // Remove mailbox searches that are not for the filter address
-            var Sort = list.FindAll(q => (address == ServiceAgent.Instance.PrimaryExchangeAddress && q.SmartFolder != null) || q.Mailbox?.Item1 == address);
-            return Sort;
+            return list.FindAll(q => (address == ServiceAgent.Instance.PrimaryExchangeAddress && q.SmartFolder != null) || q.Mailbox?.Item1 == address);
         }
 
         #endregion
