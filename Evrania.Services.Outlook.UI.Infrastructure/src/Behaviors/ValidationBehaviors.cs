@@ -50,11 +50,11 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Behaviors
             {
                 if((bool)e.NewValue)
                 {
-                    Validation.AddErrorHandler(sender as DependencyObject, ValidationErrorHandler);
+                    Validation.AddErrorHandler(sender, ValidationErrorHandler);
                 }
                 else
                 {
-                    Validation.RemoveErrorHandler(sender as DependencyObject, ValidationErrorHandler);
+                    Validation.RemoveErrorHandler(sender, ValidationErrorHandler);
                 }
             }
         }

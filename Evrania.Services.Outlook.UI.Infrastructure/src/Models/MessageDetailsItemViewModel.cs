@@ -159,7 +159,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
         /// Sums the Size of each selected attachment as a decimal; an empty selection gives 0. No
         /// change is raised when the selection changes.
         /// </summary>
-        public decimal SelectedAttachmentsSize => (decimal)SelectedAttachments.Sum(a => a.Size);
+        public decimal SelectedAttachmentsSize => SelectedAttachments.Sum(a => a.Size);
         /// <summary>
         /// The three count setters assign the field directly and raise no change notification, so
         /// bindings see only the values present at first read.

@@ -378,7 +378,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 					Section = MenuSectionNames.Primary,
 					IsVisible = true,
 					IsEnabled = true,
-					Parent = (IMenuItemViewModel)parent,
+					Parent = parent,
 					Path = menu.Path,
 					Command = new DelegateCommand(() => { primaryAction?.Invoke(favourite); }),
 					SecondaryCommand = new DelegateCommand(() => { secondaryAction?.Invoke(favourite); })
@@ -386,7 +386,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 				favourite.ToolTip = $"{Resources.Menu_ArchiveFolder} > {favourite.Path.Replace(">", " > ")}";
 
 				// Inserted at the top to keep the favourites list newest first.
-				FavouriteFoldersMenuItems.Insert(0, (IMenuItemViewModel)favourite);
+				FavouriteFoldersMenuItems.Insert(0, favourite);
 
 				if (FavouriteListForAccount.ContainsKey(ProfileService.ActivePadea.MailboxAddress.Address))
 				{
@@ -461,7 +461,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
 							SecondaryCommand = new DelegateCommand(() => { secondaryAction?.Invoke(child); }),
 						};
 						child.ToolTip = $"{Resources.Menu_ArchiveFolder} > {child.Path.Replace(">", " > ")}";
-						Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, (Action)(() => { FavouriteFoldersMenuItems.Add((IMenuItemViewModel)child); }));
+						Application.Current.Dispatcher.Invoke(DispatcherPriority.DataBind, (Action)(() => { FavouriteFoldersMenuItems.Add(child); }));
 					}
 				}
 

@@ -618,7 +618,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                         QueryGenerator.PageNumber = (int)TotalProcessed;
 
                         // Add to list
-                        SearchResultIds.AddRange(result.Results.Select(item => (item as MailMessage).Token));
+                        SearchResultIds.AddRange(result.Results.Select(item => item.Token));
                     }
 
                     // Validate and leave loop as we are on the last page
