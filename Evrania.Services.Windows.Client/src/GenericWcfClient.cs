@@ -226,10 +226,8 @@ namespace Evrania.Services.Windows.Client
 		{
 			// The proxy also exposes the communication interfaces, so casting the wrapped channel
 			// to IContextChannel still works.
-			T wrappedObject = _proxygen.CreateInterfaceProxyWithTargetInterface(typeof(T), new Type[] { typeof(ICommunicationObject), typeof(IContextChannel), typeof(IClientChannel) }, original,
+			return _proxygen.CreateInterfaceProxyWithTargetInterface(typeof(T), new Type[] { typeof(ICommunicationObject), typeof(IContextChannel), typeof(IClientChannel) }, original,
 				new GenericWcfInterceptor(ServiceReporter)) as T;
-
-			return wrappedObject;
 		}
 
 		/// <summary>

@@ -382,10 +382,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
                     out allowedActions, out settings, out recipientsStatus, out policyTags, out userStatus);
             }
             // Convert to internal types
-            SecureMessageDetail answer = SecureMessageDetailRaw.GenerateSecureMessageDetails(allowedActions,
+            return SecureMessageDetailRaw.GenerateSecureMessageDetails(allowedActions,
                 settings, recipientsStatus, policyTags, userStatus, messageId);
-
-            return answer;
         }
 
         /// <summary>
@@ -424,10 +422,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
                     out allowedActions, out settings, out recipientsStatus, out policyTags, out userStatus);
             }
             // Convert to internal types
-            SecureMessageDetail answer = SecureMessageDetailRaw.GenerateSecureMessageDetails(allowedActions,
+            return SecureMessageDetailRaw.GenerateSecureMessageDetails(allowedActions,
                 settings, recipientsStatus, policyTags, userStatus, messageId);
-
-            return answer;
         }
 
         public virtual void ExtendSecureMessageExpiryDate(string messageId, string days)

@@ -121,8 +121,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
 
       // Yields null, not an empty sequence, when the service returns no array. The sequence is
       // lazy, so it is re-projected on every enumeration.
-      IEnumerable<ManagedSource> list = sourcesRaw?.Select(m => new ManagedSource(m.From, m.To, m.IsTrusted));
-      return list;
+      return sourcesRaw?.Select(m => new ManagedSource(m.From, m.To, m.IsTrusted));
     }
 
     /// <summary>

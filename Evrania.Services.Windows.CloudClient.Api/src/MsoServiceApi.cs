@@ -795,11 +795,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
                     return null;
                 }
 
-                var basicProfiles = result.Select(raw =>
+                return result.Select(raw =>
                     new UserProfile(raw.EmailAddress, raw.DisplayName,
                         new Avatar(raw.AvatarMimeType, raw.Base64Avatar))).ToArray();
-
-                return basicProfiles;
             }
             catch (Exception ex)
             {

@@ -83,8 +83,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
 				{
 					try
 					{
-						var callback = op.GetCallbackChannel<IOutlookCallback>();
-						return callback;
+						return op.GetCallbackChannel<IOutlookCallback>();
 					}
                     catch (InvalidCastException)
 					{

@@ -452,8 +452,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
 
 		private StringMap OverrideLfsSettings()
 		{
-			var lfsMap = new StringMap();
-			return lfsMap;
+			return new StringMap();
 		}
 
 		#endregion  Implementation

@@ -555,13 +555,11 @@ namespace Evrania.Services.Windows.Model
 
             // Evrania on premise customers will be able to introduce new authentication methods, which are not yet known. 
             // Include logic to remove / ensure safety from unknown authentication methods and resulting effects during joint selection
-            var results = preferredAuthMethodTypeOrder
+            return preferredAuthMethodTypeOrder
                             .Join(cached,
                                   api => api,
                                   cachedMethod => cachedMethod.AuthType,
                                   (api, cachedMethod) => cachedMethod);
-
-            return results;
         }
 
         internal IEnumerable<AuthMethodType> GetApiAuthenticationMethodTypeOrder(string authenticationOrderString)

@@ -162,8 +162,7 @@ namespace Evrania.Services.Windows.Model
 
         private static IZipper OpenArchive(string archivePath)
         {
-            var zip = ZipFactory.CreateZipper(ZipFactory.ZipType.SharpZip, archivePath, false);
-            return zip;
+            return ZipFactory.CreateZipper(ZipFactory.ZipType.SharpZip, archivePath, false);
         }
 
         private void ReadFile()

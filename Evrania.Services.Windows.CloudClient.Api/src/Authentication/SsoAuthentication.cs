@@ -96,8 +96,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Authentication
 
 						if (loginResponse != null)
 						{
-							var authenticationError = new SingleSignOnData(loginResponse.IdpUrl, loginResponse.SamlResultPostTarget);
-							return authenticationError;
+							return new SingleSignOnData(loginResponse.IdpUrl, loginResponse.SamlResultPostTarget);
 						}
 					}
 

@@ -15,8 +15,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Binding
 	    
         public string GetLogoutUrlV2(ApiBinding binding)
         {
-           var url = $"{binding.GridUrl + LogoutUrlV2}";
-            return url;
+           return $"{binding.GridUrl + LogoutUrlV2}";
         }
 		
 		/// <summary>

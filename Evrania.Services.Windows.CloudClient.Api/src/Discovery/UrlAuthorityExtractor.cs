@@ -27,8 +27,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Discovery
             }
 
             // Authority keeps a non-default port and drops path, query and fragment.
-            var url = new Uri(string.Format("{0}://{1}", fullUri.Scheme, fullUri.Authority));
-            return url;
+            return new Uri(string.Format("{0}://{1}", fullUri.Scheme, fullUri.Authority));
         }
     }
 }

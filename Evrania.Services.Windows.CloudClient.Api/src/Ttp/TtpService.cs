@@ -416,8 +416,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
                         // Items flagged as successful give their decoded URL. Failed items give the
                         // original short URL at the same position. The sequence is deferred
                         // until it is enumerated.
-                        var result = decodeResponse.Data.Select((raw, i) => raw.Success || i >= shortUrls.Count ? raw.Url : shortUrls[i]);
-                        return result;
+                        return decodeResponse.Data.Select((raw, i) => raw.Success || i >= shortUrls.Count ? raw.Url : shortUrls[i]);
                     }
                 }
 
@@ -682,8 +681,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Ttp
             {
                 var js = new DataContractJsonSerializer(typeof(T));
                 // The response text is turned into UTF-8 bytes before it is deserialised.
-                var response = js.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
-                return response;
+                return js.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
             }
             catch (Exception ex)
             {

@@ -21,8 +21,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
             {
                 var ser = new DataContractJsonSerializer(typeof(T));
                 // The reply is encoded as UTF-8, which the serializer reads by default.
-                var v2Response = ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
-                return v2Response;
+                return ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(data))) as T;
             }
             catch (Exception ex)
             {

@@ -25,8 +25,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data.Mapping
                 var ser = new DataContractJsonSerializer(typeof(T));
                 // The text is encoded as UTF-8, which the JSON reader expects, so non-ASCII text in
                 // the reply is kept intact.
-                var v2Response = ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(response))) as T;
-                return v2Response;
+                return ser.ReadObject(new MemoryStream(Encoding.UTF8.GetBytes(response))) as T;
             }
             catch (Exception ex)
             {

@@ -12,10 +12,9 @@ namespace Evrania.Services.Windows.Interfaces
         public static string GenerateEndpointAddress<TEndpointIntefaceType>(bool secureMode)
         {
             string typeName = typeof(TEndpointIntefaceType).Name;
-            string result = secureMode
+            return secureMode
                 ? string.Format("{0}{1}-RDP{2}", BaseUri, typeName, Process.GetCurrentProcess().SessionId)
                 : string.Format("{0}{1}", BaseUri, typeName);
-            return result;
         }
     }
 }
