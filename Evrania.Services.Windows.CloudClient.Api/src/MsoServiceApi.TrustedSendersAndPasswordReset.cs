@@ -152,9 +152,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
         {
           wex = exception;
         }
-        else if (ex.InnerException is WebException exception1)
+        else if (ex.InnerException is WebException innerWebException)
         {
-          wex = exception1;
+          wex = innerWebException;
         }
 
         // Only a non-OK HTTP response whose status description starts with one of the two known

@@ -235,9 +235,9 @@ namespace Evrania.Services.Windows.CloudClient.Api
                     // authentication fault.
                     if (ele.AuthState.GlobalStatus == GlobalAuthStatus.TenantNotServiceProvisioned)
                     {
-                        var authFault0 = new AuthenticationFault(new AuthState(GlobalAuthStatus.TenantNotServiceProvisioned, msoService.AuthState.Methods, LocalizationStringId.None));
+                        var authFault = new AuthenticationFault(new AuthState(GlobalAuthStatus.TenantNotServiceProvisioned, msoService.AuthState.Methods, LocalizationStringId.None));
 
-                        throw new FaultException<AuthenticationFault>(authFault0, "The application is disabled in the administration console.");
+                        throw new FaultException<AuthenticationFault>(authFault, "The application is disabled in the administration console.");
                     }
                 }
 

@@ -133,13 +133,13 @@ namespace Evrania.Services.Windows.Interfaces.Data
 
             if (!string.IsNullOrEmpty(Address))
             {
-                bool flag = smtpAddress.Length > 0;
-                if (flag)
+                bool hasDisplayName = smtpAddress.Length > 0;
+                if (hasDisplayName)
                 {
                     smtpAddress += " <";
                 }
                 smtpAddress += Address;
-                if (flag)
+                if (hasDisplayName)
                 {
                     smtpAddress += ">";
                 }

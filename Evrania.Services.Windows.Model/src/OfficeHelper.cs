@@ -168,11 +168,11 @@ namespace Evrania.Services.Windows.Model
 
             StringBuilder builder = new StringBuilder(1024);
             GetLongPathName(path, builder, builder.Capacity);
-            var text = builder.ToString();
+            var longPath = builder.ToString();
             // Bitness is inferred from the long form of the path: on a 64-bit OS, a path inside an
             // "(x86)" folder counts as 32-bit. If the long-path call fails, the builder stays
             // empty and the result is 64-bit.
-            is64bit = Environment.Is64BitOperatingSystem && !text.Contains("(x86)");
+            is64bit = Environment.Is64BitOperatingSystem && !longPath.Contains("(x86)");
 
             return path;
         }

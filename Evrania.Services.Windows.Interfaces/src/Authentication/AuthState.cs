@@ -158,14 +158,14 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         /// attention states, then Failed. If nothing matches, for example when every method is
         /// NotTried, the result is Succeeded.
         /// </summary>
-        private static GlobalAuthStatus GetFailureReason(IEnumerable<AuthMethod> states1)
+        private static GlobalAuthStatus GetFailureReason(IEnumerable<AuthMethod> methods)
         {
-            if (states1 == null)
+            if (methods == null)
             {
                 return GlobalAuthStatus.NoAuthenticationMethodsAvailable;
             }
 
-            List<AuthMethod> states = new List<AuthMethod>(states1);
+            List<AuthMethod> states = new List<AuthMethod>(methods);
 
             if (states.Count == 0)
             {
