@@ -408,7 +408,7 @@ namespace Evrania.Services.Windows.CloudClient.Api {
 					extraHeadersRaw = extraHeaders.Cast<string>().Select(hn => new KeyValuePairRaw(hn, extraHeaders[hn])).ToArray();
 				}
 				AttachmentTokenRaw[] attachmentTokensRaw =
-					attachmentTokens?.Select(a => new AttachmentTokenRaw(a.Name, (long)a.Size, a.Token, a.ContentId)).ToArray();
+					attachmentTokens?.Select(a => new AttachmentTokenRaw(a.Name, a.Size, a.Token, a.ContentId)).ToArray();
 
 				RcptRaw fromRaw = new RcptRaw(from);
 

@@ -439,9 +439,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
       if (response?.Failures?.Any() == true && response.Failures?.First().Errors?.Any() == true)
       {
         ApiErrorRaw apiError = response.Failures.First().Errors.First();
-        // The explicit null casts pick the constructor overload. The result then holds only the
-        // error fields.
-        return new SendNotificationResetPasswordResultData((string) null)
+        // The result holds only the error fields.
+        return new SendNotificationResetPasswordResultData(null)
         {
           ErrorCode = apiError.Code,
           ErrorMessage = apiError.Message
@@ -490,7 +489,7 @@ namespace Evrania.Services.Windows.CloudClient.Api
         ApiErrorRaw apiError = response.Failures.First().Errors.First();
         // On failure neither the string nor the PasswordRules part is set, so callers must check
         // ErrorCode first.
-        return new SendConfirmationResetCloudPasswordResultData((string) null, (PasswordRules) null)
+        return new SendConfirmationResetCloudPasswordResultData(null, null)
         {
           ErrorCode = apiError.Code,
           ErrorMessage = apiError.Message

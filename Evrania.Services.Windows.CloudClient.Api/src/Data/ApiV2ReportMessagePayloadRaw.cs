@@ -31,7 +31,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data
 
 			foreach (var smash in smashList)
 			{
-				if ((object)smash != null)
+				if (smash != null)
 				{
 					payloadData.Add(new ApiV2ReportMessageLookupRaw(smash));
 				}

@@ -101,7 +101,7 @@ namespace Evrania.Services.Windows.Interfaces.Data.Authentication
         /// </summary>
         public TestLoginResult()
         {
-            AuthState = new AuthState(GlobalAuthStatus.NeedCredential, (IEnumerable<AuthMethod>)null);
+            AuthState = new AuthState(GlobalAuthStatus.NeedCredential, null);
             DiscoverySuccess = false;
             LoginSucess = false;
             Error = null;
