@@ -62,7 +62,7 @@ namespace Evrania.Services.Windows.Client
 				}
 				catch (InvalidOperationException)
 				{
-					// Startup error is common in initial startup, retry once will typically work (See JIRA ACC-7632)
+					// Startup error is common in initial startup, retry once will typically work
 					_log.Info("Trying one more time to launch desktop service, as the previous launch failed.");
 					// Retried only once; a second InvalidOperationException reaches the caller.
 					StartDesktopService();
