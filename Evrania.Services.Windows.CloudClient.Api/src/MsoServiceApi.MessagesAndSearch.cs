@@ -329,7 +329,7 @@ namespace Evrania.Services.Windows.CloudClient.Api {
 				long dateUnixTimestamp = date.ToUnixTimestamp();
 				_cloudProxy.GetLastContinuityMessageIdBefore(
 					Uri.EscapeDataString((accountAddress ?? _userName)),
-					dateUnixTimestamp.ToString(G.Cc),
+					dateUnixTimestamp.ToString(FixedCulture.EnUs),
 					out lastTransactionId);
 				return lastTransactionId;
 			}

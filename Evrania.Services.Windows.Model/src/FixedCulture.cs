@@ -5,8 +5,8 @@ namespace Evrania.Services.Windows.Model
     /// <summary>
     /// Holds a fixed en-US culture, so formatting does not depend on the machine's locale.
     /// </summary>
-    internal static class G
+    internal static class FixedCulture
     {
-        public static readonly CultureInfo Cc = new CultureInfo("en-US");
+        public static readonly CultureInfo EnUs = new CultureInfo("en-US");
     }
 }
