@@ -459,11 +459,11 @@ namespace Evrania.Services.Windows.CloudClient.Api
         {
             if (!string.IsNullOrWhiteSpace(token))
             {
-                var b = GetApiBinding(token);
+                var binding = GetApiBinding(token);
 
-                if (b != null)
+                if (binding != null)
                 {
-                    return !string.IsNullOrWhiteSpace(b.AuthorizationHeader);
+                    return !string.IsNullOrWhiteSpace(binding.AuthorizationHeader);
                 }
             }
 

@@ -59,22 +59,22 @@ namespace Evrania.Services.Windows.CloudClient.Api.Data
 		public ApiV2ResponseRaw(string response)
 		{
 			if (response == null) return;
-			var temp = Deserialize<ApiV2ResponseRaw<TData>>(response);
-			if (temp == null) return;
-			Data = temp.Data;
-			Meta = temp.Meta;
-			Failures = temp.Failures;
+			var parsed = Deserialize<ApiV2ResponseRaw<TData>>(response);
+			if (parsed == null) return;
+			Data = parsed.Data;
+			Meta = parsed.Meta;
+			Failures = parsed.Failures;
 		}
 
 		public ApiV2ResponseRaw(WebResponse webResponse)
 		{
 			// Unlike the string constructor, a null web response is passed to Deserialize without
 			// any check.
-			var temp = Deserialize<ApiV2ResponseRaw<TData>>(webResponse);
-			if (temp == null) return;
-			Data = temp.Data;
-			Meta = temp.Meta;
-			Failures = temp.Failures;
+			var parsed = Deserialize<ApiV2ResponseRaw<TData>>(webResponse);
+			if (parsed == null) return;
+			Data = parsed.Data;
+			Meta = parsed.Meta;
+			Failures = parsed.Failures;
 		}
 	}
 }
