@@ -77,8 +77,8 @@ namespace Evrania.Services.Outlook.Extension
                 RegistryKey subKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE", RegistryKeyPermissionCheck.ReadSubTree);
                 if (subKey != null)
                 {
-                    object obj = subKey.GetValue("Path");
-                    if (obj is string path)
+                    object pathValue = subKey.GetValue("Path");
+                    if (pathValue is string path)
                     {
                         dir = path;
                     }

@@ -148,15 +148,15 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
                 List<string> startsWithTerms = new List<string>();
                 List<string> searchCollection = new List<string>();
                 List<string> notEmpty = new List<string>();
-                string[] array = Regex.Split(inputStr, "(?<=[*])");
-                foreach (string text in array)
+                string[] parts = Regex.Split(inputStr, "(?<=[*])");
+                foreach (string part in parts)
                 {
-                    Dictionary<TermPredicate, List<string>> dictionary = ExtractSearchTermsInternal(text.Trim(new char[3] { ',', ';', ' ' }));
+                    Dictionary<TermPredicate, List<string>> partTerms = ExtractSearchTermsInternal(part.Trim(new char[3] { ',', ';', ' ' }));
                     // ExtractSearchTermsInternal always fills all three keys, so these lookups
                     // cannot fail.
-                    searchCollection.AddRange(dictionary[TermPredicate.contains]);
-                    startsWithTerms.AddRange(dictionary[TermPredicate.startsWith]);
-                    notEmpty.AddRange(dictionary[TermPredicate.notEmpty]);
+                    searchCollection.AddRange(partTerms[TermPredicate.contains]);
+                    startsWithTerms.AddRange(partTerms[TermPredicate.startsWith]);
+                    notEmpty.AddRange(partTerms[TermPredicate.notEmpty]);
                 }
                 return new Dictionary<TermPredicate, List<string>>
                 {
@@ -173,72 +173,72 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
             var startsWithTerms = new List<string>();
             var searchCollection = new List<string>();
             var notEmpty = new List<string>();
-            // num marks the start of the text not yet consumed, and -1 means none is pending.
-            int num = -1;
+            // pendingStart marks the start of the text not yet consumed, and -1 means none is pending.
+            int pendingStart = -1;
 
             for (int i = 0; i < inputStr.Length; i++)
             {
-                if (num == -1)
+                if (pendingStart == -1)
                 {
-                    num = i;
+                    pendingStart = i;
                 }
 
                 if (inputStr[i] == '"')
                 {
-                    int num2 = inputStr.IndexOf('"', i + 1);
+                    int closingQuote = inputStr.IndexOf('"', i + 1);
                     // An unmatched opening quote makes the rest of the input one unquoted term,
                     // and scanning stops.
-                    if (num2 == -1)
+                    if (closingQuote == -1)
                     {
-                        string text = inputStr.Substring(num, inputStr.Length - num).Trim('"', ' ');
-                        text = text.Replace("\"", string.Empty);
-                        if (text != string.Empty)
+                        string remainder = inputStr.Substring(pendingStart, inputStr.Length - pendingStart).Trim('"', ' ');
+                        remainder = remainder.Replace("\"", string.Empty);
+                        if (remainder != string.Empty)
                         {
-                            ExtractValues(notEmpty, searchCollection, text);
+                            ExtractValues(notEmpty, searchCollection, remainder);
                         }
-                        num = -1;
+                        pendingStart = -1;
                         break;
                     }
 
-                    if (num < i)
+                    if (pendingStart < i)
                     {
                         // Text before a quoted phrase is treated as a plain term and may be split
                         // at its last space.
-                        string text2 = inputStr.Substring(num, i - num).Trim('"', ' ');
-                        if (text2 != string.Empty)
+                        string leadingText = inputStr.Substring(pendingStart, i - pendingStart).Trim('"', ' ');
+                        if (leadingText != string.Empty)
                         {
-                            ExtractValues(notEmpty, searchCollection, text2, shouldSplit: true);
+                            ExtractValues(notEmpty, searchCollection, leadingText, shouldSplit: true);
                         }
                     }
 
                     // A quoted phrase is passed unsplit; with a '*' it becomes a prefix term,
                     // otherwise it goes to the starts-with list as a whole phrase.
-                    string text3 = inputStr.Substring(i, num2 - i);
-                    text3 = text3.Trim('"', ' ');
-                    if (text3 != string.Empty)
+                    string quotedPhrase = inputStr.Substring(i, closingQuote - i);
+                    quotedPhrase = quotedPhrase.Trim('"', ' ');
+                    if (quotedPhrase != string.Empty)
                     {
-                        ExtractValues(notEmpty, startsWithTerms, text3, shouldSplit: false);
+                        ExtractValues(notEmpty, startsWithTerms, quotedPhrase, shouldSplit: false);
                     }
 
-                    i = num2;
-                    // Setting num to the closing quote means the next scan keeps that quote, which
+                    i = closingQuote;
+                    // Setting pendingStart to the closing quote means the next scan keeps that quote, which
                     // Trim then strips.
-                    num = i;
+                    pendingStart = i;
                 }
             }
 
-            if (num != -1)
+            if (pendingStart != -1)
             {
-                string text4 = inputStr.Substring(num, inputStr.Length - num).Trim('"', ' ');
-                text4 = text4.Replace("\"", string.Empty);
-                if (text4 != string.Empty)
+                string trailingText = inputStr.Substring(pendingStart, inputStr.Length - pendingStart).Trim('"', ' ');
+                trailingText = trailingText.Replace("\"", string.Empty);
+                if (trailingText != string.Empty)
                 {
-                    text4 = text4.Trim('"', ' ');
+                    trailingText = trailingText.Trim('"', ' ');
                     // Skips a trailing term that is already present as a contains term, so it is
                     // not added twice.
-                    if (!searchCollection.Contains(text4))
+                    if (!searchCollection.Contains(trailingText))
                     {
-                        ExtractValues(notEmpty, searchCollection, text4);
+                        ExtractValues(notEmpty, searchCollection, trailingText);
                     }
                 }
             }

@@ -94,10 +94,10 @@ namespace Evrania.Services.Outlook.Extension.ArchiveSearch
             // The extractor's dictionary keys are reused as buckets rather than predicates: Equal
             // holds the without-quotes values, Or the loose words, and Contains the quoted
             // phrases.
-            var dictionary = ArchiveQueryFactory.ExtractSearchTerms(text);
-            var withoutquotes = dictionary[TermPredicate.Equal];
-            var terms = dictionary[TermPredicate.Or];
-            var exactFields = dictionary[TermPredicate.Contains];
+            var searchTerms = ArchiveQueryFactory.ExtractSearchTerms(text);
+            var withoutquotes = searchTerms[TermPredicate.Equal];
+            var terms = searchTerms[TermPredicate.Or];
+            var exactFields = searchTerms[TermPredicate.Contains];
 
             // special case if there is a wildcard search only then don't bother with WITHOUT_QUOTES
             if (predicate == TextSearchPredicate.ContainsExact && withoutquotes.Count == 0 && exactFields.Count == 1)

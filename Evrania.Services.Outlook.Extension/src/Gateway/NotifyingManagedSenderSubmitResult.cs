@@ -60,18 +60,18 @@ namespace Evrania.Services.Outlook.Extension.Gateway
 			// were found.
 			var submittedList = (submitted != null ? submitted.ToList() : null) ?? new List<ManagedSource>();
 
-			var array = submittedList.Select(m => m.From).ToList();
+			var senders = submittedList.Select(m => m.From).ToList();
 
-			switch (array.Count)
+			switch (senders.Count)
 			{
 				case 0:
 					return string.Format(Resources.NoExternalAddressesWereFoundToAddToYourPersonalManagedSendersList);
 
 				case 1:
-					return string.Format(Resources.HasBeenAddedToYourPersonalManagedSendersList_FS, array[0]);
+					return string.Format(Resources.HasBeenAddedToYourPersonalManagedSendersList_FS, senders[0]);
 
 				default:
-					return string.Format(Resources.SendersHaveBeenAddedToYourPersonalManagedSendersList_FS, array.Count);
+					return string.Format(Resources.SendersHaveBeenAddedToYourPersonalManagedSendersList_FS, senders.Count);
 			}
 		}
 	}

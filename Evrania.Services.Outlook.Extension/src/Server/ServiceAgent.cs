@@ -591,12 +591,12 @@ namespace Evrania.Services.Outlook.Extension.Server
                     // restricted set.
                     if (capabilities != null && capabilities.Any()) 
                     {
-                        var dictionary = new Capabilities.ExtensionCapabilities();
+                        var extensionCapabilities = new Capabilities.ExtensionCapabilities();
 
                         foreach (var cap in capabilities)
-                            dictionary.AddCapability(cap.Name, cap.Enabled);
+                            extensionCapabilities.AddCapability(cap.Name, cap.Enabled);
 
-                        return dictionary;
+                        return extensionCapabilities;
                     }
                 }
                 catch (Exception ex)

@@ -65,18 +65,18 @@ namespace Evrania.Services.Outlook.Extension.WindowsApi
 				{
 					return smallIconList[extension];
 				}
-				SHFILEINFO sHFILEINFO = default(SHFILEINFO);
+				SHFILEINFO smallIconInfo = default(SHFILEINFO);
 				// 273 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_SMALLICON (256 + 16 + 1).
 				// With USEFILEATTRIBUTES the shell answers from the extension alone, so no file
 				// with that name has to exist.
-				IntPtr intPtr = SHGetFileInfo(extension, 0u, ref sHFILEINFO, (uint)Marshal.SizeOf(sHFILEINFO), 273u);
-				if (intPtr == IntPtr.Zero)
+				IntPtr smallIconLookup = SHGetFileInfo(extension, 0u, ref smallIconInfo, (uint)Marshal.SizeOf(smallIconInfo), 273u);
+				if (smallIconLookup == IntPtr.Zero)
 				{
 					// A failed lookup is not cached, so the next call for this extension asks the
 					// shell again.
 					return null;
 				}
-				Icon result = Icon.FromHandle(sHFILEINFO.hIcon);
+				Icon result = Icon.FromHandle(smallIconInfo.hIcon);
 				smallIconList.Add(extension, result);
 				return result;
 			}
@@ -84,14 +84,14 @@ namespace Evrania.Services.Outlook.Extension.WindowsApi
 			{
 				return largeIconList[extension];
 			}
-			SHFILEINFO sHFILEINFO2 = default(SHFILEINFO);
+			SHFILEINFO largeIconInfo = default(SHFILEINFO);
 			// 272 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES with SHGFI_LARGEICON (256 + 16 + 0).
-			IntPtr intPtr2 = SHGetFileInfo(extension, 0u, ref sHFILEINFO2, (uint)Marshal.SizeOf(sHFILEINFO2), 272u);
-			if (intPtr2 == IntPtr.Zero)
+			IntPtr largeIconLookup = SHGetFileInfo(extension, 0u, ref largeIconInfo, (uint)Marshal.SizeOf(largeIconInfo), 272u);
+			if (largeIconLookup == IntPtr.Zero)
 			{
 				return null;
 			}
-			Icon icon = Icon.FromHandle(sHFILEINFO2.hIcon);
+			Icon icon = Icon.FromHandle(largeIconInfo.hIcon);
 			largeIconList.Add(extension, icon);
 			return icon;
 		}

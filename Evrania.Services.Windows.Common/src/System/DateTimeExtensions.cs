@@ -71,10 +71,10 @@ namespace System
         /// </summary>
         public static DateTime ToIso8601Date(this long isoDate)
         {
-            var str = isoDate.ToString();
+            var digits = isoDate.ToString();
             // The input needs exactly seventeen digits, so years below 1000 fail to parse and
             // throw.
-            return DateTime.ParseExact(str, "yyyyMMddHHmmssfff", null);
+            return DateTime.ParseExact(digits, "yyyyMMddHHmmssfff", null);
         }
 
     }

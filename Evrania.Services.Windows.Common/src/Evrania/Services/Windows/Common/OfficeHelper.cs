@@ -120,15 +120,15 @@ namespace Evrania.Services.Windows.Common
 
             try
             {
-                using (var stream1 = new System.IO.FileStream(result, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                using (var imageStream = new System.IO.FileStream(result, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
-                    using (var reader1 = new System.IO.BinaryReader(stream1))
+                    using (var imageReader = new System.IO.BinaryReader(imageStream))
                     {
-                        stream1.Seek(60, System.IO.SeekOrigin.Begin);
-                        var num = reader1.ReadUInt32();
-                        stream1.Seek(num + 4, System.IO.SeekOrigin.Begin);
-                        ushort num2 = reader1.ReadUInt16();
-                        is64bit = num2 == 0x8664;
+                        imageStream.Seek(60, System.IO.SeekOrigin.Begin);
+                        var peHeaderOffset = imageReader.ReadUInt32();
+                        imageStream.Seek(peHeaderOffset + 4, System.IO.SeekOrigin.Begin);
+                        ushort machineType = imageReader.ReadUInt16();
+                        is64bit = machineType == 0x8664;
                     }
                 }
             }
