@@ -489,8 +489,7 @@ namespace Evrania.Services.Outlook.Extension.Cache
         {
             // Every character that is not a word character becomes '_'. Different keys can
             // therefore share a file: "a.b" and "a-b" both map to "a_b".
-            string output = Regex.Replace(name, @"\W", "_");
-            return output;
+            return Regex.Replace(name, @"\W", "_");
         }
 
         /// <summary>

@@ -104,9 +104,8 @@ namespace Evrania.Services.Outlook.Extension.Common
         {
             // T must be an enum type, or Enum.GetValues throws; values come in order of their
             // underlying numbers.
-            T[] array = (T[])Enum.GetValues(typeof(T));
-            System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>(array);
-            return list;
+            T[] values = (T[])Enum.GetValues(typeof(T));
+            return new System.Collections.Generic.List<T>(values);
         }
 
         /// <summary>

@@ -220,8 +220,7 @@ namespace Evrania.Services.Outlook.Extension.Common
             string facebookUrl = m.Groups[1].Value;
             // Every occurrence of the URL text inside the tag is removed, not only the src value.
             // An empty URL leaves the tag unchanged.
-            string replace = string.IsNullOrEmpty(facebookUrl) ? fullMatch : fullMatch.Replace(facebookUrl, string.Empty);
-            return replace;
+            return string.IsNullOrEmpty(facebookUrl) ? fullMatch : fullMatch.Replace(facebookUrl, string.Empty);
         }
 
         /// <summary>

@@ -2500,8 +2500,7 @@ namespace Evrania.Services.Outlook.Extension.Server
                 if (_log.IsDebugEnabled) _log.Debug("Executing HelpSearchAsync.");
                 try
                 {
-                    var result = _osc.Service.HelpSearch(helpSearchParameters);
-                    return result;
+                    return _osc.Service.HelpSearch(helpSearchParameters);
                 }
                 catch (Exception ex)
                 {
@@ -2517,8 +2516,7 @@ namespace Evrania.Services.Outlook.Extension.Server
                 if (_log.IsDebugEnabled) _log.Debug("Executing GetHelpContentAsync.");
                 try
                 {
-                    var result = _osc.Service.GetHelpContent(contentId, null);
-                    return result;
+                    return _osc.Service.GetHelpContent(contentId, null);
                 }
                 catch (Exception ex)
                 {
