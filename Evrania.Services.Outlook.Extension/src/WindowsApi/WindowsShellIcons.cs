@@ -66,10 +66,9 @@ namespace Evrania.Services.Outlook.Extension.WindowsApi
 					return smallIconList[extension];
 				}
 				SHFILEINFO smallIconInfo = default(SHFILEINFO);
-				// 273 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_SMALLICON (256 + 16 + 1).
 				// With USEFILEATTRIBUTES the shell answers from the extension alone, so no file
 				// with that name has to exist.
-				IntPtr smallIconLookup = SHGetFileInfo(extension, 0u, ref smallIconInfo, (uint)Marshal.SizeOf(smallIconInfo), 273u);
+				IntPtr smallIconLookup = SHGetFileInfo(extension, 0u, ref smallIconInfo, (uint)Marshal.SizeOf(smallIconInfo), SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_SMALLICON);
 				if (smallIconLookup == IntPtr.Zero)
 				{
 					// A failed lookup is not cached, so the next call for this extension asks the
@@ -85,8 +84,7 @@ namespace Evrania.Services.Outlook.Extension.WindowsApi
 				return largeIconList[extension];
 			}
 			SHFILEINFO largeIconInfo = default(SHFILEINFO);
-			// 272 is SHGFI_ICON | SHGFI_USEFILEATTRIBUTES with SHGFI_LARGEICON (256 + 16 + 0).
-			IntPtr largeIconLookup = SHGetFileInfo(extension, 0u, ref largeIconInfo, (uint)Marshal.SizeOf(largeIconInfo), 272u);
+			IntPtr largeIconLookup = SHGetFileInfo(extension, 0u, ref largeIconInfo, (uint)Marshal.SizeOf(largeIconInfo), SHGFI_ICON | SHGFI_USEFILEATTRIBUTES | SHGFI_LARGEICON);
 			if (largeIconLookup == IntPtr.Zero)
 			{
 				return null;

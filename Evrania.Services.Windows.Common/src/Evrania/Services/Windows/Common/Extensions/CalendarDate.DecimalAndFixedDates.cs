@@ -440,17 +440,17 @@ namespace Evrania.Services.Windows.Common.Extensions
             long rem = Math.Abs(_value);
             // The successive divisors (1000, then 100 five times) must match the coefficient
             // ratios above; changing one set without the other would shift every field.
-            int millisecond = (int)(rem % 1000);
+            int millisecond = (int)(rem % MillisecondRange);
             rem = rem / 1000;
-            int second = (int)(rem % 100);
+            int second = (int)(rem % SecondRange);
             rem = rem / 100;
-            int minute = (int)(rem % 100);
+            int minute = (int)(rem % MinuteRange);
             rem = rem / 100;
-            int hour = (int)(rem % 100);
+            int hour = (int)(rem % HourRange);
             rem = rem / 100;
-            int day = (int)(rem % 100);
+            int day = (int)(rem % DayRange);
             rem = rem / 100;
-            int month = (int)(rem % 100);
+            int month = (int)(rem % MonthRange);
             // Unlike DecimalDate, the era is not passed here; the sign of year alone carries it
             // into CalendarDate.
             return new CalendarDate(year, month, day, hour, minute, second, millisecond, tz);
