@@ -200,7 +200,7 @@ namespace Evrania.Services.Windows.Core
                     _log.Debug("{0}: Moving old logs directory {1} to {2}", "MIGR", legacyLogsFolder, newLogsFolder);
                 }
 
-                // Note: There are cases where user has folder access but no file access means no write/read etc operation in folder. @DE42128
+                // Note: There are cases where user has folder access but no file access means no write/read etc operation in folder.
                 //       In this case, code can move data files successfully therefore returns TRUE. But database could be corrupt if it can not write into it.
                 Directory.Move(legacyLogsFolder, newLogsFolder);
                 return true;

@@ -4,7 +4,7 @@ using System.Security.Cryptography;
 namespace Evrania.Services.Windows.Core.Application
 {
     /// <summary>
-    /// MSW-13242: Since the machine profile scope protections are no available on non-MS c# on mono, we temporarily replace them with pseudo protections that
+    /// Since the machine profile scope protections are no available on non-MS c# on mono, we temporarily replace them with pseudo protections that
     /// do nothing but helps somehow on good MSW development practices.
     /// </summary>
     class DataProtectionSimple
