@@ -106,9 +106,9 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.LargeFileSend
                     // so the handler only receives SendEvent raised after Load has returned.
                     _messagePools[sessionId] = messagePool;
 
-                    var reader2 = new ConfigMgr(null, null, null, null);
+                    var configReader = new ConfigMgr(null, null, null, null);
 
-                    var loadQueues = reader2.Read<bool>(KnownSetting.LargeFileSendLoadQueuesOnStartup);
+                    var loadQueues = configReader.Read<bool>(KnownSetting.LargeFileSendLoadQueuesOnStartup);
 
                     if (loadQueues)
                     {

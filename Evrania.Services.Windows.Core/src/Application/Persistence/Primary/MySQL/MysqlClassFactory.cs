@@ -43,13 +43,13 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MySQL
             // This instance is used only to read its runtime type and is then dropped.
             MySqlParameter p = new MySqlParameter();
 
-            var t = p.GetType();
+            var parameterType = p.GetType();
             // The constructor taking a name and a value is chosen at run time from the arguments.
             // A missing match throws rather than returning null, so this null check only catches a
             // type that does not implement IDbDataParameter.
-            var x = System.Activator.CreateInstance(t, name, value) as IDbDataParameter;
+            var parameter = System.Activator.CreateInstance(parameterType, name, value) as IDbDataParameter;
 
-            if (x == null)
+            if (parameter == null)
             {
                 if (_log.IsErrorEnabled)
                 {
@@ -61,7 +61,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MySQL
                 return null;
             }
 
-            return x;
+            return parameter;
         }
     }
 }
