@@ -354,8 +354,7 @@ namespace Evrania.Mapi.Utils
         /// </summary>
         public bool MessageEntryIdExists(string profileName, string storeEntryid, string entryId)
         {
-            var res = Imports.message_entry_id_exists(profileName ?? "", storeEntryid, entryId);
-            return res;
+            return Imports.message_entry_id_exists(profileName ?? "", storeEntryid, entryId);
         }
     }
 }

@@ -249,8 +249,7 @@ namespace Evrania.Services.Windows.Core
         private static IZipper OpenArchive()
         {
             const ZipFactory.ZipType zipType = ZipFactory.ZipType.MemoryStream;
-            IZipper zipper = ZipFactory.CreateZipper(zipType, null);
-            return zipper;
+            return ZipFactory.CreateZipper(zipType, null);
         }
 
         private static Stream GetCompressedStream(FileInfo fileInfo)

@@ -194,13 +194,9 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography
                 return null;
             }
 
-            MailAttachment mailAttachment;
-            _mailAttachments.TryGetValue(sha256, out mailAttachment);
-
             // Returns the body of the first part with a matching hash, so duplicates resolve to
             // the earliest part.
-            var mimeEntityMessagePart = Attachments.Where(attachment => attachment.Sha256 == sha256).Select(attachment => attachment.Body).FirstOrDefault();
-            return mimeEntityMessagePart;
+            return Attachments.Where(attachment => attachment.Sha256 == sha256).Select(attachment => attachment.Body).FirstOrDefault();
         }
 
         /// <summary>

@@ -637,8 +637,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
         {
             var type = instance.GetType();
             var field = type.GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Instance);
-            var name = field.GetValue(instance);
-            return name;
+            return field.GetValue(instance);
         }
 
         /// <summary>

@@ -57,9 +57,7 @@ namespace Evrania.Services.Windows.Core.Application.Repositories
         public QueryResult SearchSecureMessages(string query, string name, NextPageMetadata nextPageMetadata)
         {
             // Perform the search and return the result
-            var result = _msoService.SearchSecureMessages(query, nextPageMetadata);
-
-            return result;
+            return _msoService.SearchSecureMessages(query, nextPageMetadata);
         }
 
         /// <summary>

@@ -170,9 +170,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Archive
 
             // Union drops duplicates and keeps each contact at its first position, using
             // MailAddress default equality.
-            var unionContactsList = displayNameOrderedNameSearch.Union(displayNameSearchByEmailAddress).Union(displayNameSearchSearch).ToList();
-
-            return unionContactsList;
+            return displayNameOrderedNameSearch.Union(displayNameSearchByEmailAddress).Union(displayNameSearchSearch).ToList();
         }
 
         private static bool HtmlContainsImages(string htmlSource)
