@@ -338,7 +338,7 @@ namespace Evrania.Mapi.Remote
 		private void SendEventResponse(ushort eventCommandIndex, byte[] eventData)
 		{
 			// Sequence index 0 marks an unsolicited event, not a reply.
-			var msg_hdr = new MessageHeader((uint)0, eventCommandIndex, false, (uint)(eventData == null ? 0 : eventData.Length));
+			var msg_hdr = new MessageHeader(0, eventCommandIndex, false, (uint)(eventData == null ? 0 : eventData.Length));
 			lock (_pipeSyncHandle)
 			{
 				try

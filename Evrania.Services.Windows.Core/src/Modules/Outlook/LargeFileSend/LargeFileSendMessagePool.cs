@@ -702,7 +702,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.LargeFileSend
                 {
                     // Waits up to StatusCheckIntervalSeconds, 60 by default, but StartCommitThread
                     // can end the wait early.
-                    _runNextCommitCheckEvent.WaitOne(TimeSpan.FromSeconds((double)StatusCheckIntervalSeconds));
+                    _runNextCommitCheckEvent.WaitOne(TimeSpan.FromSeconds(StatusCheckIntervalSeconds));
                 }
             }
             // Clearing the field lets StartCommitThread create a fresh thread for the next
