@@ -55,7 +55,7 @@ namespace Evrania.Services.Windows.Core
                 if (_log.IsDebugEnabled)
                 {
                     _log.Debug("{0}: LogCleanser started. Max log life = {1} mins ({2} days), Delay before first check = {3} mins, Check interval = {4} mins.", "CFG",
-                        logFileMaxAgeMinutes, logFileMaxAgeMinutes / 60 / 24, timerFirstIntervalInMinutes, timerIntervalInMinutes);
+                        logFileMaxAgeMinutes, logFileMaxAgeMinutes / MinutesInADay, timerFirstIntervalInMinutes, timerIntervalInMinutes);
                 }
             }
             catch (Exception e)
