@@ -10,6 +10,7 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
     using System.Linq;
     using Evrania.Logging;
     using Evrania.Services.Windows.Common;
+    using Evrania.Services.Windows.Core.Application.Persistence.ORM.SQLite;
     using Evrania.Services.Windows.Interfaces.Data;
     using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;
     using Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
@@ -267,11 +268,11 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                     InsertAttachment(attachment, messageId);
 
             // insert recipients and headers
-            InsertRecipients(message.To, messageId, 0);
+            InsertRecipients(message.To, messageId, (long)AddressType.To);
             // Recipient type numbers here must match the ones ReadMailMessages asks for: 0 To, 1
             // Cc, 2 Bcc.
-            InsertRecipients(message.Cc, messageId, 1);
-            InsertRecipients(message.Bcc, messageId, 2);
+            InsertRecipients(message.Cc, messageId, (long)AddressType.Cc);
+            InsertRecipients(message.Bcc, messageId, (long)AddressType.Bcc);
 
             InsertHeaders(messageId, message.Headers);
 
@@ -809,9 +810,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                     }
 
                     // insert recipients
-                    InsertLfsRecipients(transaction, message.To, messageId, 0);
-                    InsertLfsRecipients(transaction, message.Cc, messageId, 1);
-                    InsertLfsRecipients(transaction, message.Bcc, messageId, 2);
+                    InsertLfsRecipients(transaction, message.To, messageId, (long)AddressType.To);
+                    InsertLfsRecipients(transaction, message.Cc, messageId, (long)AddressType.Cc);
+                    InsertLfsRecipients(transaction, message.Bcc, messageId, (long)AddressType.Bcc);
 
                     transaction.Commit();
 
@@ -1278,9 +1279,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                 message.From = ReadCachedMailAddress(sender.Item1);
                 message.OnBehalfOf = ReadCachedMailAddress(sender.Item2);
                 message.Attachments = ReadCachedMailAttachments(message.Id).ToArray();
-                message.To = ReadCachedMailAddresses(message.Id, 0).ToArray();
-                message.Cc = ReadCachedMailAddresses(message.Id, 1).ToArray();
-                message.Bcc = ReadCachedMailAddresses(message.Id, 2).ToArray();
+                message.To = ReadCachedMailAddresses(message.Id, (long)AddressType.To).ToArray();
+                message.Cc = ReadCachedMailAddresses(message.Id, (long)AddressType.Cc).ToArray();
+                message.Bcc = ReadCachedMailAddresses(message.Id, (long)AddressType.Bcc).ToArray();
                 message.Headers = ReadCachedMailHeaders(message.Id);
             }
             return messages;
@@ -1325,9 +1326,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
             var headers = new NameValueCollection();
             var attachments = ReadLfsMailAttachments(sessionId, sqlData.RepositoryId);
             var from = ReadLfsdMailAddress(sqlData.FromId);
-            var to = ReadLfsMailAddresses(sqlData.RepositoryId, 0);
-            var cc = ReadLfsMailAddresses(sqlData.RepositoryId, 1);
-            var bcc = ReadLfsMailAddresses(sqlData.RepositoryId, 2);
+            var to = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.To);
+            var cc = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.Cc);
+            var bcc = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.Bcc);
 
             lfsMessage = LargeFileMessage.Load(sqlData, from, to, cc, bcc, headers, attachments);
             return true;
@@ -1374,9 +1375,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.MSSQL
                 var headers = new NameValueCollection();
                 var attachments = ReadLfsMailAttachments(sessionId, sqlData.RepositoryId);
                 var from = ReadLfsdMailAddress(sqlData.FromId);
-                var to = ReadLfsMailAddresses(sqlData.RepositoryId, 0);
-                var cc = ReadLfsMailAddresses(sqlData.RepositoryId, 1);
-                var bcc = ReadLfsMailAddresses(sqlData.RepositoryId, 2);
+                var to = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.To);
+                var cc = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.Cc);
+                var bcc = ReadLfsMailAddresses(sqlData.RepositoryId, (long)AddressType.Bcc);
 
                 ILargeFileMessage lfsMessage = LargeFileMessage.Load(sqlData, from, to, cc, bcc, headers, attachments);
 

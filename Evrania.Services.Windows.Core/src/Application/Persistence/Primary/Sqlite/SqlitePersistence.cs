@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using Evrania.Logging;
 using Evrania.Services.Windows.Common;
+using Evrania.Services.Windows.Core.Application.Persistence.ORM.SQLite;
 using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveFolders;
 using Evrania.Services.Windows.Interfaces.Data.ArchiveQuery;
@@ -386,9 +387,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite
                             InsertAttachment(sessionId, a, messageId);
                         }
                     }
-                    InsertRecipients(sessionId, message.To, messageId, 0);
-                    InsertRecipients(sessionId, message.Cc, messageId, 1);
-                    InsertRecipients(sessionId, message.Bcc, messageId, 2);
+                    InsertRecipients(sessionId, message.To, messageId, (long)AddressType.To);
+                    InsertRecipients(sessionId, message.Cc, messageId, (long)AddressType.Cc);
+                    InsertRecipients(sessionId, message.Bcc, messageId, (long)AddressType.Bcc);
                     InsertHeaders(sessionId, messageId, message.Headers);
                     tx.Commit();
                     return messageId;
@@ -1128,9 +1129,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite
                             InsertLfsAttachment(sessionId, a, messageId);
                         }
                     }
-                    InsertLfsRecipients(sessionId, message.To, messageId, 0);
-                    InsertLfsRecipients(sessionId, message.Cc, messageId, 1);
-                    InsertLfsRecipients(sessionId, message.Bcc, messageId, 2);
+                    InsertLfsRecipients(sessionId, message.To, messageId, (long)AddressType.To);
+                    InsertLfsRecipients(sessionId, message.Cc, messageId, (long)AddressType.Cc);
+                    InsertLfsRecipients(sessionId, message.Bcc, messageId, (long)AddressType.Bcc);
                     tx.Commit();
                     return messageId;
                 }
@@ -1688,9 +1689,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite
                                               CachedDate = reader.AsDateTime(@"CachedDate"),
                                           };
                 message.Attachments = ReadCachedMailAttachments(sessionId, message.Id).ToArray();
-                message.To = ReadCachedMailAddresses(sessionId, message.Id, 0).ToArray();
-                message.Cc = ReadCachedMailAddresses(sessionId, message.Id, 1).ToArray();
-                message.Bcc = ReadCachedMailAddresses(sessionId, message.Id, 2).ToArray();
+                message.To = ReadCachedMailAddresses(sessionId, message.Id, (long)AddressType.To).ToArray();
+                message.Cc = ReadCachedMailAddresses(sessionId, message.Id, (long)AddressType.Cc).ToArray();
+                message.Bcc = ReadCachedMailAddresses(sessionId, message.Id, (long)AddressType.Bcc).ToArray();
                 message.Headers = ReadCachedMailHeaders(sessionId, message.Id);
                 messages.Add(message);
             }
@@ -1810,9 +1811,9 @@ namespace Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite
 
             IEnumerable<LargeFileAttachment> attachments = ReadLfsMailAttachments(sessionId, id);
             MailAddress from = ReadLfsdMailAddress(sessionId, fromId);
-            IEnumerable<MailAddress> to = ReadLfsMailAddresses(sessionId, id, 0);
-            IEnumerable<MailAddress> cc = ReadLfsMailAddresses(sessionId, id, 1);
-            IEnumerable<MailAddress> bcc = ReadLfsMailAddresses(sessionId, id, 2);
+            IEnumerable<MailAddress> to = ReadLfsMailAddresses(sessionId, id, (long)AddressType.To);
+            IEnumerable<MailAddress> cc = ReadLfsMailAddresses(sessionId, id, (long)AddressType.Cc);
+            IEnumerable<MailAddress> bcc = ReadLfsMailAddresses(sessionId, id, (long)AddressType.Bcc);
 
             lfsMessage = LargeFileMessage.Load(
                                 from,
