@@ -338,9 +338,9 @@ namespace Evrania.Services.Windows.Core
         {
             try
             {
-                NTAccount f = new NTAccount(username);
-                SecurityIdentifier s = (SecurityIdentifier)f.Translate(typeof(SecurityIdentifier));
-                return s.ToString();
+                NTAccount account = new NTAccount(username);
+                SecurityIdentifier sid = (SecurityIdentifier)account.Translate(typeof(SecurityIdentifier));
+                return sid.ToString();
             }
             catch (Exception e)
             {

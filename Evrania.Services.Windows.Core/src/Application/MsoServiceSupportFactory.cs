@@ -27,8 +27,8 @@ namespace Evrania.Services.Windows.Core.Application
                 _log.Debug("{0}: CreateMsoService, creating new MsoService for user session [{1}]", "MSW", clientSessionId);
 
             var proxyGenerator = new ProxyGenerator();
-            var sd = new ConfigMgr(null, null, MstToolFeed.Instance, null);
-            if (sd.Read<bool>(KnownSetting.EnableDbLogging)) SqlHelper.EnableCommandLogging = true;
+            var config = new ConfigMgr(null, null, MstToolFeed.Instance, null);
+            if (config.Read<bool>(KnownSetting.EnableDbLogging)) SqlHelper.EnableCommandLogging = true;
 
             IMsoServiceInterceptor interceptor = injectionKernel.Get<IMsoServiceInterceptor>();
             var proxy = proxyGenerator.CreateClassProxy(concreteType, new object[] { injectionKernel.Get<IWebClient>(), interceptor }, interceptor) as IMsoService;
