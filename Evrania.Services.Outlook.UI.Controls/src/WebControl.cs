@@ -1897,7 +1897,7 @@ namespace Evrania.Services.Outlook.UI.Controls
             {
                 try
                 {
-                    // MCMIMP-2153 Set the High DPI flag
+                    // Set the High DPI flag
                     WebControlInterop.ICustomDoc customDoc = nativeBrowser.Document as WebControlInterop.ICustomDoc;
                     // Registers this control as the document's IDocHostUIHandler; this is the only
                     // place it is installed. The handler belongs to the current document object,
@@ -2129,10 +2129,10 @@ namespace Evrania.Services.Outlook.UI.Controls
                 this._nativeWebBrowserPart.Navigated -= this.NativeWebBrowserPart_OnNavigatedCallback;
                 this._nativeWebBrowserPart.Navigating -= this.NativeWebBrowserPart_OnNavigatingCallback;
 
-                // MCMIMP-444. Prevent Word like apps from crashing due to an 'Stream' error indicting the Streams has been disposed.
+                // Prevent Word like apps from crashing due to an 'Stream' error indicting the Streams has been disposed.
                 try
                 {
-                    // MCMIMP-444. Prevent the embedded HTML document from throwing callback exceptions to the '.Net 4' in context to 'mscorlibh.dll'.
+                    // Prevent the embedded HTML document from throwing callback exceptions to the '.Net 4' in context to 'mscorlibh.dll'.
                     // Did this because when the 'Editor/Input'-type 'ItemClassDesc' application has already disposed its.
                     // Source Stream instance prior to when this object is been disposed.
                     if (this._nativeWebBrowserPart.Handle != IntPtr.Zero)
