@@ -700,12 +700,12 @@ namespace Evrania.Services.Outlook.UI.Controls
 				return;
 			}
 			DateTimeFormatInfo dateTimeFormatInfo = _culture.DateTimeFormat;
-			string text = "[0-9" + dateTimeFormatInfo.DateSeparator + "]";
+			string inputRegEx = "[0-9" + dateTimeFormatInfo.DateSeparator + "]";
 			if (dateTimeFormatInfo.ShortDatePattern.Contains("ddd") || dateTimeFormatInfo.ShortDatePattern.Contains("MMM"))
 			{
-				text = "[a-zA-Z0-9" + dateTimeFormatInfo.DateSeparator + "]";
+				inputRegEx = "[a-zA-Z0-9" + dateTimeFormatInfo.DateSeparator + "]";
 			}
-			this.SetCurrentValue(InputRegExProperty, text);
+			this.SetCurrentValue(InputRegExProperty, inputRegEx);
 		}
 
 		/// <summary>

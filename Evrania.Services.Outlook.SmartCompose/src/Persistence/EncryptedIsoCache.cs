@@ -414,18 +414,18 @@ namespace Evrania.Services.Outlook.SmartCompose.Persistence
                         // length prefixes, matching WriteValuePairs.
                         int count = reader.ReadInt32();
 
-                        var value = new Dictionary<string, string>(count);
+                        var pairs = new Dictionary<string, string>(count);
                         for (var i = 0; i < count; i++)
                         {
                             var name  = reader.ReadString();
-                            var value2 = reader.ReadString();
+                            var value = reader.ReadString();
 
                             // Add throws on a duplicate name; the catch then discards the whole
                             // dictionary and returns the fallback.
-                            value.Add(name, value2);
+                            pairs.Add(name, value);
                         }
 
-                        return value;
+                        return pairs;
                     }
                 }
             }
