@@ -340,8 +340,7 @@ namespace Evrania.Services.Outlook.Ttp
             // This accessor is created without the profile, unlike the one used in Initialize.
             using (var propertyAccessor = new SafePropertyAccessor(_mailItem))
             {
-                var result = propertyAccessor.GetProperty<int>(MapiTags.PR_LAST_VERB_EXECUTED);
-                return result;
+                return propertyAccessor.GetProperty<int>(MapiTags.PR_LAST_VERB_EXECUTED);
             }
         }
 

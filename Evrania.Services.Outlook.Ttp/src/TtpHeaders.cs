@@ -375,8 +375,7 @@ namespace Evrania.Services.Outlook.Ttp
 
                         // The decompressed bytes must be UTF-8 JSON; other encodings yield garbled
                         // keys.
-                        var decompressedText = Encoding.UTF8.GetString(outputMs.ToArray());
-                        return decompressedText;
+                        return Encoding.UTF8.GetString(outputMs.ToArray());
                     }
                 }
             }

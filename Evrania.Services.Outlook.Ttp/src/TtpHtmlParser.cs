@@ -216,8 +216,7 @@ namespace Evrania.Services.Outlook.Ttp
                     htmlTag.AppendChild(cssNode);
                 }
 
-                var docHtml = document.DocumentNode.OuterHtml;
-                return docHtml;
+                return document.DocumentNode.OuterHtml;
             }
             catch (Exception e)
             {
@@ -457,8 +456,7 @@ namespace Evrania.Services.Outlook.Ttp
                     hrefTags.ParentNode.ReplaceChild(replacingNode, hrefTags);
                 }
 
-                var newCode = document.DocumentNode.OuterHtml;
-                return newCode;
+                return document.DocumentNode.OuterHtml;
             }
             catch (Exception e)
             {

@@ -29,8 +29,7 @@ namespace Evrania.Services.Outlook.Ttp.Extensions
         {
             // Returns null when the region cannot be found or created. Failures are logged, not
             // thrown.
-            ADXOlForm formRegion = DisplayFormRegion(item, true, explorerOrInspector);
-            return formRegion;
+            return DisplayFormRegion(item, true, explorerOrInspector);
         }
 
         /// <summary>

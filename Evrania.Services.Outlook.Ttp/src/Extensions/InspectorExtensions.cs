@@ -42,8 +42,7 @@ namespace Evrania.Services.Outlook.Ttp.Extensions
 
                 if (currentItem is MailItem mailItem)
                 {
-                    bool hasTtpPolicy = mailItem.HasTtpPolicy(ttpMessageCache);
-                    return hasTtpPolicy;
+                    return mailItem.HasTtpPolicy(ttpMessageCache);
                 }
             }
             catch (Exception exception)

@@ -63,8 +63,7 @@ namespace Evrania.Services.Outlook.Ttp.Extensions
         {
             // The URL is lower-cased before the substring test, and the identifiers are used as
             // they stand. A null url throws.
-            bool result = TtpHeaders.TtpUrlIdentifiers.Any(identifier => url.ToLowerInvariant().Contains(identifier));
-            return result;
+            return TtpHeaders.TtpUrlIdentifiers.Any(identifier => url.ToLowerInvariant().Contains(identifier));
         }
 
         /// <summary>
