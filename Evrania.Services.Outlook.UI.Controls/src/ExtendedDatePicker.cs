@@ -763,8 +763,7 @@ namespace Evrania.Services.Outlook.UI.Controls
 					});
 				}
 			}
-			string normalizedDate = string.Join(_culture.DateTimeFormat.DateSeparator, dateParts);
-			return normalizedDate;
+			return string.Join(_culture.DateTimeFormat.DateSeparator, dateParts);
 		}
 
 		public override void OnApplyTemplate()

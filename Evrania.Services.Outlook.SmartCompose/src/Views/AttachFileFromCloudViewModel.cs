@@ -961,8 +961,7 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
 				});
 		        // The parallel fetch finishes in any order, so the messages are sorted newest
 		        // first by received date.
-		        var ordered = messages.ToArray().OrderByDescending(message => message.ReceivedDate);
-		        return ordered;
+		        return messages.ToArray().OrderByDescending(message => message.ReceivedDate);
             }
             catch (AggregateException ae)
             {

@@ -110,8 +110,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Policy.Views
             int numberOfDay = CalculateNumberOfDays();
             // The singular resource is used only for exactly 1; 0, negative values and everything
             // above 1 get the plural.
-            string extendByText = $"{numberOfDay} {(numberOfDay == 1 ? Resources.SecureMessageExtendExpiryDay : Resources.SecureMessageExtendExpiryDays)}";
-            return extendByText;
+            return $"{numberOfDay} {(numberOfDay == 1 ? Resources.SecureMessageExtendExpiryDay : Resources.SecureMessageExtendExpiryDays)}";
         }
 
         private int CalculateNumberOfDays()
