@@ -591,7 +591,7 @@ namespace Evrania.Services.Outlook.SmartCompose
                             if (attachmentName.Contains(keyword.ToLowerInvariant()))
                             {
                                 if (!string.IsNullOrWhiteSpace(fileExtension)
-                                    && "gif,png,jpg,img,ico,tiff,bmp".Contains(fileExtension))
+                                    && SmartComposeSettings.ImageFileExtensions.Contains(fileExtension))
                                 {
                                     if (!imageAttachments.Any(
                                         suggestionItem => suggestionItem.Name == attachment.Name
@@ -614,7 +614,7 @@ namespace Evrania.Services.Outlook.SmartCompose
                                 }
                             }
                             else if (!string.IsNullOrWhiteSpace(fileExtension)
-                                     && "gif,png,jpg,img,ico,tiff,bmp".Contains(fileExtension))
+                                     && SmartComposeSettings.ImageFileExtensions.Contains(fileExtension))
                             {
                                 if (SmartComposeSettings.IgnoreEmbeddedImagesFromSearchResults
                                     && !string.IsNullOrWhiteSpace(attachment.ContentId))

@@ -90,7 +90,7 @@ namespace Evrania.Services.Outlook.SmartCompose.Controls
 
                 // String.Contains on the joined list, so any extension that is a substring of it
                 // counts as an image, not just whole entries.
-                if ("gif,png,jpg,img,ico,tiff,bmp".Contains(fileExtension))
+                if (SmartComposeSettings.ImageFileExtensions.Contains(fileExtension))
                 {
                     // Image attachments leave every label hidden, producing an empty row.
                     DisableEmailAttachment();
