@@ -34,14 +34,14 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// The default is boxed as a double on purpose; an int literal such as 5 would fail the
         /// property's type check when the class is first loaded.
         /// </summary>
-        public static readonly DependencyProperty ThumbSizeProperty = DependencyProperty.Register("ThumbSize", typeof(double), typeof(ExtendedThumb), new PropertyMetadata((object)5.0));
-        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultCornerRadius));
-        public static readonly DependencyProperty PressedBorderBrushProperty = DependencyProperty.Register("PressedBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultPressedBorderBrush));
-        public static readonly DependencyProperty DisabledBorderBrushProperty = DependencyProperty.Register("DisabledBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultDisabledBorderBrush));
-        public static readonly DependencyProperty HoverBorderBrushProperty = DependencyProperty.Register("HoverBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultHoverBorderBrush));
-        public static readonly DependencyProperty PressedBackgroundBrushProperty = DependencyProperty.Register("PressedBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultPressedBackgroundBrush));
-        public static readonly DependencyProperty DisabledBackgroundBrushProperty = DependencyProperty.Register("DisabledBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultDisabledBackgroundBrush));
-        public static readonly DependencyProperty HoverBackgroundBrushProperty = DependencyProperty.Register("HoverBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata((object)ExtendedThumb.DefaultHoverBackgroundBrush));
+        public static readonly DependencyProperty ThumbSizeProperty = DependencyProperty.Register("ThumbSize", typeof(double), typeof(ExtendedThumb), new PropertyMetadata(5.0));
+        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultCornerRadius));
+        public static readonly DependencyProperty PressedBorderBrushProperty = DependencyProperty.Register("PressedBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultPressedBorderBrush));
+        public static readonly DependencyProperty DisabledBorderBrushProperty = DependencyProperty.Register("DisabledBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultDisabledBorderBrush));
+        public static readonly DependencyProperty HoverBorderBrushProperty = DependencyProperty.Register("HoverBorderBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultHoverBorderBrush));
+        public static readonly DependencyProperty PressedBackgroundBrushProperty = DependencyProperty.Register("PressedBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultPressedBackgroundBrush));
+        public static readonly DependencyProperty DisabledBackgroundBrushProperty = DependencyProperty.Register("DisabledBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultDisabledBackgroundBrush));
+        public static readonly DependencyProperty HoverBackgroundBrushProperty = DependencyProperty.Register("HoverBackgroundBrush", typeof(Brush), typeof(ExtendedThumb), new PropertyMetadata(ExtendedThumb.DefaultHoverBackgroundBrush));
 
         /// <summary>
         /// Without this override the control would keep picking up the plain Thumb style, and a
@@ -49,7 +49,7 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// </summary>
         static ExtendedThumb()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtendedThumb), new FrameworkPropertyMetadata((object)typeof(ExtendedThumb)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtendedThumb), new FrameworkPropertyMetadata(typeof(ExtendedThumb)));
         }
 
         /// <summary>
@@ -61,14 +61,14 @@ namespace Evrania.Services.Outlook.UI.Controls
         public double ThumbSize
         {
             get => (double)GetValue(ExtendedThumb.ThumbSizeProperty);
-            set => SetValue(ExtendedThumb.ThumbSizeProperty, (object)value);
+            set => SetValue(ExtendedThumb.ThumbSizeProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public CornerRadius CornerRadius
         {
             get => (CornerRadius)GetValue(ExtendedThumb.CornerRadiusProperty);
-            set => SetValue(ExtendedThumb.CornerRadiusProperty, (object)value);
+            set => SetValue(ExtendedThumb.CornerRadiusProperty, value);
         }
 
         /// <summary>
@@ -79,42 +79,42 @@ namespace Evrania.Services.Outlook.UI.Controls
         public Brush PressedBorderBrush
         {
             get => (Brush)GetValue(ExtendedThumb.PressedBorderBrushProperty);
-            set => SetValue(ExtendedThumb.PressedBorderBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.PressedBorderBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush DisabledBorderBrush
         {
             get => (Brush)GetValue(ExtendedThumb.DisabledBorderBrushProperty);
-            set => SetValue(ExtendedThumb.DisabledBorderBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.DisabledBorderBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush HoverBorderBrush
         {
             get => (Brush)GetValue(ExtendedThumb.HoverBorderBrushProperty);
-            set => SetValue(ExtendedThumb.HoverBorderBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.HoverBorderBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush PressedBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedThumb.PressedBackgroundBrushProperty);
-            set => SetValue(ExtendedThumb.PressedBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.PressedBackgroundBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush DisabledBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedThumb.DisabledBackgroundBrushProperty);
-            set => SetValue(ExtendedThumb.DisabledBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.DisabledBackgroundBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush HoverBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedThumb.HoverBackgroundBrushProperty);
-            set => SetValue(ExtendedThumb.HoverBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedThumb.HoverBackgroundBrushProperty, value);
         }
     }
 }

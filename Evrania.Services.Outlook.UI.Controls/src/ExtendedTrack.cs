@@ -27,11 +27,11 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// <summary>
         /// Boxed as a double; a boxed int default would fail the type check when the class loads.
         /// </summary>
-        public static readonly DependencyProperty TrackSizeProperty = DependencyProperty.Register("TrackSize", typeof(double), typeof(ExtendedTrack), new PropertyMetadata((object)5.0));
-        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(ExtendedTrack), new PropertyMetadata((object)ExtendedTrack.DefaultCornerRadius));
-        public static readonly DependencyProperty PressedBackgroundBrushProperty = DependencyProperty.Register("PressedBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata((object)ExtendedTrack.DefaultPressedBackgroundBrush));
-        public static readonly DependencyProperty DisabledBackgroundBrushProperty = DependencyProperty.Register("DisabledBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata((object)ExtendedTrack.DefaultDisabledBackgroundBrush));
-        public static readonly DependencyProperty HoverBackgroundBrushProperty = DependencyProperty.Register("HoverBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata((object)ExtendedTrack.DefaultHoverBackgroundBrush));
+        public static readonly DependencyProperty TrackSizeProperty = DependencyProperty.Register("TrackSize", typeof(double), typeof(ExtendedTrack), new PropertyMetadata(5.0));
+        public static readonly DependencyProperty CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(ExtendedTrack), new PropertyMetadata(ExtendedTrack.DefaultCornerRadius));
+        public static readonly DependencyProperty PressedBackgroundBrushProperty = DependencyProperty.Register("PressedBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata(ExtendedTrack.DefaultPressedBackgroundBrush));
+        public static readonly DependencyProperty DisabledBackgroundBrushProperty = DependencyProperty.Register("DisabledBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata(ExtendedTrack.DefaultDisabledBackgroundBrush));
+        public static readonly DependencyProperty HoverBackgroundBrushProperty = DependencyProperty.Register("HoverBackgroundBrush", typeof(Brush), typeof(ExtendedTrack), new PropertyMetadata(ExtendedTrack.DefaultHoverBackgroundBrush));
 
         /// <summary>
         /// Points the default style key at this type so the theme looks up an ExtendedTrack style
@@ -39,7 +39,7 @@ namespace Evrania.Services.Outlook.UI.Controls
         /// </summary>
         static ExtendedTrack()
         {
-            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtendedTrack), new FrameworkPropertyMetadata((object)typeof(ExtendedTrack)));
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ExtendedTrack), new FrameworkPropertyMetadata(typeof(ExtendedTrack)));
         }
 
         /// <summary>
@@ -51,14 +51,14 @@ namespace Evrania.Services.Outlook.UI.Controls
         public double TrackSize
         {
             get => (double)GetValue(ExtendedTrack.TrackSizeProperty);
-            set => SetValue(ExtendedTrack.TrackSizeProperty, (object)value);
+            set => SetValue(ExtendedTrack.TrackSizeProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public CornerRadius CornerRadius
         {
             get => (CornerRadius)GetValue(ExtendedTrack.CornerRadiusProperty);
-            set => SetValue(ExtendedTrack.CornerRadiusProperty, (object)value);
+            set => SetValue(ExtendedTrack.CornerRadiusProperty, value);
         }
 
         /// <summary>
@@ -69,21 +69,21 @@ namespace Evrania.Services.Outlook.UI.Controls
         public Brush PressedBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedTrack.PressedBackgroundBrushProperty);
-            set => SetValue(ExtendedTrack.PressedBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedTrack.PressedBackgroundBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush DisabledBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedTrack.DisabledBackgroundBrushProperty);
-            set => SetValue(ExtendedTrack.DisabledBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedTrack.DisabledBackgroundBrushProperty, value);
         }
 
         [Bindable(true, BindingDirection.OneWay)]
         public Brush HoverBackgroundBrush
         {
             get => (Brush)GetValue(ExtendedTrack.HoverBackgroundBrushProperty);
-            set => SetValue(ExtendedTrack.HoverBackgroundBrushProperty, (object)value);
+            set => SetValue(ExtendedTrack.HoverBackgroundBrushProperty, value);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Evrania.Services.Outlook.UI.Controls
         {
             get
             {
-                return (object)this.GetValue(PropertyChangeNotifier.ValueProperty);
+                return this.GetValue(PropertyChangeNotifier.ValueProperty);
             }
 
             set
