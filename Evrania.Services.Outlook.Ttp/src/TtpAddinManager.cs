@@ -400,7 +400,7 @@ namespace Evrania.Services.Outlook.Ttp
 			// The cache is consulted first so that message properties are only read from the item
 			// through SafeTtpMailItem on a miss; null results are not cached and are re-read each
 			// time.
-			var ttpMessageData = ((IMemoryCache<TtpMessageData>)TtpMessageCache).GetEntry(entryId);
+			var ttpMessageData = TtpMessageCache.GetEntry(entryId);
 
 			if (ttpMessageData != null)
 			{

@@ -55,7 +55,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
                     // Cleared first so the next assignment always counts as a change, and text and
                     // validation refresh even when the new item has the same date as the last one.
                     NewDate = null;
-                    CurrentLfsItem = ((ActivateSlidingPanel<LfsSentItemDataItemViewModel>)(payload)).Data;
+                    CurrentLfsItem = payload.Data;
                     _setActionCallback = payload.Response;
                     if (CurrentLfsItem.Status == LfsMailItemStatus.Expired)
                     {
@@ -72,7 +72,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
                         NewDate = CurrentLfsItem.ValidUntil.Value;
                     }
                     IsOpen = true;
-                }, ThreadOption.PublisherThread, false, activation => ((ActivateSlidingPanel)activation).ViewName == ViewNames.LfsSetExpiryView);
+                }, ThreadOption.PublisherThread, false, activation => activation.ViewName == ViewNames.LfsSetExpiryView);
 
             // Hiding the overlay closes the open non-modal panel, and the filter lets events
             // through only while the panel is open.
@@ -116,7 +116,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Mailbox.Views
             {
                 // Dates past the range end are clamped to it, while dates before the start are
                 // left for validation to flag.
-                if (CurrentLfsItem?.ExpiryRangeEndDate != null && ((DateTime?)value) > CurrentLfsItem?.ExpiryRangeEndDate.Value)
+                if (CurrentLfsItem?.ExpiryRangeEndDate != null && value > CurrentLfsItem?.ExpiryRangeEndDate.Value)
                 {
                     value = CurrentLfsItem?.ExpiryRangeEndDate.Value; // Restrict date to max date
                 }

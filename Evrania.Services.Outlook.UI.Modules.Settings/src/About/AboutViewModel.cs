@@ -342,7 +342,7 @@ namespace Evrania.Services.Outlook.UI.Modules.Settings.Views.About
                         LatestVersion = data;
                     }
 
-                    if ((latestProductVersion == (Version) null) ||
+                    if ((latestProductVersion == null) ||
                         (CurrentProductVersion >= latestProductVersion))
                     {
                         UpdateVersionState = UpdateVersionStateNames.NoUpdate;
