@@ -195,13 +195,9 @@ namespace Evrania.Services.Outlook.AddIn
 
                 BoostOutlookProcess();
 
-                //
-                // AXADDINS-12074
                 // Outlook does not notify when moving folders from the default email store to 'On My Computer/Archive Folders'.   
                 _adxEvents.ExplorerActivate += AdxExplorerActivate;
 
-                //
-                // AXADDINS-5880
                 // Add Outlook.Quit event to handle scenario when in the shutdown event
                 // the mail item snapshot is stored too late and the Outlook application is
                 // already disposed.
@@ -271,7 +267,6 @@ namespace Evrania.Services.Outlook.AddIn
         }
 
         /// <summary>
-        /// AXADDINS-12074
         /// Outlook does not notify when moving folders from the default email store to 'On My Computer/Archive Folders'.
         /// </summary>
         private void AdxExplorerActivate(object sender, object explorer)
@@ -341,8 +336,6 @@ namespace Evrania.Services.Outlook.AddIn
             // start-up task.
             if (_initializationTask != null)
             {
-                //
-                // AXADDINS-12588
                 // UI Scheduler pause has been changed so it shouldn't be necessary to call
                 // this method more than once. Noting here in case I am wrong.
                 return;
@@ -649,8 +642,7 @@ namespace Evrania.Services.Outlook.AddIn
 
             ArchiveFoldersSortMapping.Instance.Save();
 
-            //
-            // AXADDINS-12098, Outlook app event not invoked if add-in loaded after a certain amount of time.
+            // Outlook app event not invoked if add-in loaded after a certain amount of time.
             if (_lifecycleStage == LifecycleStage.Started || _lifecycleStage == LifecycleStage.Starting)
             {
                 _lifecycleStage = LifecycleStage.ShuttingDown;
@@ -1095,8 +1087,6 @@ namespace Evrania.Services.Outlook.AddIn
             {
                 _modules.Start(Profile);
 
-                //
-                // AXADDINS-10520
                 // Add-in keeps 'not authenticated'.
                 //
                 // Attempt to login to the Outlook Service. If we're able to, also
@@ -1176,8 +1166,6 @@ namespace Evrania.Services.Outlook.AddIn
             {
                 CurrentCapabilities = caps;
 
-                //
-                // AXADDINS-11157
                 // Service Agent refreshes the gateway capabilties for every service call,
                 // only initialize if key does not exist or it's a new user.
                 InitialiseGPDPublicKey();
@@ -1185,15 +1173,10 @@ namespace Evrania.Services.Outlook.AddIn
                 // Invoke a method to update archive folder search capabilities
                 QueryCapabilities.Instance.ResolveCapabilities(caps);
 
-                //
-                // AXADDINS-11851
                 // Initializes the TTP capabilites on every time a new session has been established.
                 TtpCapabilities.Instance.ResolveCapabilities(caps);
 
-                //
-                // AXADDINS-14581
                 // The session's capabilities must be updated inside the TTP add-in manager instance.
-                // AXADDINS-9799.
                 if (_ttpAddinManager == null || !_ttpAddinManager.Initialized)
                 {
                     UiScheduler.UiExecute(

@@ -190,7 +190,7 @@ namespace Evrania.Services.Outlook.AddIn
 
     #endregion
 
-    #region MSGCON-684 - Allow the addition to select many emails 
+    #region Act on many selected emails
 
     /// <summary>
     /// The service check runs before any COM object is taken, so an early return here needs no

@@ -706,7 +706,7 @@ namespace Evrania.Services.Outlook.AddIn
                 hasSecureMessagePolicy = mail.SecureMessagePolicy != null;
             }
 
-            //DE15505: Mail gets blocked when we are sending mail with secure messaging and a BCC recipient. BCC does not work with secure messaging
+            // Mail gets blocked when we are sending mail with secure messaging and a BCC recipient. BCC does not work with secure messaging
             if(hasSecureMessagePolicy && !string.IsNullOrWhiteSpace(mailItem.BCC))
             {
                 // if FileSite Add-in is installed and all recipients are DMS-IDs, try removing BCC as a quick resolution
@@ -813,7 +813,7 @@ namespace Evrania.Services.Outlook.AddIn
         }
 
         private Inspector GetOrActivateInspector(MailItem mailitem)
-        {//DE7201: Inline response feature was introduced in Outlook 2013
+        {// Inline response feature was introduced in Outlook 2013
             Inspector activeInspector = _app.Utils.GetActiveInspector();
             // With no active inspector, an inline response in Outlook 15 or later is opened in its
             // own window so there is one to close. Otherwise this may return null.

@@ -570,7 +570,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public const   string AttachmentExclusionList   = "vcf";
 
-        // WC-1508 - set to true to enable a more expensive slower algorithm for calculating the size of mail messages with embedded unsaved mailitem attachments.
+        // Set to true to enable a more expensive slower algorithm for calculating the size of mail messages with embedded unsaved mailitem attachments.
         // This is a workaround because Outlook sometimes returns an incorrect size (eg zero bytes) for unsaved attachments.
         // Trade-offs include sever performance overhead, extra mail item saved to the drafts folder and interference with the
         // cyclical walk though the attachments (eg adjusting position index in Outlook external inspector).
@@ -598,7 +598,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
                     // total.
                     long attSize = att.Size;
 
-                    // WC-1508, WC-2239 - For Outlook 2010 if FS inserts a file that has never been saved before, then Outlook's att.Size method always returns 0 or 200!
+                    // For Outlook 2010 if FS inserts a file that has never been saved before, then Outlook's att.Size method always returns 0 or 200!
                     // Workaround is to save the file to disk to determine its actual size. Make this slower behaviour configurable for user choice.
                     if ( attSize <= 0 )
                     {
