@@ -817,7 +817,7 @@ namespace Evrania.Services.Outlook.AddIn
             Inspector activeInspector = _app.Utils.GetActiveInspector();
             // With no active inspector, an inline response in Outlook 15 or later is opened in its
             // own window so there is one to close. Otherwise this may return null.
-            if (activeInspector == null && (int)_app.Profile.OutlookVersion >= 15 && _app.Utils.IsInlineResponse(mailitem))
+            if (activeInspector == null && _app.Profile.OutlookVersion >= OutlookVersion.Outlook2013 && _app.Utils.IsInlineResponse(mailitem))
             {
                 if (log.IsDebugEnabled)
                 {

@@ -240,7 +240,7 @@ namespace Evrania.Services.Outlook.AddIn
                 if (log.IsErrorEnabled)
                     log.Error("{0}: AddinModule.Capabilities: Capabilities is null.", new object[1]
                     {
-                        (object) "CAPS"
+                        "CAPS"
                     });
             }
             else
@@ -248,8 +248,8 @@ namespace Evrania.Services.Outlook.AddIn
                 if (log.IsDebugEnabled)
                     log.Debug("{0}: Displaying Ribbon Capabilities: {1} ", new object[2]
                     {
-                        (object) "CAPS",
-                        (object) newcaps
+                        "CAPS",
+                        newcaps
                     });
                 if (!this._uiOptionsInitialized)
                     this._uiOptionsInitialized = true;
@@ -358,7 +358,7 @@ namespace Evrania.Services.Outlook.AddIn
         private void DisplayContinuityCapabilities(ExtensionCapabilities caps)
         {
             if (AddinModule.log.IsDebugEnabled)
-                AddinModule.log.Debug(string.Format("{0}: {1}", (object)"Continuity", (object)caps.IsEnabled("Continuity")));
+                AddinModule.log.Debug(string.Format("{0}: {1}", "Continuity", caps.IsEnabled("Continuity")));
             this.ui_main_ribbon_continuity_mailbox_receiveditems.Enabled = this.ui_main_ribbon_continuity_mailbox_receiveditems.Visible = false;
             this.ui_main_ribbon_continuity_mailbox_sentitems.Enabled = this.ui_main_ribbon_continuity_mailbox_sentitems.Visible = false;
             this.ui_main_ribbon_continuity.Visible = false;

@@ -530,7 +530,7 @@ namespace Evrania.Services.Outlook.Framework
             int cnt = 0;
             // Meeting items are converted to mail items only from Outlook 2013 on, before the mail
             // scan, so the converted mail can be picked up in the same pass.
-            if ((int)_profile.OutlookVersion >= (int)OutlookVersion.Outlook2013)
+            if (_profile.OutlookVersion >= OutlookVersion.Outlook2013)
             {
                 ScanForMeetingItems();
             }

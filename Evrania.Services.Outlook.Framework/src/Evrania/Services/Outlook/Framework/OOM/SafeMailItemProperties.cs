@@ -368,9 +368,8 @@ namespace Evrania.Services.Outlook.Framework.OOM
         {
             get
             {
-                // The value is cast directly to bool, so a null result from the accessor would
-                // throw here.
-                return (bool)_safePropertyAccessor.GetIdentifiedProperty<bool>(MapiTags.MapiNamespaceId, MapiTags.PR_HIDE_ATTACH, true);
+                // A missing or unreadable property reads as false.
+                return _safePropertyAccessor.GetIdentifiedProperty<bool>(MapiTags.MapiNamespaceId, MapiTags.PR_HIDE_ATTACH, true);
             }
             set
             {
