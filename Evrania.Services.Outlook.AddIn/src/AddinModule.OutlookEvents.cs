@@ -349,8 +349,7 @@ namespace Evrania.Services.Outlook.AddIn
 
         private string GetSelectedSecureMessagePolicyTag()
         {
-            string desc = GetSelectedSecureMessagePolicy();
-            return desc;
+            return GetSelectedSecureMessagePolicy();
         }
 
         /// <summary>

@@ -111,8 +111,7 @@ namespace Evrania.Services.Outlook.AddIn.Common
                 {
                     // ActiveInlineResponse is read by late-bound reflection, and only on Outlook
                     // 2013 or later, the versions this method lets through.
-                    var result = explorer.Value.GetType().InvokeMember("ActiveInlineResponse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty, null, explorer.Value, null);
-                    return result;
+                    return explorer.Value.GetType().InvokeMember("ActiveInlineResponse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty, null, explorer.Value, null);
                 }
             }
             catch (Exception e)

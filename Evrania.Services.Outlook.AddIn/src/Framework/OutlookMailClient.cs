@@ -294,9 +294,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                     }
                 }
 
-                var safeFolder = new SafeFolder(foldersSafe.Value.Add(Resources.EvraniaSavedEmails));
-
-                return safeFolder;
+                return new SafeFolder(foldersSafe.Value.Add(Resources.EvraniaSavedEmails));
             }
         }
 
@@ -645,10 +643,8 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                     return Task.FromResult(result);
                 }
 
-                var newTask = new NotifyingSpamReportSubmitter(ServiceAgent.Instance)
+                return new NotifyingSpamReportSubmitter(ServiceAgent.Instance)
                     .SubmitAndNotifyAsync(emailAddress, messageList, reportSpamType, ct);
-
-                return newTask;
             }
 
             if (_log.IsDebugEnabled)
@@ -673,10 +669,8 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                     return Task.FromResult(result);
                 }
 
-                var newTask = new NotifyingSpamReportSubmitter(ServiceAgent.Instance)
+                return new NotifyingSpamReportSubmitter(ServiceAgent.Instance)
                     .SubmitAndNotifyTokensAsync(emailAddress, mailMessageList, reportSpamType, ct);
-
-                return newTask;
             }
 
             if (_log.IsDebugEnabled)

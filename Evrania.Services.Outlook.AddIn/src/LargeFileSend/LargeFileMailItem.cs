@@ -423,7 +423,7 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
         public MailXSmash GetXSmash()
         {
-			var smash = new MailXSmash
+			return new MailXSmash
 			{
 				ExchangeThreadId = _safeMailitem.ConversationIndex,
 				From = _safeMailitem.Sender,
@@ -433,8 +433,6 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 				EvraniaId = String.Empty,
 				Subject = _safeMailitem.Subject ?? String.Empty
 			};
-            
-			return smash;
         }
 
         /// <summary>

@@ -270,9 +270,7 @@ namespace Evrania.Services.Outlook.AddIn.Forms.Panels
             // The SafeMailItem wrapper is disposed once the policy has been read.
             using (var safemailItem = new SafeMailItem(AddInApplication.Instance.Profile, mailItem))
             {
-                var secureMessagePolicy = safemailItem.SecureMessagePolicy;
-
-                return secureMessagePolicy;
+                return safemailItem.SecureMessagePolicy;
             }
         }
 
@@ -293,9 +291,7 @@ namespace Evrania.Services.Outlook.AddIn.Forms.Panels
 
             using (var safemailItem = new SafeMailItem(AddInApplication.Instance.Profile, mailItem))
             {
-                var mailXSmash = safemailItem.XSmash;
-
-                return mailXSmash;
+                return safemailItem.XSmash;
             }
         }
 

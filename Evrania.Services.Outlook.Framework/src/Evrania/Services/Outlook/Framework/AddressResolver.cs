@@ -95,11 +95,10 @@ namespace Evrania.Services.Outlook.Framework
 
                     if (!string.IsNullOrEmpty(exchangeAddress))
                     {
-                        var mailAddress = new MailAddress(address.Name, exchangeAddress)
+                        return new MailAddress(address.Name, exchangeAddress)
                         {
                             ExchangeAddress = address.Address
                         };
-                        return mailAddress;
                     }
                 }
             }

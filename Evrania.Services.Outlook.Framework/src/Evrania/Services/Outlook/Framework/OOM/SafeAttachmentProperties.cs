@@ -51,8 +51,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
         {
             get
             {
-                var contentId = _safePropertyAccessor.GetProperty<string>(MapiTags.PR_ATTACH_CONTENT_ID_A);
-                return contentId;
+                return _safePropertyAccessor.GetProperty<string>(MapiTags.PR_ATTACH_CONTENT_ID_A);
             }
             // Null is written as an empty string, so the property is set rather than left
             // untouched.
@@ -63,8 +62,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
         {
             get
             {
-                var contentType = _safePropertyAccessor.GetProperty<string>(MapiTags.PR_ATTACH_MIME_TAG_A);
-                return contentType;
+                return _safePropertyAccessor.GetProperty<string>(MapiTags.PR_ATTACH_MIME_TAG_A);
             }
             // Null becomes an empty MIME tag instead of being passed to the accessor.
             set => _safePropertyAccessor.SetProperty(MapiTags.PR_ATTACH_MIME_TAG_A, value ?? string.Empty);

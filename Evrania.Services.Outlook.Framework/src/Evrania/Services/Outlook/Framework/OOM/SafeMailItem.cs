@@ -833,9 +833,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
             {
                 if (IsValid)
                 {
-                    MailAddress mailAddress = _safeMailItemProperties.Sender;
-                    MailAddress resolvedMailAddress = Resolve(mailAddress);
-                    return resolvedMailAddress;
+                    return Resolve(_safeMailItemProperties.Sender);
                 }
 
                 return null;

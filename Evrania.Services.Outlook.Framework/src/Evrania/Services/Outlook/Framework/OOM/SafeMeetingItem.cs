@@ -635,9 +635,7 @@ namespace Evrania.Services.Outlook.Framework.OOM {
                 if ( !IsValid )
                     return false;
 
-                var exists = SearchAppointment();
-
-                return exists;
+                return SearchAppointment();
             }
         }
 
