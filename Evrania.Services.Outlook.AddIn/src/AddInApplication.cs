@@ -395,7 +395,7 @@ namespace Evrania.Services.Outlook.AddIn
                 _log.Debug("Initializing WPF boot strapper instance on the UI thread.");
             }
 
-            ((BaseBootstrapper)BootstrapperFactory.Instance).DispatcherUnhandledException += Bootstrapper_DispatcherUnhandledException;
+            BootstrapperFactory.Instance.DispatcherUnhandledException += Bootstrapper_DispatcherUnhandledException;
             BootstrapperFactory.Instance.FavouriteListChanged += Boostrapper_FavouriteListChanged;
             BootstrapperFactory.Instance.ViewActivated += Bootstrapper_ViewActivated;
             BootstrapperFactory.Instance.ShellActivated += Bootstrapper_ShellActivated;
@@ -1629,7 +1629,7 @@ namespace Evrania.Services.Outlook.AddIn
                 BootstrapperFactory.Instance.FavouriteListChanged -= Boostrapper_FavouriteListChanged;
                 BootstrapperFactory.Instance.ViewActivated -= Bootstrapper_ViewActivated;
                 BootstrapperFactory.Instance.ShellActivated -= Bootstrapper_ShellActivated;
-                ((BaseBootstrapper)BootstrapperFactory.Instance).Shutdown();
+                BootstrapperFactory.Instance.Shutdown();
                 MapiFormFactory.DisplayMessageDialogEvent -= MapiFormFactory_DisplayMessageDialogEvent;
                 // _wmClassFactory is only assigned in Initialize. If Initialize failed before that
                 // assignment, this line throws.
