@@ -409,7 +409,7 @@ namespace Evrania.Services.Outlook.AddIn
 
                     // Only the first five policies become menu buttons. The rest are reached
                     // through the "view all" entry added below.
-                    foreach (var p in _app.DocumentPolicies.Take(5))
+                    foreach (var p in _app.DocumentPolicies.Take(MaxDropDownPolicies))
                     {
                         if (log.IsDebugEnabled)
                         {
@@ -435,9 +435,9 @@ namespace Evrania.Services.Outlook.AddIn
                         e.AddControl(d);
                     }
 
-                    // Count() enumerates DocumentPolicies again, after Take(5) above. The extra
+                    // Count() enumerates DocumentPolicies again, after the Take above. The extra
                     // entry appears only with six or more policies.
-                    if (_app.DocumentPolicies.Count() > 5)
+                    if (_app.DocumentPolicies.Count() > MaxDropDownPolicies)
                     {
                         ui_mailitem_ribbon_compose_documentpolicies_menu_more = new ADXRibbonButton
                         {
@@ -523,7 +523,7 @@ namespace Evrania.Services.Outlook.AddIn
 
                     // Same five-item limit as the document policy menu, with six or more
                     // stationery policies adding the "view all" entry.
-                    foreach (var p in _app.StationeryPolicies.Take(5))
+                    foreach (var p in _app.StationeryPolicies.Take(MaxDropDownPolicies))
                     {
                         if (log.IsDebugEnabled)
                         {
@@ -545,7 +545,7 @@ namespace Evrania.Services.Outlook.AddIn
                         e.AddControl(d);
                     }
 
-                    if (_app.StationeryPolicies.Count() > 5)
+                    if (_app.StationeryPolicies.Count() > MaxDropDownPolicies)
                     {
                         ui_mailitem_ribbon_compose_documentstationary_menu_more = new ADXRibbonButton
                         {

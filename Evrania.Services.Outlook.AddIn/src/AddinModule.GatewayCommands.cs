@@ -264,7 +264,7 @@ namespace Evrania.Services.Outlook.AddIn
                 // At most five policies get their own button. With seven policies, five buttons
                 // are added, then a separator and a 'View All' button that opens the full list
                 // dialog. With exactly five, no 'View All' is added.
-                var maxPoliciesToShow = _app.SecureMessagePolicies.Take(5).ToList();
+                var maxPoliciesToShow = _app.SecureMessagePolicies.Take(MaxDropDownPolicies).ToList();
 
                 foreach (var smPolicy in maxPoliciesToShow)
                 {
@@ -290,7 +290,7 @@ namespace Evrania.Services.Outlook.AddIn
                     }
                 }
 
-                if (count > 5)
+                if (count > MaxDropDownPolicies)
                 {
                     if (log.IsDebugEnabled)
                     {
