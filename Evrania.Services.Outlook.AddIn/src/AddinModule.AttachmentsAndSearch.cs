@@ -416,23 +416,23 @@ namespace Evrania.Services.Outlook.AddIn
                             log.Debug("adding document policy [{0}] {1}", p.ItemId, p.Description);
                         }
 
-                        var d = new ADXRibbonButton();
+                        var policyButton = new ADXRibbonButton();
 
-                        d.Caption = p.Description;
-                        d.Tag = p.ItemId;
-                        d.ToggleButton = true;
+                        policyButton.Caption = p.Description;
+                        policyButton.Tag = p.ItemId;
+                        policyButton.ToggleButton = true;
                         // The button Id is suffixed with the policy's ItemId so each generated
                         // button is unique. Two policies with the same ItemId would produce the
                         // same Id.
-                        d.Id =
+                        policyButton.Id =
                             "ui_mailitem_ribbon_compose_gateway_documents_policy" + p.ItemId;
-                        d.InsertAfterId = "ui_mailitem_ribbon_compose_gateway_documents_split";
+                        policyButton.InsertAfterId = "ui_mailitem_ribbon_compose_gateway_documents_split";
 
-                        d.Ribbons = ADXRibbons.msrOutlookMailCompose;
-                        d.ParseMsoXmlTypeAs = ADXParseMsoXmlTypeAs.ADXParseMsoXmlType_1_6;
-                        d.OnClick += Inspector_Ribbon_RadioMenu_Click;
+                        policyButton.Ribbons = ADXRibbons.msrOutlookMailCompose;
+                        policyButton.ParseMsoXmlTypeAs = ADXParseMsoXmlTypeAs.ADXParseMsoXmlType_1_6;
+                        policyButton.OnClick += Inspector_Ribbon_RadioMenu_Click;
 
-                        e.AddControl(d);
+                        e.AddControl(policyButton);
                     }
 
                     // Count() enumerates DocumentPolicies again, after the Take above. The extra
@@ -530,19 +530,19 @@ namespace Evrania.Services.Outlook.AddIn
                             log.Debug("adding stationary policy [{0}] {1}", p.ItemId, p.Description);
                         }
 
-                        var d = new ADXRibbonButton();
+                        var policyButton = new ADXRibbonButton();
 
-                        d.Caption = p.Description;
-                        d.Tag = p.ItemId;
-                        d.ToggleButton = true;
-                        d.Id =
+                        policyButton.Caption = p.Description;
+                        policyButton.Tag = p.ItemId;
+                        policyButton.ToggleButton = true;
+                        policyButton.Id =
                             "ui_mailitem_ribbon_compose_gateway_stationary_policy" + p.ItemId;
-                        d.InsertAfterId = "ui_mailitem_ribbon_compose_gateway_stationary_split";
-                        d.Ribbons = ADXRibbons.msrOutlookMailCompose;
-                        d.ParseMsoXmlTypeAs = ADXParseMsoXmlTypeAs.ADXParseMsoXmlType_1_6;
-                        d.OnClick += Inspector_Ribbon_RadioMenu_Click;
+                        policyButton.InsertAfterId = "ui_mailitem_ribbon_compose_gateway_stationary_split";
+                        policyButton.Ribbons = ADXRibbons.msrOutlookMailCompose;
+                        policyButton.ParseMsoXmlTypeAs = ADXParseMsoXmlTypeAs.ADXParseMsoXmlType_1_6;
+                        policyButton.OnClick += Inspector_Ribbon_RadioMenu_Click;
 
-                        e.AddControl(d);
+                        e.AddControl(policyButton);
                     }
 
                     if (_app.StationeryPolicies.Count() > MaxDropDownPolicies)

@@ -841,7 +841,7 @@ namespace Evrania.Services.Outlook.AddIn
                     bool hasEditor = this.HasHTMLEditor(activeInspector, out comError);
 
                     object mailItem = activeInspector.CurrentItem;
-                    bool mi = mailItem != null;
+                    bool hasMailItem = mailItem != null;
                     if (mailItem != null)
                     {
                         ComObj<object>.SafeRelease(mailItem);
@@ -851,7 +851,7 @@ namespace Evrania.Services.Outlook.AddIn
                         activeInspector.EditorType.ToString(),
                         hasEditor,
                         comError,
-                        mi);
+                        hasMailItem);
                 }
             }
             catch (Exception e)

@@ -169,11 +169,11 @@ namespace Evrania.Services.Outlook.AddIn
                 if (_log.IsDebugEnabled) 
                     _log.Debug("{0}: Collecting mailbox smashes from {1} stepping in {2} item(s) max", LogTag.Continuity, backTrackDate, maxStepIn);
 
-                var sw = DateTime.UtcNow;
+                var startTime = DateTime.UtcNow;
                 var smashes = new SmashCollector(_op).GetSmashesFromDate(
                     backTrackDate, maxStepIn,
                     _cancellationTokenSource?.Token ?? CancellationToken.None);
-                var elapse = DateTime.UtcNow - sw;
+                var elapse = DateTime.UtcNow - startTime;
 
                 if (_log.IsDebugEnabled) 
                     _log.Debug("{0}: Found {1} unique smash(es) in {2}", LogTag.Continuity, smashes?.Length ?? 0, elapse);

@@ -306,18 +306,18 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
 
                 foreach ( var sa in _safeMailitem.Attachments )
                 {
-                    string temp = "";
+                    string tempFilePath = "";
                     try
                     {
                         // A fresh Guid name in the temp folder avoids collisions between
                         // attachments that share a display name. The attachment's extension is
                         // kept because IsBackingFile is given this path.
-                        temp = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() + sa.Extension );
-                        sa.SaveAsFile( temp );
+                        tempFilePath = Path.Combine( Path.GetTempPath(), Guid.NewGuid().ToString() + sa.Extension );
+                        sa.SaveAsFile( tempFilePath );
 
-                        if ( LargeFileProxy.IsBackingFile( temp ) )
+                        if ( LargeFileProxy.IsBackingFile( tempFilePath ) )
                         {
-                            ILargeFileProxy lfa = LargeFileProxy.Load( temp );
+                            ILargeFileProxy lfa = LargeFileProxy.Load( tempFilePath );
                             LargeFileAttachmentInfo info = lfa.Info;
                             _lfsAttachments.Add( info );
                         }
@@ -341,9 +341,9 @@ namespace Evrania.Services.Outlook.AddIn.LargeFileSend
                         // Only the path is checked, not whether the file exists, so File.Delete
                         // runs even if SaveAsFile failed. File.Delete does not throw when the file
                         // is missing.
-                        if ( !string.IsNullOrEmpty( temp ) )
+                        if ( !string.IsNullOrEmpty( tempFilePath ) )
                         {
-                            File.Delete( temp );
+                            File.Delete( tempFilePath );
                         }
                     }
                 }

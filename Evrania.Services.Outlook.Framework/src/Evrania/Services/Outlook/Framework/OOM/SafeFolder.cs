@@ -96,9 +96,9 @@ namespace Evrania.Services.Outlook.Framework.OOM
                     }
                     // The previous item is fetched before releasing the current one so the
                     // enumeration position is taken from a live item.
-                    var tmp = items.GetPrevious();
+                    var previous = items.GetPrevious();
                     ComObj<object>.SafeRelease(obj);
-                    obj = tmp;
+                    obj = previous;
                 }
             }
             return null;
