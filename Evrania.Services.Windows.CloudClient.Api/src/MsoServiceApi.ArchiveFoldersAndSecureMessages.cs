@@ -143,8 +143,8 @@ namespace Evrania.Services.Windows.CloudClient.Api
             }
 
             // If we've clicked the root folder node, parentId will be not set (empty string). The default response wants
-            // to be "ROOT" in that case so we've got MIC-4521 (Can extract menu be confused when called on the root folder)
-            // as a known issue. Because we're not the server/api/whatever, we don't have direct control here. Parent id
+            // to be "ROOT" in that case so we've got a known issue (the extract menu can be confused when called on the root folder).
+            // Because we're not the server/api/whatever, we don't have direct control here. Parent id
             // will of course be empty on startup, so don't check for it.
             string requestingRootFolder = null;
             // Only an unfiltered request that comes back as exactly one item is checked for a root

@@ -213,7 +213,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
             return Task.Run(() => {
                 try
                 {
-                    //HC-496: Cancel queued item
+                    //Cancel queued item
                     if (ServiceAgent.Instance.CancelLfsActiveItem(messageId))
                     {
                         return true;
