@@ -155,7 +155,7 @@ namespace Evrania.Services.Outlook.Extension
                 }
                 if (install)
                 {
-                    IStoreAdmin storeAdmin = (IStoreAdmin)new StoreAdmin();
+                    IStoreAdmin storeAdmin = new StoreAdmin();
                     if (File.Exists(cfgFileFullPath))
                     {
                         storeAdmin.InstallFormServer(cfgFileFullPath, FormOption.FORM_SERVER_OPTION_LENIENT);

@@ -96,10 +96,10 @@ namespace Evrania.Services.Windows.CloudClient.Api
                 // Close on a WCF channel can itself throw, for example when the channel is
                 // faulted.
                 if (_streamsContext != null)
-                    ((System.ServiceModel.ICommunicationObject)_streamsContext).Close();
+                    _streamsContext.Close();
 
                 if (_context != null)
-                    ((System.ServiceModel.ICommunicationObject)_context).Close();
+                    _context.Close();
             }
             catch (Exception ex)
             {

@@ -103,7 +103,7 @@ namespace Evrania.Services.Outlook.UI.Core
             // The settings service is initialised before the others are resolved, so anything that
             // reads settings while it is being built sees them already loaded.
             SettingsService = ServiceLocator.Current.GetInstance<ISettingsService>();
-            ((IRequireInitialisation)SettingsService).Initialise();
+            SettingsService.Initialise();
 
             AlertService = ServiceLocator.Current.GetInstance<IAlertService>();
             SearchService = ServiceLocator.Current.GetInstance<ISearchService>();
@@ -249,32 +249,32 @@ namespace Evrania.Services.Outlook.UI.Core
 
             // Initialise key services
             var settingsService = ServiceLocator.Current.GetInstance<ISettingsService>();
-            ((IRequireInitialisation)settingsService).Initialise();
+            settingsService.Initialise();
             
             var connectivityService = ServiceLocator.Current.GetInstance<IConnectivityService>();
-            ((IRequireInitialisation)connectivityService).Initialise();
+            connectivityService.Initialise();
 
             var analyticService = ServiceLocator.Current.GetInstance<IAnalyticService>();
             var profileService = ServiceLocator.Current.GetInstance<IProfileService>();
-            ((IRequireInitialisation)profileService).Initialise();
+            profileService.Initialise();
 
             var searchService = ServiceLocator.Current.GetInstance<ISearchService>();
-            ((IRequireInitialisation)searchService).Initialise();
+            searchService.Initialise();
 
             var archiveFolderService = ServiceLocator.Current.GetInstance<IArchiveFolderService>();
-            ((IRequireInitialisation)archiveFolderService).Initialise();
+            archiveFolderService.Initialise();
 
             var navigationService = ServiceLocator.Current.GetInstance<INavigationService>();
-            ((IRequireInitialisation)navigationService).Initialise();
+            navigationService.Initialise();
 
             var authenticationService = ServiceLocator.Current.GetInstance<IAuthenticationService>();
-            ((IRequireInitialisation)authenticationService).Initialise();
+            authenticationService.Initialise();
 
             var messageService = ServiceLocator.Current.GetInstance<IMessageService>();
-            ((IRequireInitialisation)messageService).Initialise();
+            messageService.Initialise();
 
             var helpService = ServiceLocator.Current.GetInstance<IHelpService>();
-            ((IRequireInitialisation)helpService).Initialise();
+            helpService.Initialise();
 
             // The handler is attached once per authentication service instance. The work is
             // marshalled to the UI thread because the theme and settings drive WPF.
@@ -286,7 +286,7 @@ namespace Evrania.Services.Outlook.UI.Core
                     Application.Current?.Dispatcher?.Invoke(() =>
                     {
                         if (args.State != null && args.State.Succeeded && args.State.GlobalStatus == GlobalAuthStatus.Ok)
-                            ((IRequireInitialisation)settingsService).Initialise();
+                            settingsService.Initialise();
                         else
                             settingsService.ResetTheme();
                     });

@@ -163,7 +163,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Authentication
             try
             {
                 var authentication = new TestAuthentication(parameter);
-                var authenticationResponse = authentication.Authenticate() as TestAuthenticationResponse;
+                var authenticationResponse = authentication.Authenticate();
                 // Assumes TestAuthentication always returns a TestAuthenticationResponse; any
                 // other result throws here and is reported as failure.
                 return new McAuthTestAuthenticationResponse(authenticationResponse.Token, authenticationResponse.Success,

@@ -182,7 +182,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Help
                 _cloudProxy = _apiFactory.CreateChannel();
                 // The direct cast throws rather than yielding null on failure, and that exception
                 // lands in the catch below.
-                _context = (IContextChannel)_cloudProxy;
+                _context = _cloudProxy;
                 if (_context == null && Log.IsErrorEnabled)
                     Log.Error("HELP: Unable to cast cloud proxy to " + typeof(IContextChannel).FullName);
             }

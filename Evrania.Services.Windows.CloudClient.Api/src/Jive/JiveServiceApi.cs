@@ -109,7 +109,7 @@ namespace Evrania.Services.Windows.CloudClient.Api.Jive
                 _cloudProxy = _apiFactory.CreateChannel();
 
                 // Every call runs inside an OperationContextScope built from this channel.
-                _context = _cloudProxy as IContextChannel;
+                _context = _cloudProxy;
 
                 if (_context == null && Log.IsErrorEnabled)
                     Log.Error(

@@ -38,7 +38,7 @@ namespace Evrania.Services.Windows.Core.Application.Cryptography
             {
                 // Throws InvalidCastException unless the message also implements
                 // ISignedMailMessageInfo.
-                return ((ISignedMailMessageInfo)_signedMailMessage).MailSignatureInfo;
+                return _signedMailMessage.MailSignatureInfo;
             }
 
             return new MailSignatureInfo();

@@ -286,7 +286,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
             {
                 if (log.IsDebugEnabled) log.Debug("{0}: Post duplication process was interrupted. Re-starting post duplication process.", "CONT");
 
-                ((ContinuityMachine)_machine).FireMachine(ContinuityMachine.Trigger.PostduplicationStart);
+                _machine.FireMachine(ContinuityMachine.Trigger.PostduplicationStart);
             }
         }
 
@@ -679,7 +679,7 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Continuity
             // so that adaptive monitor can be turned off 
             // ... and in case we are in continuity, what this means is 
             // that we should proceed and exit.
-            if (online) ((ContinuityMachine)_machine).FireMachine(ContinuityMachine.Trigger.WentOnline); // if it went back online and we were in softmonitor, the machine will exit continuity
+            if (online) _machine.FireMachine(ContinuityMachine.Trigger.WentOnline); // if it went back online and we were in softmonitor, the machine will exit continuity
         }
 
         //called during reinstantiation from throttling

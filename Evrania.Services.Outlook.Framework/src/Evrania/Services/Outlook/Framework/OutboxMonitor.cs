@@ -133,7 +133,7 @@ namespace Evrania.Services.Outlook.Framework
                 {
                     // The cast is a no-op because QueuedMessages is already typed as
                     // QueuedOutboxItem.
-                    var qi = (QueuedOutboxItem)item;
+                    var qi = item;
                     if (!ShouldProcessMessage(qi))
                     {
                         continue;

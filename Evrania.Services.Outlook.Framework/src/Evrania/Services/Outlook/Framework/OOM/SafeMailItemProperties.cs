@@ -538,7 +538,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
 
         private byte[] GetMsePolicyPropertyData()
         {
-            return (byte[])_safePropertyAccessor.GetIdentifiedProperty<byte[]>(MapiTags.MsePolicyNamespace, MapiTags.MSE_POLICY_TAG, false);
+            return _safePropertyAccessor.GetIdentifiedProperty<byte[]>(MapiTags.MsePolicyNamespace, MapiTags.MSE_POLICY_TAG, false);
         }
 
         /// <summary>

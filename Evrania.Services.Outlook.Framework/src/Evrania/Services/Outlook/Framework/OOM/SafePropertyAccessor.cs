@@ -411,7 +411,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
 				tags.AddRange(properties.Select(property => string.Format("{0}0x{1}", PropertyAccessorTagSchemaFormat, property.ToString("X8"))));
 				var response = UnsafePropertyAccessor.GetProperties(tags.ToArray());
 				if (response != null)
-					return (object[])CastObject<object[]>(response);
+					return CastObject<object[]>(response);
 			}
 			catch (Exception ex)
 			{
@@ -448,7 +448,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
 				object response = UnsafePropertyAccessor.SetProperties(tags.ToArray(), values.ToArray());
 				if (response != null)
 				{
-					var responseValues = (object[])CastObject<object[]>(response);
+					var responseValues = CastObject<object[]>(response);
 					for (int i = 0; i < responseValues.Length; i++)
 					{
 						if (responseValues[i] == null)
@@ -507,7 +507,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
 					_unsafeItem.Save();
 
 				if (response != null)
-					return (object[])CastObject<object[]>(response);
+					return CastObject<object[]>(response);
 			}
 			catch (Exception ex)
 			{

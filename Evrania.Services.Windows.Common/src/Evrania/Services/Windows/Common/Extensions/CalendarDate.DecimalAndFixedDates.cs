@@ -760,7 +760,7 @@ namespace Evrania.Services.Windows.Common.Extensions
         /// <summary>
         /// Gets the time zone offset in ticks from UTC.
         /// </summary>
-        public long TimeZoneOffsetTicks => (long)_tz.GetValueOrDefault() * TimeSpan.TicksPerMinute;
+        public long TimeZoneOffsetTicks => _tz.GetValueOrDefault() * TimeSpan.TicksPerMinute;
 
         /// <summary>
         /// Gets a value indicating whether the value represents UTC.
