@@ -415,9 +415,9 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                     Log.Debug(string.Format("Password Reset request for Authentication method {0} for user {1}", vm.AuthType, ProfileService.PrimaryPadea.MailboxAddress.Address));
                 }
 
+                vm.ResetSecureFields();
                 vm.ChangeStatus = MethodActionStatus.Reset;
                 vm.TestStatus = MethodActionStatus.NotStarted;
-                vm.ResetSecureFields();
                 vm.MessageInfo = string.Empty;
 
                 RegionManager.RequestNavigate("ContentRegion", new Uri(ViewNames.PasswordReset.ToString(), UriKind.Relative));
