@@ -315,10 +315,10 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Models
                             else
                             {
                                 updatedVm.RegistrationUrl = null;
-                                updatedVm.TestStatus = MethodActionStatus.Failed;
                                 // For a plain failure the entered password is discarded, so a
                                 // retry always needs it to be typed again.
                                 updatedVm.ResetSecureFields();
+                                updatedVm.TestStatus = MethodActionStatus.Failed;
                             }
 
                             updatedVm.InvalidateCommands();
