@@ -395,17 +395,16 @@ namespace Evrania.Services.Common
 		{
 			if (uri == null) { return null; }
 
+			// The query is cut before the index is taken, so a separator within it is not counted.
+			if (uri.Contains("?"))
+				uri = uri.Substring(0, uri.IndexOf("?"));
+
 			// The search covers only the last eight characters, so a separator earlier in the
 			// string is not found and null is returned.
 			int index = uri.LastIndexOf("/", uri.Length, (uri.Length < 8) ? uri.Length : uri.Length - 8);
 
 			if (index == -1)
 				index = uri.LastIndexOf("\\", uri.Length, (uri.Length < 8) ? uri.Length : uri.Length - 8);
-	
-			// The query is cut after the index was taken from the full string, so the index may
-			// point past a '?' within the last eight characters.
-			if (uri.Contains("?"))
-				uri = uri.Substring(0, uri.IndexOf("?"));
 
 			uri = (index == -1) ? null : uri.Substring(index + 1);
 
