@@ -161,10 +161,10 @@ namespace Evrania.Logging
         /// </summary>
         /// <param name="config">Configuration to use</param>
         /// <param name="path">Path to the log file to use</param>
-        /// <param name="createNewLog">Passed on as the append-to-file flag of the appender</param>
+        /// <param name="createNewLog">Set to true to start a new log file instead of appending to an existing one</param>
         public static void EnableRollingLog(ILoggingConfiguration config, string path, bool createNewLog)
         {
-            config.Enable(LogType.File, path, -1, -1, null, createNewLog);
+            config.Enable(LogType.File, path, -1, -1, null, !createNewLog);
         }
 
         /// <summary>

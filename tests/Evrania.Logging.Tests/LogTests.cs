@@ -30,5 +30,25 @@ namespace Evrania.Logging.Tests
             Assert.Contains("InvalidOperationException: boom", text);
             Assert.Contains("cannot print, incorrect log line format[bad format {5}]", text);
         }
+
+        [Fact]
+        public void RollingLogStartsANewFileWhenAskedTo()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "new.log");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, "old line" + Environment.NewLine);
+            LogExtensions.EnableRollingLog(Log.Configuration, path, true);
+            try
+            {
+                Log.Default.GetLogger<LogTests>().Error("new line");
+            }
+            finally
+            {
+                Log.Configuration.Disable(LogType.File);
+            }
+            var text = File.ReadAllText(path);
+            Assert.DoesNotContain("old line", text);
+            Assert.Contains("new line", text);
+        }
     }
 }
