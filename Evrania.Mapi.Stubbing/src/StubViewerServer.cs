@@ -119,20 +119,26 @@ namespace Evrania.Mapi.Stubbing
 
         /// <summary>
         /// Sessions are keyed by ClientIdentity, so at most one adapter exists per client identity.
+        /// The entry is removed when its session disconnects, so the client can connect again.
         /// </summary>
         private void BindSession(IAppServerSession appSession, IStubViewerSession stubSession)
         {
             // A duplicate identity keeps the first binding; the new application session is
             // disposed, and its stub session is never used or shut down here.
-            if (!_boundSessions.ContainsKey(appSession.ClientIdentity))
+            lock (_boundSessions)
             {
-                var adapter = new StubViewerSessionAdapter(appSession, stubSession);
-                _boundSessions[appSession.ClientIdentity] = adapter;
-            }
-            else
-            {
-                _log.Error("STUB: Client {0} already bound!", appSession.ClientIdentity);
-                appSession.Dispose();
+                if (!_boundSessions.ContainsKey(appSession.ClientIdentity))
+                {
+                    var adapter = new StubViewerSessionAdapter(appSession, stubSession);
+                    _boundSessions[appSession.ClientIdentity] = adapter;
+                    // Disconnected is raised on the session's own thread, hence the lock.
+                    appSession.Disconnected += (sender, e) => { lock (_boundSessions) { _boundSessions.Remove(appSession.ClientIdentity); } };
+                }
+                else
+                {
+                    _log.Error("STUB: Client {0} already bound!", appSession.ClientIdentity);
+                    appSession.Dispose();
+                }
             }
         }
         #endregion
@@ -142,12 +148,16 @@ namespace Evrania.Mapi.Stubbing
         {
             // Adapters are disposed before the application server is stopped, and the dictionary
             // is cleared so a second call does no work on them.
-            foreach (var pair in _boundSessions)
+            lock (_boundSessions)
             {
-                pair.Value.Dispose();
+                foreach (var pair in _boundSessions)
+                {
+                    pair.Value.Dispose();
+                }
+
+                _boundSessions.Clear();
             }
 
-            _boundSessions.Clear();
             _appServer.Stop();
         }
         #endregion

@@ -97,6 +97,18 @@ namespace Evrania.Mapi.Stubbing.Tests
             }
         }
 
+        [Fact]
+        public void AClientThatDisconnectedIsBoundAgainWhenItReconnects()
+        {
+            using (var client = new FrameLoopback(new RecordingSession()))
+            {
+                client.Close();
+                client.Connect();
+                // A rejected session is disposed by the server.
+                Assert.False(client.Disposed);
+            }
+        }
+
         private sealed class Reply
         {
             public MessageHeader Header;
@@ -126,6 +138,13 @@ namespace Evrania.Mapi.Stubbing.Tests
             {
                 _server = new StubViewerServer(this);
                 _server.SessionConnected += (s, e) => e.Session = session;
+                Connect();
+            }
+
+            public bool Disposed;
+
+            public void Connect()
+            {
                 ClientConnected(this, new ClientConnectedEventArgs(this));
             }
 
@@ -190,6 +209,7 @@ namespace Evrania.Mapi.Stubbing.Tests
 
             public void Dispose()
             {
+                Disposed = true;
                 _server.Dispose();
                 CultureInfo.CurrentCulture = _culture;
                 CultureInfo.CurrentUICulture = _uiCulture;
