@@ -1,12 +1,17 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Evrania.Services.Outlook.Extension.ArchiveSearch.Muse;
 using Evrania.Services.Outlook.SmartCompose.Models;
 using Evrania.Services.Outlook.SmartCompose.Persistence;
 using Evrania.Services.Outlook.SmartCompose.Settings;
+using Evrania.Services.Outlook.SmartCompose.Views;
+using Evrania.Services.Outlook.UI.Infrastructure.Services;
 using Evrania.Services.Windows.Interfaces.Data;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.Outlook.InMemory;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Microsoft.Practices.Prism.Regions;
 using Xunit;
 
 namespace Evrania.Services.Outlook.SmartCompose.Tests
@@ -117,6 +122,30 @@ namespace Evrania.Services.Outlook.SmartCompose.Tests
 
             Assert.Equal("sam@example.com; kim@example.com", draft.To);
             Assert.Equal("lee@example.com", draft.CC);
+        }
+
+        [Fact]
+        public void AttachFromCloudPreviewsDocumentsButNotExecutablesOrScripts()
+        {
+            var agent = new NoServiceAgent();
+            var dialog = new AttachFileFromCloudViewModel(new RegionManager(), new EventAggregator(), agent, new ProfileService(agent), null, null, null);
+            Func<string, bool> canPreview = name =>
+            {
+                // The selection is set whole: adding to it asks WPF's CommandManager, which Mono lacks.
+                dialog.SelectedAttachments = new ObservableCollection<AttachmentItemModel>(AttachmentItemModel.FromEnumerable(new[] { Attachment(name) }, new MailMessage()));
+                return dialog.FilePreviewCommand.CanExecute(null);
+            };
+
+            Assert.True(canPreview("report.pdf"));
+            Assert.False(canPreview("setup.exe"));
+            Assert.False(canPreview("install.ps1"));
+        }
+
+        private sealed class NoServiceAgent : IServiceAgent
+        {
+            public Evrania.Services.Outlook.Extension.Server.ServiceAgent Instance => null;
+
+            public bool IsInstanceInitialised => false;
         }
 
         private static MailAttachment Attachment(string name)

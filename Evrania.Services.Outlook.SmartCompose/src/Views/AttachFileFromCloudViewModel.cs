@@ -55,7 +55,13 @@ namespace Evrania.Services.Outlook.SmartCompose.Views
 
         private static readonly ILog Log = Logging.Log.Default.GetLogger<AttachFileFromCloudViewModel>();
         
-        private static readonly string[] DisallowedPreviewExtensions = { ".eml" };
+        // The preview hands the file to the shell, which would run an executable or script
+        // instead of showing it, so those types are never previewed.
+        private static readonly string[] DisallowedPreviewExtensions =
+        {
+            ".eml", ".exe", ".com", ".scr", ".pif", ".bat", ".cmd", ".msi", ".msp", ".cpl", ".hta", ".jar",
+            ".js", ".jse", ".vbs", ".vbe", ".wsf", ".wsh", ".ps1", ".reg", ".lnk", ".scf", ".msc", ".inf"
+        };
 
         private CancellationTokenSource _cancellationTokenSource = new CancellationTokenSource();
 
