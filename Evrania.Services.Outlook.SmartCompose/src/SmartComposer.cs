@@ -66,6 +66,12 @@ namespace Evrania.Services.Outlook.SmartCompose
         private readonly DocumentDownloader _documentDownloader;
 
         /// <summary>
+        /// Document downloader for the image previews, so their completion is told apart from a
+        /// download the user asked for.
+        /// </summary>
+        private readonly DocumentDownloader _imageDownloader;
+
+        /// <summary>
         /// Subject suggestion keyword sensitivity for search control.
         /// </summary>
         private readonly SearchKeywordSensitivity _searchKeywordSensitivity;
@@ -130,6 +136,11 @@ namespace Evrania.Services.Outlook.SmartCompose
         /// </summary>
         private AttachmentDownloadAction _attachmentDownloadAction;
 
+        /// <summary>
+        /// Action that will follow after the image previews are downloaded.
+        /// </summary>
+        private AttachmentDownloadAction _imageDownloadAction;
+
         #endregion
 
         #region ** constructor
@@ -172,6 +183,10 @@ namespace Evrania.Services.Outlook.SmartCompose
                 ServiceAgent.Instance,
                 DocumentDownloadMode.AsynchronousParallel);
             this._documentDownloader.DownloadCompleted += this.DocumentDownloaderDownloadCompleted;
+            this._imageDownloader = new DocumentDownloader(
+                ServiceAgent.Instance,
+                DocumentDownloadMode.AsynchronousParallel);
+            this._imageDownloader.DownloadCompleted += this.DocumentDownloaderDownloadCompleted;
             this._mailMessageBodyReader = new MailMessageBodyReader();
 
             this._lastSearchSubjectText = string.Empty;
@@ -693,24 +708,24 @@ namespace Evrania.Services.Outlook.SmartCompose
                         imageAttachments = imageAttachments.Take(SmartComposeSettings.MaximumImagesHints).ToList();
                     }
 
-                    // Images are downloaded asynchronously, and the completion handler reads this
-                    // field to choose where to show them. A click during the download can
-                    // overwrite the field and redirect the result.
-                    this._attachmentDownloadAction = AttachmentDownloadAction.SubjectImagePreview;
+                    // Images are downloaded asynchronously by their own downloader, and the
+                    // completion handler reads this field to choose where to show them. A click
+                    // during the download sets only the other downloader's action.
+                    this._imageDownloadAction = AttachmentDownloadAction.SubjectImagePreview;
                     if (fromBody && bodyKeywords != null)
                     {
                         // Body preview is used only when none of the keywords came from the
                         // subject.
                         if (bodyKeywords.All(keyword => keyword.Type != BodyKeywordType.Subject))
                         {
-                            this._attachmentDownloadAction = AttachmentDownloadAction.BodyImagePreview;
+                            this._imageDownloadAction = AttachmentDownloadAction.BodyImagePreview;
                         }
                     }
 
                     // Replacing the source means the check at the top of this method looks at the
                     // download's token from now on.
                     this._cancellationTokenSource = new CancellationTokenSource();
-                    this._documentDownloader.Download(imageAttachments, this._cancellationTokenSource);
+                    this._imageDownloader.Download(imageAttachments, this._cancellationTokenSource);
                 }
             }
 
@@ -865,6 +880,12 @@ namespace Evrania.Services.Outlook.SmartCompose
         {
             this._smartComposerView.ShowProgressAnimation(false);
 
+            // Each downloader has its own action, so the image previews and a download the user
+            // asked for never take each other's action.
+            AttachmentDownloadAction attachmentDownloadAction = sender == this._imageDownloader
+                ? this._imageDownloadAction
+                : this._attachmentDownloadAction;
+
             // Cancelled downloads skip the follow-up action but still stop the animation above.
             if (e.Cancelled)
             {
@@ -885,7 +906,7 @@ namespace Evrania.Services.Outlook.SmartCompose
 
             // Single-file actions use only the first download. Text files are inserted into the
             // body rather than attached.
-            if (this._attachmentDownloadAction == AttachmentDownloadAction.AttachToInspector)
+            if (attachmentDownloadAction == AttachmentDownloadAction.AttachToInspector)
             {
                 DownloadedMailAttachment attachment = downloadedMailAttachmentsList.First();
                 // Download completion is not assumed to run on the UI thread, so inspector changes
@@ -906,8 +927,8 @@ namespace Evrania.Services.Outlook.SmartCompose
                     false);
             }
 
-            if (this._attachmentDownloadAction == AttachmentDownloadAction.SubjectImagePreview
-                || this._attachmentDownloadAction == AttachmentDownloadAction.BodyImagePreview)
+            if (attachmentDownloadAction == AttachmentDownloadAction.SubjectImagePreview
+                || attachmentDownloadAction == AttachmentDownloadAction.BodyImagePreview)
             {
                 // Keyed by local path, so two attachments saved to the same file produce one
                 // thumbnail. Entries with no path are skipped.
@@ -932,7 +953,7 @@ namespace Evrania.Services.Outlook.SmartCompose
                             this._smartComposerView.AddSuggestion(new SuggestionItem<string>("Related Images:"));
                             this._smartComposerView.AddSuggestion(new SuggestionItem<MailAttachment>(downloadedImages));
 
-                            if (this._attachmentDownloadAction == AttachmentDownloadAction.BodyImagePreview)
+                            if (attachmentDownloadAction == AttachmentDownloadAction.BodyImagePreview)
                             {
                                 this._bodySuggestionsView.AddSuggestion(
                                     new[] { new SuggestionItem<string>("Related Images:") });
@@ -946,13 +967,13 @@ namespace Evrania.Services.Outlook.SmartCompose
                     this,
                     false);
             }
-            else if (this._attachmentDownloadAction == AttachmentDownloadAction.Open)
+            else if (attachmentDownloadAction == AttachmentDownloadAction.Open)
             {
                 // Runs on the calling thread, unlike Save, which is marshalled to the UI thread
                 // because it shows a folder dialog.
                 downloadedMailAttachmentsList.First().Path.Open();
             }
-            else if (this._attachmentDownloadAction == AttachmentDownloadAction.Save)
+            else if (attachmentDownloadAction == AttachmentDownloadAction.Save)
             {
                 UiScheduler.UiExecute(
                 () =>
@@ -1100,6 +1121,12 @@ namespace Evrania.Services.Outlook.SmartCompose
                 if (this._documentDownloader.IsDownloading)
                 {
                     this._documentDownloader.Dispose();
+                }
+
+                this._imageDownloader.DownloadCompleted -= this.DocumentDownloaderDownloadCompleted;
+                if (this._imageDownloader.IsDownloading)
+                {
+                    this._imageDownloader.Dispose();
                 }
 
                 this._mailMessageBodyReader.Dispose();
