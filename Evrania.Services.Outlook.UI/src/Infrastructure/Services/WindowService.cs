@@ -452,27 +452,27 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     // When it only overflows the bottom edge, it is re-centred vertically.
                     if (childH > screen.WorkingArea.Height)
                     {
-                        newTop = 0;
+                        newTop = screen.WorkingArea.Top;
                         childH = screen.WorkingArea.Height;
                     }
-                    else if (top + childH > screen.WorkingArea.Height)
+                    else if (top + childH > screen.WorkingArea.Bottom)
                     {
-                        // Worked example: a working area of 1040 and a child height of 600 give
-                        // (1040 - 600) / 2 = 220. This is measured from the working area's size,
-                        // not its offset.
-                        newTop = (screen.WorkingArea.Height - childH) / 2;
+                        // Worked example: a working area at top 0 of height 1040 and a child height
+                        // of 600 give 0 + (1040 - 600) / 2 = 220, measured from the working area's
+                        // top, so a monitor offset from the primary one is kept.
+                        newTop = screen.WorkingArea.Top + (screen.WorkingArea.Height - childH) / 2;
                     }
 
                     var newLeft = (int) left;
 
                     if (childW > screen.WorkingArea.Width)
                     {
-                        newLeft = 0;
+                        newLeft = screen.WorkingArea.Left;
                         childW = screen.WorkingArea.Width;
                     }
-                    else if (left + childW > screen.WorkingArea.Width)
+                    else if (left + childW > screen.WorkingArea.Right)
                     {
-                        newLeft = (screen.WorkingArea.Width - childW) / 2;
+                        newLeft = screen.WorkingArea.Left + (screen.WorkingArea.Width - childW) / 2;
                     }
 
                     // Only a taskbar that is not always on top, at the top or left edge, pushes
