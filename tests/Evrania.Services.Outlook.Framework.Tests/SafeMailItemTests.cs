@@ -111,5 +111,25 @@ namespace Evrania.Services.Outlook.Framework.Tests
                 Assert.Equal(inbox.EntryId, item.ParentFolderEntryId);
             }
         }
+
+        [Fact]
+        public void HardDeleteRemovesTheItemItselfNotAnotherWithTheSameSubject()
+        {
+            var application = new OutlookApplication();
+            var profile = NewProfile(application);
+            var other = profile.CreateNewMailItem("lee@example.com", null, "Minutes", "other", false);
+            other.Save();
+            other.Delete();
+            var mail = profile.CreateNewMailItem("lee@example.com", null, "Minutes", "body", false);
+            using (var item = new SafeMailItem(profile, mail, true))
+            {
+                item.Save();
+
+                item.HardDelete(profile);
+            }
+
+            var deletedItems = (MAPIFolder)profile.GetKnownFolder(OlDefaultFolders.olFolderDeletedItems).UnsafeItem;
+            Assert.Same(other, Assert.Single(deletedItems.Items.Cast<object>()));
+        }
     }
 }

@@ -102,9 +102,8 @@ namespace Evrania.Services.Outlook.Framework.OOM
         #region Item operations
 
         /// <summary>
-        /// Deletes the item, then looks for an item with the same subject in Deleted Items and
-        /// deletes that too. Only the first match by subject is affected. Failures in the second
-        /// step are logged, not thrown.
+        /// Deletes the item, then opens it again by its entry id and deletes it from Deleted Items
+        /// too. Failures in the second step are logged, not thrown.
         /// </summary>
         public void HardDelete(OutlookProfile profile)
         {
@@ -113,9 +112,10 @@ namespace Evrania.Services.Outlook.Framework.OOM
                 throw new ArgumentNullException("profile");
             }
 
-            // The subject is read before Delete, because afterwards the item may no longer be
-            // readable.
+            // The subject and entry id are read before Delete, because afterwards the item may no
+            // longer be readable.
             string subject = Subject ?? string.Empty;
+            string entryId = _unsafeItem?.EntryID;
             Delete();
 
             try
@@ -130,7 +130,7 @@ namespace Evrania.Services.Outlook.Framework.OOM
                 {
                     if (items.IsValid)
                     {
-                        using (ComObj<MailItem> deletedItem = new ComObj<MailItem>(items.Value[subject]))
+                        using (ComObj<MailItem> deletedItem = new ComObj<MailItem>(profile.Session.GetItemFromID(entryId)))
                         {
                             if (deletedItem.IsValid)
                             {

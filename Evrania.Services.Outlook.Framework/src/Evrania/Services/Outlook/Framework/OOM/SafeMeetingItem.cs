@@ -452,8 +452,6 @@ namespace Evrania.Services.Outlook.Framework.OOM {
 
         public void HardDelete() {
 
-            var subject = Subject;
-
             // first 'soft' delete the item
             Delete();
 
@@ -468,7 +466,7 @@ namespace Evrania.Services.Outlook.Framework.OOM {
                     if ( !folderItems.IsValid )
                         return;
 
-                    using ( var appointmentItem = new ComObj<MeetingItem>(folderItems.Value[subject]) ) {
+                    using ( var appointmentItem = new ComObj<MeetingItem>(_outlookProfile.Session.GetItemFromID(_entryId)) ) {
                         if ( appointmentItem.IsValid )
                             appointmentItem.Value.Delete();
                     }
