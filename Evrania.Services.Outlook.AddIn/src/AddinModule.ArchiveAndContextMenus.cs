@@ -72,11 +72,16 @@ namespace Evrania.Services.Outlook.AddIn
       }
 
       var favourites = GetArchiveFoldersFavourites();
-      // With no favourites, only the first button is changed, to show the no-data caption. Buttons
-      // 02 to 05 keep whatever state they had before.
+      // With no favourites, the stored favourites are dropped, the first button shows the no-data
+      // caption and buttons 02 to 05 are hidden.
       if(favourites == null || favourites.Count == 0)
       {
+        c_favourites.Clear();
         SetArchiveBrowseFavourite(ui_main_ribbon_archive_folders_favourite_menu_01, Evrania.Services.Outlook.Assets.Resources.ArchiveFoldersFavourites_NoData);
+        SetArchiveBrowseFavourite(ui_main_ribbon_archive_folders_favourite_menu_02, favourites, 2);
+        SetArchiveBrowseFavourite(ui_main_ribbon_archive_folders_favourite_menu_03, favourites, 3);
+        SetArchiveBrowseFavourite(ui_main_ribbon_archive_folders_favourite_menu_04, favourites, 4);
+        SetArchiveBrowseFavourite(ui_main_ribbon_archive_folders_favourite_menu_05, favourites, 5);
         return;
       }
 

@@ -150,6 +150,31 @@ namespace Evrania.Services.Outlook.AddIn.Tests
             Assert.NotSame(stub, reply);
         }
 
+        /// <summary>
+        /// Once every favourite is removed, showing the menu again (the service gives none) leaves only the no-data
+        /// button: the others are hidden and no button still opens an old favourite.
+        /// </summary>
+        [Fact]
+        public void TheFavouritesMenuForgetsRemovedFavourites()
+        {
+            Started();
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            var set = typeof(AddinModule).GetMethod("SetArchiveBrowseFavourite", flags, null,
+                new[] { typeof(AddinExpress.MSO.ADXRibbonButton), typeof(List<Evrania.Services.Windows.Interfaces.Data.ArchiveFolders.ArchiveFoldersFavourite>), typeof(int) }, null);
+            var buttons = Enumerable.Range(1, 5).Select(i => (AddinExpress.MSO.ADXRibbonButton)typeof(AddinModule).GetField("ui_main_ribbon_archive_folders_favourite_menu_0" + i, flags).GetValue(_module)).ToList();
+            var old = Enumerable.Range(1, 3).Select(i => new Evrania.Services.Windows.Interfaces.Data.ArchiveFolders.ArchiveFoldersFavourite { Name = "F" + i, FolderPath = "/f" + i }).ToList();
+            for (var i = 1; i <= 3; i++)
+            {
+                set.Invoke(_module, new object[] { buttons[i - 1], old, i });
+            }
+
+            _module.UpdateArchiveBrowseFavouritesMenu();
+
+            Assert.True(buttons[0].Visible);
+            Assert.Equal(new[] { false, false, false, false }, buttons.Skip(1).Select(b => b.Visible));
+            Assert.Empty((System.Collections.IDictionary)typeof(AddinModule).GetField("c_favourites", flags).GetValue(_module));
+        }
+
         /// <summary>Editing a stubbed mail attaches the saved clone to a new message as a .msg file that opens as a mail.</summary>
         [Fact]
         public void EditingAStubbedMailAttachesItAsAMsgFile()
