@@ -188,5 +188,15 @@ namespace Evrania.Services.Outlook.AddIn.Tests
 
             Assert.Equal("Archived r.msg", Assert.Single(edit.Attachments.Cast<Attachment>()).FileName);
         }
+
+        /// <summary>A cancelled large-file message restored as a draft keeps its Bcc recipients.</summary>
+        [Fact]
+        public void ARestoredDraftKeepsItsBccRecipients()
+        {
+            var profile = Started().Profile;
+            var id = new OutlookMailClient(profile).CreateDraftLfs(new[] { new MailAddress("Lee", "lee@example.com") }, null, new[] { new MailAddress("Kim", "kim@example.com") }, "Report", "<p>Sent.</p>");
+
+            Assert.Contains("kim@example.com", ((MailItem)profile.Session.GetItemFromID(id)).BCC);
+        }
     }
 }

@@ -322,7 +322,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
 
         #region IMailWriter
 
-        public string CreateDraftLfs(IEnumerable<MailAddress> to, IEnumerable<MailAddress> cc, string subject, string body, IEnumerable<LargeFileAttachmentInfo> attachments = null)
+        public string CreateDraftLfs(IEnumerable<MailAddress> to, IEnumerable<MailAddress> cc, IEnumerable<MailAddress> bcc, string subject, string body, IEnumerable<LargeFileAttachmentInfo> attachments = null)
         {
             try
             {
@@ -333,6 +333,7 @@ namespace Evrania.Services.Outlook.AddIn.Framework
                     return null;
                 }
 
+                item.BCC = GetMailRecipients(bcc);
                 using (var mailItem = new SafeMailItem(_profile, item))
                 {
                     if (attachments != null)

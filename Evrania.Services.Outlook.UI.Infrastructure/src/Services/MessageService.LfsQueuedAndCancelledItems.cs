@@ -418,7 +418,7 @@ namespace Evrania.Services.Outlook.UI.Infrastructure.Services
                     // draft creation throws, the stored item is kept.
                     if (ServiceAgent.Instance.RetrieveLfsMailItem(messageId, out subject, out toAddrList, out ccAddrList, out bccAddrList, out itemContent, out bodyType, out attachmentList, out lfsMetaData))
                     {
-                        ((IMailComposer)ProfileService.MailApplication).CreateDraftLfs(toAddrList, ccAddrList, subject, itemContent, attachmentList);
+                        ((IMailComposer)ProfileService.MailApplication).CreateDraftLfs(toAddrList, ccAddrList, bccAddrList, subject, itemContent, attachmentList);
 
                         // If retrieval returns false, no draft is made and nothing is deleted, but
                         // the method still returns true below. The delete's own result is not

@@ -58,7 +58,7 @@ namespace Evrania.Services.Outlook.Extension.Server.Interfaces
         void ReplyAll(MailMessage message);
         void Forward(MailMessage message, bool includeAttachments);
         void ForwardMailMessages(IEnumerable<MailMessage> messages, bool forwardAsAttachment);
-        string CreateDraftLfs(IEnumerable<MailAddress> to, IEnumerable<MailAddress> cc, string subject, string body, IEnumerable<LargeFileAttachmentInfo> attachments = null);
+        string CreateDraftLfs(IEnumerable<MailAddress> to, IEnumerable<MailAddress> cc, IEnumerable<MailAddress> bcc, string subject, string body, IEnumerable<LargeFileAttachmentInfo> attachments = null);
     }
 
     /// <summary>
