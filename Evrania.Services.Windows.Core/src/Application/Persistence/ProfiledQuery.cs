@@ -44,13 +44,13 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
                 } catch {
                     // ignore
                 }
-                
-                if (_driver != null)
-                {
-                    // Database memory is sampled at start only when metrics logging is on, so
-                    // otherwise the start stays 0 and any nonzero end reading counts as growth.
-                    _memoryDbStart = _driver.GetCoreMemoryUsed();
-                }
+            }
+
+            // Database memory is sampled at start whatever the metrics flag, as Dispose always
+            // samples the end, so the growth test compares two readings.
+            if (_driver != null)
+            {
+                _memoryDbStart = _driver.GetCoreMemoryUsed();
             }
         }
 
