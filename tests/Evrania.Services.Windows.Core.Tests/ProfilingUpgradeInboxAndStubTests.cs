@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Evrania.Logging;
 using Evrania.Services.Windows.Core.Application.Persistence;
+using Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite;
+using Evrania.Services.Windows.Model;
 using Xunit;
 
 namespace Evrania.Services.Windows.Core.Tests
@@ -37,6 +40,45 @@ namespace Evrania.Services.Windows.Core.Tests
             }
 
             Assert.Empty(warnings);
+        }
+
+        /// <summary>The service's store under its own file name, whose first-open work (before the upgrade) fails the first time
+        /// (a locked file).</summary>
+        private sealed class FirstOpenFails : SqliteVersionedPersistence
+        {
+            public static int Opens;
+
+            public FirstOpenFails(string dataRoot) : base(dataRoot, "msw", "first-open-fails", "MSW", SqlitePersistence.MinVersion, false)
+            {
+            }
+
+            protected override void OnFirstOpen()
+            {
+                if (++Opens == 1) throw new IOException("The file is locked.");
+            }
+        }
+
+        [Fact]
+        public void StoreWhoseFirstUpgradeFailedIsUpgradedAgainByTheNextInstance()
+        {
+            var dataRoot = Path.Combine(Path.GetTempPath(), "evrania-upgrade-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dataRoot);
+            var sessionId = ClientSessionId.Create("upgrade-user", "Work", "user@example.com", 5151);
+            try
+            {
+                using (new MswContext(sessionId))
+                {
+                    Assert.Throws<IOException>(() => new FirstOpenFails(dataRoot));
+                    new FirstOpenFails(dataRoot);
+
+                    Assert.Equal(2, FirstOpenFails.Opens);
+                }
+            }
+            finally
+            {
+                SqliteVersionedPersistence.Dispose(sessionId, disposeAll: true);
+                Directory.Delete(dataRoot, true);
+            }
         }
     }
 }

@@ -108,18 +108,16 @@ namespace Evrania.Services.Windows.Core.Application.Persistence
                                 upd.Execute();
                             }
                         }
+
+                        // Marked as upgraded only when the upgrade went through, so a failed file
+                        // is tried again by the next instance that opens it.
+                        UpgradedFiles.Add(dbFileTag);
                     }
                     catch (Exception ex)
                     {
                         // indicate the upgrade didn't work
                         _log.Warn("database upgrade didn't work", ex);
                         throw;
-                    }
-                    finally
-                    {
-                        // Marked as upgraded even when the upgrade throws, so a failed file is not
-                        // retried for the process lifetime unless resetUpgrades is set.
-                        UpgradedFiles.Add(dbFileTag);
                     }
                 }
             }
