@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Castle.DynamicProxy;
 using Evrania.Logging;
 using Evrania.Services.Windows.Core.Application.Persistence;
 using Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite;
+using Evrania.Services.Windows.Core.Modules.Stubbing;
 using Evrania.Services.Windows.Model;
+using Ninject;
+using Ninject.Extensions.Wcf;
+using Ninject.Modules;
 using Xunit;
 
 namespace Evrania.Services.Windows.Core.Tests
@@ -78,6 +83,32 @@ namespace Evrania.Services.Windows.Core.Tests
             {
                 SqliteVersionedPersistence.Dispose(sessionId, disposeAll: true);
                 Directory.Delete(dataRoot, true);
+            }
+        }
+    
+        /// <summary>A mail repository whose cloud times out on every call.</summary>
+        private sealed class TimingOutRepository : NinjectModule, IInterceptor
+        {
+            public override void Load() => Bind<IMailRepository>().ToMethod(ctx => new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IMailRepository>(this));
+
+            public void Intercept(IInvocation invocation) => throw new TimeoutException("The cloud did not answer.");
+        }
+
+        [Fact]
+        public void StubAttachmentReadThatFailsIsReportedAsAnError()
+        {
+            var previous = KernelContainer.Kernel;
+            KernelContainer.Kernel = new StandardKernel(new TimingOutRepository());
+            try
+            {
+                var session = new StubViewerSession();
+                session.Logon("stub-read-user", "Work", null, 4242);
+
+                Assert.Throws<TimeoutException>(() => session.ReadAttachment("user@example.com", "attachment", 0, new byte[16], 0, 16));
+            }
+            finally
+            {
+                KernelContainer.Kernel = previous;
             }
         }
     }

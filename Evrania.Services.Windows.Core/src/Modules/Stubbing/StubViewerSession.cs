@@ -275,8 +275,8 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
         }
 
         /// <summary>
-        /// Failures are not rethrown; any exception returns 0, so the caller cannot tell an error
-        /// from the end of the attachment.
+        /// Failures are logged and rethrown, as the other calls do, so the caller reports an error
+        /// instead of taking it for the end of the attachment.
         /// </summary>
         public int ReadAttachment(string mailbox, string attachmentId, int position, byte[] buffer, int offset,
             int count)
@@ -299,7 +299,7 @@ namespace Evrania.Services.Windows.Core.Modules.Stubbing
             {
                 if (_log.IsErrorEnabled)
                     _log.Error("STUB: ReadAttachment failed, Token = {0}.", attachmentId, ex);
-                return 0;
+                throw;
             }
             finally
             {
