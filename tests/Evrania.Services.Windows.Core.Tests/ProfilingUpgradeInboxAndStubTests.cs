@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Castle.DynamicProxy;
 using Evrania.Logging;
 using Evrania.Services.Windows.Core.Application.Persistence;
 using Evrania.Services.Windows.Core.Application.Persistence.Primary.Sqlite;
+using Evrania.Services.Windows.Core.Modules.Outlook.Notifications;
 using Evrania.Services.Windows.Core.Modules.Stubbing;
+using Evrania.Services.Windows.Interfaces.Data;
 using Evrania.Services.Windows.Model;
 using Ninject;
 using Ninject.Extensions.Wcf;
@@ -85,7 +88,7 @@ namespace Evrania.Services.Windows.Core.Tests
                 Directory.Delete(dataRoot, true);
             }
         }
-    
+
         /// <summary>A mail repository whose cloud times out on every call.</summary>
         private sealed class TimingOutRepository : NinjectModule, IInterceptor
         {
@@ -109,6 +112,48 @@ namespace Evrania.Services.Windows.Core.Tests
             finally
             {
                 KernelContainer.Kernel = previous;
+            }
+        }
+
+        /// <summary>An online inbox whose first poll brings one new message; later polls bring none.</summary>
+        private sealed class OneNewMessageInbox : IInterceptor
+        {
+            public int Polls;
+
+            public void Intercept(IInvocation invocation)
+            {
+                if (invocation.Method.Name == nameof(IMsoService.GetLastMessageIdBefore)) invocation.ReturnValue = "m0";
+                else if (invocation.Method.Name == nameof(IMsoService.GetContinuityTokens))
+                    invocation.ReturnValue = Interlocked.Increment(ref Polls) == 1
+                        ? new ContinuityTokenPage("m0", "m1", new[] { new ContinuityToken("m1", "smash-1") })
+                        : new ContinuityTokenPage("m1", "m1", new ContinuityToken[0]);
+            }
+        }
+
+        [Fact]
+        public void InboxMessageWhoseCreationFailsDuringAShortOutageIsCreatedOnTheNextTick()
+        {
+            var inbox = new OneNewMessageInbox();
+            var parameters = new NotificationHandlerParameters(null, new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IMsoService>(inbox),
+                ClientSessionId.Create("inbox-user", "Work", "user@example.com", 4343));
+            var settings = new ContinuitySettings { OnlineInboxPingFrequency = TimeSpan.FromMilliseconds(300), OnlineInboxMaxCreateMessageAttempts = 3 };
+            var created = new ManualResetEvent(false);
+            var monitor = new NotificationOnlineInboxMonitor(parameters, DateTime.UtcNow, settings);
+            try
+            {
+                // The backend is back once the inbox has been polled again.
+                monitor.NewMessageReceived += token =>
+                {
+                    if (Volatile.Read(ref inbox.Polls) < 2) throw new TimeoutException("The backend is down.");
+                    created.Set();
+                };
+                monitor.Proceed();
+
+                Assert.True(created.WaitOne(TimeSpan.FromSeconds(5)));
+            }
+            finally
+            {
+                monitor.Dispose();
             }
         }
     }

@@ -166,9 +166,10 @@ namespace Evrania.Services.Windows.Core.Modules.Outlook.Notifications
                 if (_tokens.Count > 0)
                 {
                     var currentToken = string.Empty;
-                    // Failed tokens are queued again at the back, so a retry comes after the
-                    // tokens that were already waiting.
-                    while (_tokens.TryDequeue(out var token))
+                    // Only the tokens queued when the drain starts are taken; a failed token is
+                    // queued again at the back and waits for the next drain (the next tick).
+                    var pending = _tokens.Count;
+                    while (pending-- > 0 && _tokens.TryDequeue(out var token))
                     {
                         if (_disposed)
                         {
